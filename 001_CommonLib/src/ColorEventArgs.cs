@@ -3,6 +3,9 @@ using System.Drawing;
 
 namespace CommonLib
 {
+    /// <summary>Handles a colour picked in a ColorsControl.</summary>
+    public delegate void ColorSelectedEventHandler(object sender, ColorEventArgs e);
+
     /// <summary>
     /// Carries the colour a user picked to event handlers; the value cannot be changed after
     /// creation.

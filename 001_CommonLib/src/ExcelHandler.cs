@@ -3,7 +3,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using XlBorderWeight = Microsoft.Office.Core.XlBorderWeight;
+using XlBorderWeight = Microsoft.Office.Interop.Excel.XlBorderWeight;
 using XlBordersIndex = Microsoft.Office.Interop.Excel.XlBordersIndex;
 using XlCopyPictureFormat = Microsoft.Office.Interop.Excel.XlCopyPictureFormat;
 using XlHAlign = Microsoft.Office.Interop.Excel.XlHAlign;

@@ -28,7 +28,7 @@ namespace CommonLib
 
         public static string LoadRegister(string RegistryPath, string KeyName, string ValueName, string DefaultValue)
         {
-            string sRet = "";
+            string sRet = DefaultValue;
             try
             {
                 RegistryKey rkey;
@@ -60,7 +60,7 @@ namespace CommonLib
                 // Guards against an empty split: if no intermediate points came back and the start
                 // entry does not match the first input point, that point is added so at least one
                 // coded stitch exists.
-                if (PtList.Count == 0 && !startStitch.Equals(PointList[0])) { PtList.Add(PointList[0]); }
+                if (PtList.Count == 0 && !startStitch.Pt.Equals(PointList[0])) { PtList.Add(PointList[0]); }
 
                 CodeTypes stitchCode = CodeTypes.Stitch;
                 if (bLongStitch) { stitchCode = CodeTypes.LongStitch; }

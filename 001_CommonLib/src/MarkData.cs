@@ -260,7 +260,7 @@ namespace CommonLib
                     }
                     // A region type that matches neither branch reuses the previous brush, or
                     // white if none was set.
-                    if (rgn.MarkType == RegionTypes.Applique)
+                    if (rgn.MarkType == RegionTypes.Emboss)
                     {
                         br = new SolidBrush(engrColor);
                     }
@@ -299,8 +299,8 @@ namespace CommonLib
             }
             catch
             {
-                // If the bitmap was never created, bmp is null here and the catch throws.
-                bmp.Dispose();
+                // The bitmap may not have been created yet.
+                if (bmp != null) bmp.Dispose();
                 bmp = null;
             }
             if (bmp == null)

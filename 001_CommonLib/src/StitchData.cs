@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Collections.Generic;
-using System.Windows;
+using Point = System.Drawing.Point;
 
 namespace CommonLib
 {

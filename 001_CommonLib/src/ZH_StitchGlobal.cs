@@ -717,11 +717,29 @@ namespace CommonLib
         {
             public List<PointF> VPoints;
             public VectorPathType VectorType;
+            private List<VectorPointData> _pointData;
 
             public VectorPoints(Boolean blnInit)
             {
                 VPoints = new List<PointF>();
                 VectorType = VectorPathType.None;
+                _pointData = new List<VectorPointData>();
+            }
+
+            /// <summary>Number of points in VPoints.</summary>
+            public int Count { get { return VPoints.Count; } }
+
+            /// <summary>
+            /// Per-point data in step with VPoints (PointList[j] belongs to VPoints[j]); entries
+            /// for points added since the last call are created here.
+            /// </summary>
+            public List<VectorPointData> PointList
+            {
+                get
+                {
+                    while (_pointData.Count < VPoints.Count) _pointData.Add(new VectorPointData());
+                    return _pointData;
+                }
             }
 
             /// <summary>
@@ -731,7 +749,14 @@ namespace CommonLib
             public void Dispose()
             {
                 VPoints.Clear();
+                _pointData.Clear();
             }
+        }
+
+        /// <summary>IDs of the shapes a vector point came from.</summary>
+        public class VectorPointData
+        {
+            public List<int> OwnerIDList = new List<int>();
         }
 
         /// <summary>
@@ -851,7 +876,18 @@ namespace CommonLib
             Step3_ZigzagStitch,//之字縫
             Step4_EStitch,//貼邊縫
             Step4_VStitch,//V字縫
-            Step4_ZigzagStitch//之字縫
+            Step4_ZigzagStitch,//之字縫
+
+            // Names of the applique generator (clsAppliqueStitchGenerator) for the same steps:
+            // tacking, stay stitch, border stitch, cover stitch.
+            RunningStitch = Step1_RunningStitch,
+            FollowPolylineStitch = Step2_RunningStitch,
+            EnvelopeStitch = Step3_EStitch,
+            EnvelopeStitch2 = Step3_VStitch,
+            LineZigzag = Step3_ZigzagStitch,
+            Euro_Letter = Step4_EStitch,
+            VType = Step4_VStitch,
+            LineZigzag_Double = Step4_ZigzagStitch
         };
 
         public enum BlockStitchDetailType
@@ -859,8 +895,22 @@ namespace CommonLib
             NONE,
             CrossStitchType1,
             CrossStitchType2,
-            FillStitchType1,
-            FillStitchType2
+            FillStitchType1,                //弓型: rows back and forth
+            FillStitchType2,                //Z型: rows one way, a run back at the row ends
+            Horizontal,
+            Vertical,
+            車絞_雙,
+            StraightStitch,
+            SatinLineTexChangeButton,
+
+            Default = NONE,
+            OtherAreafillStitch = FillStitchType1,
+            CIRCLE = FillStitchType1,
+            Type_Normal_Stitch = FillStitchType1,
+            Type_EndRun_Stitch = FillStitchType2,
+            W_motif = SatinLineTexChangeButton,
+            Realistic = Vertical,
+            顺序竖针 = Vertical
         }
 
         public enum BlockStitchOptionType
@@ -873,7 +923,47 @@ namespace CommonLib
             ConcentricCircleStitch,//同心圓
             MotifStitch,//自訂圖案縫
             SatinStitch,//滿針
-            SymmetryStitch//對稱繡
+            SymmetryStitch,//對稱繡
+            FixedPath,//固定背景 (FillStitch generator)
+            Running,//順向回針 (FillStitch generator)
+            ShiftStitch,
+            RandomStitch,
+            ZigzagStitch,
+            RunningEmbroidery,
+            Spiral,
+            CIS,//横跨切割缝法
+
+            // Other names of the same stitch types. The generator dispatch
+            // (PicStitch clsFunction.SetStitchPara) reads FixedPath, Running, Cross, Radial,
+            // Circle and Motif; the settings form and StitchUnit write the names below.
+            None = NONE,
+            NoUse = NONE,
+            OFF = NONE,
+            順時針 = NONE,
+            Hollow = NoStitch,
+            NoFill = NoStitch,
+            Cross = CrossStitch,
+            Radial = RadialStitch,
+            Triangle = RadialStitch,        // has a centre point, as Circle
+            Circle = ConcentricCircleStitch,
+            CircleStitch = ConcentricCircleStitch,
+            Motif = MotifStitch,
+            // The settings form stores its "No Stitch" item as FillStitch; StitchUnit skips it as
+            // ShapeFilling (GenStitches) and as Erasure (GenStitchSteps) and draws it as
+            // ExcludeAllRegion.
+            Erasure = FillStitch,
+            ShapeFilling = FillStitch,
+            ExcludeAllRegion = FillStitch,
+            Fix = FixedPath,
+            Key = FixedPath,
+            ComplexFillStitch = Running,
+            NormalFill = Running,
+            Type_Outline = Running,         // block passes of the fill underlay
+            ZigZag = ZigzagStitch,
+            Modification = ZigzagStitch,
+            Bead = Spiral,
+            Medium = SatinStitch,
+            内向直平绣 = SatinStitch
         }
 
         /// <summary>
@@ -884,7 +974,13 @@ namespace CommonLib
         {
             Easy,
             Medium,
-            Dense
+            Dense,
+
+            // Underlay row gap 70, 50 and 30 (Underlay_Block).
+            Density_Default = Easy,
+            Density_60Percent = Medium,
+            Density_30Percent = Dense,
+            Standard = Medium
         }
 
         public enum FillStitchUnderlayType
@@ -895,7 +991,32 @@ namespace CommonLib
             Piping,
             OutlineZigzag,
             OutlinePip,                     //外輪廓_貼邊
-            OutlinePipingCross              //外輪廓_貼邊_交叉
+            OutlinePipingCross,             //外輪廓_貼邊_交叉
+            CenterRunUnderlay,
+            SimulatedContour,
+            contour,
+            cross,
+            grid_h,
+            grid_v,
+            Reverse_Column,
+            Reverse_Column_Offset,
+            Reverse_Row_Offset,
+            紋柱,
+            芽,
+            傘狀,
+            柵狀,
+            蜈蚣,
+
+            // Names of the fill underlay (PicStitch Underlay_Block) for the same kinds.
+            None = NONE,
+            Type_None = NONE,
+            Type_Outline = Outline,
+            Type_Block_Asyn = Piping,
+            Type_Block_and_Choled = OutlineZigzag,
+            Normal = OutlineZigzag,         // the underlay the settings form sets
+            Type_Block_and_Asyn = OutlinePip,
+            Type_Concentric90 = OutlinePipingCross,
+            单层 = CenterRunUnderlay
         }
 
         public enum LineStitchOptionType
@@ -906,7 +1027,46 @@ namespace CommonLib
             ZigzagStitch,//之字線
             TripleStitch,//三重針
             MotifStitch,//自訂圖案縫
-            EVStitch//EV縫
+            EVStitch,//EV縫
+            BeanStitch,
+            WaveStitch,
+            LaidWork,//平舖
+            LightOutline,//輕型外形
+            CustomBreakPoint,//客製化斷點
+            VectorStitch,//程式輸出
+            SideWalk,
+
+            // Other names of the same stitch types. The generator dispatch
+            // (PicStitch clsFunction.SetStitchPara) reads Running, Zigzag, Triple, Motif and EV.
+            None = NONE,
+            Null = NONE,
+            NoUse = NONE,
+            OFF = NONE,
+            // The settings form stores its "No Stitch" item as OutLine; StitchUnit skips it as
+            // FlatShape (GenStitches) and as Eraser (GenStitchSteps).
+            OutLine = NoStitch,
+            Outline = NoStitch,
+            FlatShape = NoStitch,
+            Eraser = NoStitch,
+            UnSelected = NoStitch,
+            Hollow = NoStitch,
+            NoLine = NoStitch,
+            Running = RunningStitch,
+            Stitch = RunningStitch,
+            LSType_STEPLENGTH = RunningStitch,
+            Natural = RunningStitch,
+            Plain = RunningStitch,
+            LSO_HandStitch = RunningStitch,
+            Zigzag = ZigzagStitch,
+            ZigZag = ZigzagStitch,
+            InvisibleStitch = ZigzagStitch,
+            LSO_SatinThree = ZigzagStitch,
+            Vermiculated = ZigzagStitch,
+            直平绣 = ZigzagStitch,
+            Triple = TripleStitch,
+            Motif = MotifStitch,
+            EV = EVStitch,
+            PStitch = EVStitch
         }
 
         public enum VectorPathType
@@ -915,7 +1075,70 @@ namespace CommonLib
             Line,
             Bezier,
             Curve,
-            Ellipse
+            Ellipse,
+            Closed,
+            POINT,
+            SEPS,
+            TroughStitchSensor,
+            LongStitch,
+            Spline,                         // cardinal spline through the points
+
+            // Other names of the same path kinds. Point lists of straight segments (also
+            // flattened curves) are Line; lists of cubic Bezier points (3n+1) are Bezier.
+            UnDefined = None,
+            LINE = Line,
+            line = Line,
+            VP_Line = Line,
+            lineSimple = Line,
+            Linear = Line,
+            LineIdx = Line,
+            Polyline = Line,
+            Polylines = Line,
+            Type_Polyline = Line,
+            NaturalCubic = Line,
+            Straight_Line = Line,
+            SegmentPath = Line,
+            VectorPath_BLine = Line,
+            VT_Polygon = Line,
+            Path = Line,
+            OPEN = Line,
+            Shape = Line,
+            Graphing = Line,
+            ENDPATH = Line,
+            BEZIER = Bezier,
+            bezier = Bezier,
+            VP_BC = Bezier,
+            lineBezier = Bezier,
+            Type_Bezier = Bezier,
+            Bezier_Curve = Bezier,
+            VectorPath_Bezier = Bezier,
+            VectorPath_BSpline = Bezier,
+            Beziers = Bezier,
+            BezierPath = Bezier,
+            CURVE = Bezier,
+            COMMAND_CURVE = Bezier,
+            vpEllipse = Ellipse,
+            Ellipse_Cycl_Arc = Ellipse
+        }
+
+        /// <summary>
+        /// Kind of a block of a text pattern (shapeTextPattern compares it, cast to byte, with
+        /// the stored block type; 3 is a Bezier line there).
+        /// </summary>
+        public enum VectorType : byte
+        {
+            BEZIER = 0,
+            LINE = 1,
+            RECTANGLE = 2,
+            POLYLINE = 4
+        }
+
+        /// <summary>
+        /// Same picture without a border, as the stitch settings dialog shows it.
+        /// </summary>
+        public static Bitmap ConvertFeatherPatternToBMP(int[] pattern, int w, int h)
+        {
+            return ConvertFeatherPatternToBMP(pattern, w, h, false);
         }
 
         //logo產生一張代表圖用的，產生羽化圖案

@@ -95,8 +95,8 @@ namespace CommonLib
             }
             catch
             {
-                // If the bitmap was never created, bmp is null here and the catch throws.
-                bmp.Dispose();
+                // The bitmap may not have been created yet.
+                if (bmp != null) bmp.Dispose();
                 bmp = null;
             }
             if (bmp == null)

@@ -153,10 +153,12 @@ namespace CommonLib
                 InitFabricColor();
                 InitFabricData();
 
-                if(FileIdx >= 0 && TypeIdx >= 0 && ColorId >= 0)
+                // The arguments are used here, because selecting the "Empty" node in
+                // InitFabricData may already have reset FileIdx and TypeIdx.
+                if(fileIdx >= 0 && typeIdx >= 0 && colorId >= 0)
                 {
-                    string fabricName = FabricData.FabricFileList[FileIdx].FabricName;
-                    clsFabricType fabricType = FabricData.FabricFileList[FileIdx].FabricTypeList[TypeIdx];
+                    string fabricName = FabricData.FabricFileList[fileIdx].FabricName;
+                    clsFabricType fabricType = FabricData.FabricFileList[fileIdx].FabricTypeList[typeIdx];
                     // Rebuilds the untranslated tag format "TypeNo : EnglishName", so the match
                     // works whatever the display language.
                     string typeNo = fabricType.TypeNo + " : " + fabricType.TypeEnglishName;

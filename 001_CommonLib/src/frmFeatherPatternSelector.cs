@@ -116,7 +116,7 @@ namespace CommonLib
 
                         // The item text is the bare file name with its .FPF extension. btnOK_Click
                         // rebuilds the full path from this text.
-                        string[] s = fList[i].Split('\\');
+                        string[] s = fList[i].Split('\\', '/');
                         ListViewItem item = new ListViewItem();
                         item.ImageIndex = i;
                         item.Text = s[s.Length - 1];
@@ -143,7 +143,7 @@ namespace CommonLib
                         ImgList_User_Large.Images.Add(il[i]);
                         ImgList_User_Small.Images.Add(is1[i]);
 
-                        string[] s = fList[i].Split('\\');
+                        string[] s = fList[i].Split('\\', '/');
                         ListViewItem item = new ListViewItem();
                         item.ImageIndex = i;
                         item.Text = s[s.Length - 1];

@@ -93,10 +93,10 @@ namespace CommonLib
 			{
 				if (this.dgvColor.SelectedRows.Count > 0)
 				{
-					this.dgvColor.SelectedCells[1].Style.SelectionBackColor = this.dgvColor.SelectedCells[1].Style.BackColor;
-					int r = (int)this.dgvColor.SelectedCells[1].Style.BackColor.R;
-					int g = (int)this.dgvColor.SelectedCells[1].Style.BackColor.G;
-					int b = (int)this.dgvColor.SelectedCells[1].Style.BackColor.B;
+					this.dgvColor.SelectedRows[0].Cells[1].Style.SelectionBackColor = this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor;
+					int r = (int)this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.R;
+					int g = (int)this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.G;
+					int b = (int)this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.B;
 					this.lblRGBValue.Text = string.Concat(new object[]
 					{
 						"RGB : ",
@@ -151,7 +151,7 @@ namespace CommonLib
 			{
 				if (this.dgvColor.SelectedRows.Count > 0)
 				{
-					this.StitchColor = this.dgvColor.SelectedCells[1].Style.BackColor;
+					this.StitchColor = this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor;
 					this.BrandName = this.cboBrandList.Text;
 					this.ColorName = this.dgvColor.SelectedRows[0].Cells[this.Column_ColorName.Name].Value.ToString();
 					this.ColorNo = this.dgvColor.SelectedRows[0].Cells[this.Column_ColorNo.Name].Value.ToString();

@@ -196,7 +196,7 @@ namespace CommonLib
 				}
 				else
 				{
-					this.dgvUserColor.Rows.Clear();
+					this.dgvBrandColor.Rows.Clear();
 					this.btnImport.Enabled = false;
 				}
 			}
@@ -284,7 +284,7 @@ namespace CommonLib
 		{//if thread name is exist
 			for(int i=0; i<UserColorTableList.Count; i++)
 			{
-				if(String.Compare(ThreadName, UserColorTableList[i].FileName, true)==0)
+				if(String.Compare(ThreadName, UserColorTableList[i].BrandName, true)==0)
 					return true;
 			}
 			return false;
@@ -308,10 +308,10 @@ namespace CommonLib
 				Color clrValue = Color.White;
 				if(bEditColor==true)
 				{
-					clrValue = this.dgvUserColor.SelectedCells[1].Style.BackColor;
-					strBrandName   = this.dgvUserColor.SelectedCells[2].Value.ToString();
-					strColorName  = this.dgvUserColor.SelectedCells[3].Value.ToString();
-					strColorNo = this.dgvUserColor.SelectedCells[4].Value.ToString();
+					clrValue = this.dgvUserColor.SelectedRows[0].Cells[1].Style.BackColor;
+					strBrandName   = this.dgvUserColor.SelectedRows[0].Cells[2].Value.ToString();
+					strColorName  = this.dgvUserColor.SelectedRows[0].Cells[3].Value.ToString();
+					strColorNo = this.dgvUserColor.SelectedRows[0].Cells[4].Value.ToString();
 				}
 
 				bool bResult=false;
@@ -331,7 +331,7 @@ namespace CommonLib
 					if(bEditColor==true)
 					{
 						// Column 0 shows index+1, so subtracting one gives the ColorList position.
-						int RowIdx     = (int)this.dgvUserColor.SelectedCells[0].Value-1;
+						int RowIdx     = (int)this.dgvUserColor.SelectedRows[0].Cells[0].Value-1;
 						clsColorData ClrData =(clsColorData)ClrTbl.ColorList[RowIdx];
 						ClrData.BrandName = strBrandName;
 						ClrData.ColorName = strColorName;
@@ -440,7 +440,7 @@ namespace CommonLib
 			try
 			{
 				int UserIdx = this.cboUserList.SelectedIndex;
-				int RowIdx  = (int)this.dgvUserColor.SelectedCells[0].Value-1;
+				int RowIdx  = (int)this.dgvUserColor.SelectedRows[0].Cells[0].Value-1;
 				string strCaption = "Question";
 				string strText = "Do you really want to delete this color data";
 				if ( Settings.curLanguage != null )
@@ -452,7 +452,7 @@ namespace CommonLib
 					strText = strMessage == "" ? strText : strMessage;
 				}
 				// Column 3 is the color name and is shown in the question.
-				if(MessageBox.Show(strText + "(" + this.dgvUserColor.SelectedCells[3].Value.ToString() + ")", strCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2)==DialogResult.No)
+				if(MessageBox.Show(strText + "(" + this.dgvUserColor.SelectedRows[0].Cells[3].Value.ToString() + ")", strCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2)==DialogResult.No)
 					return;
 
 				clsColorTable ClrTbl = (clsColorTable)UserColorTableList[UserIdx];
@@ -565,7 +565,7 @@ namespace CommonLib
 						clsColorTable ClrTbl = UserColorTableList[UserIdx];
 						int RowIdx=-1;
 						if(dgvUserColor.SelectedRows.Count>0)
-							RowIdx = (int)dgvUserColor.SelectedCells[0].Value-1;
+							RowIdx = (int)dgvUserColor.SelectedRows[0].Cells[0].Value-1;
 						
 						if(RowIdx>=0)
 						{
@@ -790,7 +790,7 @@ namespace CommonLib
 			if( this.dgvUserColor.SelectedCells.Count == 0)
 				return;
 
-			int RowIdx =(int)(this.dgvUserColor.SelectedCells[0].Value)-1;
+			int RowIdx =(int)(this.dgvUserColor.SelectedRows[0].Cells[0].Value)-1;
 			ChangeUserColorIndex( RowIdx, RowIdx-1);
 		}
 		private void btnOrderBackward_Click(object sender, System.EventArgs e)
@@ -799,7 +799,7 @@ namespace CommonLib
 			if( this.dgvUserColor.SelectedCells.Count == 0)
 				return;
 
-			int RowIdx =(int)(this.dgvUserColor.SelectedCells[0].Value)-1;
+			int RowIdx =(int)(this.dgvUserColor.SelectedRows[0].Cells[0].Value)-1;
 			ChangeUserColorIndex( RowIdx, RowIdx+1);
 		}
 		private void btnImport_Click(object sender, System.EventArgs e)
@@ -815,9 +815,9 @@ namespace CommonLib
 			// Import needs both a selected brand row and a selected user palette as the target.
 			if(dgvBrandColor.SelectedRows.Count>0 && this.cboUserList.SelectedIndex>=0)
 			{
-				int r = dgvBrandColor.SelectedCells[1].Style.BackColor.R;
-				int g = dgvBrandColor.SelectedCells[1].Style.BackColor.G;
-				int b = dgvBrandColor.SelectedCells[1].Style.BackColor.B;
+				int r = dgvBrandColor.SelectedRows[0].Cells[1].Style.BackColor.R;
+				int g = dgvBrandColor.SelectedRows[0].Cells[1].Style.BackColor.G;
+				int b = dgvBrandColor.SelectedRows[0].Cells[1].Style.BackColor.B;
 				lblBrandRGB.Text = "RGB : " + r + ", " + g + ", " + b;
 				this.btnImport.Enabled = true;
 			}
@@ -845,15 +845,15 @@ namespace CommonLib
 			{
 				// A row whose number cell is still empty is skipped, because the int cast below
 				// would throw on null.
-				if(this.dgvUserColor.SelectedCells[0].Value != null)
+				if(this.dgvUserColor.SelectedRows[0].Cells[0].Value != null)
 				{
-					int RowIdx = (int)this.dgvUserColor.SelectedCells[0].Value-1;
+					int RowIdx = (int)this.dgvUserColor.SelectedRows[0].Cells[0].Value-1;
 					this.btnOrderForward.Enabled = (RowIdx>0);
 					this.btnOrderBackward.Enabled = (RowIdx<this.dgvUserColor.Rows.Count-1);
 
-					int r = dgvUserColor.SelectedCells[1].Style.BackColor.R;
-					int g = dgvUserColor.SelectedCells[1].Style.BackColor.G;
-					int b = dgvUserColor.SelectedCells[1].Style.BackColor.B;
+					int r = dgvUserColor.SelectedRows[0].Cells[1].Style.BackColor.R;
+					int g = dgvUserColor.SelectedRows[0].Cells[1].Style.BackColor.G;
+					int b = dgvUserColor.SelectedRows[0].Cells[1].Style.BackColor.B;
 					lblUserRGB.Text = "RGB : " + r + ", " + g + ", " + b;
 				}
 			}

@@ -3,6 +3,14 @@ using System.Drawing;
 namespace PicStitch
 {
     /// <summary>
+    /// ControlPoint.CornerType: 0 = no corner, above 0 = a corner point.
+    /// </summary>
+    public enum PointCornerType
+    {
+        NONCORNER = 0
+    }
+
+    /// <summary>
     /// Marker point with a position, a corner kind and a linked index; the int and float overloads
     /// of within and equal act the same on the float position.
     /// </summary>

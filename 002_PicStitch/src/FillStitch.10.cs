@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using CommonLib;
-using static CommonLib.clsFunction;
+using static PicStitch.clsFunction;
 
 namespace PicStitch
 {

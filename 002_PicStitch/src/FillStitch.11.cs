@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using CommonLib;
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 
 namespace PicStitch
 {

@@ -307,6 +307,13 @@ namespace PicStitch
             }
         }
         /// <summary>
+        /// ブロック形状 (childblock.Block_Shape; 1 = 四角ブロック)
+        /// </summary>
+        public enum craft_shape
+        {
+            L2 = 2 //半圓
+        }
+        /// <summary>
         /// 子ブロック構造体
         /// </summary>
         public struct childblock : IDisposable

@@ -3,7 +3,6 @@ using System.Drawing.Drawing2D;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
-using File_IO;
 using System;
 
 namespace PicStitch

@@ -36,6 +36,7 @@ namespace PicStitch
                 // Both step directions start at +1. funCB_GetStepDirect overwrites them on every
                 // pass of the loop, including the pass after a flip.
                 cp1_step = cp2_step = 1;
+                int cidx_end, to_cidx_end;
                 // Each pass tests one slope sign. Any rejection flips cur_S once and tries again,
                 // and a second rejection returns false, so the loop runs at most twice before it
                 // breaks or returns.
@@ -105,7 +106,6 @@ namespace PicStitch
                     }
                         
                     //取得斷點步進後對應的點
-                    int cidx_end, to_cidx_end;
                     cidx_end = to_cidx_end = -1;
                     // Finds where each tangent line ends after stepping. Both ends start at -1 and
                     // must be filled in here, or the block is given up.

@@ -803,7 +803,9 @@ namespace PicStitch
                                                     int tmpb = evchain[t];
                                                     // Flips direction for every block in the absorbed
                                                     // chain, because it is stitched back to front.
-                                                    ChildBlocks.Blocks[tmpb].IsReverse = !ChildBlocks.Blocks[tmpb].IsReverse;
+                                                    childblock cB = ChildBlocks.Blocks[tmpb];
+                                                    cB.IsReverse = !cB.IsReverse;
+                                                    ChildBlocks.Blocks[tmpb] = cB;
                                                 }
                                                 ret = clsFunction.PointsAppend(ret, P1);
                                             }

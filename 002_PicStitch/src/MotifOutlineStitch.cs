@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 using System.Windows;
 
 using CommonLib;
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 
 namespace PicStitch
 {

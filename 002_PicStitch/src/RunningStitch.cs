@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using CommonLib;
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 
 namespace PicStitch
 {

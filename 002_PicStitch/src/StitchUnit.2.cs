@@ -1,7 +1,7 @@
 #region using ..
 
 using CommonLib;
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

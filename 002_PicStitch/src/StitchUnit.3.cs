@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using CommonLib;
 
-using CPlusPlusUtility;
 
 namespace PicStitch
 {
@@ -390,7 +389,7 @@ namespace PicStitch
 						string ErrMsgs = "";
 						// BlockStitchType.None or LineStitchType 0 means nothing of that kind has
 						// been copied yet, so the paste does nothing.
-						if (ParaRoleType == 1 && copy_BSPara.BlockStitchType != CommonLib.ZH_StitchGlobal.BlockStitchType.None)
+						if (ParaRoleType == 1 && copy_BSPara.BlockStitchType != CommonLib.ZH_StitchGlobal.BlockStitchOptionType.None)
 							ErrMsgs = SetBlockStitchParameter(copy_BSPara);
 						else if (ParaRoleType == 2 && (uint)copy_LSPara.LineStitchType != 0)
 							ErrMsgs = SetOutlineStitchParameter(copy_LSPara);

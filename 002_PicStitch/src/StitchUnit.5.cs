@@ -98,7 +98,7 @@ namespace PicStitch
                         // so a larger saved group can supply the settings.
                         if (Set_OutlinePara[i].Linked_Outline.OutlineIdx.Count > 0)  // 優先權
                         {
-                            int result = CommonLib.clsFunction.funCompareList(Set_OutlinePara[i].Linked_Outline.OutlineIdx, tmpLinkedIdx);
+                            int result = PicStitch.clsFunction.funCompareList(Set_OutlinePara[i].Linked_Outline.OutlineIdx, tmpLinkedIdx);
 
                             if (result == 0 || result == 2)//ListX包含ListY的所有// ListX==ListY
                             {
@@ -178,7 +178,7 @@ namespace PicStitch
                                 {
                                     if (Set_OutlinePara[j].Linked_Outline.OutlineIdx.Count > 0)  // 優先權
                                     {
-                                        int result = CommonLib.clsFunction.funCompareList(Set_OutlinePara[j].Linked_Outline.OutlineIdx, Block_LinkedArea[i].OutlineIdx);
+                                        int result = PicStitch.clsFunction.funCompareList(Set_OutlinePara[j].Linked_Outline.OutlineIdx, Block_LinkedArea[i].OutlineIdx);
 
                                         if (result == 0 || result == 2)
                                         {

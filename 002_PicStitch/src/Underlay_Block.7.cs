@@ -9,12 +9,6 @@ namespace PicStitch
     public partial class Underlay_Block : UnderlayStitch
     {
 
-        private double Underlay_Angle;
-        private double Underlay_G;
-        private double Underlay_L;
-        private ZH_StitchGlobal.FillStitchUnderlayType Underlay_Type;
-        internal FillStitch.childblocks Underlay_ChildBlocks;
-
         /// <summary>
         /// Tries the given direction first on both lines and, if either side finds no usable point,
         /// flips the direction once and retries. Returns true only when both lines succeed in the

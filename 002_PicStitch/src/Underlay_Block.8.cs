@@ -159,12 +159,12 @@ namespace PicStitch
                     {
                         //直線點調整
                         //若為直式填滿,超過兩個點時需做優化
+                        int orderstart, orderend;
                         if (KK.Count > 2)
                         {
                             // With more than two crossings, only the two outermost points along
                             // the row are kept, so the row spans the whole shape.
                             int ptotal = KK.Count;
-                            int orderstart, orderend;
                             double[] PP = new double[ptotal];
                             int[] PI = new int[ptotal];
                             PointF tpoint, ipoint;

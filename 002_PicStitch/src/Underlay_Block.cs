@@ -14,7 +14,7 @@ namespace PicStitch
     /// Underlay laid beneath a filled shape: shrinks the outlines, runs an outline pass with links
     /// into holes, then adds block stitching at right angles to the fill angle.
     /// </summary>
-    public class Underlay_Block : UnderlayStitch
+    public partial class Underlay_Block : UnderlayStitch
     {
         /// <summary>
         /// Setting the density also sets the row gap Underlay_G. Density_Default gives the widest

@@ -1,4 +1,3 @@
-using PrivaBex;
 using System;
 using System.CodeDom;
 using System.Collections.Generic;

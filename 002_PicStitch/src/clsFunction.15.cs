@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Engine_Dll;
 using CommonLib;
-using CommonLib.ZH_StitchGlobal;
-using MathH;
-using EmbroideryEngine;
-using CommonLib.clsUnits;
+using static CommonLib.ZH_StitchGlobal;
 using System.Diagnostics;
 namespace PicStitch
 {

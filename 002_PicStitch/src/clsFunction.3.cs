@@ -5,7 +5,6 @@ using System.Drawing; //PointF variable
 using System.Drawing.Drawing2D;
 using System.Windows;
 using System.Windows.Forms;
-using ZH_MathFunction;
 using CommonLib;
 
 namespace PicStitch

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
-using static PicStitch.ZH_NeedleTrac;
 using CommonLib;
 using static CommonLib.ZH_StitchGlobal;
 

@@ -587,7 +587,7 @@ namespace PicStitch
         /// <param name="P"> 要判斷的端點 </param>
         /// <param name="thres_d"> 判斷的距離 </param>
         /// <returns> 點線的index </returns>
-        internal static int CheckPointIsOnLine(List<PointF> lines, PointF P, float thres_d)
+        internal static int CheckPointIsOnLine(List<PointF> lines, PointF P, float thres_d = 1)
         {
             try
             {

@@ -1,4 +1,3 @@
-using imageStitchery;
 using System;
 using System.CodeDom;
 using System.Drawing;

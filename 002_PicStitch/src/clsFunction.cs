@@ -24,7 +24,7 @@ namespace PicStitch
                 return false;
         }
 
-        internal static bool IsTheSamePoint(PointF P1, PointF P2, string format)
+        internal static bool IsTheSamePoint(PointF P1, PointF P2, string format = "")
         {
             // Points compare equal when the formatted coordinates match. With an empty format the
             // full default string is compared, which acts as near-exact equality.

@@ -278,7 +278,7 @@ namespace PicStitch
                                 // Replaces the jump into the move point with running stitches of
                                 // length L. Index 0 of runPath is skipped because it repeats the
                                 // previous point.
-                                List<PointF> runPath = clsFunction.funRunningPathForLine(L, tmpStitchPoints.ToArray(), false);
+                                List<PointF> runPath = clsFunction.funRunningPathForLine(L, tmpStitchPoints.ToArray(), false, false);
                                 for (int k = 1; k < runPath.Count; k++)
                                 {
                                     pt = new clsStitchPoint(CodeTypes.UnLock, runPath[k]);

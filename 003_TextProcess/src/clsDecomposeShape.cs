@@ -2355,6 +2355,7 @@ namespace TextProcess
                         for (int j = i + 1; j < SKInterPtList.Count; j++)
                         {
                             bool bRet = false;
+                            if (!SKInterOkList[j]) continue;
                             ep2 = SKInterPtList[j];
                             iRet = GeoMath.LinesIntersection(ep1, ep2, startPt1, endPt1, ref ip);
                             if (iRet == 1 || iRet == 3)
@@ -3014,6 +3015,7 @@ namespace TextProcess
                         if (ret == 0)
                         {
                             pList.Add(EP1);
+                            Idx2 = pList.Count - 1;
                         }
                         else
                         {
@@ -3031,7 +3033,7 @@ namespace TextProcess
                         {
                             SP1 = EP1;
                             Idx1 = Idx2;
-                            Idx2++;
+                            Idx2 = (Idx2 + 1) % pList.Count;
                         }
                     }
 
@@ -3072,6 +3074,7 @@ namespace TextProcess
                         if (ret == 0)
                         {
                             pList.Add(EP2);
+                            Idx2 = pList.Count - 1;
                         }
                         else
                         {
@@ -3089,7 +3092,7 @@ namespace TextProcess
                         {
                             SP1 = EP2;
                             Idx1 = Idx2;
-                            Idx2++;
+                            Idx2 = (Idx2 + 1) % pList.Count;
                         }
                     }
 
@@ -3653,6 +3656,7 @@ namespace TextProcess
                     else
                     {
                         P2 = PointList[0];
+                        Idx2 = 0;
                     }
 
                     // 경계점 끝점 P1이 경계선 선분 P2 위치에 있는 지 확인

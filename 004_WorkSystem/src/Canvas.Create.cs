@@ -940,6 +940,39 @@ namespace WorkSystem
             return StitchPath;
         }
 
-      
+        /// <summary>
+        /// Drops points closer than the minimum pitch (4 real units, as for the block stitches) to
+        /// the last kept point; a too-short last point replaces the last kept one, so the path
+        /// still ends where it should.
+        /// </summary>
+        private static void RemoveTooShortPoints(ref List<PointF> PointList, float UnitRealScale)
+        {
+            if (PointList.Count < 2)
+            {
+                return;
+            }
+            float minP = 4 * UnitRealScale;
+            List<PointF> newList = new List<PointF>();
+            newList.Add(PointList[0]);
+            for (int i = 1; i < PointList.Count; i++)
+            {
+                if (GeoMath.PointsDistance(newList[newList.Count - 1], PointList[i]) > minP)
+                {
+                    newList.Add(PointList[i]);
+                }
+                else if (i == PointList.Count - 1)
+                {
+                    if (newList.Count > 1)
+                    {
+                        newList[newList.Count - 1] = PointList[i];
+                    }
+                    else
+                    {
+                        newList.Add(PointList[i]);
+                    }
+                }
+            }
+            PointList = newList;
+        }
     }
 }

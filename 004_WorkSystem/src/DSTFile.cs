@@ -7,8 +7,8 @@ using System.IO;
 using System.Windows.Forms;
 
 using CommonLib;
-using TextStitchery;
-using ImageStitchery;
+using TextProcess;
+using PicStitch;
 
 namespace WorkSystem
 {
@@ -876,10 +876,7 @@ namespace WorkSystem
             case CodeTypes.STITCH:
                 cb2 += 0x03;
                 break;
-            case CodeTypes.JUMP:
-                cb2 += (byte)0x83;
-                break;
-            case CodeTypes.MOVE:
+            case CodeTypes.JUMP:    // MOVE has the same value
                 cb2 += (byte)0x83;
                 break;
             case CodeTypes.COLOR_CHG:

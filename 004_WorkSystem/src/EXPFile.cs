@@ -136,7 +136,7 @@ namespace WorkSystem
                             // point.
                             if (bFstStitch)
                             {
-                                StitchBlock.StartCoord = new Point(ptRealPos.X, ptRealPos.Y);
+                                StitchBlock.StartCoord = new Point(ptRealPos.X, -ptRealPos.Y);
                                 bFstStitch = false;
                             }
                             else
@@ -156,7 +156,7 @@ namespace WorkSystem
                         //第二行開始的起始位不為0
                         if (bFstStitch && codeb == CodeTypes.Stitch)
                         {
-                            StitchBlock.StartCoord = new Point(ptRealPos.X, ptRealPos.Y);
+                            StitchBlock.StartCoord = new Point(ptRealPos.X, -ptRealPos.Y);
                             ptOffset.X = 0;
                             ptOffset.Y = 0;
                             bFstStitch = false;
@@ -189,10 +189,10 @@ namespace WorkSystem
                                 StopCount++;
                                 JumpCount++;
                                 iColorCount++;
-                                // The stop closes the current block with its Y unnegated, while
-                                // the final block below is closed with Y negated. The following
-                                // block's colour index is the number of stops seen so far.
-                                StitchBlock.EndCoord = new Point(ptRealPos.X, ptRealPos.Y);
+                                // The stop closes the current block (Y negated, as the points).
+                                // The following block's colour index is the number of stops seen
+                                // so far.
+                                StitchBlock.EndCoord = new Point(ptRealPos.X, -ptRealPos.Y);
                                 StitchBlockList.Add(StitchBlock);
                                 iPointCount++;
                                 StitchBlock = new clsStitchBlock();
@@ -286,10 +286,9 @@ namespace WorkSystem
                     int k = 7;
                     string strTmp = "";
                     info = br_Nssp.ReadBytes(2);
-                    // The record length counts its own two bytes, so only len-2 bytes follow. The
-                    // high byte is weighted by 16, whereas WriteInfo writes it big-endian with a
-                    // weight of 256; the two agree only while the length stays below 256.
-                    int len = info[0] * 16 + info[1];
+                    // The record length counts its own two bytes, so only len-2 bytes follow. It
+                    // is big-endian, as WriteInfo writes it.
+                    int len = info[0] * 256 + info[1];
                     info = br_Nssp.ReadBytes(len - 2);
                     // The layout is two bytes of index, then R, G and B, then a 2-byte big-endian
                     // colour number, then a null-terminated brand string and a null-terminated

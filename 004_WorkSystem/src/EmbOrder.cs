@@ -84,7 +84,11 @@ namespace WorkSystem
         FontPatternDesigner,
         QuiltTool,
         GraftTool,
-        BlockDesigner
+        BlockDesigner,
+        StitchDesigner = EZDesign,
+        Digitizer = EZDesign,
+        Embroidery = EZDesign,
+        Cross = EZDesign
     }
 
     public enum AlignType

@@ -6,9 +6,9 @@ using System.Drawing.Text;
 using System.Drawing.Drawing2D;
 using System.IO;
 using CommonLib;
-using TextStitchery;
+using TextProcess;
 using System.Diagnostics.Eventing.Reader;
-using ImageStitchery;
+using PicStitch;
 using System.Linq;
 
 namespace WorkSystem
@@ -1924,6 +1924,24 @@ namespace WorkSystem
                         break;
                     case "shapeWater":
                         shapeObj = new shapeWater();
+                        break;
+                    case "shapeOutline":
+                        shapeObj = new shapeOutline();
+                        break;
+                    case "shapeMotifLines":
+                        shapeObj = new shapeMotifLines();
+                        break;
+                    case "shapeTextPattern":
+                        shapeObj = new shapeTextPattern();
+                        break;
+                    case "shapeFontOutline":
+                        shapeObj = new shapeFontOutline();
+                        break;
+                    case "shapeFontSkLine":
+                        shapeObj = new shapeFontSkLine();
+                        break;
+                    case "shapeFontSkCurve":
+                        shapeObj = new shapeFontSkCurve();
                         break;
                     default:
                         MessageBox.Show("Object < " + typeName + " > can't read !", "Read", MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using ImageStitchery;
+using PicStitch;
 using CommonLib;
-using CommonLib.WorkSystem;
 using System.Windows.Forms;
 
 namespace WorkSystem

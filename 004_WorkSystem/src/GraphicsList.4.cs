@@ -150,14 +150,14 @@ namespace WorkSystem
             _UndoBuffer.AddUndoObject(undoObj);
             DataIsChanged = true;
         }
-        public void AddToUndoBuffer_AddBlockRegion(FloodFill.BlockRegion BlockRegionData,
+        public void AddToUndoBuffer_AddBlockRegion(CommonLib.FloodFill.BlockRegion BlockRegionData,
                                                     int UndoID)
         {
             UndoObject undoObj = new UndoObject(BlockRegionData, OPType.BlockAdd, UndoID);
             _UndoBuffer.AddUndoObject(undoObj);
             DataIsChanged = true;
         }
-        public void AddToUndoBuffer_UpdateBlockRegion(FloodFill.BlockRegion BlockRegionData,
+        public void AddToUndoBuffer_UpdateBlockRegion(CommonLib.FloodFill.BlockRegion BlockRegionData,
                                                        int UndoID)
         {
             UndoObject undoObj = new UndoObject(BlockRegionData, OPType.BlockUpdate, UndoID);
@@ -688,7 +688,9 @@ namespace WorkSystem
                                     break;
                             
                             case ("shapeImage"):
-                                    return false;
+                                    bOK = BulidImageStitch((shapeImage)s, MotifDataList);
+                                    MotifDataList.Clear();
+                                    break;
 
                             default:
                                     // The same motif list is passed to the dialog and cleared

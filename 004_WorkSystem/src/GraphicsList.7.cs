@@ -5,12 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using static WorkSystem.WorkArea;
-using static CommonLib.SewArea;
-using static CommonLib.DataTranslate;
-using static CommonLib.SewStitch;
-using static CommonLib.SewTableCommand;
 using static CommonLib.GeoMath;
-using static CommonLib.Object_Attr;
 using static WorkSystem.GraphicsList;
 
 namespace WorkSystem
@@ -1060,7 +1055,7 @@ namespace WorkSystem
                     if (bSelect)  
                     {
                         graphic.Selected = true;
-                        graphic.EditMode = (int)CutModeCommand.move;
+                        graphic.EditMode = (short)shapeMotifLines.enumMotifEditMode.Move;
                     }
                     return (shapeMotifLines)graphic;
                 }

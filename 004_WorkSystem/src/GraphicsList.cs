@@ -4,11 +4,10 @@ using System.Linq;
 
 using System.Windows.Forms;
 using CommonLib;
-using ImageStitchery;
+using PicStitch;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using TextStitchery;
-using CommonLib.Models;
+using TextProcess;
 using System.Xml.Serialization;
 using System.CodeDom.Compiler;
 
@@ -46,7 +45,7 @@ namespace WorkSystem
         private int tmpSegIdx = -1;
 
         public clsJigsawBoard JigsawBoard = new clsJigsawBoard();
-        public FloodFill.BlockRegions BlockFillList = new FloodFill.BlockRegions();
+        public CommonLib.FloodFill.BlockRegions BlockFillList = new CommonLib.FloodFill.BlockRegions();
 
         public event EventHandler RefreshWAHandler;
         public bool RefreshWA

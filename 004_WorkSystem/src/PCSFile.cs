@@ -138,13 +138,12 @@ namespace WorkSystem
 
                                 intervalX = Xt / test;
                                 intervalY = Yt / test;
-                                // Adds test - 1 extra points ahead of the real one; each one uses
-                                // the final position X_Buffer and Y_Buffer, not a point in
-                                // between.
+                                // Adds test - 1 extra points ahead of the real one, evenly
+                                // spaced between the previous position and X_Buffer, Y_Buffer.
                                 for (int No = 0; No < test - 1; No++)
                                 {
                                     this.StitchCount++;
-                                    clsStitchPoint pt = new clsStitchPoint(curCode, X_Buffer, Y_Buffer);
+                                    clsStitchPoint pt = new clsStitchPoint(curCode, X_Buffer - Xt + intervalX, Y_Buffer - Yt + intervalY);
                                     tmpSB.StitchPath.Add(pt);
                                     tmpSB.StitchNum++;
                                     Xt -= intervalX;
@@ -397,7 +396,7 @@ namespace WorkSystem
             // Reverses the 1.666 scale; negative coordinates wrap through uint, and their low 24
             // bits form the two's-complement value Decode expects.
             uint x = (uint)Math.Round(stitchPt.Pt.X / 1.666f); ;
-            uint y = (uint)Math.Round(stitchPt.Pt.Y / 1.666f);
+            uint y = (uint)Math.Round(-stitchPt.Pt.Y / 1.666f);
 
             buffer[0] = 0x00;
             buffer[1] = (byte)(x & 0xFF);

@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using ImageStitchery;
+using PicStitch;
 
 namespace WorkSystem
 {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using CommonLib;
 using CommonLib.FloodFill;
-using CommonLib.ImageHandler;
+using static CommonLib.ImageHandler;
 
 namespace WorkSystem
 {

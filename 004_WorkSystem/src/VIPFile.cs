@@ -1,5 +1,5 @@
 using CommonLib;
-using ImageStitchery;
+using PicStitch;
 using System;
 using System.Drawing;
 using System.IO;

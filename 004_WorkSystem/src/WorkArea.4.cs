@@ -6,13 +6,8 @@ using System.Windows.Forms;
 
 using CommonLib;
 using PicStitch;
-using ImageStitchery.Quilting;
-using QuiltTool;
-using TextStitchery.CustomMadeFont;
 using System.Drawing.Imaging;
 
-using TextStitchery;
-using EmbroideryRenderingTool;
 
 namespace WorkSystem
 {
@@ -1054,7 +1049,7 @@ namespace WorkSystem
                     //寫入需要的DrawTool參數
                     float fLength = 20 * this._realScaleX;
                     if (this._selectedStitch.LSPara.LineStitchType == CommonLib.ZH_StitchGlobal.LineStitchOptionType.Stitch)
-                        fLength = this._selectedStitch.LSPara.LineStitchLength * this._realScaleX;
+                        fLength = (float)(this._selectedStitch.LSPara.LineStitchLength * this._realScaleX);
 
                     this._needleList.Clear();
                     this._needleList = clsFunction.funRunningPath(fLength, this._edgeList.ToArray());

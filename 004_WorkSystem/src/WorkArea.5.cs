@@ -5,8 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using CommonLib;
 using System.IO;
-using ImageStitchery;
-using TextStitchery;
 using static CommonLib.ZH_StitchGlobal;
 
 namespace WorkSystem
@@ -933,18 +931,5 @@ namespace WorkSystem
             }
         }
         #endregion Combine Shapes
-
-        /// <summary> 
-        /// 清除任何使用中的資源。
-        /// </summary>
-        /// <param name="disposing">如果應該處置受控資源則為 true，否則為 false。</param>
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
     }
 }

@@ -5,12 +5,8 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Windows.Forms;
 using CommonLib;
-using MyImage;
 using PicStitch;
-using CommonParam = CommonLib.CommonParam;
 using DesignMode = CommonLib.DesignMode;
-using MarkData = CommonLib.MarkData;
-using SysParameter = CommonLib.SysParameter;
 using Pen = System.Drawing.Pen;
 
 namespace WorkSystem
@@ -902,7 +898,7 @@ namespace WorkSystem
 			this.GridEnabled = true;
 			this.GridSnap = true;
 			this.PenColor = Color.Blue;
-			this._sysDesignMode = default(DesignMode);
+			this._sysDesignMode = (int)default(DesignMode);
 			this._extName = "mkf";
 		}
 

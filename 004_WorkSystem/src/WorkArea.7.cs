@@ -529,7 +529,7 @@ namespace WorkSystem
             shapeMotifLines ml = GraphicsData.GetExistMotifLines(true);
             if (ml != null)
             {
-                ml.EditMode = shapeMotifLines.enumMotifEditMode.Resize;
+                ml.EditMode = (short)shapeMotifLines.enumMotifEditMode.Resize;
                 Refresh();
             }
         }
@@ -548,7 +548,7 @@ namespace WorkSystem
         }
 
         //Move point menu
-        public void MotifDesigner_AddEditIdxMenu(List<int> SelectIdxList)
+        public void AddEditIdxMenu(List<int> SelectIdxList)
         {
             try
             {
@@ -684,7 +684,7 @@ namespace WorkSystem
             bShowIndex = true;
             bBuildData = true;
             PenColor = Color.Blue;
-            _sysDesignMode = DesignMode.MotifDesign;
+            _sysDesignMode = (int)CommonLib.DesignMode.MotifDesign;
             _extName = "mtf";
         }
 

@@ -2,26 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using ImageStitchery;
-using ImageStitchery.Codec;
-using ImageStitchery.Tailor;
 using CommonLib;
-using CommonLib.Utility;
-using CommonLib.Common;
-using CommonLib.clsTool;
-using CommonLib.Entities;
-using CommonLib.Method;
-using CommonLib.Graph;
-using CommonLib.DesignGraph;
-using CommonLib.Font;
-using CommonLib.Controls;
-using static TextStitchery.clsTextLineCtrl;
-using TextStitchery;
-using WorkSystem.DigitizeForm;
-using WorkSystem.Key;
-using WorkSystem.Print;
-using WorkSystem.Scission;
-using WorkSystem.Zoom;
 
 namespace WorkSystem
 {

@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Drawing.Printing;
 
-using ImageStitchery;
 using CommonLib;
 
 namespace WorkSystem

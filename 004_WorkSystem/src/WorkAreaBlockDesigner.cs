@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using CommonLib.Utility;
-using CommonLib.EmbFormat;
 using CommonLib.FloodFill;
 using System.IO;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 
 namespace WorkSystem
 {

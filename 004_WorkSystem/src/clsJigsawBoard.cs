@@ -4,8 +4,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using ImageStitchery;
-using TextStitchery;
+using PicStitch;
+using TextProcess;
 using System.IO;
 
 namespace WorkSystem

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using ImageStitchery;
+using PicStitch;
 
 namespace WorkSystem
 {

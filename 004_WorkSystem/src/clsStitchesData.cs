@@ -643,7 +643,7 @@ namespace WorkSystem
 
                 int intColorId = StitchesData.BlockList[i].ColorId;
                 clsColorData ColorData = StitchesData.ColorList[intColorId];
-                int ColorNumber = StitchesData.ColorList[intColorId].color;
+                int ColorNumber = StitchesData.ColorList[intColorId].color.ToArgb();
                 Color myColor = Color.FromArgb(255, ColorData.R, ColorData.G, ColorData.B);
                 g.FillRectangle(new SolidBrush(myColor), x + 20, y, 200, h);
                 g.DrawRectangle(new Pen(Color.Black), x + 20, y, 200, h);
@@ -688,7 +688,7 @@ namespace WorkSystem
 
                 int intColorId = StitchesData.BlockList[i].ColorId;
                 clsColorData ColorData = StitchesData.ColorList[intColorId];
-                int ColorNumber = StitchesData.ColorList[intColorId].color;
+                int ColorNumber = StitchesData.ColorList[intColorId].color.ToArgb();
                 Color myColor = Color.FromArgb(255, ColorData.R, ColorData.G, ColorData.B);
                 g.FillRectangle(new SolidBrush(myColor), x + 20, CurY, 200, h);
                 g.DrawRectangle(new Pen(Color.Black), x + 20, CurY, 200, h);

@@ -5,9 +5,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using CommonLib;
-using CommonLib.MathClass;
-using WorkSystem.ExtentionClass;
-using static CommonLib.MathClass.MathUtility;
 #endregion
 
 namespace WorkSystem
@@ -425,7 +422,7 @@ namespace WorkSystem
             {
                 RectangleF hoopRect = WA.HoopRectangle;
                 Pen pen = new Pen(Color.Black);
-                if (WA.AppName == WorkAreaType.ImageStitchery)
+                if (WA.AppName == AppType.Digitizer)
                 {
                     pen.Color = Color.LightBlue;
                     pen.DashStyle = DashStyle.Dash;

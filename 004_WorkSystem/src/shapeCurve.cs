@@ -1,7 +1,5 @@
 using CommonLib;
-using CommonLib.Func;
-using CommonLib.WorkMgr;
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

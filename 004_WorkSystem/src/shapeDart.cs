@@ -3,9 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using CommonLib;
-using CommonLib.Func;
-using CommonLib.ZH_StitchGlobal;
-using CommonLib.WorkMgr;
+using static CommonLib.ZH_StitchGlobal;
 
 namespace WorkSystem
 {

@@ -1,8 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections.Generic;
-using CommonLib.ZH_StitchGlobal;
-using StitchingLib.ZH_StitchLib;
+using static CommonLib.ZH_StitchGlobal;
 
 namespace WorkSystem
 {

@@ -7,6 +7,13 @@ using System.Windows.Forms;
 namespace WorkSystem {
     /// <summary>多線格紋</summary>
     public class shapeMotifLines : shapePolyline {
+        /// <summary>EditMode values of the motif lines: moved and resized as a whole (0), or points edited (1).</summary>
+        public enum enumMotifEditMode : short {
+            Move = 0,
+            Resize = 0,
+            EditPoints = 1
+        }
+
         #region "Initialize & Overload"
         public shapeMotifLines() => Initialize();
 

@@ -291,6 +291,18 @@ namespace WorkSystem
             catch { }
         }
 
+        /// <summary>
+        /// Puts the start and end markers of a line or long-stitch block back on the vertices they
+        /// belong to (their stored indices); −1 means no marker.
+        /// </summary>
+        private void TranslateToBirthPoint()
+        {
+            if (_dirStartIdx >= 0 && _dirStartIdx < this.PointList.Count)
+                _dirStartPt = this.PointList[_dirStartIdx];
+            if (_dirEndIdx >= 0 && _dirEndIdx < this.PointList.Count)
+                _dirEndPt = this.PointList[_dirEndIdx];
+        }
+
         public override void NewEditPoint()
         {
             base.NewEditPoint();

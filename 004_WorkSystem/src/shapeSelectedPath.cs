@@ -19,7 +19,7 @@ namespace WorkSystem
         {
             base.Initialize();
             this.CanEdit = true;
-            this.EditMode = EDIT_MODE.MANUAL;
+            this.EditMode = (short)EditModeType.Manual;
             // The path is kept open, and while it is being edited other objects cannot be
             // selected.
             this.CanClosePath = false;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 using System.Drawing;
 using System;
-using StitchingLib.ZH_StitchLib;
 
 
 namespace WorkSystem

@@ -1,6 +1,5 @@
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 using System.Drawing;
-using StitchingLib.ZH_StitchLib;
 
 
 namespace WorkSystem

@@ -1,8 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using CommonLib.ZH_StitchGlobal;
+using static CommonLib.ZH_StitchGlobal;
 using System.Collections.Generic;
-using StitchingLib.ZH_StitchLib;
 using System;
 
 namespace WorkSystem

@@ -2,7 +2,6 @@ namespace WorkSystem
 {
     using CommonLib;
     using WorkSystem.Properties;
-    using sPiI = Support.ProjectInfo;
 
     /// <summary>
     /// Adds no members, so all behaviour comes from Tools.

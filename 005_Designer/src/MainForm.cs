@@ -1,0 +1,301 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using WorkSystem;
+
+namespace Designer
+{
+    /// <summary>
+    /// The main window. It hosts one WorkArea for one AppType, and each menu item calls one WorkArea
+    /// method: the jobs themselves are WorkArea's.
+    /// </summary>
+    public class MainForm : Form
+    {
+        public readonly WorkArea Work = new WorkArea();
+        public readonly MenuStrip MainMenu = new MenuStrip();
+        private readonly ToolStrip toolBar = new ToolStrip();
+        private readonly ToolStripComboBox cboHoop = new ToolStripComboBox();
+        private readonly StatusStrip statusBar = new StatusStrip();
+        private readonly ToolStripStatusLabel lblStatus = new ToolStripStatusLabel();
+        private readonly ToolStripStatusLabel lblInformation = new ToolStripStatusLabel();
+
+        public MainForm(AppType app)
+        {
+            Text = app == AppType.EZDesign ? "EZDesign" : app.ToString();
+            Size = new Size(1024, 768);
+
+            Work.Dock = DockStyle.Fill;
+            statusBar.Items.AddRange(new ToolStripItem[] { lblStatus, lblInformation });
+            cboHoop.DropDownStyle = ComboBoxStyle.DropDownList;
+            toolBar.Items.Add(cboHoop);
+            Controls.Add(Work);
+            Controls.Add(toolBar);
+            Controls.Add(MainMenu);
+            Controls.Add(statusBar);
+            MainMenuStrip = MainMenu;
+
+            Work.Initialize(app, 1f);
+            Work.InitHoopList(cboHoop);
+            if (cboHoop.Items.Count > 0)
+            {
+                cboHoop.SelectedIndex = Math.Min(Math.Max(Work.CurrHoopIdx, 0), cboHoop.Items.Count - 1);
+                // A mode that sets up its own board keeps it; the others start in the listed hoop.
+                if (Work.HoopRectangle.IsEmpty)
+                {
+                    Work.SetHoopSize(cboHoop.SelectedIndex);
+                }
+            }
+            cboHoop.SelectedIndexChanged += (s, e) => Work.SetHoopSize(cboHoop.SelectedIndex);
+            Work.StatusChangedEvent += (s, e) => lblStatus.Text = string.Format("X {0:0.0}  Y {1:0.0}  {2:0%}", Work.PointerXY.X, Work.PointerXY.Y, Work.ZoomScale);
+            Work.InformationChangedEvent += (s, e) => lblInformation.Text = string.Format("{0}  {1} / {2}", Work.ActiveTool, Work.StitchIdx, Work.StitchNum);
+
+            BuildMenus(app);
+        }
+
+        private void BuildMenus(AppType app)
+        {
+            ToolStripMenuItem file = Menu("&File",
+                Item("&New", () => New(app)),
+                Item("&Open...", () => Open(app)),
+                Item("&Save", () => Save(app, false)),
+                Item("Save &As...", () => Save(app, true)));
+            if (app == AppType.EZDesign)
+            {
+                file.DropDownItems.AddRange(new ToolStripItem[] {
+                    Item("Save Stitches (ZHS)...", () => Work.SaveAsZHS()),
+                    Item("Save As Embroidery File...", () => Work.SaveAs()),
+                    Item("Import Embroidery File...", () => Work.ImportEmbroideryFile()),
+                    Item("Import Image...", () => Work.ImportImageTool()),
+                    Item("Import From Library...", () => Work.ImportFromLibrary()),
+                    Item("Export Image...", () => Work.SaveObjectToImageFile()) });
+            }
+            file.DropDownItems.AddRange(new ToolStripItem[] {
+                Item("&Print...", Print),
+                Item("E&xit", Close) });
+
+            MainMenu.Items.Add(file);
+            MainMenu.Items.Add(Menu("&Edit",
+                Item("&Undo", Work.Undo),
+                Item("&Redo", Work.Redo),
+                Item("Cu&t", Work.Cut),
+                Item("&Copy", Work.Copy),
+                Item("&Paste", Work.Paste),
+                Item("&Delete", Work.DeleteSelection),
+                Item("Select &All", Work.SelectAll),
+                Item("Select &None", Work.SelectNone),
+                Item("&Group", Work.GroupSelection),
+                Item("&Ungroup", Work.UnGroupSelection),
+                Item("R&otate...", Work.RotateObjectDialog),
+                Item("Flip &Horizontal", () => Work.FlipObject(0)),
+                Item("Flip &Vertical", () => Work.FlipObject(1)),
+                Menu("&Move", Item("Left", () => Work.MoveObject(-1, 0)), Item("Right", () => Work.MoveObject(1, 0)),
+                    Item("Up", () => Work.MoveObject(0, -1)), Item("Down", () => Work.MoveObject(0, 1))),
+                Menu("A&lign", Array.ConvertAll(new[] { AlignType.Left, AlignType.HCenter, AlignType.Right, AlignType.Top, AlignType.VCenter, AlignType.Bottom },
+                    a => (ToolStripItem)Item(a.ToString(), () => Work.AlignObject(a)))),
+                Menu("O&rder", Item("Top", () => Work.OrderObject(0)), Item("Bottom", () => Work.OrderObject(1)),
+                    Item("Front", () => Work.OrderObject(2)), Item("Back", () => Work.OrderObject(3))),
+                Item("Add Point", Work.AddPoint),
+                Item("Delete Point", Work.DeletePoint)));
+
+            MainMenu.Items.Add(Menu("&Tools", Array.ConvertAll(ToolsOf(app),
+                t => (ToolStripItem)Item(t.ToString(), () => Work.ActiveTool = t))));
+
+            MainMenu.Items.Add(Menu("&View",
+                Item("Zoom &In", () => Work.ZoomScale *= 1.25f),
+                Item("Zoom &Out", () => Work.ZoomScale /= 1.25f),
+                Item("&Actual Size", () => Work.ZoomScale = 1f),
+                Toggle("&Grid", () => Work.GridEnabled, v => Work.GridEnabled = v),
+                Toggle("Grid &Snap", () => Work.GridSnap, v => Work.GridSnap = v),
+                Toggle("&Hoop", () => Work.HoopVisible, v => Work.HoopVisible = v),
+                Toggle("A&xis", () => Work.AxisVisible, v => Work.AxisVisible = v),
+                Toggle("&Images", () => Work.ImageVisible, v => Work.ImageVisible = v),
+                Toggle("&Stitches", () => Work.StitchVisible, v => Work.StitchVisible = v),
+                Toggle("&Jumps", () => Work.bShowJump, v => Work.bShowJump = v),
+                Toggle("Dat&a", () => Work.bShowData, Work.SetDataVisible),
+                Toggle("&Needles", () => Work.bShowNeedle, Work.SetNeedleVisible),
+                Toggle("In&dex", () => Work.bShowIndex, Work.SetIndexVisible),
+                Toggle("O&verlap", () => Work.bShowOverlap, Work.SetOverlapVisible),
+                Item("Show All", Work.ShowAll),
+                Item("Show Selected", Work.ShowSelected),
+                Item("Show Stitches Only", Work.ShowStitchOnly)));
+
+            MainMenu.Items.Add(Menu("&Stitch",
+                Item("&Build Stitches", Work.BuildStitch),
+                Item("Build Stitches &Directly", Work.BuildStitchDirectly),
+                Item("&Picture To Stitches", Work.BuildStitch),
+                Item("&Run Stitches", () => Work.RunStitches()),
+                Item("Run First", () => Work.RunFirstStitch()),
+                Item("Run Next", () => Work.RunNextStitch()),
+                Item("Run Previous", () => Work.RunPreviousStitch()),
+                Item("Run Last", () => Work.RunLastStitch()),
+                Item("Pre&view Stitches", () => Work.StitchPreview()),
+                Item("&Thread...", Work.SetStitchThread),
+                Item("User Thread...", Work.SetUserThread),
+                Item("&Order...", Work.SetStitchOrder),
+                Item("&Mark...", Work.SetStitchMark),
+                Item("&Start / End", () => Work.SetStitchStartEnd()),
+                Item("Applique", Work.Applique),
+                Item("Merge Blocks", Work.MergeStitchBlocks),
+                Item("Split Block", Work.SplitStitchBlock)));
+
+            ToolStripMenuItem own = AppMenu(app);
+            if (own != null)
+            {
+                MainMenu.Items.Add(own);
+            }
+        }
+
+        /// <summary>
+        /// The menu of the jobs that only one AppType has.
+        /// </summary>
+        private ToolStripMenuItem AppMenu(AppType app)
+        {
+            switch (app)
+            {
+                case AppType.FontDesigner:
+                    return Menu("F&ont",
+                        Item("Outline From Image", Work.GetFontImageOutline),
+                        Item("Convert To Block", Work.ConvertToBlock),
+                        Item("Reverse Points", Work.ReversePoints),
+                        Item("Reverse Skeleton", Work.ReverseSkeleton),
+                        Item("View Stitches", () => Work.ViewFontStitch(true, false)),
+                        Item("Save Font Image", Work.SaveFontImage),
+                        Item("Clear Design", Work.ClearFontDesign));
+                case AppType.FontPatternDesigner:
+                    return Menu("&Pattern",
+                        Item("Convert To Pattern Block", Work.ConvertToPatternBlock),
+                        Item("Convert To Bezier Stitch", Work.ConvertToBezierStitch),
+                        Item("Straight Bezier", Work.StraightBezier),
+                        Item("View Block Stitches", () => Work.ViewBezierBlockStitch(true)),
+                        Item("Select Pattern...", Work.SelectPattern),
+                        Item("Start / End", Work.ActivatePatternStartEndSetting));
+                case AppType.MotifDesigner:
+                    return Menu("&Motif",
+                        Item("Edit Motif Lines", Work.EditMotifLines),
+                        Item("Select Motif...", Work.SelectMotif),
+                        Item("Preview", Work.MotifPreview),
+                        Item("Output ZHS", Work.MotifOutputZHS));
+                case AppType.MarkDesigner:
+                    return Menu("M&ark",
+                        Item("Preview", Work.MarkPreview));
+                case AppType.QuiltTool:
+                    return Menu("&Quilt",
+                        Item("Build Quilt Board", Work.BuildQuiltBoard),
+                        Item("Property...", Work.SetQuiltProperty),
+                        Item("Combine Shapes", Work.CombineShapes),
+                        Item("Lock All", () => Work.LockAllObjects(true)),
+                        Item("Unlock All", () => Work.LockAllObjects(false)));
+                case AppType.GraftTool:
+                    return Menu("&Graft",
+                        Item("Import Embroidery File...", () => Work.ImportEmbroideryFile()),
+                        Item("Build Graft Data", () => Work.BuildGraftData(0)),
+                        Item("Save Graft...", Work.SaveAsGraft));
+                case AppType.BlockDesigner:
+                    return Menu("&Block",
+                        Item("Undo Paint", Work.UndoBlockPaint),
+                        Item("Redo Paint", Work.RedoBlockPaint));
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The drawing tools that the AppType offers, as WorkArea's InitDesignTool fills its slots.
+        /// </summary>
+        private static DrawToolType[] ToolsOf(AppType app)
+        {
+            switch (app)
+            {
+                case AppType.FontDesigner:
+                    return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.FontMarkArea, DrawToolType.LineBlock, DrawToolType.BezierBlock,
+                        DrawToolType.FontSKLine, DrawToolType.FontSKCurve, DrawToolType.FontStitch, DrawToolType.FontStitchCurve, DrawToolType.FontJump, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                case AppType.FontPatternDesigner:
+                    return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.StitchLine,
+                        DrawToolType.StitchBezier, DrawToolType.Text, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                case AppType.MotifDesigner:
+                    return new[] { DrawToolType.Pointer, DrawToolType.MotifLines, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                case AppType.MarkDesigner:
+                    return new[] { DrawToolType.Pointer, DrawToolType.EmbossRegion, DrawToolType.EngraveRegion, DrawToolType.ClearRegion, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                case AppType.BlockDesigner:
+                    return new[] { DrawToolType.Pointer, DrawToolType.Paint, DrawToolType.Picker, DrawToolType.ImgSetter, DrawToolType.Delete, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                case AppType.GraftTool:
+                    return new[] { DrawToolType.Pointer, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+            }
+            return new[] { DrawToolType.Pointer, DrawToolType.Shape, DrawToolType.SelectPoints, DrawToolType.Tailor, DrawToolType.DeleteMultiPoints, DrawToolType.Ruler,
+                DrawToolType.ZoomIn, DrawToolType.ZoomOut, DrawToolType.StartEnd, DrawToolType.Rectangle, DrawToolType.Ellipse, DrawToolType.Line, DrawToolType.Polyline,
+                DrawToolType.Curve, DrawToolType.Bezier, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.Text, DrawToolType.TextMonogram,
+                DrawToolType.Image, DrawToolType.Star, DrawToolType.Heart, DrawToolType.Octagon, DrawToolType.Triangle, DrawToolType.Rhombus, DrawToolType.Shield1,
+                DrawToolType.Shield2, DrawToolType.Pentagon, DrawToolType.Dart, DrawToolType.Water, DrawToolType.LineBlock, DrawToolType.BezierBlock, DrawToolType.JumpStitch, DrawToolType.Stitch };
+        }
+
+        private void New(AppType app)
+        {
+            switch (app)
+            {
+                case AppType.FontDesigner: Work.NewFODFile(); break;
+                case AppType.FontPatternDesigner: Work.NewFPDFile(); break;
+                case AppType.MotifDesigner: Work.NewMTFFile(); break;
+                case AppType.MarkDesigner: Work.NewMKFFile(); break;
+                case AppType.BlockDesigner: Work.NewBLKFile(); break;
+                default: Work.NewFile(); break;
+            }
+        }
+
+        /// <summary>
+        /// Each reader asks for the file itself when it is handed an empty name.
+        /// </summary>
+        private void Open(AppType app)
+        {
+            switch (app)
+            {
+                case AppType.FontDesigner: Work.ReadFOD(""); break;
+                case AppType.FontPatternDesigner: Work.ReadFPD(""); break;
+                case AppType.MotifDesigner: Work.ReadMTF(""); break;
+                case AppType.MarkDesigner: Work.ReadMKF(""); break;
+                case AppType.QuiltTool: Work.OpenQTB(""); break;
+                case AppType.BlockDesigner: Work.OpenBLK(""); break;
+                case AppType.GraftTool: Work.ImportEmbroideryFile(); break;
+                default: Work.ReadSED(""); break;
+            }
+        }
+
+        private void Save(AppType app, bool bNewFile)
+        {
+            switch (app)
+            {
+                case AppType.FontDesigner: Work.SaveAsFOD(bNewFile); break;
+                case AppType.FontPatternDesigner: Work.SaveAsFPD(bNewFile); break;
+                case AppType.MotifDesigner: Work.SaveAsMTF(bNewFile); break;
+                case AppType.MarkDesigner: Work.SaveAsMKF(bNewFile); break;
+                case AppType.QuiltTool: Work.SaveAsQTB(bNewFile); break;
+                case AppType.BlockDesigner: Work.SaveAsBLK(bNewFile); break;
+                case AppType.GraftTool: Work.SaveAsGraft(); break;
+                default: Work.SaveAsSED(bNewFile); break;
+            }
+        }
+
+        private void Print()
+        {
+            Work.InitPrinter();
+        }
+
+        private static ToolStripMenuItem Menu(string text, params ToolStripItem[] items)
+        {
+            ToolStripMenuItem menu = new ToolStripMenuItem(text);
+            menu.DropDownItems.AddRange(items);
+            return menu;
+        }
+
+        private static ToolStripMenuItem Item(string text, Action action)
+        {
+            return new ToolStripMenuItem(text, null, (s, e) => action());
+        }
+
+        private static ToolStripMenuItem Toggle(string text, Func<bool> get, Action<bool> set)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(text);
+            item.Click += (s, e) => { set(!get()); item.Checked = get(); };
+            item.Checked = get();
+            return item;
+        }
+    }
+}

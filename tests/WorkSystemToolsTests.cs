@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CommonLib;
+using WorkSystem;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The drawing and zoom tools and the rotation dialog, driven through a WorkArea on a form, as
+    /// the user drives them: mouse events go to the work area's canvas.
+    /// </summary>
+    public class WorkSystemToolsTests
+    {
+        private static WorkArea CreateWorkArea(Form form)
+        {
+            WorkArea wa = new WorkArea();
+            wa.Dock = DockStyle.Fill;
+            form.ClientSize = new Size(800, 600);
+            form.Controls.Add(wa);
+            form.Show();
+            wa.Initialize(AppType.EZDesign, 1f);
+            // Sizes are checked in exact screen pixels, so points are not snapped to the grid.
+            wa.GridSnap = false;
+            Application.DoEvents();
+            return wa;
+        }
+
+        // Raises a mouse event on the canvas (picWorkArea), which hands it to the active tool.
+        private static void Mouse(WorkArea wa, string what, MouseButtons button, int x, int y)
+        {
+            Control canvas = wa.Controls.Find("picWorkArea", true).Single();
+            MethodInfo raise = typeof(Control).GetMethod("On" + what, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null);
+            raise.Invoke(canvas, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
+        }
+
+        private static void Drag(WorkArea wa, int x1, int y1, int x2, int y2)
+        {
+            Mouse(wa, "MouseDown", MouseButtons.Left, x1, y1);
+            Mouse(wa, "MouseMove", MouseButtons.Left, x2, y2);
+            Mouse(wa, "MouseUp", MouseButtons.Left, x2, y2);
+        }
+
+        // A stitch block zigzagging across 0..200 x 0..100 (design units), put in the stitch
+        // layer and the stitch order.
+        private static shapeStitch AddZigzagStitch(WorkArea wa, int id, Color color)
+        {
+            List<clsStitchPoint> pts = new List<clsStitchPoint>();
+            for (int i = 0; i <= 20; i++)
+                pts.Add(new clsStitchPoint(new PointF(i * 10, (i % 2) * 100)));
+            shapeStitch ss = new shapeStitch(pts, color);
+            ss.ID = id;
+            wa.GraphicsData.Add(ss);
+            wa.GraphicsData.AddStitchToOrderList(ss);
+            return ss;
+        }
+
+        // Answers the next modal dialog of type T from a timer running in its message loop.
+        private static Timer Answer<T>(Action<T> answer) where T : Form
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T dlg = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (dlg == null) return;
+                timer.Stop();
+                answer(dlg);
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static void Click(Form dlg, string button)
+        {
+            ((Button)dlg.Controls.Find(button, true).Single()).PerformClick();
+        }
+
+        [Fact]
+        public void StitchMarkDialogMarksTheSelectedStitch()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                shapeStitch ss = AddZigzagStitch(wa, 1, Color.Red);
+                ss.Selected = true;
+
+                // A mark line across the zigzag splits every stitch it crosses.
+                using (Timer timer = Answer<frmSetStitchMark>(dlg =>
+                {
+                    clsMarkData mark = new clsMarkData();
+                    mark.PolylineList.Add(new List<PointF> { new PointF(-5, 50), new PointF(205, 50) });
+                    mark.RectSize = new RectangleF(-5, 49, 210, 2);
+                    dlg.MarkDataList.Add(mark);
+                    Click(dlg, "btnOK");
+                }))
+                {
+                    wa.SetStitchMark();
+                }
+
+                Assert.True(ss.CanMark);
+                Assert.True(ss.GetPointCount() > 21);
+            }
+        }
+
+        [Fact]
+        public void StitchOrderDialogMovesBlockUpAndWorkAreaTakesTheOrder()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                AddZigzagStitch(wa, 1, Color.Red);
+                AddZigzagStitch(wa, 2, Color.Blue);
+                List<int> before = wa.GraphicsData.GetStitchOrderList(false).Select(s => s.ID).ToList();
+
+                using (Timer timer = Answer<frmSetStitchOrder>(dlg =>
+                {
+                    ((ListView)dlg.Controls.Find("listViewStitch", true).Single()).Items[1].Selected = true;
+                    Click(dlg, "btnUp");
+                    Click(dlg, "btnOK");
+                }))
+                {
+                    wa.SetStitchOrder();
+                }
+
+                before.Reverse();
+                Assert.Equal(before, wa.GraphicsData.GetStitchOrderList(false).Select(s => s.ID).ToList());
+            }
+        }
+
+        [Fact]
+        public void RectangleToolDragAddsRectangleOfTheDraggedSize()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                int before = wa.GraphicsData.DesignLayerCount;
+
+                wa.ActiveTool = DrawToolType.Rectangle;
+                Drag(wa, 100, 100, 200, 180);
+
+                Assert.Equal(before + 1, wa.GraphicsData.DesignLayerCount);
+                GraphicShape shape = wa.GraphicsData.GetDesignObject(0);
+                Assert.IsType<shapeRectangle>(shape);
+                Assert.Equal(100 / wa.ZoomScale, shape.SizeRectangle.Width, 1);
+                Assert.Equal(80 / wa.ZoomScale, shape.SizeRectangle.Height, 1);
+                // A one-shot tool hands back to the pointer.
+                Assert.Equal(DrawToolType.Pointer, wa.ActiveTool);
+            }
+        }
+
+        [Fact]
+        public void RotationDialogValueReachesSelectedShape()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                wa.ActiveTool = DrawToolType.Rectangle;
+                Drag(wa, 100, 100, 200, 180);
+                GraphicShape shape = wa.GraphicsData.GetDesignObject(0);
+                shape.Selected = true;
+
+                using (Timer timer = Answer<frmRotation>(dlg =>
+                {
+                    dlg.Rotation = 30;
+                    Click(dlg, "btnOK");
+                }))
+                {
+                    wa.RotateObjectDialog();
+                }
+
+                Assert.Equal(30, shape.Rotation);
+            }
+        }
+
+        [Fact]
+        public void TailorLassoCutsSelectedStitchInTwo()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                shapeStitch ss = AddZigzagStitch(wa, 1, Color.Red);
+                ss.Selected = true;
+                Func<float, float, Point> screen = (x, y) => new Point((int)(x * wa.ZoomScale + wa.Pan.X), (int)(y * wa.ZoomScale + wa.Pan.Y));
+
+                // Left clicks place the corners around the left half of the zigzag; the right
+                // button closes the lasso.
+                wa.ActiveTool = DrawToolType.Tailor;
+                foreach (Point p in new[] { screen(-20, -20), screen(95, -20), screen(95, 120), screen(-20, 120) })
+                {
+                    Mouse(wa, "MouseDown", MouseButtons.Left, p.X, p.Y);
+                    Mouse(wa, "MouseUp", MouseButtons.Left, p.X, p.Y);
+                }
+                Mouse(wa, "MouseUp", MouseButtons.Right, screen(-20, 120).X, screen(-20, 120).Y);
+
+                Assert.Equal(2, wa.GraphicsData.StitchLayerCount);
+                Assert.Equal(DrawToolType.Tailor, wa.ActiveTool);
+            }
+        }
+
+        [Fact]
+        public void ZoomToolsClickDoubleAndHalveZoomScale()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                float zoom = wa.ZoomScale;
+
+                wa.ActiveTool = DrawToolType.ZoomIn;
+                Mouse(wa, "MouseDown", MouseButtons.Left, 150, 150);
+                Mouse(wa, "MouseUp", MouseButtons.Left, 150, 150);
+                Assert.Equal(zoom * 2, wa.ZoomScale, 2);
+                // The zoom tools stay active for the next click.
+                Assert.Equal(DrawToolType.ZoomIn, wa.ActiveTool);
+
+                wa.ActiveTool = DrawToolType.ZoomOut;
+                Mouse(wa, "MouseDown", MouseButtons.Left, 150, 150);
+                Mouse(wa, "MouseUp", MouseButtons.Left, 150, 150);
+                Assert.Equal(zoom, wa.ZoomScale, 2);
+            }
+        }
+
+        [Fact]
+        public void ZoomInDragZoomsToTheBox()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                float zoom = wa.ZoomScale;
+
+                wa.ActiveTool = DrawToolType.ZoomIn;
+                Drag(wa, 100, 100, 150, 130);
+
+                // A box a tenth of the view or less zooms in by far more than a click does.
+                Assert.True(wa.ZoomScale > zoom * 4);
+            }
+        }
+    }
+}
