@@ -504,37 +504,23 @@ namespace CommonLib
 
         #region Curves
 
-        // How a path type's points are read. The enum gains spellings from several file formats
-        // (line/bezier variants), so the kind is taken from the member's name. Curve is a curve
-        // already given as its run of points (glyph and traced outlines), used as they are, as
-        // PicStitch's OutlineInterpolation does; a cardinal spline through the points (shapeCurve,
-        // drawn with AddCurve) is a Spline.
+        // How a path type's points are read. Curve is a curve already given as its run of points
+        // (glyph and traced outlines), used as they are, as PicStitch's OutlineInterpolation
+        // does; a cardinal spline through the points (shapeCurve, drawn with AddCurve) is Spline.
         private enum PathKind { Polyline, Bezier, Spline, Ellipse }
 
         private static PathKind GetPathKind(ZH_StitchGlobal.VectorPathType PathType)
         {
-            if (PathType == ZH_StitchGlobal.VectorPathType.Bezier)
-                return PathKind.Bezier;
-            if (PathType == ZH_StitchGlobal.VectorPathType.Ellipse)
-                return PathKind.Ellipse;
-            if (PathType == ZH_StitchGlobal.VectorPathType.Curve)
-                return PathKind.Polyline;
-            string name = PathType.ToString().ToLowerInvariant();
-            if (name.Contains("bezier") || name == "bc" || name.EndsWith("_bc"))
-                return PathKind.Bezier;
-            if (name.Contains("spline"))
-                return PathKind.Spline;
-            if (name.Contains("ellipse") || name.Contains("circle"))
-                return PathKind.Ellipse;
+            switch (PathType)
+            {
+                case ZH_StitchGlobal.VectorPathType.Bezier:
+                    return PathKind.Bezier;
+                case ZH_StitchGlobal.VectorPathType.Spline:
+                    return PathKind.Spline;
+                case ZH_StitchGlobal.VectorPathType.Ellipse:
+                    return PathKind.Ellipse;
+            }
             return PathKind.Polyline;
-        }
-
-        // The member named Name if the enum has it, else Fallback.
-        private static ZH_StitchGlobal.VectorPathType PathTypeByName(string Name, ZH_StitchGlobal.VectorPathType Fallback)
-        {
-            if (Enum.IsDefined(typeof(ZH_StitchGlobal.VectorPathType), Name))
-                return (ZH_StitchGlobal.VectorPathType)Enum.Parse(typeof(ZH_StitchGlobal.VectorPathType), Name);
-            return Fallback;
         }
 
         /// <summary>
@@ -549,14 +535,14 @@ namespace CommonLib
                 if (n == "shapeEllipse")
                     return ZH_StitchGlobal.VectorPathType.Ellipse;
                 if (n == "shapeCurve")
-                    return PathTypeByName("Spline", ZH_StitchGlobal.VectorPathType.Curve);
+                    return ZH_StitchGlobal.VectorPathType.Spline;
             }
             foreach (string n in names)
             {
                 if (n == "shapeBezier")
                     return ZH_StitchGlobal.VectorPathType.Bezier;
                 if (n == "shapePolyline" || n == "shapeRectangle" || n == "shapeLine")
-                    return PathTypeByName("Polyline", ZH_StitchGlobal.VectorPathType.Line);
+                    return ZH_StitchGlobal.VectorPathType.Line;
             }
             return ZH_StitchGlobal.VectorPathType.None;
         }

@@ -159,7 +159,8 @@ namespace CommonLib
             if (Width < 1) Width = 1;
             if (Height < 1) Height = 1;
             Bitmap newBitmap = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
-            newBitmap.SetResolution(src.HorizontalResolution, src.VerticalResolution);
+            if (src.HorizontalResolution > 0 && src.VerticalResolution > 0)
+                newBitmap.SetResolution(src.HorizontalResolution, src.VerticalResolution);
             using (Graphics g = Graphics.FromImage(newBitmap))
             {
                 g.Clear(BackColor);

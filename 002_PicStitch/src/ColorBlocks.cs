@@ -15,7 +15,7 @@ namespace PicStitch
         private int w, h;
         public float Zoom { set { zoom_scale = value; } }
 
-        [DllImport("ntdll.dll", SetLastError = false)]
+        [DllImport("msvcrt.dll", SetLastError = false)] // memcpy of the C runtime (Mono maps msvcrt to libc)
         internal static extern IntPtr memcpy(IntPtr dst, IntPtr src, int count);
 
         public Bitmap GreyBmp;

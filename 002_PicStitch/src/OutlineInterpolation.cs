@@ -35,7 +35,7 @@ namespace PicStitch
         public OutlineInterpolation(CommonLib.ZH_StitchGlobal.VectorPathType PathType, PointF[] cps)
         {
             List<PointF> lst = clsFunction.ConvertToPointFList(cps);
-            if (PathType == CommonLib.ZH_StitchGlobal.VectorPathType.Bezier)
+            if (PathType == CommonLib.ZH_StitchGlobal.VectorPathType.LINE)
                 this.CPs = new List<PointF>(clsFunction.ConvertToBezierCurves(PathType, lst));
             else
                 this.CPs = new List<PointF>(lst);

@@ -48,9 +48,9 @@ namespace PicStitch
                 for (int i = 0; i < BCs.Count; i++)
                 {
                     List<PointF> path = new List<PointF>(BCs[i]);
-                    // Only Bezier paths are converted; any other path type uses the points as they
-                    // are.
-                    if (PathType == StitchGlobal.VectorPathType.Bezier)
+                    // Only line paths are converted to Bezier points; any other path type uses the
+                    // points as they are.
+                    if (PathType == StitchGlobal.VectorPathType.LINE)
                         path = clsFunction.ConvertToBezierCurves(PathType, BCs[i]);
                     paths.Add(path);
                     List<List<PointF>> group = new List<List<PointF>>();
@@ -94,7 +94,7 @@ namespace PicStitch
                     return info;
 
                 List<PointF> path;
-                if (PathType == StitchGlobal.VectorPathType.Bezier)
+                if (PathType == StitchGlobal.VectorPathType.LINE)
                     path = clsFunction.ConvertToBezierCurves(PathType, BCs);
                 else
                     path = new List<PointF>(BCs);

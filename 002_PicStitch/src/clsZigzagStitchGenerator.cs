@@ -20,7 +20,7 @@ namespace PicStitch
             {
                 List<PointF> Line_Bezier = new List<PointF>();
 
-                if(PathType == ZH_StitchGlobal.VectorPathType.Bezier)
+                if(PathType == ZH_StitchGlobal.VectorPathType.LINE)
                     Line_Bezier = clsFunction.ConvertToBezierCurves(PathType, cps);
                 else
                     Line_Bezier = new List<PointF>(cps);
@@ -59,7 +59,7 @@ namespace PicStitch
             {
                 List<PointF> Line_Bezier = new List<PointF>();
 
-                if (PathType == ZH_StitchGlobal.VectorPathType.Bezier)
+                if (PathType == ZH_StitchGlobal.VectorPathType.LINE)
                     Line_Bezier = clsFunction.ConvertToBezierCurves(PathType, cps);
                 else
                     Line_Bezier = new List<PointF>(cps);

@@ -2343,8 +2343,8 @@ namespace TextProcess
                     return true;
                 }
 
-                // Otherwise the pair kept is the one whose chord crosses the cut line(s) (results
-                // 1 or 3) and passes closest to the crossing centre.
+                // Otherwise the pair kept is the one whose chord meets the cut line(s) off the cut
+                // segment (results 1 or 3) and passes closest to the crossing centre.
                 for (int i = 0; i < SKInterPtList.Count; i++)
                 {
                     int iRet;

@@ -125,9 +125,13 @@ namespace WorkSystem
             }
         }
 
-        /// <summary>Removes the edit objects of the letter being edited from the design layer.</summary>
+        /// <summary>
+        /// Removes the edit objects of the letter being edited from the design layer. Their undo
+        /// entries go too: they cannot be undone into another letter.
+        /// </summary>
         private void ClearFontEditObjects()
         {
+            _UndoBuffer.Clear();
             ClearSelectedPath();
             for (int i = _DesignLayerList.Count - 1; i >= 0; i--)
             {

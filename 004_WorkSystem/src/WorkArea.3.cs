@@ -864,9 +864,13 @@ namespace WorkSystem
 				bwr.Write(_fabricColorIdx);
 				bwr.Write(_fabricName);
 				bwr.Write(_fabricTypeNo);
-				byte[] img = ImageHandler.imageToByteArray(FabricPattern);
-				bwr.Write(img.Length);
-				bwr.Write(img);
+				// ReadSED reads the fabric image only for a named fabric, so only then is it written.
+				if ((_fabricColorIdx < 64) && (_fabricName != "") && (_fabricTypeNo != ""))
+				{
+					byte[] img = ImageHandler.imageToByteArray(FabricPattern);
+					bwr.Write(img.Length);
+					bwr.Write(img);
+				}
 				fs.Close();
 				GraphicsData.DataIsChanged = false;
 				return true;

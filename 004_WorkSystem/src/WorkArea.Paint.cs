@@ -760,20 +760,74 @@ namespace WorkSystem
             UDCursor[(int)CursorTypes.Clear] = MakeCursor(cursor40List, 2, Cursors.Cross);
         }
 
+        /// <summary>
+        /// A cursor of an image list entry, hot spot in the middle. It is read from a .cur image
+        /// made of the bitmap, which Windows and the Mono X11 driver both load (a bitmap's HICON is
+        /// no cursor under X11).
+        /// </summary>
         private static Cursor MakeCursor(ImageList list, int index, Cursor fallback)
         {
             try
             {
                 if (list != null && index < list.Images.Count)
                 {
-                    Bitmap bmp = (Bitmap)list.Images[index];
-                    return new Cursor(bmp.GetHicon());
+                    Bitmap bmp = new Bitmap(list.Images[index]);
+                    Cursor cursor = new Cursor(CursorStream(bmp, bmp.Width / 2, bmp.Height / 2));
+                    bmp.Dispose();
+                    return cursor;
                 }
             }
             catch
             {
             }
             return fallback;
+        }
+
+        /// <summary>
+        /// A one-image .cur file (32-bit colour plus AND mask) of the bitmap.
+        /// </summary>
+        private static System.IO.MemoryStream CursorStream(Bitmap bmp, int hotX, int hotY)
+        {
+            int w = bmp.Width, h = bmp.Height;
+            int maskStride = ((w + 31) / 32) * 4;
+            int imageSize = 40 + w * h * 4 + maskStride * h;
+
+            System.IO.MemoryStream ms = new System.IO.MemoryStream();
+            System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms);
+            // ICONDIR: reserved, type 2 (cursor), one image.
+            bw.Write((short)0); bw.Write((short)2); bw.Write((short)1);
+            // ICONDIRENTRY: size, colours, reserved, hot spot, data size and offset.
+            bw.Write((byte)(w >= 256 ? 0 : w)); bw.Write((byte)(h >= 256 ? 0 : h)); bw.Write((byte)0); bw.Write((byte)0);
+            bw.Write((short)hotX); bw.Write((short)hotY);
+            bw.Write(imageSize); bw.Write(6 + 16);
+            // BITMAPINFOHEADER, height doubled for the mask.
+            bw.Write(40); bw.Write(w); bw.Write(h * 2); bw.Write((short)1); bw.Write((short)32);
+            bw.Write(0); bw.Write(w * h * 4 + maskStride * h); bw.Write(0); bw.Write(0); bw.Write(0); bw.Write(0);
+            // Colour rows bottom-up, BGRA.
+            for (int y = h - 1; y >= 0; y--)
+            {
+                for (int x = 0; x < w; x++)
+                {
+                    Color c = bmp.GetPixel(x, y);
+                    bw.Write(c.B); bw.Write(c.G); bw.Write(c.R); bw.Write(c.A);
+                }
+            }
+            // AND mask rows bottom-up: a set bit is a transparent pixel.
+            for (int y = h - 1; y >= 0; y--)
+            {
+                byte[] row = new byte[maskStride];
+                for (int x = 0; x < w; x++)
+                {
+                    if (bmp.GetPixel(x, y).A < 128)
+                    {
+                        row[x / 8] |= (byte)(0x80 >> (x % 8));
+                    }
+                }
+                bw.Write(row);
+            }
+            bw.Flush();
+            ms.Position = 0;
+            return ms;
         }
 
         #endregion

@@ -271,6 +271,7 @@ namespace WorkSystem
 		/// </summary>
 		public void SelectNone()
 		{
+			if (Board == null) return;
 			clsJigsawItem[,] cloneList = Board;
 			int UBnd1 = cloneList.GetUpperBound(0);
 			int UBnd2 = cloneList.GetUpperBound(1);
