@@ -607,7 +607,7 @@ namespace PicStitch
                                     // Widening with a pen of the zigzag width, for example 3 units
                                     // at zoom 2 giving 6 px, turns the centerline into the outline
                                     // of the stitch band.
-                                    myPath.Widen(new Pen(Color.Black, Convert.ToSingle(zs.SB_ZW * zoom_scale)));
+                                    GdiPlus.PathWiden.Widen(myPath, new Pen(Color.Black, Convert.ToSingle(zs.SB_ZW * zoom_scale)));
                                     g.DrawPath(Pens.Gray, myPath);
                                     // Normal_Lines is read from clsFunction, not from the stitch,
                                     // so every zigzag shows the same set of normals.

@@ -51,7 +51,7 @@ namespace PicStitch
                         // widened point lies at the anchor itself, making N1 and N2 the normal
                         // ends at the corner rather than at the previous anchor.
                         path.AddBezier(beziercps[i], beziercps[i - 1], beziercps[i - 2], beziercps[i - 3]);
-                        path.Widen(pen);
+                        GdiPlus.PathWiden.Widen(path, pen);
                         PointF N1 = path.PathPoints[0];
                         PointF N2 = path.PathPoints[path.PointCount - 1];
                         if (Normal_Lines.Count > 0)
@@ -212,7 +212,7 @@ namespace PicStitch
                         // at the start of the next segment; together with the incoming normal this
                         // gives two cuts per corner.
                         path.AddBezier(beziercps[i], beziercps[i + 1], beziercps[i + 2], beziercps[i + 3]);
-                        path.Widen(pen);
+                        GdiPlus.PathWiden.Widen(path, pen);
                         N1 = path.PathPoints[0];
                         N2 = path.PathPoints[path.PointCount - 1];
                         pts = new List<PointF>();

@@ -406,11 +406,12 @@ namespace PicStitch
                 {
                     for (int i = 0; i < 4; i++)
                         sppoints[i] = ppoints[no++];
+                    no--; //回到此段終點(下一段起點)
 
                     bool IsReachToEnd = false;
-                    // no has advanced by four while copying the segment, so no - 3 is the index of
-                    // the segment just loaded; the end knot is only targeted once the walk is on
-                    // the correct pass.
+                    // no is now the segment's end point, the start of the next segment, so no - 3
+                    // is the index of the segment just loaded; the end knot is only targeted once
+                    // the walk is on the correct pass.
                     if (no - 3 == temp2.CP_Idx && IsBack) IsReachToEnd = true;
 
                     double ddd = GetBeziersLength(sppoints);
@@ -630,6 +631,7 @@ namespace PicStitch
                 {
                     for (int i = 0; i < 4; i++)
                         sppoints[i] = ppoints[no++];
+                    no--; //回到此段終點(下一段起點)
 
                     bool IsReachToEnd = false;
                     // On a closed outline the end check only applies after wrapping, since the end

@@ -38,7 +38,7 @@ namespace PicStitch
                 //繪製貝茲曲線
                 path.AddBeziers(cpoints_list.ToArray());
                 if (IsClosed) path.CloseFigure();
-                path.Widen(p);
+                GdiPlus.PathWiden.Widen(path, p);
                 //將路經資料點存入集合變數(陣列)
                 p4 = new List<PointF>(path.PathPoints);
 

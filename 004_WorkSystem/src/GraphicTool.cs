@@ -318,7 +318,7 @@ namespace WorkSystem
                 // Unfilled shapes are hit-tested on a widened outline at least 4 units wide, so
                 // thin lines can still be clicked.
                 Pen NewPen = new Pen(Color.Black, (float)((this.PenWidth < 4) ? 4 : this.PenWidth));
-                this.AreaPath.Widen(NewPen);
+                GdiPlus.PathWiden.Widen(this.AreaPath, NewPen);
             }
 
             this.AreaRegion = new Region(AreaPath);

@@ -791,9 +791,9 @@ namespace WorkSystem
                             {
                                 //도면접수 마크 파일명 변경 - 2014.11.03
                                 string FileName = FileNames[i];
-                                // Keeps only the text after the last backslash; a path with none,
+                                // Keeps only the text after the last backslash or slash; a path with none,
                                 // or with it at index 0, is left whole.
-                                int idx = FileName.LastIndexOf("\\");
+                                int idx = FileName.LastIndexOfAny(new[] { '\\', '/' });
                                 if (idx > 0) FileName = FileName.Substring(idx + 1, FileName.Length - idx - 1);
 
                                 MarkData.MarkName = FileName;
@@ -818,7 +818,7 @@ namespace WorkSystem
                             if (MarkData != null)
                             {
                                 string myFileName = myFileNames[i];
-                                int myIdx = myFileName.LastIndexOf("\\");
+                                int myIdx = myFileName.LastIndexOfAny(new[] { '\\', '/' });
                                 if (myIdx > 0) myFileName = myFileName.Substring(myIdx + 1, myFileName.Length - myIdx - 1);
 
                                 MarkData.MarkName = myFileName;

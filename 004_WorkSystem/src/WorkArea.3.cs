@@ -227,7 +227,7 @@ namespace WorkSystem
 						SizeF ImageSize = new SizeF();
 						CheckImportImageSize(FileName, ref ImageSize);
 					}
-					int idx = FileName.LastIndexOf('\\');
+					int idx = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					ImpImagePath = FileName.Substring(0, idx);
 					string strRet;
 					strRet = LoadImage(FileName, ImageType, Brightness, Transparence, Contrast, false, new PointF());
@@ -264,7 +264,7 @@ namespace WorkSystem
 				if (dlgOpen.ShowDialog(this) == DialogResult.OK)
 				{
 					FileName = dlgOpen.OpenDialog.FileName;
-					int idx = FileName.LastIndexOf('\\');
+					int idx = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					ImpImagePath = FileName.Substring(0, idx);
 				}
 				dlgOpen.Dispose();
@@ -470,7 +470,7 @@ namespace WorkSystem
                         bShowIndex = true;
                     }
                 }
-				int idx = FileName.LastIndexOf('\\');
+				int idx = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 				_impFilePath = FileName.Substring(0, idx);
 				int FileExtIdx = FileName.LastIndexOf('.');
 				if (FileExtIdx > 0) { FileExt = FileName.Substring(FileExtIdx + 1).ToLower(); }
@@ -686,7 +686,7 @@ namespace WorkSystem
 					dlgOpen.Dispose();
 				}
 				Cursor.Current = Cursors.WaitCursor;
-				int idx = FileName.LastIndexOf('\\');
+				int idx = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 				_currFilePath = FileName.Substring(0, idx);
 				_currFileName = FileName;
 				if (this.PreviewAllDlg != null)

@@ -78,8 +78,9 @@ namespace WorkSystem
                 // Do save action.
                 stream = File.Open(FileName, FileMode.Create);
                 // The stream is opened and truncated here, but SaveEXP is handed the file name
-                // rather than this writer.
+                // rather than this writer and opens the file itself, so it is closed first.
                 BinaryWriter writer = new BinaryWriter(stream);
+                stream.Close();
 
                 // The current hoop's number and size go into the file; width and height are
                 // narrowed to short.
@@ -91,11 +92,6 @@ namespace WorkSystem
                 // **** Do Saving the filed data ***
                 // *********************************
                 bool val = this.GraphicsData.SaveEXP(FileName, this._realScaleX, this._realScaleY, this._unitScale, HoopNo, HoopWidth, HoopHeight);
-
-                // *************************************
-                // **** Closing the file if necessary **
-                // *************************************
-                stream.Close();
 
 
                 return val;
@@ -147,9 +143,9 @@ namespace WorkSystem
 
                     //弹出saveAs窗口
                     strPath = dlgSaveFile.FileName;
-                    // Relies on the dialog returning a full path that contains a backslash, so the
+                    // Relies on the dialog returning a full path that contains a path separator, so the
                     // folder can be split off.
-                    int s = strPath.LastIndexOf('\\');
+                    int s = strPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     this._currFilePath = strPath.Substring(0, s);
                     this._currFileName = strPath;
                 }
@@ -211,9 +207,9 @@ namespace WorkSystem
 
                 // The suggested name is the bare file name, with the folder and extension
                 // stripped.
-                if (this._currFileName != "" && this._currFileName.Contains("\\"))
+                if (this._currFileName != "" && this._currFileName.IndexOf(System.IO.Path.DirectorySeparatorChar) >= 0)
                 {
-                    int s = this._currFileName.LastIndexOf('\\');
+                    int s = this._currFileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     if (s >= 0)
                         dlgSaveFile.FileName = this._currFileName.Substring(s + 1, this._currFileName.LastIndexOf('.') - s - 1);
                 }
@@ -234,7 +230,7 @@ namespace WorkSystem
                 //弹出saveAs窗口
                 strPath = dlgSaveFile.FileName;
                 dlgSaveFile.Dispose();
-                int s1 = strPath.LastIndexOf('\\');
+                int s1 = strPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 // The ZHS folder is remembered apart from the main file path, so a ZHS export does
                 // not change where SED files are saved.
                 this._zhsFilePath = strPath.Substring(0, s1);
@@ -292,7 +288,7 @@ namespace WorkSystem
                 //弹出saveAs窗口
                 strSaveFile = saveFileDialog.FileName;
                 saveFileDialog.Dispose();
-                int s1 = strSaveFile.LastIndexOf('\\');
+                int s1 = strSaveFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 this._currFilePath = strSaveFile.Substring(0, s1);
                 this._currFileName = strSaveFile;
 
@@ -401,14 +397,14 @@ namespace WorkSystem
             if (pShape.GetType().Name == "shapeStitch")
             {
                 int tmpIndex;
-                string strPath = Application.StartupPath + "\\" + UserDesignFolder + "\\" + myStitchFolder;
+                string strPath = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + UserDesignFolder + System.IO.Path.DirectorySeparatorChar + myStitchFolder;
                 string fullPath = "";
 
                 // Probes tmp0, tmp1, ... until a name is free, so an earlier library entry is
                 // never overwritten.
                 for (tmpIndex = 0; ; tmpIndex++)
                 {
-                    fullPath = strPath + "\\tmp" + tmpIndex + ".zhs";
+                    fullPath = strPath + System.IO.Path.DirectorySeparatorChar + "tmp" + tmpIndex + ".zhs";
                     if (!File.Exists(fullPath))
                         break;
                 }
@@ -482,13 +478,13 @@ namespace WorkSystem
             // Perform Add action.
             else
             {
-                string strPath = Application.StartupPath + "\\" + UserDesignFolder + "\\" + myShapeFolder;
+                string strPath = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + UserDesignFolder + System.IO.Path.DirectorySeparatorChar + myShapeFolder;
                 string fullPath = "";
 
                 int tmpIndex;
                 for (tmpIndex = 0; ; tmpIndex++)
                 {
-                    fullPath = strPath + "\\tmp" + tmpIndex + ".shape";
+                    fullPath = strPath + System.IO.Path.DirectorySeparatorChar + "tmp" + tmpIndex + ".shape";
                     if (!File.Exists(fullPath))
                         break;
                 }

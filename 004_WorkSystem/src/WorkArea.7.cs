@@ -234,9 +234,9 @@ namespace WorkSystem
                     if (saveFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         return false;
                     fileName = saveFile.FileName;
-                    // The folder is taken up to the last backslash and is offered as the starting
+                    // The folder is taken up to the last path separator and is offered as the starting
                     // folder in later dialogs.
-                    int nFind = fileName.LastIndexOf('\\');
+                    int nFind = fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     _currFilePath = fileName.Substring(0, nFind);
                     _currFileName = fileName;
                 }
@@ -354,7 +354,7 @@ namespace WorkSystem
                     return false;
                 }
 
-                int nFind = FileName.LastIndexOf('\\');
+                int nFind = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 _currFilePath = FileName.Substring(0, nFind);
                 _currFileName = FileName;
                 // Existing shapes are cleared only after the header passes, so a wrong file type
@@ -1001,7 +1001,7 @@ namespace WorkSystem
                     if (saveFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         return false;
                     fileName = saveFile.FileName;
-                    int nFind = fileName.LastIndexOf('\\');
+                    int nFind = fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     _currFilePath = fileName.Substring(0, nFind);
                     _currFileName = fileName;
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
 using CommonLib;
@@ -272,6 +273,131 @@ namespace WorkSystem
                 Refresh();
             }
             dlg.Dispose();
+        }
+
+        #endregion
+
+        #region Print
+
+        /// <summary>
+        /// Prints the design, through the print preview (bPreview) or the print dialog. The
+        /// graft tool prints the whole split design, then one page per section.
+        /// </summary>
+        public void PrintDesign(bool bPreview)
+        {
+            PrintDocument doc = null;
+            try
+            {
+                InitPrinter();
+                doc = new PrintDocument();
+                doc.DocumentName = (_currFileName != "") ? Path.GetFileName(_currFileName) : _appName.ToString();
+                doc.BeginPrint += (sender, e) => InitPrinter();
+                doc.PrintPage += PrintDocument_PrintPage;
+                if (bPreview)
+                {
+                    PrintPreviewDialog dlg = new PrintPreviewDialog();
+                    dlg.Document = doc;
+                    dlg.ShowDialog(this);
+                    dlg.Dispose();
+                }
+                else
+                {
+                    PrintDialog dlg = new PrintDialog();
+                    dlg.Document = doc;
+                    if (dlg.ShowDialog(this) == DialogResult.OK)
+                    {
+                        doc.Print();
+                    }
+                    dlg.Dispose();
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Exception:" + ex.Message, "Print Error");
+            }
+            finally
+            {
+                if (doc != null)
+                {
+                    doc.Dispose();
+                }
+            }
+        }
+
+        private void PrintDocument_PrintPage(object sender, PrintPageEventArgs e)
+        {
+            bool bHasMorePages;
+            DrawPrintPage(e.Graphics, e.PageBounds, e.MarginBounds, out bHasMorePages);
+            e.HasMorePages = bHasMorePages;
+        }
+
+        /// <summary>
+        /// Draws the next print page (_printDataIdx counts the pages) and tells whether another
+        /// follows.
+        /// </summary>
+        internal void DrawPrintPage(Graphics g, Rectangle PageBounds, Rectangle MarginBounds, out bool bHasMorePages)
+        {
+            bHasMorePages = false;
+            g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+
+            if (_appName == AppType.GraftTool && GraftParaData.HoopRangeList.Count > 0 &&
+                GraftParaData.FullRange.Width > 0 && GraftParaData.FullRange.Height > 0)
+            {
+                if (_printDataIdx == 0)
+                {
+                    DrawGraftAll(g, PageBounds.Width, PageBounds.Height, MarginBounds.Left, MarginBounds.Top);
+                }
+                else
+                {
+                    int CurY = MarginBounds.Top;
+                    DrawGraftHoop(ref CurY, g, _printDataIdx - 1, PageBounds.Width);
+                }
+                _printDataIdx++;
+                bHasMorePages = (_printDataIdx <= GraftParaData.HoopRangeList.Count);
+                return;
+            }
+
+            RectangleF range;
+            if (_appName == AppType.QuiltTool)
+            {
+                range = _hoopRectangle;
+            }
+            else
+            {
+                float MinX, MinY, MaxX, MaxY;
+                GetDrawRange(out MinX, out MinY, out MaxX, out MaxY);
+                range = new RectangleF(MinX, MinY, MaxX - MinX, MaxY - MinY);
+            }
+            if (range.Width <= 0 || range.Height <= 0)
+            {
+                return;
+            }
+
+            // The range is fitted into the margins and centred on the page.
+            float zoom = Math.Min(MarginBounds.Width / range.Width, MarginBounds.Height / range.Height);
+            PointF pan = new PointF(MarginBounds.Left + (MarginBounds.Width - range.Width * zoom) / 2f - range.X * zoom,
+                                    MarginBounds.Top + (MarginBounds.Height - range.Height * zoom) / 2f - range.Y * zoom);
+
+            if (_appName == AppType.QuiltTool)
+            {
+                DrawQuiltPrint(g, zoom, pan);
+            }
+            else
+            {
+                if (_hoopVisible && _hoopRectangle.Width > 0)
+                {
+                    Pen p = new Pen(Color.Black);
+                    g.DrawRectangle(p, _hoopRectangle.X * zoom + pan.X, _hoopRectangle.Y * zoom + pan.Y,
+                                    _hoopRectangle.Width * zoom, _hoopRectangle.Height * zoom);
+                    p.Dispose();
+                }
+                if (_imageVisible)
+                {
+                    GraphicsData.DrawImageObject(g, zoom, pan);
+                }
+                GraphicsData.Draw(g, zoom, pan, false, _showJump);
+            }
+            _printDataIdx++;
         }
 
         #endregion

@@ -108,12 +108,10 @@ namespace WorkSystem
 
             DrawReferenceLines(g);
 
-            if (_stitchVisible)
-            {
-                GraphicsData.Draw(g, _zoomScale, _pan, bShowNeedle, _showJump);
-                GraphicsData.DrawPoints(g, _zoomScale, _pan, _realScaleX, _realScaleY,
-                    _dpiX / 96f, _dpiY / 96f, IndexFont, IndexColor, DataFont, DataColor);
-            }
+            // Hidden shapes (StitchVisible, ShowStitchOnly ...) carry their own Visible flag.
+            GraphicsData.Draw(g, _zoomScale, _pan, bShowNeedle, _showJump);
+            GraphicsData.DrawPoints(g, _zoomScale, _pan, _realScaleX, _realScaleY,
+                _dpiX / 96f, _dpiY / 96f, IndexFont, IndexColor, DataFont, DataColor);
 
             if (_appName == AppType.GraftTool)
             {
@@ -786,7 +784,7 @@ namespace WorkSystem
         /// <summary>
         /// A one-image .cur file (32-bit colour plus AND mask) of the bitmap.
         /// </summary>
-        private static System.IO.MemoryStream CursorStream(Bitmap bmp, int hotX, int hotY)
+        internal static System.IO.MemoryStream CursorStream(Bitmap bmp, int hotX, int hotY)
         {
             int w = bmp.Width, h = bmp.Height;
             int maskStride = ((w + 31) / 32) * 4;

@@ -304,8 +304,8 @@ namespace WorkSystem
         #region Properties
 
         /// <summary>
-        /// The tool the mouse drives. Setting it ends any pending multi-point drawing or region
-        /// drag and shows the tool's cursor.
+        /// The tool the mouse drives. Setting it ends any pending multi-point drawing, tool
+        /// preview or region drag and shows the tool's cursor.
         /// </summary>
         public DrawToolType ActiveTool
         {
@@ -318,7 +318,6 @@ namespace WorkSystem
                 _activeTool = value;
                 bMultiPointsTool = false;
                 bDrawRegionSelect = false;
-                bDrawGroupSelect = false;
                 _activePointList.Clear();
                 _activeLineType = ZH_StitchGlobal.VectorPathType.UnDefined;
 

@@ -1904,25 +1904,25 @@ namespace WorkSystem
         {
             // Each folder is prefixed with the startup path in place, so this may run only once
             // per instance. A second call would prefix the path twice.
-            FontFolder = Application.StartupPath + "\\" + FontFolder;
-            MarkFolder = Application.StartupPath + "\\\\" + MarkFolder;
-            MotifFolder = Application.StartupPath + "\\" + MotifFolder;
-            FabricFolder = Application.StartupPath + "\\" + FabricFolder;
-            PatternFolder = Application.StartupPath + "\\" + PatternFolder;
+            FontFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + FontFolder;
+            MarkFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + MarkFolder;
+            MotifFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + MotifFolder;
+            FabricFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + FabricFolder;
+            PatternFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + PatternFolder;
 
             // With no user folder, the personal folders sit directly under the startup folder.
             // Otherwise they sit under the user folder inside it.
             if (UserFolder == "")
             {
-                myFontFolder = Application.StartupPath + "\\" + myFontFolder;
-                myMarkFolder = Application.StartupPath + "\\\\" + myMarkFolder;
-                myMotifFolder = Application.StartupPath + "\\" + myMotifFolder;
+                myFontFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + myFontFolder;
+                myMarkFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + myMarkFolder;
+                myMotifFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + myMotifFolder;
                 return;
             }
 
-            myFontFolder = Application.StartupPath + "\\" + UserFolder + "\\" + myFontFolder;
-            myMarkFolder = Application.StartupPath + "\\" + UserFolder + "\\" + myMarkFolder;
-            myMotifFolder = Application.StartupPath + "\\" + UserFolder + "\\" + myMotifFolder;
+            myFontFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + UserFolder + System.IO.Path.DirectorySeparatorChar + myFontFolder;
+            myMarkFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + UserFolder + System.IO.Path.DirectorySeparatorChar + myMarkFolder;
+            myMotifFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + UserFolder + System.IO.Path.DirectorySeparatorChar + myMotifFolder;
         }
     }
 }

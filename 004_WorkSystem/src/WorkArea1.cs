@@ -57,9 +57,9 @@ namespace WorkSystem
 					reader.Close();
 					return false;
 				}
-				// The folder is taken up to the last backslash, so FileName must hold one or
+				// The folder is taken up to the last path separator, so FileName must hold one or
 				// Substring gets a negative length.
-				int splitIdx=FileName.LastIndexOf(System.Convert.ToChar(@"\"));
+				int splitIdx=FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 				_currFilePath=FileName.Substring(0,splitIdx);
 				_currFileName=FileName;
 				this.GraphicsData.Clear();

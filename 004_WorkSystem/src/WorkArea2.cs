@@ -532,9 +532,9 @@ namespace WorkSystem
 					dlg.Dispose();
 				}
 
-				// The folder is split at the last backslash, so the path must contain one.
+				// The folder is split at the last path separator, so the path must contain one.
 				System.Windows.Forms.Cursor.Current=Cursors.WaitCursor;
-				int splitIdx=FileName.LastIndexOf(System.Convert.ToChar(@"\"));
+				int splitIdx=FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 				_currFilePath=FileName.Substring(0,splitIdx);
 
 				_currFileName=FileName;
@@ -604,7 +604,7 @@ namespace WorkSystem
 						return false;
 					}
 					FileName=dlg.FileName;
-					int splitIdx=FileName.LastIndexOf(System.Convert.ToChar(@"\"));
+					int splitIdx=FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					_currFilePath=FileName.Substring(0,splitIdx);
 					_currFileName=FileName;
 				}

@@ -285,9 +285,9 @@ namespace WorkSystem
                 // InitBlockDesigner turns paint mode off and disposes the old fill regions before
                 // the new file is read.
                 InitBlockDesigner();
-                // A bare file name with no backslash makes j equal -1, and Substring then throws.
+                // A bare file name with no path separator makes j equal -1, and Substring then throws.
                 // The outer catch reports that as an error.
-                int j = FileName.LastIndexOf('\\');
+                int j = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 _currFilePath = FileName.Substring(0, j);
                 _currFileName = FileName;
 
@@ -338,7 +338,7 @@ namespace WorkSystem
                         return false;
                     }
                     FileName = saveFileDialog.FileName;
-                    int j = FileName.LastIndexOf('\\');
+                    int j = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     _currFilePath = FileName.Substring(0, j);
                     _currFileName = FileName;
                 }
@@ -836,7 +836,7 @@ namespace WorkSystem
 
                 // Tracing images are looked up next to the current file as (LetterID + 1).imf, so
                 // letter 0 uses 1.imf.
-                string imageFineName = _currFilePath + "\\" + (LetterID + 1) + ".imf";
+                string imageFineName = _currFilePath + System.IO.Path.DirectorySeparatorChar + (LetterID + 1) + ".imf";
                 if (System.IO.File.Exists(imageFineName))
                 {
                     if (ReadIMF(imageFineName))
@@ -875,7 +875,7 @@ namespace WorkSystem
                     }
                     ResetFontVisible();
 
-                    string imageFineName = _currFilePath + "\\" + (LetterID + 1) + ".imf";
+                    string imageFineName = _currFilePath + System.IO.Path.DirectorySeparatorChar + (LetterID + 1) + ".imf";
                     if (System.IO.File.Exists(imageFineName))
                     {
                         if (ReadIMF(imageFineName))

@@ -104,9 +104,9 @@ namespace WorkSystem
                     if (fdlg.ShowDialog() != DialogResult.OK)
                         return false;
                     FilePath = fdlg.FileName;
-                    // Assumes the dialog returns a path with at least one backslash; without one,
+                    // Assumes the dialog returns a path with at least one path separator; without one,
                     // Substring(0, -1) throws and the catch returns false.
-                    var iL = FilePath.LastIndexOf('\\');
+                    var iL = FilePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     _currFilePath = FilePath.Substring(0, iL);
                     _currFileName = FilePath;
                 }
@@ -193,7 +193,7 @@ namespace WorkSystem
                     reader.Close();
                     return false;
                 }
-                var pdot = FileName.LastIndexOf('\\');
+                var pdot = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 _currFilePath = FileName.Substring(0, pdot);
                 _currFileName = FileName;
                 // Data is cleared only after the header is accepted, so a rejected file leaves the
@@ -405,7 +405,7 @@ namespace WorkSystem
 
             // Image files are named by letter ID plus one, e.g. ID 4 is saved as "5.imf" beside
             // the design file.
-            string sName = _currFilePath + "\\" + (_fontLetterID + 1) + ".imf";
+            string sName = _currFilePath + System.IO.Path.DirectorySeparatorChar + (_fontLetterID + 1) + ".imf";
             if (WriteIMF(sName))        // 寫入字母圖檔
             {
                 MessageBox.Show("The letter image has been saved as " + sName, "Save Image", MessageBoxButtons.OK,
@@ -769,7 +769,7 @@ namespace WorkSystem
             {
                 string FontName = "";
                 string PatternFile = "";
-                string FileFolder = FontFolder + "\\Pattern";
+                string FileFolder = FontFolder + System.IO.Path.DirectorySeparatorChar + "Pattern";
                 var info = new DirectoryInfo(FileFolder);
                 if (info.Exists)
                 {
@@ -867,7 +867,7 @@ namespace WorkSystem
                     if (fdlg.ShowDialog() != DialogResult.OK)
                         return false;
                     FilePath = fdlg.FileName;
-                    var iL = FilePath.LastIndexOf('\\');
+                    var iL = FilePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     _currFilePath = FilePath.Substring(0, iL);
                     _currFileName = FilePath;
                 }
@@ -955,7 +955,7 @@ namespace WorkSystem
                     reader.Close();
                     return false;
                 }
-                var pdot = FileName.LastIndexOf('\\');
+                var pdot = FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 _currFilePath = FileName.Substring(0, pdot);
                 _currFileName = FileName;
                 GraphicsData.Clear();

@@ -152,7 +152,7 @@ namespace WorkSystem
                 if (!Filled && TotalDis > 0)
                 {
                     Pen myPen = new Pen(Color.Black, (PenWidth < 4 ? 4 : PenWidth));
-                    AreaPath.Widen(myPen);
+                    GdiPlus.PathWiden.Widen(AreaPath, myPen);
                 }
 
                 AreaRegion = new Region(AreaPath);
@@ -872,7 +872,7 @@ namespace WorkSystem
                         path.Reset();
                         path.AddBezier(PointList[i - 3], PointList[i - 2], PointList[i - 1], PointList[i]);
                         Pen bezierpen = new Pen(Color.Black, 4);
-                        path.Widen(bezierpen);
+                        GdiPlus.PathWiden.Widen(path, bezierpen);
                         if (path.IsVisible(Pt))
                         {
                             startIdx = i - 3;

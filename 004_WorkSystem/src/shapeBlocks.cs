@@ -268,7 +268,7 @@ namespace WorkSystem
                 // Unfilled shapes are hit-tested on a stroke at least 4 units wide, so that thin
                 // lines can still be clicked.
                 Pen widePen = new Pen(Color.Black, PenWidth < 4 ? 4 : PenWidth);
-                AreaPath.Widen(widePen);
+                GdiPlus.PathWiden.Widen(AreaPath, widePen);
             }
             AreaRegion = new Region(AreaPath);
         }

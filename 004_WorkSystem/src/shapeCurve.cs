@@ -111,7 +111,7 @@ namespace WorkSystem
             PathBound = AreaPath.GetBounds();
             
             //其他形狀
-            if (!Filled && MinLength > 0) { AreaPath.Widen(new Pen(Color.Black, (PenWidth < 4 ? 4 : PenWidth))); }
+            if (!Filled && MinLength > 0) { GdiPlus.PathWiden.Widen(AreaPath, new Pen(Color.Black, (PenWidth < 4 ? 4 : PenWidth))); }
 
             AreaRegion = new Region(AreaPath);
         }

@@ -186,7 +186,7 @@ namespace WorkSystem
                     // An unfilled ellipse can only be hit on its outline, so the path is widened
                     // to at least 4 units to give the mouse room.
                     Pen p = new Pen(Color.Black, PenWidth < 4 ? 4 : PenWidth);
-                    AreaPath.Widen(p);
+                    GdiPlus.PathWiden.Widen(AreaPath, p);
                 }
             }
             AreaRegion = new Region(AreaPath);

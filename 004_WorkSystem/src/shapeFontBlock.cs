@@ -279,7 +279,7 @@ namespace WorkSystem
 					// Widened to at least 4 so thin lines can be hit. This is skipped when filled
 					// or when points coincide.
 					Pen p = new Pen(Color.Black, PenWidth < 4 ? 4 : PenWidth);
-					AreaPath.Widen(p);
+					GdiPlus.PathWiden.Widen(AreaPath, p);
 				}
 				AreaRegion = new Region(AreaPath);
 			}

@@ -521,7 +521,7 @@ namespace WorkSystem
             if (!Filled)
             {
                 Pen pen = new Pen(Color.Black, (PenWidth < 4) ? 4 : PenWidth);
-                AreaPath.Widen(pen);
+                GdiPlus.PathWiden.Widen(AreaPath, pen);
             }
 
             AreaRegion = new Region(AreaPath);

@@ -231,7 +231,7 @@ namespace WorkSystem
                 if (this.SizeRectangle.Width > 0 || this.SizeRectangle.Height > 0)
                 {
                     Pen p = new Pen(Color.Black, (this.PenWidth < 4) ? 4 : this.PenWidth);
-                    AreaPath.Widen(p);
+                    GdiPlus.PathWiden.Widen(AreaPath, p);
                 }
             }
             AreaRegion = new Region(AreaPath);
