@@ -595,8 +595,36 @@ namespace WorkSystem
         }
         #endregion
 
+        /// <summary>
+        /// The colour processing of the selected picture, through frmImageEditor; one undo step.
+        /// </summary>
         public void EditImage()
         {
+            shapeImage img = GraphicsData.GetSelectedObject() as shapeImage;
+            if (img == null)
+            {
+                return;
+            }
+
+            frmImageEditor dlg = new frmImageEditor();
+            dlg.ImageType = img.ImageType;
+            dlg.Transparence = img.Transparence;
+            dlg.Brightness = img.Brightness;
+            dlg.Contrast = img.Contrast;
+            if (dlg.ShowDialog(this) == DialogResult.OK)
+            {
+                RectangleF oldSize = img.SizeRectangle;
+                RectangleF editRect = img.EditRectangle;
+                ImageHandler.ImageProcessType oldType = img.ImageType;
+                int oldTransparence = img.Transparence, oldBrightness = img.Brightness, oldContrast = img.Contrast;
+
+                img.SetDrawImageParameter(dlg.ImageType, editRect, dlg.Brightness, dlg.Transparence, dlg.Contrast);
+                GraphicsData.AddToUndoBuffer_ImageParameter(img, GraphicsData.GetNewUndoID(),
+                    oldSize, img.SizeRectangle, editRect, img.EditRectangle, oldType, img.ImageType,
+                    oldTransparence, img.Transparence, oldBrightness, img.Brightness, oldContrast, img.Contrast);
+                Refresh();
+            }
+            dlg.Dispose();
         }
 
         #region Check Image Color Number

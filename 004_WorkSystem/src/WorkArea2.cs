@@ -751,7 +751,8 @@ namespace WorkSystem
 		public Point GetBoardLocation(PointF Pt)
 		{
 			Point point=new Point(-1,-1);
-			if(this.HoopRectangle.Contains(Pt.X,Pt.Y))
+			// Before BuildQuiltBoard there is no board, so no cell lies under the point.
+			if((this.GraphicsData.JigsawBoard.Board!=null)&&this.HoopRectangle.Contains(Pt.X,Pt.Y))
 			{
 				PointF pf=new PointF(Pt.X-this.HoopRectangle.X,Pt.Y-this.HoopRectangle.Y);
 				point.X=(int)Math.Floor(pf.X/(this.GraphicsData.JigsawBoard.GridWidth*RealScaleX*10.0f));

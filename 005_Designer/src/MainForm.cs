@@ -27,6 +27,7 @@ namespace Designer
             Work.Dock = DockStyle.Fill;
             statusBar.Items.AddRange(new ToolStripItem[] { lblStatus, lblInformation });
             cboHoop.DropDownStyle = ComboBoxStyle.DropDownList;
+            cboHoop.Size = new Size(160, 23);
             toolBar.Items.Add(cboHoop);
             Controls.Add(Work);
             Controls.Add(toolBar);
@@ -70,7 +71,8 @@ namespace Designer
                     Item("Export Image...", () => Work.SaveObjectToImageFile()) });
             }
             file.DropDownItems.AddRange(new ToolStripItem[] {
-                Item("&Print...", Print),
+                Item("&Print...", () => Work.PrintDesign(false)),
+                Item("Print Pre&view...", () => Work.PrintDesign(true)),
                 Item("E&xit", Close) });
 
             MainMenu.Items.Add(file);
@@ -94,6 +96,9 @@ namespace Designer
                     a => (ToolStripItem)Item(a.ToString(), () => Work.AlignObject(a)))),
                 Menu("O&rder", Item("Top", () => Work.OrderObject(0)), Item("Bottom", () => Work.OrderObject(1)),
                     Item("Front", () => Work.OrderObject(2)), Item("Back", () => Work.OrderObject(3))),
+                Item("Propert&y...", Work.SetProperty),
+                Item("Edit Te&xt...", () => Work.EditTextDesignObject(false)),
+                Item("Edit &Image...", Work.EditImage),
                 Item("Add Point", Work.AddPoint),
                 Item("Delete Point", Work.DeletePoint)));
 
@@ -115,6 +120,7 @@ namespace Designer
                 Toggle("&Needles", () => Work.bShowNeedle, Work.SetNeedleVisible),
                 Toggle("In&dex", () => Work.bShowIndex, Work.SetIndexVisible),
                 Toggle("O&verlap", () => Work.bShowOverlap, Work.SetOverlapVisible),
+                Item("&Preview All...", Work.ShowPreviewAll),
                 Item("Show All", Work.ShowAll),
                 Item("Show Selected", Work.ShowSelected),
                 Item("Show Stitches Only", Work.ShowStitchOnly)));
@@ -273,11 +279,6 @@ namespace Designer
             }
         }
 
-        private void Print()
-        {
-            Work.InitPrinter();
-        }
-
         private static ToolStripMenuItem Menu(string text, params ToolStripItem[] items)
         {
             ToolStripMenuItem menu = new ToolStripMenuItem(text);
@@ -290,10 +291,10 @@ namespace Designer
             return new ToolStripMenuItem(text, null, (s, e) => action());
         }
 
-        private static ToolStripMenuItem Toggle(string text, Func<bool> get, Action<bool> set)
+        private ToolStripMenuItem Toggle(string text, Func<bool> get, Action<bool> set)
         {
             ToolStripMenuItem item = new ToolStripMenuItem(text);
-            item.Click += (s, e) => { set(!get()); item.Checked = get(); };
+            item.Click += (s, e) => { set(!get()); item.Checked = get(); Work.Refresh(); };
             item.Checked = get();
             return item;
         }
