@@ -222,7 +222,8 @@ namespace CommonLib
 
         /// <summary>
         /// Turns the bitmap black and white in place: grey level below Threshold (0..255) is black,
-        /// the rest white. Alpha is kept.
+        /// the rest white. Alpha is kept, but a fully transparent pixel (a masked background, which
+        /// Mono keeps as transparent black) becomes opaque white.
         /// </summary>
         public static void SetBlackWhite(Bitmap bmp, int Threshold)
         {
@@ -231,8 +232,8 @@ namespace CommonLib
             for (int i = 0; i < pixels.Length; i++)
             {
                 Color c = Color.FromArgb(pixels[i]);
-                int v = (GrayOf(c.R, c.G, c.B) < Threshold) ? 0 : 255;
-                pixels[i] = Color.FromArgb(c.A, v, v, v).ToArgb();
+                int v = (c.A > 0 && GrayOf(c.R, c.G, c.B) < Threshold) ? 0 : 255;
+                pixels[i] = Color.FromArgb(c.A > 0 ? c.A : 255, v, v, v).ToArgb();
             }
             UnlockPixels(bmp, pixels);
         }

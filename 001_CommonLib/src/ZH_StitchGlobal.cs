@@ -962,8 +962,10 @@ namespace CommonLib
             ZigZag = ZigzagStitch,
             Modification = ZigzagStitch,
             Bead = Spiral,
-            Medium = SatinStitch,
-            内向直平绣 = SatinStitch
+            // The pattern blocks' own fill (shapeBezierBlock, shapePolylineBlock): across the block
+            // between its two sides, split at the start and end marks (clsPatternBlockData).
+            Medium = CIS,
+            内向直平绣 = CIS
         }
 
         /// <summary>

@@ -395,6 +395,11 @@ namespace WorkSystem
                 {
                     GraphicsData.DrawImageObject(g, zoom, pan);
                 }
+                // The block designer's painted areas lie under its outlines, as on screen.
+                if (_appName == AppType.BlockDesigner && bBlockPaintMode)
+                {
+                    DrawPaint(g, zoom, pan);
+                }
                 GraphicsData.Draw(g, zoom, pan, false, _showJump);
             }
             _printDataIdx++;

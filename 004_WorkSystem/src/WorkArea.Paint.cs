@@ -571,6 +571,16 @@ namespace WorkSystem
         }
 
         /// <summary>
+        /// Mono's Invalidate(true) reaches the direct children only, and the canvas sits inside
+        /// panelWorkArea, so it is invalidated here as well.
+        /// </summary>
+        public override void Refresh()
+        {
+            picWorkArea?.Invalidate();
+            base.Refresh();
+        }
+
+        /// <summary>
         /// Zooms so the data rectangle fills the visible canvas and scrolls its centre into the
         /// middle of the view.
         /// </summary>

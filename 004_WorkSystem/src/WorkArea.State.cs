@@ -245,7 +245,8 @@ namespace WorkSystem
         /// <summary>From 1.1 on, a font file carries the stitch gauge and length.</summary>
         private string FODFileVersion = "1.1";
         private string FPDFileID = "IXNORIO:fpd";
-        private string FPDFileVersion = "1.0";
+        /// <summary>1.1: the pattern blocks carry underlay and line length (WriteFPDFile writes them).</summary>
+        private string FPDFileVersion = "1.1";
         private string IMFFileID = "IXNORIO:imf";
         private string IMFFileVersion = "1.0";
         private string MKFFileID = "IXNORIO:mkf";

@@ -502,9 +502,9 @@ namespace WorkSystem
 				this.PopupMenu_QuiltTool_EditPoint.Visible=false;
 				this.PopupMenu_QuiltTool_DeletePoint.Enabled=_selPointIdx>=0;
 			}
-			this.PopupMenu_BlockDesigner_Cut.Enabled=bCanEdit;
-			this.PopupMenu_BlockDesigner_Copy.Enabled=bCanEdit;
-			this.PopupMenu_BlockDesigner_Paste.Enabled=this.IsPasteEnabled();
+			this.PopupMenu_QuiltTool_Cut.Enabled=bCanEdit;
+			this.PopupMenu_QuiltTool_Copy.Enabled=bCanEdit;
+			this.PopupMenu_QuiltTool_Paste.Enabled=this.IsPasteEnabled();
 		}
 
 		public bool OpenQTB(string FileName)

@@ -70,6 +70,12 @@ namespace WorkSystem
                 return;
             ActiveTool = DrawToolType.DeleteMultiPoints;
         }
+        /// <summary>The design name of the font file (its head, and the file name offered on save).</summary>
+        public string FontDesignName
+        {
+            get { return FODFontName; }
+            set { FODFontName = value; }
+        }
         public Boolean NewFODFile()
         {
             if (!AbortCurrentData())

@@ -2214,7 +2214,7 @@ namespace WorkSystem
                             {
                                 StitchNum++;
                             }
-                            else if ( bJump && Spt.Code == CodeTypes.JumpCode )
+                            else if ( ( bJump || bWriteFile ) && Spt.Code == CodeTypes.JumpCode )
                             {
                                 JumpNum++;
                             }
@@ -2273,7 +2273,9 @@ namespace WorkSystem
                             StitchNum++;
                             bJump = true;
                         }
-                        else if ( bJump && Spt.Code == CodeTypes.JumpCode )
+                        // A jump written to a file is one of its records, so it counts even before
+                        // the block's first stitch (the graft's edge marks are all jumps).
+                        else if ( ( bJump || bWriteFile ) && Spt.Code == CodeTypes.JumpCode )
                         {
                             JumpNum++;
                         }

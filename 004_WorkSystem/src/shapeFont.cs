@@ -553,8 +553,11 @@ namespace WorkSystem
                     }
 
                     // The closing point of each subpath ends one outline. A closing point equal to
-                    // the subpath start is dropped, so no outline repeats its first point.
-                    if ((pathObj.PathTypes[i] & (byte)PathPointType.CloseSubpath) == (byte)PathPointType.CloseSubpath)
+                    // the subpath start is dropped, so no outline repeats its first point. Mono's
+                    // Flatten drops the close flags, so the point before the next start (or the
+                    // last point) ends an outline as well.
+                    if ((pathObj.PathTypes[i] & (byte)PathPointType.CloseSubpath) == (byte)PathPointType.CloseSubpath
+                        || i == pathObj.PointCount - 1 || pathObj.PathTypes[i + 1] == (byte)PathPointType.Start)
                     {
                         if (lastPt.Equals(pathObj.PathPoints[i]))
                         {

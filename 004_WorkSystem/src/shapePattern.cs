@@ -2,8 +2,9 @@ namespace WorkSystem
 {
     /// <summary>
     /// Block type codes of the pattern (font pattern) blocks, as GetBlockType() returns them:
-    /// 0 closed Bézier block, 1 open line block, 2 closed line block, 3 open Bézier block,
-    /// 4 long-stitch line block. shapeBezierBlock holds 0 and 3, shapePolylineBlock 1, 2 and 4.
+    /// 0 closed Bézier block, 1 open line block, 2 long-stitch (jump) line block, 3 open Bézier
+    /// block, 4 closed line block (as clsPatternBlockData stitches them and the ClosedPolyline
+    /// tool makes type 4). shapeBezierBlock holds 0 and 3, shapePolylineBlock 1, 2 and 4.
     /// </summary>
     public static class shapePattern
     {
@@ -11,9 +12,9 @@ namespace WorkSystem
         {
             closedBezierBlock = 0,
             lineBlock = 1,
-            closedLineBlock = 2,
+            longStitchBlock = 2,
             bezierBlock = 3,
-            longStitchBlock = 4
+            closedLineBlock = 4
         }
     }
 }

@@ -70,6 +70,11 @@ namespace Designer
                     Item("Import From Library...", () => Work.ImportFromLibrary()),
                     Item("Export Image...", () => Work.SaveObjectToImageFile()) });
             }
+            else if (Array.IndexOf(ToolsOf(app), DrawToolType.Image) >= 0)
+            {
+                // The Image tool places the picture chosen here.
+                file.DropDownItems.Add(Item("Import Image...", () => Work.ImportImageTool()));
+            }
             file.DropDownItems.AddRange(new ToolStripItem[] {
                 Item("&Print...", () => Work.PrintDesign(false)),
                 Item("Print Pre&view...", () => Work.PrintDesign(true)),
@@ -160,11 +165,17 @@ namespace Designer
             {
                 case AppType.FontDesigner:
                     return Menu("F&ont",
+                        Item("&Letter...", SelectFontLetter),
+                        Item("Letter &Font...", ChooseLetterFont),
+                        Item("Design &Name...", () => { string name = Ask("Design Name", Work.FontDesignName); if (name != null) Work.FontDesignName = name; }),
+                        Menu("File &Type", Item("UDF", () => Work.SetFontDesignerSystemMode(0)), Item("FOD", () => Work.SetFontDesignerSystemMode(1)),
+                            Item("CFD", () => Work.SetFontDesignerSystemMode(2))),
+                        Item("Save Letter Design", Work.SetFontBeenDesigned),
                         Item("Outline From Image", Work.GetFontImageOutline),
                         Item("Convert To Block", Work.ConvertToBlock),
                         Item("Reverse Points", Work.ReversePoints),
                         Item("Reverse Skeleton", Work.ReverseSkeleton),
-                        Item("View Stitches", () => Work.ViewFontStitch(true, false)),
+                        Toggle("View Stitches", () => stitchesShown, v => { stitchesShown = v; Work.ViewFontStitch(v, false); }),
                         Item("Save Font Image", Work.SaveFontImage),
                         Item("Clear Design", Work.ClearFontDesign));
                 case AppType.FontPatternDesigner:
@@ -172,7 +183,7 @@ namespace Designer
                         Item("Convert To Pattern Block", Work.ConvertToPatternBlock),
                         Item("Convert To Bezier Stitch", Work.ConvertToBezierStitch),
                         Item("Straight Bezier", Work.StraightBezier),
-                        Item("View Block Stitches", () => Work.ViewBezierBlockStitch(true)),
+                        Toggle("View Block Stitches", () => stitchesShown, v => { stitchesShown = v; Work.ViewBezierBlockStitch(v); }),
                         Item("Select Pattern...", Work.SelectPattern),
                         Item("Start / End", Work.ActivatePatternStartEndSetting));
                 case AppType.MotifDesigner:
@@ -213,7 +224,7 @@ namespace Designer
             {
                 case AppType.FontDesigner:
                     return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.FontMarkArea, DrawToolType.LineBlock, DrawToolType.BezierBlock,
-                        DrawToolType.FontSKLine, DrawToolType.FontSKCurve, DrawToolType.FontStitch, DrawToolType.FontStitchCurve, DrawToolType.FontJump, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                        DrawToolType.FontSKLine, DrawToolType.FontSKCurve, DrawToolType.FontStitch, DrawToolType.FontStitchCurve, DrawToolType.FontJump, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
                 case AppType.FontPatternDesigner:
                     return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.StitchLine,
                         DrawToolType.StitchBezier, DrawToolType.Text, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
@@ -276,6 +287,61 @@ namespace Designer
                 case AppType.BlockDesigner: Work.SaveAsBLK(bNewFile); break;
                 case AppType.GraftTool: Work.SaveAsGraft(); break;
                 default: Work.SaveAsSED(bNewFile); break;
+            }
+        }
+
+        /// <summary>
+        /// The font designer's letter: a letter that the file holds is loaded, another one starts
+        /// from the letter font's glyph. Letter IDs are the character code less 32, as the text
+        /// designs read them.
+        /// </summary>
+        private void SelectFontLetter()
+        {
+            string letter = Ask("Letter", "");
+            if (string.IsNullOrEmpty(letter))
+            {
+                return;
+            }
+            int id = Math.Max(letter[0] - 32, 0);
+            string text = "", fontName = "";
+            int fontStyle = 0;
+            if (!Work.LoadFontObject(id, ref text, ref fontName, ref fontStyle))
+            {
+                Work.AddFontObject(id, letter.Substring(0, 1), letterFont.Name, (int)letterFont.Style, 100, 1f);
+            }
+        }
+
+        private Font letterFont = new Font(FontFamily.GenericSansSerif, 10f);
+        private bool stitchesShown;
+
+        private void ChooseLetterFont()
+        {
+            using (FontDialog dlg = new FontDialog())
+            {
+                dlg.Font = letterFont;
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    letterFont = dlg.Font;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Asks for one line of text; null when cancelled.
+        /// </summary>
+        private string Ask(string title, string value)
+        {
+            using (Form dlg = new Form())
+            {
+                TextBox box = new TextBox { Text = value, Dock = DockStyle.Top };
+                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+                dlg.Text = title;
+                dlg.ClientSize = new Size(240, 56);
+                dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
+                dlg.StartPosition = FormStartPosition.CenterParent;
+                dlg.Controls.AddRange(new Control[] { box, ok });
+                dlg.AcceptButton = ok;
+                return dlg.ShowDialog(this) == DialogResult.OK ? box.Text : null;
             }
         }
 
