@@ -261,19 +261,14 @@ namespace WorkSystem
                         }
                         else
                         {
-                            Region cloneRegion = region.Clone();
-
-                            cloneRegion.Exclude(tmpRegion);
-
-                            // Empty means the new region minus the held one is nothing, so the new
-                            // region lies within the held one.
-                            if (cloneRegion.IsEmpty(g))
+                            // Two rings that both hold the point are nested, so the new one lies
+                            // within the held one when its bounds do. (Mono's Region.Exclude of
+                            // path regions always comes out empty, so it cannot tell.)
+                            if (tmpRegion.GetBounds(g).Contains(region.GetBounds(g)))
                             {
                                 tmpRegion = region.Clone();
                                 retIdx = r;
                             }
-
-                            cloneRegion.Dispose();
                         }
 
                     }

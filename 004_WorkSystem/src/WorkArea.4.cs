@@ -528,7 +528,7 @@ namespace WorkSystem
         {
             GraphicShape selectedObject = this.GraphicsData.GetSelectedObject();
             // An image object must first pass the colour-count check, or the build is skipped.
-            if (selectedObject.GetType().Name == "shapeImage")
+            if (selectedObject != null && selectedObject.GetType().Name == "shapeImage")
             {
                 if (!this.CheckImageColorNum((shapeImage)selectedObject))
                 {

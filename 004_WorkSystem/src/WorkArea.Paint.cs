@@ -572,12 +572,13 @@ namespace WorkSystem
 
         /// <summary>
         /// Mono's Invalidate(true) reaches the direct children only, and the canvas sits inside
-        /// panelWorkArea, so it is invalidated here as well.
+        /// panelWorkArea, so it is repainted here as well, after the base call (an invalidate
+        /// made before it is lost under Mono).
         /// </summary>
         public override void Refresh()
         {
-            picWorkArea?.Invalidate();
             base.Refresh();
+            picWorkArea?.Refresh();
         }
 
         /// <summary>

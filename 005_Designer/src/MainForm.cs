@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
 using WorkSystem;
@@ -198,17 +199,21 @@ namespace Designer
                 case AppType.QuiltTool:
                     return Menu("&Quilt",
                         Item("Build Quilt Board", Work.BuildQuiltBoard),
+                        Item("Piece Colour...", PickPieceColour),
+                        Item("Piece Image...", PickPieceImage),
+                        Toggle("Lock Quilt", () => Work.QuiltLocked, v => Work.QuiltLocked = v),
                         Item("Property...", Work.SetQuiltProperty),
                         Item("Combine Shapes", Work.CombineShapes),
                         Item("Lock All", () => Work.LockAllObjects(true)),
                         Item("Unlock All", () => Work.LockAllObjects(false)));
                 case AppType.GraftTool:
                     return Menu("&Graft",
-                        Item("Import Embroidery File...", () => Work.ImportEmbroideryFile()),
+                        Item("Import Embroidery File...", () => Work.ImportEmbroideryFile(true)),
                         Item("Build Graft Data", () => Work.BuildGraftData(0)),
                         Item("Save Graft...", Work.SaveAsGraft));
                 case AppType.BlockDesigner:
                     return Menu("&Block",
+                        Toggle("Paint Mode", () => Work.bBlockPaintMode, v => Work.bBlockPaintMode = v),
                         Item("Undo Paint", Work.UndoBlockPaint),
                         Item("Redo Paint", Work.RedoBlockPaint));
             }
@@ -231,9 +236,13 @@ namespace Designer
                 case AppType.MotifDesigner:
                     return new[] { DrawToolType.Pointer, DrawToolType.MotifLines, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
                 case AppType.MarkDesigner:
-                    return new[] { DrawToolType.Pointer, DrawToolType.EmbossRegion, DrawToolType.EngraveRegion, DrawToolType.ClearRegion, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                    return new[] { DrawToolType.Pointer, DrawToolType.Polyline, DrawToolType.EmbossRegion, DrawToolType.EngraveRegion, DrawToolType.ClearRegion, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
                 case AppType.BlockDesigner:
-                    return new[] { DrawToolType.Pointer, DrawToolType.Paint, DrawToolType.Picker, DrawToolType.ImgSetter, DrawToolType.Delete, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                    return new[] { DrawToolType.Pointer, DrawToolType.Rectangle, DrawToolType.Ellipse, DrawToolType.Line, DrawToolType.Polyline, DrawToolType.Curve,
+                        DrawToolType.Bezier, DrawToolType.ClosedPolyline, DrawToolType.Paint, DrawToolType.Picker, DrawToolType.Delete, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
+                case AppType.QuiltTool:
+                    return new[] { DrawToolType.Pointer, DrawToolType.ImgSetter, DrawToolType.Picker, DrawToolType.Stitch, DrawToolType.Rectangle, DrawToolType.Ellipse,
+                        DrawToolType.Line, DrawToolType.Polyline, DrawToolType.Curve, DrawToolType.Bezier, DrawToolType.ClosedPolyline, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
                 case AppType.GraftTool:
                     return new[] { DrawToolType.Pointer, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
             }
@@ -241,7 +250,7 @@ namespace Designer
                 DrawToolType.ZoomIn, DrawToolType.ZoomOut, DrawToolType.StartEnd, DrawToolType.Rectangle, DrawToolType.Ellipse, DrawToolType.Line, DrawToolType.Polyline,
                 DrawToolType.Curve, DrawToolType.Bezier, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.Text, DrawToolType.TextMonogram,
                 DrawToolType.Image, DrawToolType.Star, DrawToolType.Heart, DrawToolType.Octagon, DrawToolType.Triangle, DrawToolType.Rhombus, DrawToolType.Shield1,
-                DrawToolType.Shield2, DrawToolType.Pentagon, DrawToolType.Dart, DrawToolType.Water, DrawToolType.LineBlock, DrawToolType.BezierBlock, DrawToolType.JumpStitch, DrawToolType.Stitch };
+                DrawToolType.Shield2, DrawToolType.Pentagon, DrawToolType.Dart, DrawToolType.Water, DrawToolType.LineBlock, DrawToolType.BezierBlock, DrawToolType.JumpStitch };
         }
 
         private void New(AppType app)
@@ -270,7 +279,7 @@ namespace Designer
                 case AppType.MarkDesigner: Work.ReadMKF(""); break;
                 case AppType.QuiltTool: Work.OpenQTB(""); break;
                 case AppType.BlockDesigner: Work.OpenBLK(""); break;
-                case AppType.GraftTool: Work.ImportEmbroideryFile(); break;
+                case AppType.GraftTool: Work.ImportEmbroideryFile(true); break;
                 default: Work.ReadSED(""); break;
             }
         }
@@ -342,6 +351,31 @@ namespace Designer
                 dlg.Controls.AddRange(new Control[] { box, ok });
                 dlg.AcceptButton = ok;
                 return dlg.ShowDialog(this) == DialogResult.OK ? box.Text : null;
+            }
+        }
+
+        /// <summary>
+        /// The quilt tool sets the picked piece on the board cells it is clicked on.
+        /// </summary>
+        private void PickPieceColour()
+        {
+            using (ColorDialog dlg = new ColorDialog())
+            {
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    Work.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, dlg.Color, dlg.Color.Name, dlg.Color.Name);
+                }
+            }
+        }
+
+        private void PickPieceImage()
+        {
+            string fileName = Work.OpenImageFile();
+            if (fileName != "")
+            {
+                clsJigsawItem item = new clsJigsawItem(Image.FromFile(fileName), Path.GetFileName(fileName), fileName, true);
+                Work.GraphicsData.JigsawBoard.ImgLibList.Add(item);
+                Work.GraphicsData.JigsawBoard.PickJigsawItem = item;
             }
         }
 

@@ -1,0 +1,254 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Designer;
+using WorkSystem;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The font, font pattern, motif and mark designers, started as the program starts them (the
+    /// main window for that AppType) and driven through its menus and mouse events on the canvas.
+    /// </summary>
+    public class DesignerAppsJobsTests
+    {
+        private static MainForm Start(AppType app)
+        {
+            MainForm form = new MainForm(app);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        private static void Menu(MainForm form, params string[] path)
+        {
+            ToolStripItemCollection items = form.MainMenu.Items;
+            ToolStripMenuItem item = null;
+            foreach (string text in path)
+            {
+                item = items.OfType<ToolStripMenuItem>().First(m => m.Text.Replace("&", "") == text);
+                items = item.DropDownItems;
+            }
+            item.PerformClick();
+            Application.DoEvents();
+        }
+
+        // Mouse events at a design point go to the canvas, which hands them to the active tool.
+        private static void Mouse(WorkArea wa, string what, MouseButtons button, PointF pt, int clicks = 1)
+        {
+            Control canvas = wa.Controls.Find("picWorkArea", true).Single();
+            Point p = new Point((int)Math.Round(pt.X * wa.ZoomScale + wa.Pan.X), (int)Math.Round(pt.Y * wa.ZoomScale + wa.Pan.Y));
+            MethodInfo raise = typeof(Control).GetMethod("On" + what, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null);
+            raise.Invoke(canvas, new object[] { new MouseEventArgs(button, clicks, p.X, p.Y, 0) });
+        }
+
+        // Clicks the points; the last one is a double click, which ends a multi-point tool.
+        private static void Clicks(WorkArea wa, params PointF[] pts)
+        {
+            foreach (PointF pt in pts)
+            {
+                Mouse(wa, "MouseMove", MouseButtons.None, pt);
+                Mouse(wa, "MouseDown", MouseButtons.Left, pt);
+                Mouse(wa, "MouseUp", MouseButtons.Left, pt);
+            }
+            PointF last = pts[pts.Length - 1];
+            Mouse(wa, "MouseDown", MouseButtons.Left, last, 2);
+            Mouse(wa, "MouseDoubleClick", MouseButtons.Left, last, 2);
+            Mouse(wa, "MouseUp", MouseButtons.Left, last);
+        }
+
+        // Answers the host's one-line prompt (Font / Letter...) from a timer in its message loop.
+        private static void Letter(MainForm form, string letter)
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Letter" && f.Visible);
+                if (dlg == null) return;
+                timer.Stop();
+                dlg.Controls.OfType<TextBox>().Single().Text = letter;
+                dlg.Controls.OfType<Button>().Single().PerformClick();
+            };
+            timer.Start();
+            Menu(form, "Font", "Letter...");
+        }
+
+        [Fact]
+        public void FontDesignerLetterGetsBlockSkeletonAndStitches()
+        {
+            using (MainForm form = Start(AppType.FontDesigner))
+            {
+                WorkArea wa = form.Work;
+                Letter(form, "I");
+                shapeFont font = wa.GetFontObject();
+                Assert.Equal('I' - 32, font.LetterID);
+                RectangleF r = font.SizeRectangle;
+
+                // lasso round the letter's outline, make a block of it, draw its skeleton
+                wa.GridSnap = false;
+                Menu(form, "Tools", "FontMarkArea");
+                PointF[] box = { new PointF(r.Left, r.Top), new PointF(r.Right, r.Top), new PointF(r.Right, r.Bottom), new PointF(r.Left, r.Bottom) };
+                Clicks(wa, box);
+                Assert.Equal(4, wa.GraphicsData.SelectPathPoints);
+                Menu(form, "Font", "Convert To Block");
+                Menu(form, "Tools", "FontSKLine");
+                float x = r.Left + r.Width / 2;
+                Clicks(wa, new PointF(x, r.Top), new PointF(x, r.Bottom));
+                Assert.NotNull(wa.GetFontBlockList().Single().Skeleton);
+
+                Menu(form, "Font", "View Stitches");
+                Assert.Equal(1, wa.GraphicsData.StitchLayerCount);
+                Menu(form, "Font", "View Stitches");
+                Assert.Equal(0, wa.GraphicsData.StitchLayerCount);
+            }
+        }
+
+        [Fact]
+        public void FontDesignerLetterWithCurvesGetsItsOutlines()
+        {
+            using (MainForm form = Start(AppType.FontDesigner))
+            {
+                Letter(form, "O");
+                int outlines = Enumerable.Range(0, form.Work.GraphicsData.DesignLayerCount)
+                    .Count(i => form.Work.GraphicsData.GetDesignObject(i) is shapeFontOutline);
+                Assert.Equal(2, outlines);
+            }
+        }
+
+        [Fact]
+        public void FontDesignerTracesTheLetterOfAnImportedImage()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "designers_test_o.png");
+            using (Bitmap bmp = new Bitmap(200, 200))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                g.DrawString("O", new Font(FontFamily.GenericSansSerif, 110, FontStyle.Bold), Brushes.Black, 10, 10);
+                bmp.Save(path);
+            }
+            try
+            {
+                using (MainForm form = Start(AppType.FontDesigner))
+                {
+                    WorkArea wa = form.Work;
+                    Letter(form, "O");
+                    // the Image tool places the imported picture (its white becomes transparent)
+                    wa.ImportImage(path);
+                    Mouse(wa, "MouseDown", MouseButtons.Left, new PointF(-100, -150));
+                    Menu(form, "Edit", "Select All");
+                    Menu(form, "Font", "Outline From Image");
+                    RectangleF image = Enumerable.Range(0, wa.GraphicsData.DesignLayerCount).Select(i => wa.GraphicsData.GetDesignObject(i))
+                        .OfType<shapeImage>().Single().SizeRectangle;
+                    var outlines = Enumerable.Range(0, wa.GraphicsData.DesignLayerCount).Select(i => wa.GraphicsData.GetDesignObject(i))
+                        .OfType<shapeFontOutline>().ToList();
+                    // the ring of the O, not the picture's border
+                    Assert.Equal(2, outlines.Count);
+                    Assert.All(outlines, o => Assert.True(o.SizeRectangle.Width < image.Width * 0.9f));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void PatternBlocksStitchAndAreSavedAndOpened()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "designers_test.fpd");
+            using (MainForm form = Start(AppType.FontPatternDesigner))
+            {
+                WorkArea wa = form.Work;
+                wa.GridSnap = false;
+                Menu(form, "Tools", "ClosedPolyline");
+                Clicks(wa, new PointF(-150, 0), new PointF(-100, -50), new PointF(-50, 0), new PointF(-100, 50));
+                Menu(form, "Tools", "ClosedBezier");
+                Clicks(wa, new PointF(50, 0), new PointF(100, -50), new PointF(150, 0), new PointF(100, 50));
+                Menu(form, "Edit", "Select None");
+
+                // both fill blocks stitch
+                Menu(form, "Pattern", "View Block Stitches");
+                Assert.Equal(2, wa.GraphicsData.StitchLayerCount);
+                Menu(form, "Pattern", "View Block Stitches");
+
+                try
+                {
+                    Assert.True(wa.WriteFPD(path));
+                    Assert.True(wa.ReadFPD(path));
+                    Assert.Equal(2, wa.GraphicsData.DesignLayerCount);
+                }
+                finally
+                {
+                    File.Delete(path);
+                }
+            }
+        }
+
+        [Fact]
+        public void MarkDesignerMarksTheInnermostRegion()
+        {
+            using (MainForm form = Start(AppType.MarkDesigner))
+            {
+                WorkArea wa = form.Work;
+                wa.GridSnap = false;
+                // a square cut in two by a line: two regions inside the square
+                Menu(form, "Tools", "Polyline");
+                Clicks(wa, new PointF(-100, -100), new PointF(100, -100), new PointF(100, 100), new PointF(-100, 100), new PointF(-100, -100));
+                Menu(form, "Tools", "Polyline");
+                Clicks(wa, new PointF(-120, 0), new PointF(120, 0));
+
+                Menu(form, "Tools", "EmbossRegion");
+                Clicks(wa, new PointF(0, -50));
+                Menu(form, "Tools", "EngraveRegion");
+                Clicks(wa, new PointF(0, 50));
+
+                IList marks = (IList)typeof(GraphicsList).GetField("MarkPointList", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(wa.GraphicsData);
+                Assert.Equal(2, marks.Count);
+            }
+        }
+
+        [Fact]
+        public void ShippedMotifAndPatternAreOffered()
+        {
+            foreach (var job in new[] { new { App = AppType.MotifDesigner, Menu = "Motif", Item = "Select Motif...", Dialog = "frmMotifSelector" },
+                                        new { App = AppType.FontPatternDesigner, Menu = "Pattern", Item = "Select Pattern...", Dialog = "frmPatternSelector" } })
+            {
+                using (MainForm form = Start(job.App))
+                {
+                    string shown = null;
+                    Timer timer = new Timer { Interval = 50 };
+                    timer.Tick += (s, e) =>
+                    {
+                        Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Visible && f.Modal);
+                        if (dlg == null) return;
+                        timer.Stop();
+                        shown = dlg.GetType().Name;
+                        dlg.Close();
+                    };
+                    timer.Start();
+                    Menu(form, job.Menu, job.Item);
+                    Assert.Equal(job.Dialog, shown);
+                }
+            }
+        }
+
+        [Fact]
+        public void WorkAreaRefreshRepaintsTheCanvas()
+        {
+            using (MainForm form = Start(AppType.FontDesigner))
+            {
+                Control canvas = form.Work.Controls.Find("picWorkArea", true).Single();
+                int paints = 0;
+                canvas.Paint += (s, e) => paints++;
+                form.Work.Refresh();
+                Application.DoEvents();
+                Assert.True(paints > 0);
+            }
+        }
+    }
+}
