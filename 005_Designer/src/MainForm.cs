@@ -38,14 +38,16 @@ namespace Designer
 
             Work.Initialize(app, 1f);
             Work.InitHoopList(cboHoop);
-            if (cboHoop.Items.Count > 0)
+            // A mode that sets up its own board keeps it and shows no hoop list; the others start in
+            // the listed hoop.
+            if (!Work.HoopRectangle.IsEmpty)
+            {
+                toolBar.Visible = false;
+            }
+            else if (cboHoop.Items.Count > 0)
             {
                 cboHoop.SelectedIndex = Math.Min(Math.Max(Work.CurrHoopIdx, 0), cboHoop.Items.Count - 1);
-                // A mode that sets up its own board keeps it; the others start in the listed hoop.
-                if (Work.HoopRectangle.IsEmpty)
-                {
-                    Work.SetHoopSize(cboHoop.SelectedIndex);
-                }
+                Work.SetHoopSize(cboHoop.SelectedIndex);
             }
             cboHoop.SelectedIndexChanged += (s, e) => Work.SetHoopSize(cboHoop.SelectedIndex);
             Work.StatusChangedEvent += (s, e) => lblStatus.Text = string.Format("X {0:0.0}  Y {1:0.0}  {2:0%}", Work.PointerXY.X, Work.PointerXY.Y, Work.ZoomScale);
