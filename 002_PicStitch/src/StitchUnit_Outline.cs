@@ -796,6 +796,8 @@ namespace PicStitch
                         {
                             BlockPara tmp = new BlockPara(Selected_BlockIdx[i], BP);
                             SetBlockCenterPoint(ref tmp.StitchPara,Selected_BlockIdx[i]);
+                            // A region that had no settings yet belongs to the shape of its outer path.
+                            if (ShapeIDList.Count > 0) tmp.StitchPara.ObjectID = ShapeIDList[Block_Outline[Selected_BlockIdx[i]].Region_Outline[0].OutlineIdx[0]];
                             Set_BlockPara.Add(tmp);
                         }
                     }

@@ -937,6 +937,8 @@ namespace PicStitch
             try
             {
                 DisableParaSettingMode();
+                // Mono's modal loop disables this embedded form when the dialog opens (Apply reads Enabled).
+                this.Enabled = true;
                 InitBlockParaInfo();
                 cboBlockStitchType.SelectedIndex = -1;
 
@@ -986,6 +988,7 @@ namespace PicStitch
             try
             {
                 DisableParaSettingMode();
+                this.Enabled = true;
                 InitOutlineParaInfo();
                 cboLineStitchType.SelectedIndex = -1;
 
