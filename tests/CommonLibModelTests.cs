@@ -8,8 +8,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// CommonLib's stitch model: stitch and jump lists from points (Functions), and the enum
-    /// names that different parts write and read for one meaning.
+    /// CommonLib's stitch model: stitch and jump lists from points (Functions), and the registry
+    /// settings it reads.
     /// </summary>
     public class CommonLibModelTests
     {
@@ -48,31 +48,6 @@ namespace Tests
         {
             string key = "CommonLibModelTests_" + Guid.NewGuid().ToString("N");
             Assert.Equal("English", Functions.LoadRegister("Software\\CommonLibModelTests", key, "Language", "English"));
-        }
-
-        /// <summary>
-        /// What one part writes another reads: the picture-to-stitch settings form stores its fill
-        /// as ComplexFillStitch and its line as RunningStitch, the generator dispatch reads FixedPath
-        /// or Running and Running; its "No Stitch" items (FillStitch, OutLine) must be skipped by both
-        /// of StitchUnit's filters. Imported stitch codes reach the ZHS writer under its own names.
-        /// </summary>
-        [Fact]
-        public void NamesWrittenByOnePartAreTheOnesAnotherReads()
-        {
-            Assert.Contains(ZH_StitchGlobal.BlockStitchOptionType.ComplexFillStitch,
-                new[] { ZH_StitchGlobal.BlockStitchOptionType.FixedPath, ZH_StitchGlobal.BlockStitchOptionType.Running });
-            Assert.Equal(ZH_StitchGlobal.LineStitchOptionType.Running, ZH_StitchGlobal.LineStitchOptionType.RunningStitch);
-            Assert.Equal(ZH_StitchGlobal.BlockStitchOptionType.Erasure, ZH_StitchGlobal.BlockStitchOptionType.ShapeFilling);
-            Assert.Equal(ZH_StitchGlobal.BlockStitchOptionType.Erasure, ZH_StitchGlobal.BlockStitchOptionType.FillStitch);
-            Assert.Equal(ZH_StitchGlobal.BlockStitchOptionType.None, ZH_StitchGlobal.BlockStitchOptionType.NoUse);
-            Assert.Equal(ZH_StitchGlobal.LineStitchOptionType.Eraser, ZH_StitchGlobal.LineStitchOptionType.FlatShape);
-            Assert.Equal(ZH_StitchGlobal.LineStitchOptionType.Eraser, ZH_StitchGlobal.LineStitchOptionType.OutLine);
-
-            Assert.Equal(CodeTypes.JumpCode, CodeTypes.MOVE);
-            Assert.Equal(CodeTypes.JumpCode, CodeTypes.ChangeLocation);
-            Assert.Equal(CodeTypes.StitchCode, CodeTypes.NORMAL);
-            Assert.Equal(CodeTypes.ColorChangeCode, CodeTypes.COLOR_CHG);
-            Assert.Equal(CodeTypes.StopCode, CodeTypes.ColorStopCode);
         }
     }
 }

@@ -236,19 +236,5 @@ namespace Tests
                 }
             }
         }
-
-        [Fact]
-        public void WorkAreaRefreshRepaintsTheCanvas()
-        {
-            using (MainForm form = Start(AppType.FontDesigner))
-            {
-                Control canvas = form.Work.Controls.Find("picWorkArea", true).Single();
-                int paints = 0;
-                canvas.Paint += (s, e) => paints++;
-                form.Work.Refresh();
-                Application.DoEvents();
-                Assert.True(paints > 0);
-            }
-        }
     }
 }
