@@ -368,7 +368,7 @@ namespace WorkSystem
         /// <summary>
         /// Add object to library.
         /// </summary>
-        private void AddToLibrary()
+        public void AddToLibrary()
         {
             // Part I
             string UserDesignFolder = "UserDesign";
@@ -399,6 +399,7 @@ namespace WorkSystem
                 int tmpIndex;
                 string strPath = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + UserDesignFolder + System.IO.Path.DirectorySeparatorChar + myStitchFolder;
                 string fullPath = "";
+                Directory.CreateDirectory(strPath);
 
                 // Probes tmp0, tmp1, ... until a name is free, so an earlier library entry is
                 // never overwritten.
@@ -480,6 +481,7 @@ namespace WorkSystem
             {
                 string strPath = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + UserDesignFolder + System.IO.Path.DirectorySeparatorChar + myShapeFolder;
                 string fullPath = "";
+                Directory.CreateDirectory(strPath);
 
                 int tmpIndex;
                 for (tmpIndex = 0; ; tmpIndex++)

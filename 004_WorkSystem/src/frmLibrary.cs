@@ -32,8 +32,16 @@ namespace WorkSystem
         private ListView listView_Stitches;
         private ImageList imageList_Stitches;
         private Button btn_ConfrimStitch;
+        private TabPage tabPage_Shapes;
+        private ListView listView_Shapes;
+        private ImageList imageList_Shapes;
+        private Button btn_ConfirmShape;
 
         private string StitchFolder = "Stitches";
+        // The user's own library, as WorkArea.AddToLibrary writes it.
+        private string UserDesignFolder = "UserDesign";
+        private string myStitchFolder = "myStitch";
+        private string myShapeFolder = "myShape";
 
         public frmLibrary(WorkArea tWA)
         {
@@ -53,6 +61,7 @@ namespace WorkSystem
             {
                 treeView_StitchClass.SelectedNode = treeView_StitchClass.Nodes[0];
             }
+            ReadShapeFiles(Application.StartupPath + @"\" + UserDesignFolder + @"\" + myShapeFolder);
         }
 
         //
@@ -163,11 +172,41 @@ namespace WorkSystem
         }
         #endregion 
 
-      
+        #region Shape Handler
+        private void listView_Shapes_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (listView_Shapes.SelectedItems.Count != 1) return;
+            SelShape = ((ShapeFile)listView_Shapes.SelectedItems[0].Tag).shapeObj;
+        }
+
+        /// <summary>
+        /// Fills the list with a thumbnail and a name for every .shape file in the folder.
+        /// </summary>
+        private void ReadShapeFiles(string srcFolder)
+        {
+            if (!Directory.Exists(srcFolder)) return;
+
+            listView_Shapes.BeginUpdate();
+            listView_Shapes.Items.Clear();
+            foreach (string fileName in Directory.GetFiles(srcFolder, "*.shape"))
+            {
+                ShapeFile file = new ShapeFile();
+                if (file.ReadFile(fileName, WA.RealScaleX, WA.RealScaleY) < 0) continue;
+                FileInfo fi = new FileInfo(fileName);
+                imageList_Shapes.Images.Add(fi.Name, file.DrawStitchBitmap(imageList_Shapes.ImageSize.Width, imageList_Shapes.ImageSize.Height));
+                ListViewItem item = new ListViewItem(Path.GetFileNameWithoutExtension(fi.Name));
+                item.ImageKey = fi.Name;
+                item.Tag = file;
+                listView_Shapes.Items.Add(item);
+            }
+            listView_Shapes.EndUpdate();
+        }
+        #endregion
 
         #region General Function
         /// <summary>
-        /// Builds one root node per subfolder of the Stitches folder beside the executable.
+        /// Builds one root node per subfolder of the Stitches folder beside the executable, then
+        /// the user's own folder as the last node.
         /// </summary>
         private void SetStitchClassTree()
         {
@@ -199,6 +238,12 @@ namespace WorkSystem
                     treeView_StitchClass.Nodes.Add(node);
                 }
             }
+            di = new DirectoryInfo(Application.StartupPath + @"\" + UserDesignFolder + @"\" + myStitchFolder);
+            node = new TreeNode();
+            node.Name = "TreeNode_" + di.Name;
+            node.Text = di.Name;
+            node.Tag = di.FullName;
+            treeView_StitchClass.Nodes.Add(node);
             treeView_StitchClass.EndUpdate();
         }
 
@@ -398,6 +443,10 @@ namespace WorkSystem
             this.treeView_StitchClass = new System.Windows.Forms.TreeView();
             this.listView_Stitches = new System.Windows.Forms.ListView();
             this.imageList_Stitches = new System.Windows.Forms.ImageList(this.components);
+            this.tabPage_Shapes = new System.Windows.Forms.TabPage();
+            this.btn_ConfirmShape = new System.Windows.Forms.Button();
+            this.listView_Shapes = new System.Windows.Forms.ListView();
+            this.imageList_Shapes = new System.Windows.Forms.ImageList(this.components);
             this.tabControl.SuspendLayout();
             this.tabPage_Stitches.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.splitContainer_Stitches)).BeginInit();
@@ -409,6 +458,7 @@ namespace WorkSystem
             // tabControl
             // 
             this.tabControl.Controls.Add(this.tabPage_Stitches);
+            this.tabControl.Controls.Add(this.tabPage_Shapes);
             this.tabControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tabControl.Location = new System.Drawing.Point(0, 0);
             this.tabControl.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
@@ -506,6 +556,46 @@ namespace WorkSystem
             this.imageList_Stitches.ColorDepth = System.Windows.Forms.ColorDepth.Depth32Bit;
             this.imageList_Stitches.ImageSize = new System.Drawing.Size(80, 80);
             this.imageList_Stitches.TransparentColor = System.Drawing.Color.Transparent;
+            // 
+            // tabPage_Shapes
+            // 
+            this.tabPage_Shapes.Controls.Add(this.btn_ConfirmShape);
+            this.tabPage_Shapes.Controls.Add(this.listView_Shapes);
+            this.tabPage_Shapes.Location = new System.Drawing.Point(4, 24);
+            this.tabPage_Shapes.Name = "tabPage_Shapes";
+            this.tabPage_Shapes.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.tabPage_Shapes.Size = new System.Drawing.Size(481, 381);
+            this.tabPage_Shapes.TabIndex = 1;
+            this.tabPage_Shapes.Text = "Shapes";
+            this.tabPage_Shapes.UseVisualStyleBackColor = true;
+            // 
+            // btn_ConfirmShape
+            // 
+            this.btn_ConfirmShape.Location = new System.Drawing.Point(384, 8);
+            this.btn_ConfirmShape.Name = "btn_ConfirmShape";
+            this.btn_ConfirmShape.Size = new System.Drawing.Size(75, 30);
+            this.btn_ConfirmShape.TabIndex = 1;
+            this.btn_ConfirmShape.Text = "OK";
+            this.btn_ConfirmShape.UseVisualStyleBackColor = true;
+            this.btn_ConfirmShape.Click += new System.EventHandler(this.btn_ConfirmShape_Click);
+            // 
+            // listView_Shapes
+            // 
+            this.listView_Shapes.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.listView_Shapes.LargeImageList = this.imageList_Shapes;
+            this.listView_Shapes.Location = new System.Drawing.Point(3, 46);
+            this.listView_Shapes.MultiSelect = false;
+            this.listView_Shapes.Name = "listView_Shapes";
+            this.listView_Shapes.Size = new System.Drawing.Size(475, 331);
+            this.listView_Shapes.TabIndex = 0;
+            this.listView_Shapes.UseCompatibleStateImageBehavior = false;
+            this.listView_Shapes.SelectedIndexChanged += new System.EventHandler(this.listView_Shapes_SelectedIndexChanged);
+            // 
+            // imageList_Shapes
+            // 
+            this.imageList_Shapes.ColorDepth = System.Windows.Forms.ColorDepth.Depth32Bit;
+            this.imageList_Shapes.ImageSize = new System.Drawing.Size(80, 80);
+            this.imageList_Shapes.TransparentColor = System.Drawing.Color.Transparent;
             // 
             // frmLibrary
             // 

@@ -95,6 +95,7 @@ namespace Designer
                 Item("Select &None", Work.SelectNone),
                 Item("&Group", Work.GroupSelection),
                 Item("&Ungroup", Work.UnGroupSelection),
+                Item("Add To &Library", Work.AddToLibrary),
                 Item("R&otate...", Work.RotateObjectDialog),
                 Item("Flip &Horizontal", () => Work.FlipObject(0)),
                 Item("Flip &Vertical", () => Work.FlipObject(1)),
