@@ -320,58 +320,42 @@ namespace Tests
             Assert.Empty(gl.StitchesData.BlockList);
         }
 
-        // Builds one compressed HUS block that expands to `count` copies of `value`: a block whose
-        // code tables hold a single symbol (bit counts of 0), as the reader's decoder accepts them.
-        private static void ConstantBlock(List<bool> bits, int count, byte value)
+        // data/hus_vip: 23 stitches in red, green and blue written from the formats' public layout,
+        // with a jump (pub.hus, pub.vip) or a trim (pubtrim.hus) inside the first colour; 34 commands.
+        private static T ReadHusVip<T>(string name) where T : HUSFile, new()
         {
-            Action<int, int> put = (v, n) => { for (int i = n - 1; i >= 0; i--) bits.Add(((v >> i) & 1) != 0); };
-            put(count, 16);     // block size
-            put(0, 5); put(0, 5);   // code-length table: one code, symbol 0
-            put(0, 9); put(value, 9); // literal table: one code, the literal
-            put(0, 4); put(0, 4);   // distance table: one code
-        }
-
-        private static byte[] Pack(List<bool> bits)
-        {
-            byte[] data = new byte[(bits.Count + 7) / 8 + 4];
-            for (int i = 0; i < bits.Count; i++)
-                if (bits[i]) data[i / 8] |= (byte)(0x80 >> (i % 8));
-            return data;
+            T file = new T();
+            Assert.Equal(34, file.ReadFile(Path.Combine(Path.GetDirectoryName(typeof(WorkSystemModelTests).Assembly.Location), "data", "hus_vip", name)));
+            return file;
         }
 
         [Fact]
-        public void HusReaderDecodesCompressedStitchData()
+        public void HusReaderReadsStitchesColoursAndJumpOfThePublicLayout()
         {
-            // three stitches of (+10, +5) each, then END
-            List<bool> type = new List<bool>(); ConstantBlock(type, 3, 0x80); ConstantBlock(type, 1, 0x88);
-            List<bool> dx = new List<bool>(); ConstantBlock(dx, 3, 10); ConstantBlock(dx, 1, 0);
-            List<bool> dy = new List<bool>(); ConstantBlock(dy, 3, 5); ConstantBlock(dy, 1, 0);
-            byte[] t = Pack(type), x = Pack(dx), y = Pack(dy);
+            HUSFile hus = ReadHusVip<HUSFile>("pub.hus");
+            Assert.Equal(new[] { 8 + 8, 4, 3 }, hus.StitchBlockList.Select(b => b.StitchNum));
+            Assert.Equal(new[] { Color.Red.ToArgb(), Color.Lime.ToArgb(), Color.Blue.ToArgb() },
+                hus.StitchBlockList.Select(b => Color.FromArgb(b.colorR, b.colorG, b.colorB).ToArgb()));
+            Assert.Single(hus.StitchBlockList[0].StitchPath, p => p.Code == CodeTypes.JUMP);
+        }
 
-            MemoryStream ms = new MemoryStream();
-            BinaryWriter w = new BinaryWriter(ms);
-            int header = 4 + 4 + 4 + 8 + 12 + 8 + 2 + 2;
-            w.Write(0x00C8AF5B); w.Write(4); w.Write(1);
-            w.Write((short)30); w.Write((short)15); w.Write((short)0); w.Write((short)0);
-            w.Write(header); w.Write(header + t.Length); w.Write(header + t.Length + x.Length);
-            w.Write(new byte[8]); w.Write((short)0);
-            w.Write((short)3);  // colour: palette index 3 (red)
-            w.Write(t); w.Write(x); w.Write(y);
-            string path = Path.Combine(Path.GetTempPath(), "wsmodel_" + Guid.NewGuid().ToString("N") + ".hus");
-            File.WriteAllBytes(path, ms.ToArray());
-            try
-            {
-                HUSFile hus = new HUSFile();
-                Assert.Equal(4, hus.ReadFile(path));
-                clsStitchBlock block = hus.StitchBlockList.Single();
-                Assert.Equal(3, block.StitchNum);
-                Assert.Equal(new PointF(30, -15), block.StitchPath.Last().Pt);
-                Assert.Equal(255, block.colorR);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
+        [Fact]
+        public void HusReaderKeepsATrimAsAMove()
+        {
+            // pubtrim.hus has a trim (0x88) where pub.hus has a jump: the design goes on, moved alike
+            Func<HUSFile, string> path = f => string.Join(" ", f.StitchBlockList.SelectMany(b => b.StitchPath).Select(p => p.Code + "" + p.Pt));
+            HUSFile trim = ReadHusVip<HUSFile>("pubtrim.hus");
+            Assert.Equal(23, trim.StitchCount);
+            Assert.Equal(path(ReadHusVip<HUSFile>("pub.hus")), path(trim));
+        }
+
+        [Fact]
+        public void VipReaderDecodesTheColoursExactly()
+        {
+            VIPFile vip = ReadHusVip<VIPFile>("pub.vip");
+            Assert.Equal(23, vip.StitchCount);
+            Assert.Equal(new[] { Color.FromArgb(255, 0, 0), Color.FromArgb(0, 160, 0), Color.FromArgb(0, 0, 255) },
+                vip.StitchBlockList.Select(b => Color.FromArgb(b.colorR, b.colorG, b.colorB)));
         }
     }
 }

@@ -252,10 +252,11 @@ namespace WorkSystem
                 case 0x80:
                     return CodeTypes.NORMAL;
                 case 0x81:
+                case 0x88: // a trim, which moves by its dx/dy as a jump does
                     return CodeTypes.JUMP;
                 case 0x84:
                     return CodeTypes.STOP;
-                case 0x88:
+                case 0x90:
                     return CodeTypes.END;
                 default:
                     return CodeTypes.NOP;
@@ -273,7 +274,7 @@ namespace WorkSystem
         const int CBIT = 9;
         const int NP = DICBIT + 1;
         const int NT = 16 + 3;
-        const int PBIT = 4;
+        const int PBIT = 5;
         const int TBIT = 5;
         const int NPT = NT;
         const int BITBUFSIZ = 16;
@@ -380,7 +381,7 @@ namespace WorkSystem
             {
                 start[i + 1] = start[i] + (count[i] << (16 - i));
             }
-            if (start[17] != (1 << 16))
+            if (start[17] > (1 << 16)) // a table that doesn't fill the code space is used as it is
             {
                 throw new InvalidDataException("Bad table");
             }
