@@ -193,6 +193,85 @@ namespace Tests
         }
 
         /// <summary>
+        /// Picture mode from Build Stitches: red and blue are picked from the picture, Apply makes
+        /// their regions, the Vectorize button (shown in picture mode) fits the curves, and Sew
+        /// Setting, Layout and Finish give one fill block over the rectangle and one over the disc.
+        /// The dialog is never shown, so Finish's closing question (a modal box) is not asked.
+        /// </summary>
+        [Fact]
+        public void PictureGoesThroughVectorizeToABlockPerColour()
+        {
+            Bitmap bmp = new Bitmap(120, 80);
+            RectangleF rect = new RectangleF(10, 15, 40, 50);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                g.FillRectangle(Brushes.Red, rect);
+                g.FillEllipse(Brushes.Blue, 60, 15, 50, 50);
+            }
+            ZH_StitchGlobal.StitchPara para = new ZH_StitchGlobal.StitchPara(true);
+            ZH_StitchGlobal.StitchPoints points = new ZH_StitchGlobal.StitchPoints(true);
+            using (PicStitchMain dlg = new PicStitchMain(bmp, ref para, ref points, new List<clsMotifData>()))
+            {
+                Call(dlg, "OnLoad", EventArgs.Empty);
+                PictureBox picture = (PictureBox)Field(dlg, "pictureBox");
+                float zoom = picture.Image.Width / 120f;
+                List<Button> colours = (List<Button>)Field(dlg, "Array_button");
+                foreach (Point at in new[] { new Point(20, 30), new Point(85, 40) })
+                {
+                    Call(dlg, "pictureBox_MouseDown", picture, new MouseEventArgs(MouseButtons.Left, 1, (int)(at.X * zoom), (int)(at.Y * zoom), 0));
+                    Button free = colours.First(b => b.Text == "x");
+                    Call(dlg, "butColor1_Click", free, EventArgs.Empty);
+                }
+                Call(dlg, "btnCR_Apply_Click", null, EventArgs.Empty);
+
+                ToolStripButton vectorize = (ToolStripButton)Field(dlg, "btnCurveFitting");
+                Assert.True(vectorize.Available);
+                vectorize.PerformClick();
+                ((ToolStripButton)Field(dlg, "btnStitchSet")).PerformClick();
+                Call(dlg, "btnRegionSelectAll_MouseClick", null, Click);
+                object form = Field(dlg, "ParaInfo");
+                ((ComboBox)Field(form, "cboBlockStitchType")).SelectedIndex = 1;
+                ((NumericUpDown)Field(form, "nudAngle2")).Value = 30;
+                ((Panel)Field(form, "pnlFillPicker")).BackColor = Color.Green;
+                Call(form, "btnStitchPara_Apply_Click", null, EventArgs.Empty);
+                ((ToolStripButton)Field(dlg, "btnStitchPath")).PerformClick();
+                Call(dlg, "btnHome_Click", Field(dlg, "btnReturn"), EventArgs.Empty);   // Finish
+                Assert.Equal(DialogResult.OK, dlg.DialogResult);
+            }
+            List<List<PointF>> blocks = points.StitchPoints_Block.Select(b => b.StitchPoints.Select(s => s.Pt).ToList()).Where(b => b.Count > 20).ToList();
+            Assert.Equal(2, blocks.Count);
+            rect.Inflate(2, 2);   // traced along the pixels, the outlines lie within a pixel or two
+            Assert.Single(blocks, b => b.All(rect.Contains));
+            Assert.Single(blocks, b => b.All(p => Math.Pow(p.X - 85, 2) + Math.Pow(p.Y - 40, 2) <= 27 * 27));
+            Assert.All(para.BlockSPara, b => Assert.Equal(30, b.StitchAngle));
+        }
+
+        /// <summary>
+        /// A stitch type chosen with the mouse shows its settings panel; Mono raises
+        /// SelectionChangeCommitted after SelectedIndexChanged (Windows before), for either combo.
+        /// </summary>
+        [Fact]
+        public void ChosenStitchTypeShowsItsSettingsPanelInMonosEventOrder()
+        {
+            Type formType = typeof(PicStitchMain).Assembly.GetType("PicStitch.frmParaSetting");
+            using (Form form = (Form)Activator.CreateInstance(formType, true))
+            {
+                form.Show();
+                MethodInfo commit = typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic);
+                foreach (string part in new[] { "Block", "Line" })
+                {
+                    object[] show = part == "Block" ? new object[] { new ZH_StitchGlobal.BlockStitchPara(true), false, false } : new object[] { new ZH_StitchGlobal.LineStitchPara(true), false };
+                    formType.GetMethod("ShowParaInfo", show.Select(a => a.GetType()).ToArray()).Invoke(form, show);
+                    ComboBox type = (ComboBox)Field(form, "cbo" + part + "StitchType");
+                    type.SelectedIndex = 1;
+                    commit.Invoke(type, new object[] { EventArgs.Empty });
+                    Assert.True(((Panel)Field(form, part == "Block" ? "pnlSatinStitch" : "pnlRunningStitch")).Visible, part);
+                }
+            }
+        }
+
+        /// <summary>
         /// The settings form's angle dial: dragging towards the upper right (slope S = -1) and
         /// letting go sets the fill angle to 45; typing 90 turns the dial upright.
         /// </summary>

@@ -199,6 +199,7 @@ namespace PicStitch
 
 
                 EnterFrom = 1;
+                btnCurveFitting.Visible = true;
                 this.StitchPara = SPara;
                 this.StitchPoints = SPoints;
                 this.MotifDataList = MotifDataList;

@@ -1202,7 +1202,8 @@ namespace PicStitch
         /// <summary>
         /// Raised only for changes made by the user. It resets the outline values to defaults but
         /// keeps the colour already chosen. An inherited colour is not IsEmpty, so the "Control"
-        /// colour is written back and still counts as unset.
+        /// colour is written back and still counts as unset. Then it shows the type's panel, as
+        /// SelectedIndexChanged may have come before (Mono) or come after (Windows).
         /// </summary>
         private void cboLineStitchType_SelectionChangeCommitted(object sender, EventArgs e)
         {
@@ -1210,6 +1211,7 @@ namespace PicStitch
             InitOutlineParaInfo();
             if (!tmpPenColor.IsEmpty)
                 pnlLinePicker.BackColor = tmpPenColor;
+            cboLineStitchType_SelectedIndexChanged(sender, e);
         }
 
         private void cboLineStitchType_SelectedIndexChanged(object sender, EventArgs e)
@@ -1297,6 +1299,7 @@ namespace PicStitch
             InitBlockParaInfo();
             if (!tmpPenColor.IsEmpty)
                 pnlFillPicker.BackColor = tmpPenColor;
+            cboBlockStitchType_SelectedIndexChanged(sender, e);
         }
         private void cboBlockStitchType_SelectedIndexChanged(object sender, EventArgs e)
         {
