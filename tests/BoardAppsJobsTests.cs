@@ -55,7 +55,7 @@ namespace Tests
             return form;
         }
 
-        private static void Menu(MainForm form, params string[] path)
+        private static ToolStripMenuItem Find(MainForm form, params string[] path)
         {
             ToolStripItemCollection items = form.MainMenu.Items;
             ToolStripMenuItem item = null;
@@ -64,7 +64,12 @@ namespace Tests
                 item = items.OfType<ToolStripMenuItem>().First(m => m.Text.Replace("&", "") == text);
                 items = item.DropDownItems;
             }
-            item.PerformClick();
+            return item;
+        }
+
+        private static void Menu(MainForm form, params string[] path)
+        {
+            Find(form, path).PerformClick();
         }
 
         // Raises a mouse event on the canvas at a design point.
@@ -206,8 +211,17 @@ namespace Tests
                 wa.ActiveTool = DrawToolType.ImgSetter;
                 Click(wa, MouseButtons.Left, CellCentre(wa, 1, 2));
                 Assert.Equal(Color.Red, board.Board[1, 2].ItemObj);
+                // An image piece, as Piece Image... adds it to the library, in the board's last
+                // cell (the hoop holds the whole board).
+                string png = Path.Combine(dir, "fabric.png");
+                using (Bitmap bmp = new Bitmap(8, 8))
+                    bmp.Save(png);
+                board.ImgLibList.Add(board.PickJigsawItem = new clsJigsawItem(Image.FromFile(png), "fabric.png", png, true));
+                Click(wa, MouseButtons.Left, CellCentre(wa, 7, 3));
+                Menu(form, "Edit", "Undo");
                 Menu(form, "Edit", "Undo");
                 Assert.Null(board.Board[1, 2]);
+                Menu(form, "Edit", "Redo");
                 Menu(form, "Edit", "Redo");
                 Assert.NotNull(board.Board[1, 2]);
 
@@ -216,13 +230,40 @@ namespace Tests
                     Menu(form, "File", "Save As...");
                 Menu(form, "Quilt", "Build Quilt Board");
                 Assert.Null(board.Board[1, 2]);
-                // On reading, the host hands back its own piece for each one the file names.
-                board.RefToLibItem += (clsJigsawBoard s, clsJigsawItem item, ref clsJigsawItem lib) =>
-                    lib = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, item.ItemFileName, "Red");
                 using (AnswerFile(path))
                     Menu(form, "File", "Open...");
-                Assert.Equal("Red", board.Board[1, 2].ItemFileName);
-                Assert.Equal(1, board.GetItemCount());
+                Assert.Equal(Color.Red, board.Board[1, 2].ItemObj);
+                Assert.NotNull(board.Board[7, 3].ItemImg);
+                Assert.Equal(2, board.GetItemCount());
+            }
+        }
+
+        [Fact]
+        public void QuiltPieceDeleteFlipAndRotateUndo()
+        {
+            using (MainForm form = Start(AppType.QuiltTool))
+            {
+                WorkArea wa = form.Work;
+                Menu(form, "Quilt", "Build Quilt Board");
+                clsJigsawItem[,] cells = wa.GraphicsData.JigsawBoard.Board;
+                wa.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
+                wa.ActiveTool = DrawToolType.ImgSetter;
+                Click(wa, MouseButtons.Left, CellCentre(wa, 2, 1));
+                Menu(form, "Quilt", "Rotate Piece");
+                Menu(form, "Quilt", "Flip Piece");
+                Assert.Equal(1, cells[2, 1].RotateDegree);
+                Assert.True(cells[2, 1].bHFlip);
+                Menu(form, "Quilt", "Delete Piece");
+                Assert.Null(cells[2, 1]);
+
+                Menu(form, "Edit", "Undo");
+                Assert.True(cells[2, 1].bHFlip);
+                Menu(form, "Edit", "Undo");
+                Assert.False(cells[2, 1].bHFlip);
+                Menu(form, "Edit", "Undo");
+                Assert.Equal(0, cells[2, 1].RotateDegree);
+                Menu(form, "Edit", "Redo");
+                Assert.Equal(1, cells[2, 1].RotateDegree);
             }
         }
 
@@ -378,8 +419,7 @@ namespace Tests
             }
         }
 
-        // New block with a square outline in the middle of its hoop, in paint mode (the host's
-        // toggle): the square's inside and the ring around it are the two areas to paint.
+        // New block with a square outline in the middle of its hoop, in paint mode: the square's inside and the ring around it are the two areas to paint.
         private static MainForm StartBlockWithSquare(out PointF inside, out PointF outside)
         {
             MainForm form = Start(AppType.BlockDesigner);
@@ -388,7 +428,7 @@ namespace Tests
             RectangleF hoop = wa.HoopRectangle;
             wa.ActiveTool = DrawToolType.Rectangle;
             Drag(wa, new PointF(hoop.X + hoop.Width * 0.25f, hoop.Y + hoop.Height * 0.25f), new PointF(hoop.X + hoop.Width * 0.75f, hoop.Y + hoop.Height * 0.75f));
-            wa.bBlockPaintMode = true;
+            Menu(form, "Block", "Paint Mode");
             inside = new PointF(hoop.X + hoop.Width * 0.5f, hoop.Y + hoop.Height * 0.5f);
             outside = new PointF(hoop.X + hoop.Width * 0.1f, hoop.Y + hoop.Height * 0.1f);
             return form;
@@ -406,11 +446,13 @@ namespace Tests
             using (MainForm form = StartBlockWithSquare(out inside, out outside))
             {
                 WorkArea wa = form.Work;
+                // Block > Paint Colour > Left Button... sets the left button's colour.
+                wa.PaintLeftColor = Color.Red;
                 Menu(form, "Tools", "Paint");
                 Click(wa, MouseButtons.Left, inside);
                 Click(wa, MouseButtons.Right, outside);
                 Assert.Equal(2, wa.GraphicsData.BlockFillList.Count);
-                Assert.Equal(Color.Black.ToArgb(), PaintAt(wa, inside).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), PaintAt(wa, inside).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), PaintAt(wa, outside).ToArgb());
 
                 // The picker takes the inside's colour for the right button.
@@ -418,7 +460,7 @@ namespace Tests
                 Click(wa, MouseButtons.Right, inside);
                 Menu(form, "Tools", "Paint");
                 Click(wa, MouseButtons.Right, outside);
-                Assert.Equal(Color.Black.ToArgb(), PaintAt(wa, outside).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), PaintAt(wa, outside).ToArgb());
 
                 Menu(form, "Tools", "Delete");
                 Click(wa, MouseButtons.Left, inside);
@@ -426,10 +468,10 @@ namespace Tests
 
                 Menu(form, "Block", "Undo Paint");
                 Menu(form, "Block", "Undo Paint");
-                Assert.Equal(Color.Black.ToArgb(), PaintAt(wa, inside).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), PaintAt(wa, inside).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), PaintAt(wa, outside).ToArgb());
                 Menu(form, "Block", "Redo Paint");
-                Assert.Equal(Color.Black.ToArgb(), PaintAt(wa, outside).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), PaintAt(wa, outside).ToArgb());
             }
         }
 
@@ -447,11 +489,12 @@ namespace Tests
                     Menu(form, "File", "Save As...");
                 Menu(form, "File", "New");
                 Assert.Empty(wa.GraphicsData.BlockFillList);
+                Assert.False(Find(form, "Block", "Paint Mode").Checked);
 
                 using (AnswerFile(path))
                     Menu(form, "File", "Open...");
                 Assert.Equal(1, wa.GraphicsData.DesignLayerCount);
-                Assert.True(wa.bBlockPaintMode);
+                Assert.True(Find(form, "Block", "Paint Mode").Checked);
                 Assert.Equal(Color.Black.ToArgb(), PaintAt(wa, inside).ToArgb());
                 Assert.Equal(-1, wa.GraphicsData.BlockFillList.FindRegionIndex(outside));
             }
@@ -480,8 +523,8 @@ namespace Tests
                 wa.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
                 wa.ActiveTool = DrawToolType.ImgSetter;
                 Click(wa, MouseButtons.Left, CellCentre(wa, 0, 0));
-                // The hoop fills the 650-wide margins, so its top-left cell starts at (100, 225).
-                Color px = PrintPages(form)[0].GetPixel(140, 365);
+                // The 8x4 board fills the 650-wide margins, so its top-left cell starts at (100, 387).
+                Color px = PrintPages(form)[0].GetPixel(140, 428);
                 Assert.Equal(Color.Red.ToArgb(), px.ToArgb());
             }
         }

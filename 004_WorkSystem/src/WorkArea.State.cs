@@ -266,8 +266,8 @@ namespace WorkSystem
         private Color _YRefColor = Color.Blue;
         public Color PenColor = Color.Black;
         public Color FillColor = Color.White;
-        internal Color PaintLeftColor = Color.Black;
-        internal Color PaintRightColor = Color.White;
+        private Color _paintLeftColor = Color.Black;
+        private Color _paintRightColor = Color.White;
         internal Color IndexColor = Color.Black;
         internal Color DataColor = Color.DarkGreen;
         private Color[] _OverlapColor = new Color[6];

@@ -77,6 +77,38 @@ namespace WorkSystem
             }
         }
 
+        /// <summary>
+        /// Gets or sets the colour that the paint tool gives an area on a left click.
+        /// </summary>
+        public Color PaintLeftColor
+        {
+            get
+            {
+                return _paintLeftColor;
+            }
+
+            set
+            {
+                _paintLeftColor = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the colour that the paint tool gives an area on a right click.
+        /// </summary>
+        public Color PaintRightColor
+        {
+            get
+            {
+                return _paintRightColor;
+            }
+
+            set
+            {
+                _paintRightColor = value;
+            }
+        }
+
         #region 初始化
         public void InitBlockDesigner()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
@@ -54,6 +55,22 @@ namespace Designer
             Work.InformationChangedEvent += (s, e) => lblInformation.Text = string.Format("{0}  {1} / {2}", Work.ActiveTool, Work.StitchIdx, Work.StitchNum);
 
             BuildMenus(app);
+            if (app == AppType.QuiltTool)
+            {
+                Work.GraphicsData.JigsawBoard.RefToLibItem += LibItemOf;
+            }
+            else if (app == AppType.BlockDesigner)
+            {
+                // The pen colour of the block outlines: WorkArea fills the drop-down with its
+                // palette each time it opens, on the selected outline's colour.
+                ToolStripSplitButton pen = new ToolStripSplitButton("Pen Colour");
+                pen.DropDownOpening += (s, e) => Work.SetBlockPenColor(Work.PenColor, pen);
+                pen.ButtonClick += (s, e) => pen.ShowDropDown();
+                Work.SetBlockPenColor(Work.PenColor, pen);
+                toolBar.Items.Add(pen);
+                cboHoop.Visible = false;
+                toolBar.Visible = true;
+            }
         }
 
         private void BuildMenus(AppType app)
@@ -200,9 +217,12 @@ namespace Designer
                         Item("Preview", Work.MarkPreview));
                 case AppType.QuiltTool:
                     return Menu("&Quilt",
-                        Item("Build Quilt Board", Work.BuildQuiltBoard),
+                        Item("Build Quilt Board", BuildQuiltBoard),
                         Item("Piece Colour...", PickPieceColour),
                         Item("Piece Image...", PickPieceImage),
+                        Item("Delete Piece", () => EditPieces(b => b.DeleteSelection(), true)),
+                        Item("Flip Piece", () => EditPieces(b => b.FlipSelections(true, false), false)),
+                        Item("Rotate Piece", () => EditPieces(b => b.RotateSelections(), false)),
                         Toggle("Lock Quilt", () => Work.QuiltLocked, v => Work.QuiltLocked = v),
                         Item("Property...", Work.SetQuiltProperty),
                         Item("Combine Shapes", Work.CombineShapes),
@@ -215,7 +235,9 @@ namespace Designer
                         Item("Save Graft...", Work.SaveAsGraft));
                 case AppType.BlockDesigner:
                     return Menu("&Block",
-                        Toggle("Paint Mode", () => Work.bBlockPaintMode, v => Work.bBlockPaintMode = v),
+                        paintModeItem = Toggle("Paint Mode", () => Work.bBlockPaintMode, v => Work.bBlockPaintMode = v),
+                        Menu("Paint Colour", Item("Left Button...", () => Work.PaintLeftColor = AskColour(Work.PaintLeftColor)),
+                            Item("Right Button...", () => Work.PaintRightColor = AskColour(Work.PaintRightColor))),
                         Item("Undo Paint", Work.UndoBlockPaint),
                         Item("Redo Paint", Work.RedoBlockPaint));
             }
@@ -266,7 +288,10 @@ namespace Designer
                 case AppType.BlockDesigner: Work.NewBLKFile(); break;
                 default: Work.NewFile(); break;
             }
+            if (paintModeItem != null) paintModeItem.Checked = Work.bBlockPaintMode;
         }
+
+        private ToolStripMenuItem paintModeItem;
 
         /// <summary>
         /// Each reader asks for the file itself when it is handed an empty name.
@@ -284,6 +309,7 @@ namespace Designer
                 case AppType.GraftTool: Work.ImportEmbroideryFile(true); break;
                 default: Work.ReadSED(""); break;
             }
+            if (paintModeItem != null) paintModeItem.Checked = Work.bBlockPaintMode;
         }
 
         private void Save(AppType app, bool bNewFile)
@@ -365,9 +391,66 @@ namespace Designer
             {
                 if (dlg.ShowDialog(this) == DialogResult.OK)
                 {
-                    Work.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, dlg.Color, dlg.Color.Name, dlg.Color.Name);
+                    Work.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, dlg.Color, dlg.Color.Name, ColorTranslator.ToHtml(dlg.Color));
                 }
             }
+        }
+
+        /// <summary>
+        /// The colour picked in a colour dialog, or the given one when it is cancelled.
+        /// </summary>
+        private Color AskColour(Color colour)
+        {
+            using (ColorDialog dlg = new ColorDialog { Color = colour })
+            {
+                return dlg.ShowDialog(this) == DialogResult.OK ? dlg.Color : colour;
+            }
+        }
+
+        /// <summary>
+        /// The board fills the hoop, as when a board is opened.
+        /// </summary>
+        private void BuildQuiltBoard()
+        {
+            clsJigsawBoard board = Work.GraphicsData.JigsawBoard;
+            Work.BuildQuiltBoard();
+            Work.SetQuiltHoopSize(board.ColumnCount * board.GridWidth, board.RowCount * board.GridHeight);
+            Work.Refresh();
+        }
+
+        /// <summary>
+        /// A QTB file names its pieces: an image piece is the library item read with the file, a
+        /// colour piece is made again from its colour name.
+        /// </summary>
+        private void LibItemOf(clsJigsawBoard board, clsJigsawItem item, ref clsJigsawItem lib)
+        {
+            lib = item.ItemFilePath != "" ? board.FindItem(item.ItemFilePath) : board.FindItemByFabricID(item.ItemFileName);
+            if (lib == null && item.ItemType == clsJigsawItem.JigsawType.Color)
+            {
+                lib = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, ColorTranslator.FromHtml(item.WebColorName), item.ItemFileName, item.WebColorName);
+            }
+        }
+
+        /// <summary>
+        /// Deletes, flips or turns the selected board pieces; the pieces as they were are the undo
+        /// entry.
+        /// </summary>
+        private void EditPieces(Func<clsJigsawBoard, List<clsJigsawItem>> edit, bool delete)
+        {
+            if (!Work.GraphicsData.JigsawBoard.hasItem())
+            {
+                return;
+            }
+            List<clsJigsawItem> before = edit(Work.GraphicsData.JigsawBoard);
+            if (before.Count > 0)
+            {
+                int undoId = Work.GraphicsData.GetNewUndoID();
+                if (delete)
+                    Work.GraphicsData.AddToUndoBuffer_DeleteJisawItem(before, undoId);
+                else
+                    Work.GraphicsData.AddToUndoBuffer_UpdateJisawItem(before, undoId);
+            }
+            Work.Refresh();
         }
 
         private void PickPieceImage()
