@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using CommonLib;
 using Designer;
 using WorkSystem;
 using Xunit;
@@ -189,6 +191,24 @@ namespace Tests
             }
         }
 
+        // The designer's marked regions: each region's mark type with the bounds of its rings (the
+        // outer one first, then its holes).
+        private static List<Tuple<RegionTypes, RectangleF[]>> MarkedRegions(WorkArea wa)
+        {
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            IList marks = (IList)typeof(GraphicsList).GetField("MarkPointList", flags).GetValue(wa.GraphicsData);
+            var list = new List<Tuple<RegionTypes, RectangleF[]>>();
+            foreach (object region in (IList)typeof(GraphicsList).GetField("MarkRegionList", flags).GetValue(wa.GraphicsData))
+            {
+                int idx = (int)region.GetType().GetField("MarkPtIdx").GetValue(region);
+                if (idx < 0) continue;
+                var rings = (List<List<PointF>>)region.GetType().GetField("RegionPtsList").GetValue(region);
+                list.Add(Tuple.Create((RegionTypes)marks[idx].GetType().GetField("MarkType").GetValue(marks[idx]), rings.Select(r =>
+                    RectangleF.FromLTRB(r.Min(p => p.X), r.Min(p => p.Y), r.Max(p => p.X), r.Max(p => p.Y))).ToArray()));
+            }
+            return list;
+        }
+
         [Fact]
         public void MarkDesignerMarksTheInnermostRegion()
         {
@@ -207,8 +227,56 @@ namespace Tests
                 Menu(form, "Tools", "EngraveRegion");
                 Clicks(wa, new PointF(0, 50));
 
-                IList marks = (IList)typeof(GraphicsList).GetField("MarkPointList", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(wa.GraphicsData);
-                Assert.Equal(2, marks.Count);
+                // each mark holds the half it was put in, not the whole square
+                var marked = MarkedRegions(wa);
+                Assert.Equal(2, marked.Count);
+                Assert.InRange(marked.Single(m => m.Item1 == RegionTypes.Emboss).Item2.Single().Bottom, -2f, 2f);
+                Assert.InRange(marked.Single(m => m.Item1 == RegionTypes.Engrave).Item2.Single().Top, -2f, 2f);
+            }
+        }
+
+        [Fact]
+        public void MarkDesignerRingRegionKeepsItsHole()
+        {
+            using (MainForm form = Start(AppType.MarkDesigner))
+            {
+                WorkArea wa = form.Work;
+                wa.GridSnap = false;
+                Menu(form, "Tools", "Polyline");
+                Clicks(wa, new PointF(-100, -100), new PointF(100, -100), new PointF(100, 100), new PointF(-100, 100), new PointF(-100, -100));
+                Menu(form, "Tools", "Polyline");
+                Clicks(wa, new PointF(-50, -50), new PointF(50, -50), new PointF(50, 50), new PointF(-50, 50), new PointF(-50, -50));
+
+                Menu(form, "Tools", "EmbossRegion");
+                Clicks(wa, new PointF(-75, 0));
+                Menu(form, "Tools", "EngraveRegion");
+                Clicks(wa, new PointF(0, 0));
+
+                // the ring is the outer square less the inner one, which is a region of its own
+                var marked = MarkedRegions(wa);
+                RectangleF[] ring = marked.Single(m => m.Item1 == RegionTypes.Emboss).Item2;
+                Assert.Equal(new[] { 200f, 100f }, ring.Select(r => (float)Math.Round(r.Width / 10) * 10));
+                Assert.Equal(100f, (float)Math.Round(marked.Single(m => m.Item1 == RegionTypes.Engrave).Item2.Single().Width / 10) * 10);
+            }
+        }
+
+        [Fact]
+        public void ShippedMarksOpenWithTheirRegions()
+        {
+            using (MainForm form = Start(AppType.MarkDesigner))
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                // a read error is reported in a message box: it is closed, and the read fails
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList().ForEach(f => f.Close());
+                timer.Start();
+                WorkArea wa = form.Work;
+                foreach (string name in new[] { "Cross", "Heart", "Star", "Square" })
+                {
+                    Assert.True(wa.ReadMKF(Path.Combine(Application.StartupPath, "Mark", name + ".mkf")), name);
+                    Assert.NotEmpty(MarkedRegions(wa));
+                }
+                // the square is embossed round a square hole
+                Assert.Equal(2, MarkedRegions(wa).Single(m => m.Item1 == RegionTypes.Emboss).Item2.Length);
             }
         }
 

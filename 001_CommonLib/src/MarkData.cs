@@ -249,6 +249,7 @@ namespace CommonLib
                             ni++;
                         }
                         path.AddLines(points);
+                        path.CloseFigure();
                         if (bFirst)
                         {
                             // The first outline sets the area; each later outline is subtracted as

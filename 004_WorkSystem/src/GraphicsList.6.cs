@@ -52,6 +52,7 @@ namespace WorkSystem
                                 // Ring 0 is the outer boundary; every later ring is cut out as a
                                 // hole.
                                 regionPath.AddLines(this.MarkRegionList[i].RegionPtsList[0].ToArray());
+                                regionPath.CloseFigure();
 
                                 Region region = new Region(regionPath);
 
@@ -59,6 +60,7 @@ namespace WorkSystem
                                 {
                                     regionPath.Reset();
                                     regionPath.AddLines(this.MarkRegionList[i].RegionPtsList[p].ToArray());
+                                    regionPath.CloseFigure();
 
                                     region.Exclude(regionPath);
                                 }
@@ -145,12 +147,14 @@ namespace WorkSystem
                             if (j == 0)
                             {
                                 subPath.AddLines(polygonPoints.ToArray());
+                                subPath.CloseFigure();
                                 region = new Region(subPath);
                             }
                             else
                             {
                                 subPath.Reset();
                                 subPath.AddLines(polygonPoints.ToArray());
+                                subPath.CloseFigure();
 
                                 region.Exclude(subPath);
                             }
@@ -249,6 +253,7 @@ namespace WorkSystem
                 {
                     GraphicsPath regionPath = new GraphicsPath();
                     regionPath.AddLines(this.MarkRegionList[r].RegionPtsList[0].ToArray());
+                    regionPath.CloseFigure();
 
                     Region region = new Region(regionPath);
 
@@ -261,14 +266,19 @@ namespace WorkSystem
                         }
                         else
                         {
-                            // Two rings that both hold the point are nested, so the new one lies
-                            // within the held one when its bounds do. (Mono's Region.Exclude of
-                            // path regions always comes out empty, so it cannot tell.)
-                            if (tmpRegion.GetBounds(g).Contains(region.GetBounds(g)))
+                            Region cloneRegion = region.Clone();
+
+                            cloneRegion.Exclude(tmpRegion);
+
+                            // Empty means the new region minus the held one is nothing, so the new
+                            // region lies within the held one.
+                            if (cloneRegion.IsEmpty(g))
                             {
                                 tmpRegion = region.Clone();
                                 retIdx = r;
                             }
+
+                            cloneRegion.Dispose();
                         }
 
                     }
@@ -575,6 +585,7 @@ namespace WorkSystem
                     GraphicsPath regionPath1 = new GraphicsPath();
 
                     regionPath1.AddLines(this.MarkRegionList[i].RegionPtsList[0].ToArray());
+                    regionPath1.CloseFigure();
 
                     Region region1 = new Region(regionPath1);
 
@@ -589,6 +600,7 @@ namespace WorkSystem
                             GraphicsPath regionPath2 = new GraphicsPath();
 
                             regionPath2.AddLines(this.MarkRegionList[j].RegionPtsList[0].ToArray());
+                            regionPath2.CloseFigure();
                             Region region2 = new Region(regionPath2);
 
                             // Region j minus region i being empty means j lies inside i.
@@ -644,6 +656,7 @@ namespace WorkSystem
 
                     GraphicsPath region1Path = new GraphicsPath();
                     region1Path.AddLines(this.MarkRegionList[i].RegionPtsList[0].ToArray());
+                    region1Path.CloseFigure();
 
                     Region region1 = new Region(region1Path);
 
@@ -656,6 +669,7 @@ namespace WorkSystem
                         {
                             GraphicsPath regionPath2 = new GraphicsPath();
                             regionPath2.AddLines(this.MarkRegionList[j].RegionPtsList[0].ToArray());
+                            regionPath2.CloseFigure();
 
                             Region region2 = new Region(regionPath2);
 
@@ -811,6 +825,7 @@ namespace WorkSystem
                                 // 兩個區域一個減去另一個區域
                                 GraphicsPath newpath = new GraphicsPath();
                                 newpath.AddLines(tmpMarkRegionPts2[0].ToArray());
+                                newpath.CloseFigure();
 
                                 Region newregion = new Region(newpath);
 
@@ -820,6 +835,7 @@ namespace WorkSystem
                                 GraphicsPath newpath2 = new GraphicsPath();
 
                                 newpath2.AddLines(tmpMarkRegionPts[0].ToArray());
+                                newpath2.CloseFigure();
 
                                 Region newregion2 = new Region(newpath2);
                                 newregion.Exclude(newregion2);
@@ -877,6 +893,7 @@ namespace WorkSystem
 
                 GraphicsPath region1Path = new GraphicsPath();
                 region1Path.AddLines(ClosedRegion.RegionPtsList[0].ToArray());
+                region1Path.CloseFigure();
 
                 Region region1 = new Region(region1Path);
 
@@ -888,6 +905,7 @@ namespace WorkSystem
                     // 檢查兩個區域是否有交集的重疊
                     GraphicsPath region2Path = new GraphicsPath();
                     region2Path.AddLines(this.MarkRegionList[k].RegionPtsList[0].ToArray());
+                    region2Path.CloseFigure();
 
                     Region region2 = new Region(region2Path);
                     Region overLapRegion = region1.Clone();

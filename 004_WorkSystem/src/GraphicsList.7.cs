@@ -485,15 +485,14 @@ namespace WorkSystem
             try
             {
                 // Regions whose MarkPtIdx is outside MarkPointList are skipped, and so are
-                // Engrave-type regions. Because of that, Emboss gets colorEmboss and every other
-                // included type gets colorEngrave.
+                // cleared (None) regions. Emboss gets colorEmboss and Engrave colorEngrave.
                 for (int i = 0; i < MarkRegionList.Count; i++)
                 {
                     int markIdx = MarkRegionList[i].MarkPtIdx;
 
                     if (markIdx >= 0 && markIdx <= (MarkPointList.Count - 1))
                     {
-                        if (MarkPointList[markIdx].MarkType != RegionTypes.Engrave)
+                        if (MarkPointList[markIdx].MarkType != RegionTypes.None)
                         {
                             List<List<PointF>> RegionData = new List<List<PointF>>();
 
@@ -591,15 +590,15 @@ namespace WorkSystem
 
                 // denim image
                 List<int> RegionIndexList = new List<int>();
-                // The filter matches GetRegionList, so regions with no valid mark point or of
-                // Engrave type are not stored.
+                // The filter matches GetRegionList, so regions with no valid mark point or
+                // cleared (None) are not stored.
                 for (int i = 0; i < MarkRegionList.Count; i++)
                 {
                     int markIdx = MarkRegionList[i].MarkPtIdx;
 
                     if (markIdx >= 0 && markIdx <= (MarkPointList.Count - 1))
                     {
-                        if (MarkPointList[markIdx].MarkType != RegionTypes.Engrave)
+                        if (MarkPointList[markIdx].MarkType != RegionTypes.None)
                         {
                             RegionIndexList.Add(i);
                         }

@@ -222,6 +222,8 @@ namespace WorkSystem
                                             }
                                         }
 
+                                        regionPath.CloseFigure();
+
                                         //Merge Region
                                         if (j == 0)
                                         {

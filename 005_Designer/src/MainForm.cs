@@ -36,7 +36,7 @@ namespace Designer
             Controls.Add(statusBar);
             MainMenuStrip = MainMenu;
 
-            Work.Initialize(app, 1f);
+            Work.Initialize(app, UnitScaleOf(app));
             Work.InitHoopList(cboHoop);
             // A mode that sets up its own board keeps it and shows no hoop list; the others start in
             // the listed hoop.
@@ -220,6 +220,20 @@ namespace Designer
                         Item("Redo Paint", Work.RedoBlockPaint));
             }
             return null;
+        }
+
+        /// <summary>
+        /// The unit scale each AppType works at, as the readers of its files expect: marks are read
+        /// by EZDesign (Stitch > Mark...) at its scale of 1 and shown in 25 mm thumbnails, so the
+        /// MarkDesigner draws them ten times larger than they are used.
+        /// </summary>
+        private static float UnitScaleOf(AppType app)
+        {
+            switch (app)
+            {
+                case AppType.MarkDesigner: return 10f;
+            }
+            return 1f;
         }
 
         /// <summary>
