@@ -367,13 +367,13 @@ namespace Tests
         }
 
         [Fact]
-        public void GraftPrintsTheWholeDesignThenOnePagePerSection()
+        public void GraftPrintsTheWholeDesignOnTheFirstPage()
         {
             using (MainForm form = StartGraftOfWideDesign())
             {
                 List<Bitmap> pages = PrintPages(form);
-                Assert.Equal(4, pages.Count);
-                // The first page holds the stitches across its width, the others the section map.
+                // The first page holds the stitches across its width; the section sheets follow
+                // (WorkSystemToolsTests.GraftPrintsASheetOfEachSectionsOwnStitches).
                 Assert.True(Enumerable.Range(0, 850).Count(x => pages[0].GetPixel(x, 310).GetBrightness() < 0.9f) > 50);
             }
         }

@@ -238,5 +238,127 @@ namespace Tests
                 Assert.True(wa.ZoomScale > zoom * 4);
             }
         }
+
+        [Fact]
+        public void AppliqueOnADrawnRectangleGivesItsStitches()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                wa.ActiveTool = DrawToolType.Rectangle;
+                Drag(wa, 100, 100, 300, 250);
+                wa.GraphicsData.GetDesignObject(0).Selected = true;
+
+                wa.Applique();
+
+                // Tack, stay and cover stitches, grouped in the stitch layer.
+                shapeGroup group = Assert.IsType<shapeGroup>(wa.GraphicsData.GetStitchObject(0));
+                List<shapeStitch> parts = new List<shapeStitch>();
+                group.GetStitchObjectList(parts);
+                Assert.Equal(new byte[] { 1, 2, 3 }, parts.Select(p => p.AppliqueStep));
+            }
+        }
+
+        [Fact]
+        public void RubberBandSelectsBothShapesInIt()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                foreach (int x in new[] { 100, 300 })
+                {
+                    wa.ActiveTool = DrawToolType.Rectangle;
+                    Drag(wa, x, 100, x + 100, 180);
+                }
+
+                wa.ActiveTool = DrawToolType.Pointer;
+                Drag(wa, 50, 50, 450, 250);
+
+                Assert.Equal(2, wa.GraphicsData.GetSelectedObjects().Count);
+            }
+        }
+
+        [Fact]
+        public void DrawnLineIsUndoneByTheNextUndo()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                wa.ActiveTool = DrawToolType.Line;
+                Drag(wa, 100, 100, 200, 180);
+                Assert.Equal(100 / wa.ZoomScale, wa.GraphicsData.GetDesignObject(0).SizeRectangle.Width, 1);
+
+                wa.Undo();
+
+                Assert.Equal(0, wa.GraphicsData.DesignLayerCount);
+            }
+        }
+
+        // Prints the next page through the work area's print handler onto a 17 x 22 inch page at
+        // 96 dpi, roomy enough for a section map drawn at the screen's zoom.
+        private static Bitmap PrintPage(WorkArea wa, out bool more)
+        {
+            Bitmap page = new Bitmap(1700, 2200);
+            using (Graphics g = Graphics.FromImage(page))
+            {
+                g.Clear(Color.White);
+                System.Drawing.Printing.PrintPageEventArgs args = new System.Drawing.Printing.PrintPageEventArgs(g, new Rectangle(100, 100, 1500, 2000), new Rectangle(0, 0, 1700, 2200), null);
+                typeof(WorkArea).GetMethod("PrintDocument_PrintPage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wa, new object[] { null, args });
+                more = args.HasMorePages;
+            }
+            return page;
+        }
+
+        // A colour list row shows the thread colour as a swatch, 314 to 514 pixels from the left
+        // of a 96 dpi page.
+        private static bool HasSwatch(Bitmap page, Color color)
+        {
+            return Enumerable.Range(0, page.Height).Any(y => new[] { 320, 410, 500 }.All(x => page.GetPixel(x, y).ToArgb() == color.ToArgb()));
+        }
+
+        [Fact]
+        public void PrintedPageOfAStitchedDesignHoldsItsColourList()
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                AddZigzagStitch(wa, 1, Color.Red);
+                AddZigzagStitch(wa, 2, Color.Blue);
+
+                Assert.True(wa.GetStitchesData());
+                bool more;
+                Bitmap page = PrintPage(wa, out more);
+
+                Assert.False(more);
+                Assert.True(HasSwatch(page, Color.Red) && HasSwatch(page, Color.Blue));
+            }
+        }
+
+        [Fact]
+        public void GraftPrintsASheetOfEachSectionsOwnStitches()
+        {
+            using (Designer.MainForm form = new Designer.MainForm(AppType.GraftTool))
+            {
+                form.Show();
+                WorkArea wa = form.Work;
+                // Red is the section edge marks' colour, so the design is green and blue.
+                AddZigzagStitch(wa, 1, Color.Green).Move(-wa.HoopRectangle.Width - 200, 0);
+                AddZigzagStitch(wa, 2, Color.Blue).Move(wa.HoopRectangle.Width, 0);
+                wa.BuildGraftData(0);
+                GraftPara graft = (GraftPara)typeof(WorkArea).GetField("GraftParaData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wa);
+                graft.Thread_BuildGraft.Join();
+
+                // As the print starts: the whole design, then a sheet per section.
+                wa.GetStitchesData();
+                List<Bitmap> pages = new List<Bitmap>();
+                bool more = true;
+                while (more && pages.Count < 20)
+                    pages.Add(PrintPage(wa, out more));
+
+                Assert.Equal(1 + graft.HoopRangeList.Count, pages.Count);
+                Assert.True(HasSwatch(pages[1], Color.Green) && !HasSwatch(pages[1], Color.Blue));
+                Assert.True(HasSwatch(pages.Last(), Color.Blue) && !HasSwatch(pages.Last(), Color.Green));
+            }
+        }
     }
 }

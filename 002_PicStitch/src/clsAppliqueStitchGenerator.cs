@@ -90,7 +90,7 @@ namespace PicStitch
                                 OffsetCurve1 = clsFunction.Lines_TrimProcess(OffsetCurve1, true);
                                 OffsetCurve2 = clsFunction.Lines_TrimProcess(OffsetCurve2, true);
                                 List<PointF> SmallerCurve = clsFunction.GetSmallerOffsetBeziers(OffsetCurve1, OffsetCurve2);
-                                List<ControlPoint> SmallerControlPts = clsFunction.CornerCheck(SmallerCurve.ToArray(), clsFunction.Corner_thres);
+                                List<ControlPoint> SmallerControlPts = clsFunction.CornerCheckForLine(SmallerCurve.ToArray(), clsFunction.Corner_thres);
                                 threshold = Convert.ToSingle(clsFunction.ConvertToPixel(AppliquePara[1].LineStitchLength * 10));
                                 ArPath = clsFunction.funRunningPathForLine(threshold, SmallerControlPts.ToArray(), true);
                             }

@@ -200,15 +200,16 @@ namespace WorkSystem
             _lvFiles.SelectedIndexChanged += new EventHandler(lvFiles_SelectedIndexChanged);
             _lvFiles.DoubleClick += new EventHandler(lvFiles_DoubleClick);
 
-            // Fill is docked last so that it takes what the other panels leave.
+            // Fill is docked last so that it takes what the other panels leave; this control, added
+            // last, is docked first and keeps the whole height on the right.
             _dlgForm.Controls.Add(_lvFiles);
+            _dlgForm.Controls.Add(panTop);
+            _dlgForm.Controls.Add(panBottom);
             if (_startLocation != AddonWindowLocation.None)
             {
                 this.Dock = DockStyle.Right;
                 _dlgForm.Controls.Add(this);
             }
-            _dlgForm.Controls.Add(panTop);
-            _dlgForm.Controls.Add(panBottom);
 
             _dlgForm.AcceptButton = btnOpen;
             _dlgForm.CancelButton = btnCancel;

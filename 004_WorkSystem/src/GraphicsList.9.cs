@@ -221,19 +221,28 @@ namespace WorkSystem
             }
             try
             {
-                if (shapeObj.AreaPath == null)
-                {
-                    shapeObj.CreateAreaRegion();
-                }
-                List<PointF> outline = new List<PointF>();
-                using (GraphicsPath path = (GraphicsPath)shapeObj.AreaPath.Clone())
-                {
-                    path.Flatten();
-                    outline.AddRange(path.PathPoints);
-                }
-                if (outline.Count < 3)
+                List<ZH_StitchGlobal.VectorPoints> vList = new List<ZH_StitchGlobal.VectorPoints>();
+                shapeObj.GetStitchInfo(vList, new ZH_StitchGlobal.StitchPara(true), new List<GraphicShape>());
+                if (vList.Count == 0 || vList[0].Count < 3)
                 {
                     return false;
+                }
+                // The generator reads cubic Bezier points (3n+1): a Bezier outline goes as it is,
+                // and each straight edge, the closing one too, becomes p0, p0+d/3, p0+2d/3, p1.
+                List<PointF> pts = vList[0].VPoints;
+                bool bBezier = vList[0].VectorType == ZH_StitchGlobal.VectorPathType.Bezier;
+                List<PointF> outline = new List<PointF>(bBezier ? pts : pts.GetRange(0, 1));
+                for (int i = bBezier ? pts.Count : 1; i <= pts.Count; i++)
+                {
+                    PointF p0 = pts[i - 1], p1 = pts[i % pts.Count];
+                    if (p0 == p1)
+                    {
+                        continue;
+                    }
+                    float dx = (p1.X - p0.X) / 3, dy = (p1.Y - p0.Y) / 3;
+                    outline.Add(new PointF(p0.X + dx, p0.Y + dy));
+                    outline.Add(new PointF(p0.X + 2 * dx, p0.Y + 2 * dy));
+                    outline.Add(p1);
                 }
                 List<ZH_StitchGlobal.AppliqueStitchPara> paraList = new List<ZH_StitchGlobal.AppliqueStitchPara>();
                 paraList.Add(new ZH_StitchGlobal.AppliqueStitchPara(1, ZH_StitchGlobal.AppliqueStitchOptionType.RunningStitch));
@@ -289,16 +298,13 @@ namespace WorkSystem
 
         #region 繡縫資料
         /// <summary>
-        /// Builds the run (simulation) data from every stitch object in stitch order. Returns false
-        /// when there is nothing to run, or when bRunStitch is false (the data is then cleared).
+        /// Builds the run (simulation) and print data from every stitch object in stitch order.
+        /// Returns false when there is nothing to run or print; bRunStitch tells run mode from
+        /// printing, and the data is the same for both.
         /// </summary>
         public bool GetStitchesData(float RealScaleX, float RealScaleY, float UnitScale, bool bRunStitch)
         {
             StitchesData.Clear();
-            if (!bRunStitch)
-            {
-                return false;
-            }
             List<shapeStitch> StitchShapeList = GetStitchOrderList(false);
             if (StitchShapeList.Count == 0)
             {

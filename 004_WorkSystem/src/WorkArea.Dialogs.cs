@@ -280,8 +280,9 @@ namespace WorkSystem
         #region Print
 
         /// <summary>
-        /// Prints the design, through the print preview (bPreview) or the print dialog. The
-        /// graft tool prints the whole split design, then one page per section.
+        /// Prints the design, through the print preview (bPreview) or the print dialog: the sheet
+        /// of its stitches, or the design itself when it has none. The graft tool prints the whole
+        /// split design, then one sheet per section.
         /// </summary>
         public void PrintDesign(bool bPreview)
         {
@@ -291,7 +292,7 @@ namespace WorkSystem
                 InitPrinter();
                 doc = new PrintDocument();
                 doc.DocumentName = (_currFileName != "") ? Path.GetFileName(_currFileName) : _appName.ToString();
-                doc.BeginPrint += (sender, e) => InitPrinter();
+                doc.BeginPrint += (sender, e) => GetStitchesData();
                 doc.PrintPage += PrintDocument_PrintPage;
                 if (bPreview)
                 {
@@ -347,13 +348,24 @@ namespace WorkSystem
                 {
                     DrawGraftAll(g, PageBounds.Width, PageBounds.Height, MarginBounds.Left, MarginBounds.Top);
                 }
-                else
+                else if (_printDataIdx - 1 < GraftParaData.StitchesDataList.Count)
                 {
-                    int CurY = MarginBounds.Top;
-                    DrawGraftHoop(ref CurY, g, _printDataIdx - 1, PageBounds.Width);
+                    KeyValuePair<Point, RectangleF> hoop = GraftParaData.HoopRangeList[_printDataIdx - 1];
+                    string name = _impFileName + "_" + hoop.Key.X + "_" + hoop.Key.Y;
+                    if (DrawStitchSheet(g, PageBounds, MarginBounds, GraftParaData.StitchesDataList[_printDataIdx - 1], name, _printDataIdx - 1))
+                    {
+                        bHasMorePages = true;
+                        return;
+                    }
                 }
                 _printDataIdx++;
                 bHasMorePages = (_printDataIdx <= GraftParaData.HoopRangeList.Count);
+                return;
+            }
+            if (_appName != AppType.QuiltTool && GraphicsData.StitchesData.BlockList.Count > 0)
+            {
+                string name = (_currFileName != "") ? Path.GetFileName(_currFileName) : _appName.ToString();
+                bHasMorePages = DrawStitchSheet(g, PageBounds, MarginBounds, GraphicsData.StitchesData, name, -1);
                 return;
             }
 
@@ -403,6 +415,38 @@ namespace WorkSystem
                 GraphicsData.Draw(g, zoom, pan, false, _showJump);
             }
             _printDataIdx++;
+        }
+
+        /// <summary>
+        /// Draws a stitch data's sheet in device pixels: its stitches fitted on the page, the
+        /// section map for a graft section (HoopIdx, or -1), name, size and stitch count, then the
+        /// colour list. A list that runs over the page carries on, alone, on the next page:
+        /// _printColorCount is 0 on a sheet's first page, else one more than the row to go on
+        /// from. The return value tells that another page follows.
+        /// </summary>
+        private bool DrawStitchSheet(Graphics g, Rectangle PageBounds, Rectangle MarginBounds, clsStitchesData data, string name, int HoopIdx)
+        {
+            PrintHandler phd = new PrintHandler();
+            phd.setParameter(g, new PrintPageEventArgs(g, MarginBounds, PageBounds, null));
+            g.PageUnit = GraphicsUnit.Pixel;
+            if (_printColorCount == 0)
+            {
+                int CurY = phd.ptStartPosition.Y;
+                if (data.BlockList.Count > 0)
+                {
+                    data.DrawGraft(ref CurY, g, phd.pageWidth, phd.pageHeight, data);
+                }
+                if (HoopIdx >= 0)
+                {
+                    DrawGraftHoop(ref CurY, g, HoopIdx, phd.pageWidth);
+                }
+                data.DrawGraftText(ref CurY, g, phd.pageWidth, phd.pageHeight, data, _printDataIdx, name);
+                phd.ptCurrentPosition.Y = CurY;
+            }
+            phd.PrintOrderIdx = Math.Max(_printColorCount - 1, 0);
+            data.DrawGraftColorList(ref phd, g, data, _printDataIdx);
+            _printColorCount = phd.bHasTruncatedData ? phd.PrintOrderIdx + 1 : 0;
+            return phd.bHasTruncatedData;
         }
 
         #endregion

@@ -165,7 +165,7 @@ namespace WorkSystem
         internal bool bDrawPresetObject;
         internal bool bDrawRegionSelect;
         internal bool bEditPoints;
-        internal bool bMultiSelect;
+        internal bool bMultiSelect = true;
         internal bool CanAddPoint;
         internal bool QuiltVisible = true;
         internal bool IsListInfo;

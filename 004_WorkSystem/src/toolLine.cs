@@ -45,5 +45,19 @@ namespace WorkSystem
                 }
             }
         }
+        public override void OnMouseUp(WorkArea WA, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Left)
+            {
+                // The stretched line gets its final size box, then its undo entry.
+                GraphicShape CurObj = WA.GraphicsData.GetDesignObject(0);
+                if (CurObj is null == false)
+                {
+                    CurObj.NewSizeData();
+                    int iNewUndoID = WA.GraphicsData.GetNewUndoID();
+                    WA.GraphicsData.AddToUndoBuffer(CurObj, OPType.New, iNewUndoID, -1, 0);
+                }
+            }
+        }
     }
 }
