@@ -75,7 +75,7 @@ namespace Tests
                 dlg.Controls.OfType<Button>().Single().PerformClick();
             };
             timer.Start();
-            Menu(form, "Font", "Letter...");
+            Menu(form, "Font", "Letter", "New Letter...");
         }
 
         [Fact]

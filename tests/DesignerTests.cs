@@ -1,5 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using CommonLib;
 using Designer;
 using WorkSystem;
 using Xunit;
@@ -8,6 +14,153 @@ namespace Tests
 {
     public class DesignerTests
     {
+        private static MainForm Start(AppType app)
+        {
+            MainForm form = new MainForm(app);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        private static ToolStripMenuItem Find(MainForm form, params string[] path)
+        {
+            ToolStripItemCollection items = form.MainMenu.Items;
+            ToolStripMenuItem item = null;
+            foreach (string text in path)
+            {
+                item = items.OfType<ToolStripMenuItem>().First(m => m.Text.Replace("&", "") == text);
+                items = item.DropDownItems;
+            }
+            return item;
+        }
+
+        private static void Click(MainForm form, params string[] path)
+        {
+            Find(form, path).PerformClick();
+            Application.DoEvents();
+        }
+
+        // The host's timer runs in the message loop until WorkArea ends the automatic run.
+        private static void WaitForRunEnd(WorkArea wa)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (wa.bRunAuto && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(1);
+            }
+        }
+
+        // A stitch object of n short stitches inside the hoop, in the stitch order.
+        private static void AddStitches(WorkArea wa, int n)
+        {
+            List<clsStitchPoint> pts = Enumerable.Range(0, n).Select(i => new clsStitchPoint(CodeTypes.Stitch, i * 2, (i % 2) * 4)).ToList();
+            shapeStitch s = new shapeStitch(pts, Color.Red);
+            s.NewSizeData();
+            s.ID = wa.GraphicsData.GetAvailableID();
+            wa.GraphicsData.Add(s);
+            wa.GraphicsData.AddStitchToOrderList(s);
+        }
+
+        [Fact]
+        public void ViewTogglesSwitchOffAgain()
+        {
+            using (MainForm form = Start(AppType.MotifDesigner))
+            {
+                foreach (string name in new[] { "Data", "Needles", "Index", "Overlap" })
+                {
+                    ToolStripMenuItem item = Find(form, "View", name);
+                    bool before = item.Checked;
+                    item.PerformClick();
+                    Assert.NotEqual(before, item.Checked);
+                    item.PerformClick();
+                    Assert.Equal(before, item.Checked);
+                }
+            }
+        }
+
+        [Fact]
+        public void RunStitchesRunsToTheLastStitchAndStops()
+        {
+            using (MainForm form = Start(AppType.EZDesign))
+            {
+                WorkArea wa = form.Work;
+                AddStitches(wa, 30);
+                Click(form, "Stitch", "Run Stitches");
+                WaitForRunEnd(wa);
+                Assert.True(wa.StitchNum > 1);
+                Assert.Equal(wa.StitchNum, wa.StitchIdx);
+                Click(form, "Stitch", "Run Stitches");
+                Assert.False(wa.bRunStitch);
+            }
+        }
+
+        [Fact]
+        public void ExportedExpReadsBackWithItsStitches()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "designer_" + Guid.NewGuid().ToString("N") + ".exp");
+            using (MainForm form = Start(AppType.EZDesign))
+            {
+                Assert.NotNull(Find(form, "File", "Export EXP..."));
+                AddStitches(form.Work, 30);
+                try
+                {
+                    // what Export EXP... does with the file name its dialog returns
+                    Assert.True(form.Work.WriteEXP(path));
+                    EXPFile exp = new EXPFile();
+                    Assert.True(exp.ReadFile(path) >= 0);
+                    Assert.Equal(30, exp.StitchBlockList.Single().StitchPath.Count(p => p.Code == CodeTypes.Stitch));
+                }
+                finally
+                {
+                    File.Delete(path);
+                    File.Delete(Path.ChangeExtension(path, ".inf"));
+                }
+            }
+        }
+
+        [Fact]
+        public void MotifSewRunsAndSteps()
+        {
+            using (MainForm form = Start(AppType.MotifDesigner))
+            {
+                WorkArea wa = form.Work;
+                Assert.True(wa.ReadMTF(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Motif", "Zigzag.mtf")));
+                Click(form, "Motif", "Run Sew");
+                WaitForRunEnd(wa);
+                Assert.True(wa.SewNum > 2);
+                Assert.Equal(wa.SewNum, wa.SewIdx);
+                Click(form, "Motif", "Sew First");
+                Click(form, "Motif", "Sew Next");
+                Assert.Equal(2, wa.SewIdx);
+                Click(form, "Motif", "Sew Previous");
+                Assert.Equal(1, wa.SewIdx);
+                Click(form, "Motif", "Sew Last");
+                Assert.Equal(wa.SewNum, wa.SewIdx);
+            }
+        }
+
+        [Fact]
+        public void FontLetterMenuListsTheDesignedLetters()
+        {
+            using (MainForm form = Start(AppType.FontDesigner))
+            {
+                WorkArea wa = form.Work;
+                Click(form, "Font", "File Type", "FOD");
+                Assert.True(wa.ReadFOD(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Font", "Simple.fod")));
+                ToolStripMenuItem menu = Find(form, "Font", "Letter");
+                menu.ShowDropDown();
+                List<ToolStripItem> items = menu.DropDownItems.Cast<ToolStripItem>().ToList();
+                Assert.Equal("New Letter...", items.Last().Text.Replace("&", ""));
+                Assert.True(items.Count > 1);
+                items[0].PerformClick();
+                Assert.Equal(items[0].Text[0] - 32, wa.GetFontObject().LetterID);
+                menu.HideDropDown();
+                menu.ShowDropDown();
+                Assert.True(((ToolStripMenuItem)menu.DropDownItems[0]).Checked);
+            }
+        }
+
         [Theory]
         [InlineData(AppType.EZDesign)]
         [InlineData(AppType.FontDesigner)]

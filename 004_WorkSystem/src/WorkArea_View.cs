@@ -491,6 +491,13 @@ namespace WorkSystem
         }
         public int GetFontLetters(out string[] Letters, out int[] Unicodes)
         {
+            // The letters designed so far (read from the font file or saved as designed since), in
+            // code order; a letter ID is its character code less 32.
+            List<shapeFont> fonts = GraphicsData.GetDesignedFontList();
+            fonts.Sort((a, b) => a.LetterID.CompareTo(b.LetterID));
+            _lettersNum = fonts.Count;
+            _letterArray = fonts.ConvertAll(f => f.Text).ToArray();
+            _unicodeArray = fonts.ConvertAll(f => f.LetterID + 32).ToArray();
             Letters = _letterArray;
             Unicodes = _unicodeArray;
             return _lettersNum;

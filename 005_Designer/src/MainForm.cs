@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using WorkSystem;
@@ -19,6 +20,8 @@ namespace Designer
         private readonly StatusStrip statusBar = new StatusStrip();
         private readonly ToolStripStatusLabel lblStatus = new ToolStripStatusLabel();
         private readonly ToolStripStatusLabel lblInformation = new ToolStripStatusLabel();
+        private readonly Timer runTimer = new Timer { Interval = 10 };
+        private Func<bool> runStep;
 
         public MainForm(AppType app)
         {
@@ -51,7 +54,16 @@ namespace Designer
             }
             cboHoop.SelectedIndexChanged += (s, e) => Work.SetHoopSize(cboHoop.SelectedIndex);
             Work.StatusChangedEvent += (s, e) => lblStatus.Text = string.Format("X {0:0.0}  Y {1:0.0}  {2:0%}", Work.PointerXY.X, Work.PointerXY.Y, Work.ZoomScale);
-            Work.InformationChangedEvent += (s, e) => lblInformation.Text = string.Format("{0}  {1} / {2}", Work.ActiveTool, Work.StitchIdx, Work.StitchNum);
+            Work.InformationChangedEvent += (s, e) => ShowInformation();
+            runTimer.Tick += (s, e) =>
+            {
+                if (!Work.bRunAuto || !runStep())
+                {
+                    runTimer.Stop();
+                }
+                ShowInformation();
+            };
+            Disposed += (s, e) => runTimer.Dispose();
 
             BuildMenus(app);
         }
@@ -71,7 +83,9 @@ namespace Designer
                     Item("Import Embroidery File...", () => Work.ImportEmbroideryFile()),
                     Item("Import Image...", () => Work.ImportImageTool()),
                     Item("Import From Library...", () => Work.ImportFromLibrary()),
-                    Item("Export Image...", () => Work.SaveObjectToImageFile()) });
+                    Item("Import Image At Centre...", ImportImageAtCentre),
+                    Item("Export Image...", () => Work.SaveObjectToImageFile()),
+                    Item("Export EXP...", ExportEXP) });
             }
             else if (Array.IndexOf(ToolsOf(app), DrawToolType.Image) >= 0)
             {
@@ -106,9 +120,7 @@ namespace Designer
                     Item("Front", () => Work.OrderObject(2)), Item("Back", () => Work.OrderObject(3))),
                 Item("Propert&y...", Work.SetProperty),
                 Item("Edit Te&xt...", () => Work.EditTextDesignObject(false)),
-                Item("Edit &Image...", Work.EditImage),
-                Item("Add Point", Work.AddPoint),
-                Item("Delete Point", Work.DeletePoint)));
+                Item("Edit &Image...", Work.EditImage)));
 
             MainMenu.Items.Add(Menu("&Tools", Array.ConvertAll(ToolsOf(app),
                 t => (ToolStripItem)Item(t.ToString(), () => Work.ActiveTool = t))));
@@ -124,10 +136,11 @@ namespace Designer
                 Toggle("&Images", () => Work.ImageVisible, v => Work.ImageVisible = v),
                 Toggle("&Stitches", () => Work.StitchVisible, v => Work.StitchVisible = v),
                 Toggle("&Jumps", () => Work.bShowJump, v => Work.bShowJump = v),
-                Toggle("Dat&a", () => Work.bShowData, Work.SetDataVisible),
-                Toggle("&Needles", () => Work.bShowNeedle, Work.SetNeedleVisible),
-                Toggle("In&dex", () => Work.bShowIndex, Work.SetIndexVisible),
-                Toggle("O&verlap", () => Work.bShowOverlap, Work.SetOverlapVisible),
+                Toggle("Dat&a", () => Work.bShowData, v => Work.bShowData = v),
+                Toggle("&Needles", () => Work.bShowNeedle, v => Work.SwitchStitchNeedle()),
+                Toggle("In&dex", () => Work.bShowIndex, v => Work.bShowIndex = v),
+                Toggle("O&verlap", () => Work.bShowOverlap, v => Work.bShowOverlap = v),
+                Item("Hoop &Colour...", () => { Color c = Work.FabricColor; if (PickColour(ref c)) { Work.SetHoopColor(c); Work.Refresh(); } }),
                 Item("&Preview All...", Work.ShowPreviewAll),
                 Item("Show All", Work.ShowAll),
                 Item("Show Selected", Work.ShowSelected),
@@ -136,21 +149,20 @@ namespace Designer
             MainMenu.Items.Add(Menu("&Stitch",
                 Item("&Build Stitches", Work.BuildStitch),
                 Item("Build Stitches &Directly", Work.BuildStitchDirectly),
-                Item("&Picture To Stitches", Work.BuildStitch),
-                Item("&Run Stitches", () => Work.RunStitches()),
+                Item("&Run Stitches", () => RunAuto(Work.RunStitches, Work.RunNextStitch)),
                 Item("Run First", () => Work.RunFirstStitch()),
                 Item("Run Next", () => Work.RunNextStitch()),
                 Item("Run Previous", () => Work.RunPreviousStitch()),
                 Item("Run Last", () => Work.RunLastStitch()),
+                Item("Run Next Block", () => Work.RunNextBlockStitch()),
+                Item("Run Previous Block", () => Work.RunPreviousBlockStitch()),
                 Item("Pre&view Stitches", () => Work.StitchPreview()),
                 Item("&Thread...", Work.SetStitchThread),
                 Item("User Thread...", Work.SetUserThread),
                 Item("&Order...", Work.SetStitchOrder),
                 Item("&Mark...", Work.SetStitchMark),
                 Item("&Start / End", () => Work.SetStitchStartEnd()),
-                Item("Applique", Work.Applique),
-                Item("Merge Blocks", Work.MergeStitchBlocks),
-                Item("Split Block", Work.SplitStitchBlock)));
+                Item("Applique", Work.Applique)));
 
             ToolStripMenuItem own = AppMenu(app);
             if (own != null)
@@ -168,11 +180,13 @@ namespace Designer
             {
                 case AppType.FontDesigner:
                     return Menu("F&ont",
-                        Item("&Letter...", SelectFontLetter),
+                        LetterMenu(),
                         Item("Letter &Font...", ChooseLetterFont),
                         Item("Design &Name...", () => { string name = Ask("Design Name", Work.FontDesignName); if (name != null) Work.FontDesignName = name; }),
                         Menu("File &Type", Item("UDF", () => Work.SetFontDesignerSystemMode(0)), Item("FOD", () => Work.SetFontDesignerSystemMode(1)),
                             Item("CFD", () => Work.SetFontDesignerSystemMode(2))),
+                        Item("Stitch &Gauge...", () => FontStitchValue(true)),
+                        Item("Stitch Lengt&h...", () => FontStitchValue(false)),
                         Item("Save Letter Design", Work.SetFontBeenDesigned),
                         Item("Outline From Image", Work.GetFontImageOutline),
                         Item("Convert To Block", Work.ConvertToBlock),
@@ -188,13 +202,22 @@ namespace Designer
                         Item("Straight Bezier", Work.StraightBezier),
                         Toggle("View Block Stitches", () => stitchesShown, v => { stitchesShown = v; Work.ViewBezierBlockStitch(v); }),
                         Item("Select Pattern...", Work.SelectPattern),
-                        Item("Start / End", Work.ActivatePatternStartEndSetting));
+                        Item("Start / End", Work.ActivatePatternStartEndSetting),
+                        Item("Merge Blocks", Work.MergeStitchBlocks),
+                        Item("Split Block", Work.SplitStitchBlock));
                 case AppType.MotifDesigner:
                     return Menu("&Motif",
                         Item("Edit Motif Lines", Work.EditMotifLines),
                         Item("Select Motif...", Work.SelectMotif),
                         Item("Preview", Work.MotifPreview),
-                        Item("Output ZHS", Work.MotifOutputZHS));
+                        Item("Output ZHS", Work.MotifOutputZHS),
+                        Item("Run Sew", () => RunAuto(Work.RunSew, Work.RunNextSew)),
+                        Item("Sew First", () => Work.RunFirstSew()),
+                        Item("Sew Next", () => Work.RunNextSew()),
+                        Item("Sew Previous", () => Work.RunPreviousSew()),
+                        Item("Sew Last", () => Work.RunLastSew()),
+                        Menu("Colours", Enumerable.Range(0, MotifColourNames.Length).Select(i => (ToolStripItem)Item(MotifColourNames[i] + "...", () => PickMotifColour(i))).ToArray()),
+                        Item("Size...", ShowMotifSize));
                 case AppType.MarkDesigner:
                     return Menu("M&ark",
                         Item("Preview", Work.MarkPreview));
@@ -275,7 +298,10 @@ namespace Designer
         {
             switch (app)
             {
-                case AppType.FontDesigner: Work.ReadFOD(""); break;
+                case AppType.FontDesigner:
+                    // New letters start from the font that the file's letters come from.
+                    if (Work.ReadFOD("") && Work.GetFirstFontNameInFile() != "") letterFont = new Font(Work.GetFirstFontNameInFile(), 10f);
+                    break;
                 case AppType.FontPatternDesigner: Work.ReadFPD(""); break;
                 case AppType.MotifDesigner: Work.ReadMTF(""); break;
                 case AppType.MarkDesigner: Work.ReadMKF(""); break;
@@ -309,16 +335,143 @@ namespace Designer
         private void SelectFontLetter()
         {
             string letter = Ask("Letter", "");
-            if (string.IsNullOrEmpty(letter))
+            if (!string.IsNullOrEmpty(letter))
             {
-                return;
+                ShowLetter(letter);
             }
+        }
+
+        private void ShowLetter(string letter)
+        {
             int id = Math.Max(letter[0] - 32, 0);
             string text = "", fontName = "";
             int fontStyle = 0;
             if (!Work.LoadFontObject(id, ref text, ref fontName, ref fontStyle))
             {
                 Work.AddFontObject(id, letter.Substring(0, 1), letterFont.Name, (int)letterFont.Style, 100, 1f);
+            }
+        }
+
+        /// <summary>
+        /// Font / Letter: the letters already designed, filled each time it opens (the current one
+        /// checked), then New Letter... for any other.
+        /// </summary>
+        private ToolStripMenuItem LetterMenu()
+        {
+            ToolStripMenuItem other = Item("&New Letter...", SelectFontLetter);
+            ToolStripMenuItem menu = Menu("&Letter", other);
+            menu.DropDownOpening += (s, e) =>
+            {
+                string[] letters;
+                int[] codes;
+                int count = Work.GetFontLetters(out letters, out codes);
+                shapeFont current = Work.IsFontDesigned() ? Work.GetFontObject() : null;
+                menu.DropDownItems.Clear();
+                for (int i = 0; i < count; i++)
+                {
+                    string letter = letters[i];
+                    ToolStripMenuItem item = Item(letter, () => ShowLetter(letter));
+                    item.Checked = current != null && current.LetterID == codes[i] - 32;
+                    menu.DropDownItems.Add(item);
+                }
+                menu.DropDownItems.Add(other);
+            };
+            return menu;
+        }
+
+        /// <summary>
+        /// The font designer's stitch gauge or length, asked with its current value.
+        /// </summary>
+        private void FontStitchValue(bool gauge)
+        {
+            float stitchGauge, stitchLength, value;
+            Work.GetFontStitchGaugeAndLength(out stitchGauge, out stitchLength);
+            string text = Ask(gauge ? "Stitch Gauge" : "Stitch Length", (gauge ? stitchGauge : stitchLength).ToString());
+            if (text != null && float.TryParse(text, out value) && value > 0)
+            {
+                if (gauge) Work.SetFontStitchGauge(value); else Work.SetFontStitchLength(value);
+                if (stitchesShown) Work.ViewFontStitch(true, false);
+            }
+        }
+
+        /// <summary>
+        /// WorkArea leaves the automatic run to its host: once the run starts, the timer steps it
+        /// while bRunAuto holds. Calling it again ends the run.
+        /// </summary>
+        private void RunAuto(Func<bool> toggle, Func<bool> step)
+        {
+            runTimer.Stop();
+            if (toggle())
+            {
+                runStep = step;
+                runTimer.Start();
+            }
+        }
+
+        private void ShowInformation()
+        {
+            lblInformation.Text = string.Format("{0}  {1} / {2}", Work.ActiveTool, Work.StitchIdx, Work.StitchNum);
+        }
+
+        private static readonly string[] MotifColourNames = { "Pen", "Lead", "Fabric", "Grid", "Overlap 1", "Overlap 2", "Overlap 3", "Overlap 4", "Overlap 5", "Overlap 6" };
+
+        /// <summary>
+        /// One of the motif designer's colours (in the order of MotifColourNames).
+        /// </summary>
+        private void PickMotifColour(int which)
+        {
+            Color[] colours = new Color[4], overlap = new Color[6];
+            Work.GetMotifColors(out colours[0], out colours[1], out colours[2], out colours[3], overlap);
+            Color[] list = which < 4 ? colours : overlap;
+            int idx = which < 4 ? which : which - 4;
+            if (PickColour(ref list[idx]))
+            {
+                Work.SetMotifColors(colours[0], colours[1], colours[2], colours[3], overlap);
+            }
+        }
+
+        private void ShowMotifSize()
+        {
+            float width = 0, height = 0;
+            MessageBox.Show(this, Work.GetMotifSize(ref width, ref height) ? string.Format("{0:0.0} x {1:0.0} mm", width, height) : "There is no motif path.", "Motif Size");
+        }
+
+        private bool PickColour(ref Color colour)
+        {
+            using (ColorDialog dlg = new ColorDialog { Color = colour })
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                {
+                    return false;
+                }
+                colour = dlg.Color;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// The picture goes to the centre with the image settings of Edit Image (a picture's own
+        /// defaults to begin with); WorkArea asks for the file.
+        /// </summary>
+        private void ImportImageAtCentre()
+        {
+            using (frmImageEditor dlg = new frmImageEditor { Transparence = 100, Brightness = 50, Contrast = 50 })
+            {
+                if (dlg.ShowDialog(this) == DialogResult.OK && Work.ImportImageAtCenter(dlg.ImageType, dlg.Brightness, dlg.Transparence, dlg.Contrast))
+                {
+                    Work.Refresh();
+                }
+            }
+        }
+
+        private void ExportEXP()
+        {
+            using (SaveFileDialog dlg = new SaveFileDialog { InitialDirectory = Work.CurrFilePath, DefaultExt = "exp", Title = "Export EXP", Filter = "exp (*.exp)|*.exp" })
+            {
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    Work.WriteEXP(dlg.FileName);
+                }
             }
         }
 
