@@ -260,8 +260,8 @@ namespace Designer
                 case AppType.BlockDesigner:
                     return Menu("&Block",
                         paintModeItem = Toggle("Paint Mode", () => Work.bBlockPaintMode, v => Work.bBlockPaintMode = v),
-                        Menu("Paint Colour", Item("Left Button...", () => Work.PaintLeftColor = AskColour(Work.PaintLeftColor)),
-                            Item("Right Button...", () => Work.PaintRightColor = AskColour(Work.PaintRightColor))),
+                        Menu("Paint Colour", Item("Left Button...", () => { Color c = Work.PaintLeftColor; if (PickColour(ref c)) Work.PaintLeftColor = c; }),
+                            Item("Right Button...", () => { Color c = Work.PaintRightColor; if (PickColour(ref c)) Work.PaintRightColor = c; })),
                         Item("Undo Paint", Work.UndoBlockPaint),
                         Item("Redo Paint", Work.RedoBlockPaint));
             }
@@ -555,23 +555,10 @@ namespace Designer
         /// </summary>
         private void PickPieceColour()
         {
-            using (ColorDialog dlg = new ColorDialog())
+            Color c = Color.Empty;
+            if (PickColour(ref c))
             {
-                if (dlg.ShowDialog(this) == DialogResult.OK)
-                {
-                    Work.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, dlg.Color, dlg.Color.Name, ColorTranslator.ToHtml(dlg.Color));
-                }
-            }
-        }
-
-        /// <summary>
-        /// The colour picked in a colour dialog, or the given one when it is cancelled.
-        /// </summary>
-        private Color AskColour(Color colour)
-        {
-            using (ColorDialog dlg = new ColorDialog { Color = colour })
-            {
-                return dlg.ShowDialog(this) == DialogResult.OK ? dlg.Color : colour;
+                Work.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, c, c.Name, ColorTranslator.ToHtml(c));
             }
         }
 
