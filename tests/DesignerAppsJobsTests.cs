@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -60,6 +61,16 @@ namespace Tests
             Mouse(wa, "MouseDown", MouseButtons.Left, last, 2);
             Mouse(wa, "MouseDoubleClick", MouseButtons.Left, last, 2);
             Mouse(wa, "MouseUp", MouseButtons.Left, last);
+        }
+
+        private static GraphicShape[] Layer(WorkArea wa)
+        {
+            return Enumerable.Range(0, wa.GraphicsData.DesignLayerCount).Select(i => wa.GraphicsData.GetDesignObject(i)).ToArray();
+        }
+
+        private static object Call(WorkArea wa, string method, params object[] args)
+        {
+            return typeof(WorkArea).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wa, args);
         }
 
         // Answers the host's one-line prompt (Font / Letter...) from a timer in its message loop.
@@ -180,12 +191,115 @@ namespace Tests
                 {
                     Assert.True(wa.WriteFPD(path));
                     Assert.True(wa.ReadFPD(path));
-                    Assert.Equal(2, wa.GraphicsData.DesignLayerCount);
+                    // the two blocks and the guide monogram
+                    Assert.Equal(3, wa.GraphicsData.DesignLayerCount);
                 }
                 finally
                 {
                     File.Delete(path);
                 }
+            }
+        }
+
+        [Fact]
+        public void FontDesignerLetterBandIsTenMillimetresInTextOfSizeTen()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "designers_test_band.fod");
+            float bandShare;
+            using (MainForm form = Start(AppType.FontDesigner))
+            {
+                WorkArea wa = form.Work;
+                wa.GridSnap = false;
+                // what Font > Letter... does with the answer "I"
+                wa.AddFontObject('I' - 32, "I", FontFamily.GenericSansSerif.Name, 0, 100, 1f);
+                RectangleF r = wa.GetFontObject().SizeRectangle;
+                Menu(form, "Tools", "FontMarkArea");
+                Clicks(wa, new PointF(r.Left, r.Top), new PointF(r.Right, r.Top), new PointF(r.Right, r.Bottom), new PointF(r.Left, r.Bottom));
+                Menu(form, "Font", "Convert To Block");
+                Menu(form, "Tools", "FontSKLine");
+                Clicks(wa, new PointF(r.Left + r.Width / 2, r.Top), new PointF(r.Left + r.Width / 2, r.Bottom));
+                Menu(form, "Font", "Save Letter Design");
+                Menu(form, "Font", "File Type", "FOD");
+                wa.FontDesignName = "Band";
+                Assert.True(wa.WriteFOD(path));
+                // the letter's share of the designer's band, ±500 pixels per 0.1 mm
+                bandShare = wa.GetFontBlockList().Single().DesignData.SizeRectangle.Height / (1000 * wa.RealScaleY);
+            }
+            try
+            {
+                using (MainForm form = Start(AppType.EZDesign))
+                {
+                    WorkArea wa = form.Work;
+                    // what the Text tool builds from its text manager's answer: "I" at size 10
+                    shapeTextDesign text = new shapeTextDesign(0, 0, "I", "Band", 10, 1, path, new List<int> { 'I' - 32 }, wa.RealScaleX, wa.RealScaleY);
+                    Assert.True((bool)Call(wa, "CreateTextDesignData", text));
+                    Assert.InRange(text.SizeRectangle.Height / wa.RealScaleY * 0.1f, bandShare * 10 - 0.1f, bandShare * 10 + 0.1f);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void TextMonogramIsMadeFromTheShippedPatternFont()
+        {
+            using (MainForm form = Start(AppType.EZDesign))
+            {
+                WorkArea wa = form.Work;
+                // the one font the monogram's text manager offers, then "ABC" at size 10 in it
+                var font = ((List<KeyValuePair<string, string>>)Call(wa, "GetTextFontList", (short)3)).Single();
+                shapeTextDesign text = new shapeTextDesign(0, 0, "ABC", font.Key, 10, 3, Path.GetFileName(font.Value), new List<int> { 33, 34, 35 }, wa.RealScaleX, wa.RealScaleY);
+                Assert.True((bool)Call(wa, "CreateTextDesignData", text));
+                Assert.InRange(text.SizeRectangle.Height / wa.RealScaleY * 0.1f, 9f, 10.5f);
+            }
+        }
+
+        [Fact]
+        public void StitchLineTriangleConvertsToAPatternBlockWhoseStitchesShow()
+        {
+            using (MainForm form = Start(AppType.FontPatternDesigner))
+            {
+                WorkArea wa = form.Work;
+                wa.GridSnap = false;
+                Menu(form, "Tools", "StitchLine");
+                Clicks(wa, new PointF(-100, -50), new PointF(100, -30), new PointF(0, 50));
+                Menu(form, "Pattern", "Convert To Pattern Block");
+                Assert.Equal((int)shapePattern.PatternBlockType.closedLineBlock, Layer(wa).OfType<shapePolylineBlock>().Single().GetBlockType());
+                Menu(form, "Pattern", "View Block Stitches");
+                Assert.Equal(1, wa.GraphicsData.StitchLayerCount);
+            }
+        }
+
+        [Fact]
+        public void ImportedPictureOutlineConvertsToABezierStitch()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "designers_test_ellipse.png");
+            using (Bitmap bmp = new Bitmap(200, 200))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                g.FillEllipse(Brushes.Black, 40, 60, 120, 80);
+                bmp.Save(path);
+            }
+            try
+            {
+                using (MainForm form = Start(AppType.FontPatternDesigner))
+                {
+                    WorkArea wa = form.Work;
+                    wa.ImportImage(path);
+                    Mouse(wa, "MouseDown", MouseButtons.Left, new PointF(-100, -100));
+                    Menu(form, "Edit", "Select All");
+                    Menu(form, "Pattern", "Outline From Image");
+                    Menu(form, "Edit", "Select All");
+                    Menu(form, "Pattern", "Convert To Bezier Stitch");
+                    Assert.Equal((int)shapePattern.PatternBlockType.bezierBlock, Layer(wa).OfType<shapeBezierBlock>().Single().GetBlockType());
+                }
+            }
+            finally
+            {
+                File.Delete(path);
             }
         }
 

@@ -155,7 +155,7 @@ namespace WorkSystem
             List<KeyValuePair<string, string>> fontList = GetTextFontList(textPosition);
             if (fontList.Count == 0)
             {
-                MessageBox.Show("No font file is found in \"" + FontFolder + "\" !", "Text");
+                MessageBox.Show("No font file is found in \"" + (textPosition == 3 ? Path.Combine(FontFolder, "Pattern") : FontFolder) + "\" !", "Text");
                 return false;
             }
 

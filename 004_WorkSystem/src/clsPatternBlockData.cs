@@ -774,6 +774,10 @@ namespace WorkSystem
                     LinePath2.Add(BlockPts[i]);
                 }
             }
+            // Marks on two edges that meet leave that side one vertex, as a triangle's always do:
+            // the stitches fan out from it.
+            if (LinePath1.Count == 1) LinePath1.Add(LinePath1[0]);
+            if (LinePath2.Count == 1) LinePath2.Add(LinePath2[0]);
             if (LinePath1.Count>1 && LinePath2.Count>1)
             {
                 return true;

@@ -36,7 +36,7 @@ namespace Designer
             Controls.Add(statusBar);
             MainMenuStrip = MainMenu;
 
-            Work.Initialize(app, 1f);
+            Work.Initialize(app, UnitScaleOf(app));
             Work.InitHoopList(cboHoop);
             // A mode that sets up its own board keeps it and shows no hoop list; the others start in
             // the listed hoop.
@@ -185,6 +185,7 @@ namespace Designer
                     return Menu("&Pattern",
                         Item("Convert To Pattern Block", Work.ConvertToPatternBlock),
                         Item("Convert To Bezier Stitch", Work.ConvertToBezierStitch),
+                        Item("Outline From Image", OutlineFromImage),
                         Item("Straight Bezier", Work.StraightBezier),
                         Toggle("View Block Stitches", () => stitchesShown, v => { stitchesShown = v; Work.ViewBezierBlockStitch(v); }),
                         Item("Select Pattern...", Work.SelectPattern),
@@ -233,7 +234,7 @@ namespace Designer
                     return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.FontMarkArea, DrawToolType.LineBlock, DrawToolType.BezierBlock,
                         DrawToolType.FontSKLine, DrawToolType.FontSKCurve, DrawToolType.FontStitch, DrawToolType.FontStitchCurve, DrawToolType.FontJump, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
                 case AppType.FontPatternDesigner:
-                    return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.StitchLine,
+                    return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.FontMarkArea, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.StitchLine,
                         DrawToolType.StitchBezier, DrawToolType.Text, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
                 case AppType.MotifDesigner:
                     return new[] { DrawToolType.Pointer, DrawToolType.MotifLines, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
@@ -253,6 +254,23 @@ namespace Designer
                 DrawToolType.Curve, DrawToolType.Bezier, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.Text, DrawToolType.TextMonogram,
                 DrawToolType.Image, DrawToolType.Star, DrawToolType.Heart, DrawToolType.Octagon, DrawToolType.Triangle, DrawToolType.Rhombus, DrawToolType.Shield1,
                 DrawToolType.Shield2, DrawToolType.Pentagon, DrawToolType.Dart, DrawToolType.Water, DrawToolType.LineBlock, DrawToolType.BezierBlock, DrawToolType.JumpStitch };
+        }
+
+        /// <summary>
+        /// The unit scale that the readers of the AppType's files expect. A text design lays its
+        /// letters in a band of 100 font units; the font designer's band is ±500 pixels per 0.1 mm
+        /// and its files divide by the unit scale, so 10. The motif selector shows the motif
+        /// designer's files in mm and the pattern designer builds its guide monogram at 1, as
+        /// EZDesign and the boards work.
+        /// </summary>
+        private static float UnitScaleOf(AppType app)
+        {
+            switch (app)
+            {
+                case AppType.FontDesigner:
+                    return 10f;
+            }
+            return 1f;
         }
 
         private void New(AppType app)
@@ -319,6 +337,22 @@ namespace Designer
             if (!Work.LoadFontObject(id, ref text, ref fontName, ref fontStyle))
             {
                 Work.AddFontObject(id, letter.Substring(0, 1), letterFont.Name, (int)letterFont.Style, 100, 1f);
+            }
+        }
+
+        /// <summary>
+        /// The pattern designer traces the one selected image; its outlines, taken relative to the
+        /// image, become outline shapes.
+        /// </summary>
+        private void OutlineFromImage()
+        {
+            shapeImage image = Work.GraphicsData.IsOneImageObject();
+            if (image != null)
+            {
+                Bitmap bmp = new Bitmap(image.EditImage, (int)image.SizeRectangle.Width, (int)image.SizeRectangle.Height);
+                Work.AddImageOutline(Work.GraphicsData.GetImageOutline(bmp, 0, 0, false), image);
+                bmp.Dispose();
+                Work.Refresh();
             }
         }
 
