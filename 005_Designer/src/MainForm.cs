@@ -217,6 +217,7 @@ namespace Designer
                     return Menu("&Pattern",
                         Item("Convert To Pattern Block", Work.ConvertToPatternBlock),
                         Item("Convert To Bezier Stitch", Work.ConvertToBezierStitch),
+                        Item("Outline From Image", OutlineFromImage),
                         Item("Straight Bezier", Work.StraightBezier),
                         Toggle("View Block Stitches", () => stitchesShown, v => { stitchesShown = v; Work.ViewBezierBlockStitch(v); }),
                         Item("Select Pattern...", Work.SelectPattern),
@@ -269,20 +270,6 @@ namespace Designer
         }
 
         /// <summary>
-        /// The unit scale each AppType works at, as the readers of its files expect: marks are read
-        /// by EZDesign (Stitch > Mark...) at its scale of 1 and shown in 25 mm thumbnails, so the
-        /// MarkDesigner draws them ten times larger than they are used.
-        /// </summary>
-        private static float UnitScaleOf(AppType app)
-        {
-            switch (app)
-            {
-                case AppType.MarkDesigner: return 10f;
-            }
-            return 1f;
-        }
-
-        /// <summary>
         /// The drawing tools that the AppType offers, as WorkArea's InitDesignTool fills its slots.
         /// </summary>
         private static DrawToolType[] ToolsOf(AppType app)
@@ -293,7 +280,7 @@ namespace Designer
                     return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.FontMarkArea, DrawToolType.LineBlock, DrawToolType.BezierBlock,
                         DrawToolType.FontSKLine, DrawToolType.FontSKCurve, DrawToolType.FontStitch, DrawToolType.FontStitchCurve, DrawToolType.FontJump, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
                 case AppType.FontPatternDesigner:
-                    return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.StitchLine,
+                    return new[] { DrawToolType.Pointer, DrawToolType.SelectPoints, DrawToolType.FontMarkArea, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.StitchLine,
                         DrawToolType.StitchBezier, DrawToolType.Text, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
                 case AppType.MotifDesigner:
                     return new[] { DrawToolType.Pointer, DrawToolType.MotifLines, DrawToolType.Image, DrawToolType.ZoomIn, DrawToolType.ZoomOut };
@@ -313,6 +300,26 @@ namespace Designer
                 DrawToolType.Curve, DrawToolType.Bezier, DrawToolType.ClosedPolyline, DrawToolType.ClosedBezier, DrawToolType.Text, DrawToolType.TextMonogram,
                 DrawToolType.Image, DrawToolType.Star, DrawToolType.Heart, DrawToolType.Octagon, DrawToolType.Triangle, DrawToolType.Rhombus, DrawToolType.Shield1,
                 DrawToolType.Shield2, DrawToolType.Pentagon, DrawToolType.Dart, DrawToolType.Water, DrawToolType.LineBlock, DrawToolType.BezierBlock, DrawToolType.JumpStitch };
+        }
+
+        /// <summary>
+        /// The unit scale that the readers of the AppType's files expect. A text design lays its
+        /// letters in a band of 100 font units; the font designer's band is ±500 pixels per 0.1 mm
+        /// and its files divide by the unit scale, so 10. Marks are read by EZDesign (Stitch >
+        /// Mark...) at its scale of 1 and shown in 25 mm thumbnails, so the MarkDesigner draws them
+        /// ten times larger than they are used. The motif selector shows the motif designer's files
+        /// in mm and the pattern designer builds its guide monogram at 1, as EZDesign and the boards
+        /// work.
+        /// </summary>
+        private static float UnitScaleOf(AppType app)
+        {
+            switch (app)
+            {
+                case AppType.FontDesigner:
+                case AppType.MarkDesigner:
+                    return 10f;
+            }
+            return 1f;
         }
 
         private void New(AppType app)
@@ -513,6 +520,22 @@ namespace Designer
                 {
                     Work.WriteEXP(dlg.FileName);
                 }
+            }
+        }
+
+        /// <summary>
+        /// The pattern designer traces the one selected image; its outlines, taken relative to the
+        /// image, become outline shapes.
+        /// </summary>
+        private void OutlineFromImage()
+        {
+            shapeImage image = Work.GraphicsData.IsOneImageObject();
+            if (image != null)
+            {
+                Bitmap bmp = new Bitmap(image.EditImage, (int)image.SizeRectangle.Width, (int)image.SizeRectangle.Height);
+                Work.AddImageOutline(Work.GraphicsData.GetImageOutline(bmp, 0, 0, false), image);
+                bmp.Dispose();
+                Work.Refresh();
             }
         }
 
