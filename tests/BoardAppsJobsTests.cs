@@ -10,6 +10,7 @@ using CommonLib;
 using Designer;
 using WorkSystem;
 using Xunit;
+using static Tests.DesignerAppsJobsTests;
 
 namespace Tests
 {
@@ -53,18 +54,6 @@ namespace Tests
             watchdog.Start();
             form.Disposed += (s, e) => watchdog.Dispose();
             return form;
-        }
-
-        private static ToolStripMenuItem Find(MainForm form, params string[] path)
-        {
-            ToolStripItemCollection items = form.MainMenu.Items;
-            ToolStripMenuItem item = null;
-            foreach (string text in path)
-            {
-                item = items.OfType<ToolStripMenuItem>().First(m => m.Text.Replace("&", "") == text);
-                items = item.DropDownItems;
-            }
-            return item;
         }
 
         private static void Menu(MainForm form, params string[] path)

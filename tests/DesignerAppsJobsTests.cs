@@ -19,7 +19,7 @@ namespace Tests
     /// </summary>
     public class DesignerAppsJobsTests
     {
-        private static MainForm Start(AppType app)
+        internal static MainForm Start(AppType app)
         {
             MainForm form = new MainForm(app);
             form.Show();
@@ -27,7 +27,7 @@ namespace Tests
             return form;
         }
 
-        private static void Menu(MainForm form, params string[] path)
+        internal static ToolStripMenuItem Find(MainForm form, params string[] path)
         {
             ToolStripItemCollection items = form.MainMenu.Items;
             ToolStripMenuItem item = null;
@@ -36,7 +36,12 @@ namespace Tests
                 item = items.OfType<ToolStripMenuItem>().First(m => m.Text.Replace("&", "") == text);
                 items = item.DropDownItems;
             }
-            item.PerformClick();
+            return item;
+        }
+
+        internal static void Menu(MainForm form, params string[] path)
+        {
+            Find(form, path).PerformClick();
             Application.DoEvents();
         }
 

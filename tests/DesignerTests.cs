@@ -9,37 +9,12 @@ using CommonLib;
 using Designer;
 using WorkSystem;
 using Xunit;
+using static Tests.DesignerAppsJobsTests;
 
 namespace Tests
 {
     public class DesignerTests
     {
-        private static MainForm Start(AppType app)
-        {
-            MainForm form = new MainForm(app);
-            form.Show();
-            Application.DoEvents();
-            return form;
-        }
-
-        private static ToolStripMenuItem Find(MainForm form, params string[] path)
-        {
-            ToolStripItemCollection items = form.MainMenu.Items;
-            ToolStripMenuItem item = null;
-            foreach (string text in path)
-            {
-                item = items.OfType<ToolStripMenuItem>().First(m => m.Text.Replace("&", "") == text);
-                items = item.DropDownItems;
-            }
-            return item;
-        }
-
-        private static void Click(MainForm form, params string[] path)
-        {
-            Find(form, path).PerformClick();
-            Application.DoEvents();
-        }
-
         // The host's timer runs in the message loop until WorkArea ends the automatic run.
         private static void WaitForRunEnd(WorkArea wa)
         {
@@ -86,11 +61,11 @@ namespace Tests
             {
                 WorkArea wa = form.Work;
                 AddStitches(wa, 30);
-                Click(form, "Stitch", "Run Stitches");
+                Menu(form, "Stitch", "Run Stitches");
                 WaitForRunEnd(wa);
                 Assert.True(wa.StitchNum > 1);
                 Assert.Equal(wa.StitchNum, wa.StitchIdx);
-                Click(form, "Stitch", "Run Stitches");
+                Menu(form, "Stitch", "Run Stitches");
                 Assert.False(wa.bRunStitch);
             }
         }
@@ -126,16 +101,16 @@ namespace Tests
             {
                 WorkArea wa = form.Work;
                 Assert.True(wa.ReadMTF(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Motif", "Zigzag.mtf")));
-                Click(form, "Motif", "Run Sew");
+                Menu(form, "Motif", "Run Sew");
                 WaitForRunEnd(wa);
                 Assert.True(wa.SewNum > 2);
                 Assert.Equal(wa.SewNum, wa.SewIdx);
-                Click(form, "Motif", "Sew First");
-                Click(form, "Motif", "Sew Next");
+                Menu(form, "Motif", "Sew First");
+                Menu(form, "Motif", "Sew Next");
                 Assert.Equal(2, wa.SewIdx);
-                Click(form, "Motif", "Sew Previous");
+                Menu(form, "Motif", "Sew Previous");
                 Assert.Equal(1, wa.SewIdx);
-                Click(form, "Motif", "Sew Last");
+                Menu(form, "Motif", "Sew Last");
                 Assert.Equal(wa.SewNum, wa.SewIdx);
             }
         }
@@ -146,7 +121,7 @@ namespace Tests
             using (MainForm form = Start(AppType.FontDesigner))
             {
                 WorkArea wa = form.Work;
-                Click(form, "Font", "File Type", "FOD");
+                Menu(form, "Font", "File Type", "FOD");
                 Assert.True(wa.ReadFOD(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Font", "Simple.fod")));
                 ToolStripMenuItem menu = Find(form, "Font", "Letter");
                 menu.ShowDropDown();
