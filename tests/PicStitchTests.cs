@@ -195,7 +195,8 @@ namespace Tests
         /// <summary>
         /// Picture mode from Build Stitches: red and blue are picked from the picture, Apply makes
         /// their regions, the Vectorize button (shown in picture mode) fits the curves, and Sew
-        /// Setting, Layout and Finish give one fill block over the rectangle and one over the disc.
+        /// Setting, Layout and Finish give one fill block over the rectangle and one over the disc,
+        /// which Layout already shows.
         /// The dialog is never shown, so Finish's closing question (a modal box) is not asked.
         /// </summary>
         [Fact]
@@ -236,6 +237,10 @@ namespace Tests
                 ((Panel)Field(form, "pnlFillPicker")).BackColor = Color.Green;
                 Call(form, "btnStitchPara_Apply_Click", null, EventArgs.Empty);
                 ((ToolStripButton)Field(dlg, "btnStitchPath")).PerformClick();
+                Bitmap layout = new Bitmap(picture.Width, picture.Height);   // Layout shows both blocks' stitches, drawn at the canvas's pan
+                picture.DrawToBitmap(layout, new Rectangle(Point.Empty, picture.Size));
+                foreach (Point at in new[] { new Point(30, 40), new Point(85, 40) })
+                    Assert.Contains(Enumerable.Range(-8, 17), d => layout.GetPixel((int)((at.X + d) * zoom + clsFunction.Pan.X), (int)(at.Y * zoom + clsFunction.Pan.Y)).ToArgb() != Color.FromArgb(240, 250, 255).ToArgb());
                 Call(dlg, "btnHome_Click", Field(dlg, "btnReturn"), EventArgs.Empty);   // Finish
                 Assert.Equal(DialogResult.OK, dlg.DialogResult);
             }

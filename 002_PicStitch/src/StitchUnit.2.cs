@@ -654,14 +654,16 @@ namespace PicStitch
                     }
 
                     //顯示呈現刺繡順序的資訊
-                    for (int i=0;i<ShapeIDList.Count ;i++)
+                    // ShapeIDList sets the drawing order, so later IDs are painted over
+                    // earlier ones. A picture fills no ShapeIDList: its blocks, then its outlines,
+                    // are drawn in their own order, as DrawOutLines does.
+                    int intShapeCount = ShapeIDList.Count > 0 ? ShapeIDList.Count : Blocks.Count + OutLines.Count;
+                    for (int i=0;i<intShapeCount ;i++)
                     {
-                        // ShapeIDList sets the drawing order, so later IDs are painted over
-                        // earlier ones.
-                        int tid = ShapeIDList[i];
+                        int tid = ShapeIDList.Count > 0 ? ShapeIDList[i] : -1;
                         // The same ID is looked up in both Blocks and OutLines, so a shape present
                         // in both is drawn twice.
-                        BlockStitch tmp_Block = Blocks.Find(x => x.ObjectID == tid);
+                        BlockStitch tmp_Block = ShapeIDList.Count > 0 ? Blocks.Find(x => x.ObjectID == tid) : (i < Blocks.Count ? Blocks[i] : null);
                         if (tmp_Block != null)
                         {
                             if (tmp_Block.StitchType == BlockStitchOptionType.Key || tmp_Block.StitchType == BlockStitchOptionType.NormalFill)
@@ -729,7 +731,7 @@ namespace PicStitch
 
     
                         // An ID not found in either list draws nothing.
-                        OutlineStitch tmp_out = OutLines.Find(x => x.ObjectID == tid);
+                        OutlineStitch tmp_out = ShapeIDList.Count > 0 ? OutLines.Find(x => x.ObjectID == tid) : (i >= Blocks.Count ? OutLines[i - Blocks.Count] : null);
                         if (tmp_out !=null)
                         {
                             if (blnShowUnderlayPoints && tmp_out.blnUnderlay)
