@@ -316,20 +316,35 @@ namespace Tests
             return Enumerable.Range(0, page.Height).Any(y => new[] { 320, 410, 500 }.All(x => page.GetPixel(x, y).ToArgb() == color.ToArgb()));
         }
 
+        // The rows of a page holding a pixel that matches between columns x0 and x1.
+        private static List<int> Rows(Bitmap page, int x0, int x1, Func<Color, bool> match)
+        {
+            return Enumerable.Range(0, page.Height).Where(y => Enumerable.Range(x0, x1 - x0).Any(x => match(page.GetPixel(x, y)))).ToList();
+        }
+
         [Fact]
-        public void PrintedPageOfAStitchedDesignHoldsItsColourList()
+        public void PrintedPageOfADesignAwayFromTheOriginHoldsItsStitchesTextAndColourList()
         {
             using (Form form = new Form())
             {
                 WorkArea wa = CreateWorkArea(form);
-                AddZigzagStitch(wa, 1, Color.Red);
-                AddZigzagStitch(wa, 2, Color.Blue);
+                AddZigzagStitch(wa, 1, Color.Red).Move(300, 200);
+                AddZigzagStitch(wa, 2, Color.Blue).Move(300, 400);
 
                 Assert.True(wa.GetStitchesData());
                 bool more;
                 Bitmap page = PrintPage(wa, out more);
 
                 Assert.False(more);
+                // The stitches lie right of the colour list's swatches, the red block above the blue.
+                List<int> red = Rows(page, 600, page.Width, c => c.R > 200 && c.G < 100 && c.B < 100);
+                List<int> blue = Rows(page, 600, page.Width, c => c.B > 200 && c.R < 100 && c.G < 100);
+                Assert.True(red.Count > 0 && blue.Count > 0 && red.Max() < blue.Min());
+                // Between the stitches and the list's first swatch: the name, size and stitch count
+                // lines, then the list's heading.
+                int firstSwatch = Enumerable.Range(0, page.Height).First(y => page.GetPixel(320, y).ToArgb() == Color.Red.ToArgb());
+                List<int> text = Rows(page, 90, 300, c => c.R < 100 && c.G < 100 && c.B < 100).Where(y => y > blue.Max() && y < firstSwatch).ToList();
+                Assert.Equal(4, text.Count(y => !text.Contains(y - 1)));
                 Assert.True(HasSwatch(page, Color.Red) && HasSwatch(page, Color.Blue));
             }
         }

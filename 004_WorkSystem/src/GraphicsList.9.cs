@@ -299,8 +299,9 @@ namespace WorkSystem
         #region 繡縫資料
         /// <summary>
         /// Builds the run (simulation) and print data from every stitch object in stitch order.
-        /// Returns false when there is nothing to run or print; bRunStitch tells run mode from
-        /// printing, and the data is the same for both.
+        /// Returns false when there is nothing to run or print. The run data (bRunStitch) stays in
+        /// canvas units, as Draw reads it; the print data is built as a ZHS file is written, jump
+        /// from the origin counted, as DrawGraft's ZHS round trip reads it.
         /// </summary>
         public bool GetStitchesData(float RealScaleX, float RealScaleY, float UnitScale, bool bRunStitch)
         {
@@ -310,7 +311,7 @@ namespace WorkSystem
             {
                 return false;
             }
-            StitchesData.GetZHSStitchesData(StitchShapeList, RealScaleX, RealScaleY, UnitScale, false);
+            StitchesData.GetZHSStitchesData(StitchShapeList, RealScaleX, RealScaleY, UnitScale, !bRunStitch);
             return StitchesData.BlockList.Count > 0 && StitchesData.TotalStitchCount > 0;
         }
 
