@@ -228,6 +228,24 @@ namespace Tests
         }
 
         [Fact]
+        public void QuiltNewEmptiesTheBoard()
+        {
+            using (MainForm form = Start(AppType.QuiltTool))
+            {
+                WorkArea wa = form.Work;
+                Menu(form, "Quilt", "Build Quilt Board");
+                wa.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
+                wa.ActiveTool = DrawToolType.ImgSetter;
+                Click(wa, MouseButtons.Left, CellCentre(wa, 1, 2));
+                Assert.True(wa.GraphicsData.JigsawBoard.hasItem());
+                // "Do you want to save current data?" No.
+                using (Answer("MessageBoxForm", box => box.Controls.OfType<Button>().First(b => b.Text == "No").PerformClick()))
+                    Menu(form, "File", "New");
+                Assert.False(wa.GraphicsData.JigsawBoard.hasItem());
+            }
+        }
+
+        [Fact]
         public void QuiltPieceDeleteFlipAndRotateUndo()
         {
             using (MainForm form = Start(AppType.QuiltTool))
@@ -435,7 +453,7 @@ namespace Tests
             using (MainForm form = StartBlockWithSquare(out inside, out outside))
             {
                 WorkArea wa = form.Work;
-                // Block > Paint Colour > Left Button... sets the left button's colour.
+                // Block > Paint Color > Left Button... sets the left button's colour.
                 wa.PaintLeftColor = Color.Red;
                 Menu(form, "Tools", "Paint");
                 Click(wa, MouseButtons.Left, inside);

@@ -89,7 +89,7 @@ namespace Tests
                 if (dlg == null) return;
                 timer.Stop();
                 dlg.Controls.OfType<TextBox>().Single().Text = letter;
-                dlg.Controls.OfType<Button>().Single().PerformClick();
+                ((Button)dlg.AcceptButton).PerformClick();
             };
             timer.Start();
             Menu(form, "Font", "Letter", "New Letter...");

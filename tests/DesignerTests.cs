@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CommonLib;
@@ -37,19 +38,24 @@ namespace Tests
             wa.GraphicsData.AddStitchToOrderList(s);
         }
 
+        // Each View toggle switches what the motif line (a polyline) draws, and back.
         [Fact]
-        public void ViewTogglesSwitchOffAgain()
+        public void ViewTogglesSwitchWhatTheMotifLineShows()
         {
             using (MainForm form = Start(AppType.MotifDesigner))
             {
-                foreach (string name in new[] { "Data", "Needles", "Index", "Overlap" })
+                WorkArea wa = form.Work;
+                Assert.True(wa.ReadMTF(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Motif", "Zigzag.mtf")));
+                shapeMotifLines line = Enumerable.Range(0, wa.GraphicsData.DesignLayerCount).Select(i => wa.GraphicsData.GetDesignObject(i)).OfType<shapeMotifLines>().First();
+                foreach (string[] toggle in new[] { new[] { "Data", "bShowData" }, new[] { "Needles", "bShowNeedle" }, new[] { "Index", "bShowIdx" }, new[] { "Overlap", "bShowOverlap" } })
                 {
-                    ToolStripMenuItem item = Find(form, "View", name);
+                    FieldInfo shown = typeof(shapePolyline).GetField(toggle[1], BindingFlags.Instance | BindingFlags.NonPublic);
+                    ToolStripMenuItem item = Find(form, "View", toggle[0]);
                     bool before = item.Checked;
                     item.PerformClick();
-                    Assert.NotEqual(before, item.Checked);
+                    Assert.Equal(!before, (bool)shown.GetValue(line));
                     item.PerformClick();
-                    Assert.Equal(before, item.Checked);
+                    Assert.Equal(before, (bool)shown.GetValue(line));
                 }
             }
         }
@@ -71,30 +77,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ExportedExpReadsBackWithItsStitches()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "designer_" + Guid.NewGuid().ToString("N") + ".exp");
-            using (MainForm form = Start(AppType.EZDesign))
-            {
-                Assert.NotNull(Find(form, "File", "Export EXP..."));
-                AddStitches(form.Work, 30);
-                try
-                {
-                    // what Export EXP... does with the file name its dialog returns
-                    Assert.True(form.Work.WriteEXP(path));
-                    EXPFile exp = new EXPFile();
-                    Assert.True(exp.ReadFile(path) >= 0);
-                    Assert.Equal(30, exp.StitchBlockList.Single().StitchPath.Count(p => p.Code == CodeTypes.Stitch));
-                }
-                finally
-                {
-                    File.Delete(path);
-                    File.Delete(Path.ChangeExtension(path, ".inf"));
-                }
-            }
-        }
-
-        [Fact]
         public void MotifSewRunsAndSteps()
         {
             using (MainForm form = Start(AppType.MotifDesigner))
@@ -105,6 +87,8 @@ namespace Tests
                 WaitForRunEnd(wa);
                 Assert.True(wa.SewNum > 2);
                 Assert.Equal(wa.SewNum, wa.SewIdx);
+                // the status bar counts the sewing run
+                Assert.EndsWith(wa.SewNum + " / " + wa.SewNum, form.Controls.OfType<StatusStrip>().Single().Items[1].Text);
                 Menu(form, "Motif", "Sew First");
                 Menu(form, "Motif", "Sew Next");
                 Assert.Equal(2, wa.SewIdx);

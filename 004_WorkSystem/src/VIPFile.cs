@@ -11,7 +11,7 @@ namespace WorkSystem
     public class VIPFile : HUSFile
     {
         /// <summary>The format's 400-byte colour key (published with libembroidery, zlib licence).</summary>
-        private static readonly byte[] VipColourKey = {
+        private static readonly byte[] VipColorKey = {
             0x2E, 0x82, 0xE4, 0x6F, 0x38, 0xA9, 0xDC, 0xC6, 0x7B, 0xB6, 0x28, 0xAC, 0xFD, 0xAA, 0x8A, 0x4E,
             0x76, 0x2E, 0xF0, 0xE4, 0x25, 0x1B, 0x8A, 0x68, 0x4E, 0x92, 0xB9, 0xB4, 0x95, 0xF0, 0x3E, 0xEF,
             0xF7, 0x40, 0x24, 0x18, 0x39, 0x31, 0xBB, 0xE1, 0x53, 0xA8, 0x1F, 0xB1, 0x3A, 0x07, 0xFB, 0xCB,
@@ -89,7 +89,7 @@ namespace WorkSystem
                 int iDyStart = reader.ReadInt32();
                 string sDesigner = Encoding.Default.GetString(reader.ReadBytes(8));
                 reader.ReadBytes(2);
-                byte[] abEncryption = VipColourKey; // colour decryption key
+                byte[] abEncryption = VipColorKey; // colour decryption key
                 if (num1 < 0 || num2 < 0 || num2 > abEncryption.Length / 4 ||
                     iStitchTypeStart < 0 || iDxStart < iStitchTypeStart ||
                     iDyStart < iDxStart || iDyStart > fileSize)

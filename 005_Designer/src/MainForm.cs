@@ -75,7 +75,7 @@ namespace Designer
             {
                 // The pen colour of the block outlines: WorkArea fills the drop-down with its
                 // palette each time it opens, on the selected outline's colour.
-                ToolStripSplitButton pen = new ToolStripSplitButton("Pen Colour");
+                ToolStripSplitButton pen = new ToolStripSplitButton("Pen Color");
                 pen.DropDownOpening += (s, e) => Work.SetBlockPenColor(Work.PenColor, pen);
                 pen.ButtonClick += (s, e) => pen.ShowDropDown();
                 Work.SetBlockPenColor(Work.PenColor, pen);
@@ -155,10 +155,12 @@ namespace Designer
                 Toggle("&Stitches", () => Work.StitchVisible, v => Work.StitchVisible = v),
                 Toggle("&Jumps", () => Work.bShowJump, v => Work.bShowJump = v),
                 Toggle("Dat&a", () => Work.bShowData, v => Work.bShowData = v),
-                Toggle("&Needles", () => Work.bShowNeedle, v => Work.SwitchStitchNeedle()),
+                // Motif lines take their needles from bShowNeedle, stitch objects from SwitchStitchNeedle.
+                app == AppType.MotifDesigner ? Toggle("&Needles", () => Work.bShowNeedle, v => Work.bShowNeedle = v)
+                    : Toggle("&Needles", () => Work.bShowNeedle, v => Work.SwitchStitchNeedle()),
                 Toggle("In&dex", () => Work.bShowIndex, v => Work.bShowIndex = v),
                 Toggle("O&verlap", () => Work.bShowOverlap, v => Work.bShowOverlap = v),
-                Item("Hoop &Colour...", () => { Color c = Work.FabricColor; if (PickColour(ref c)) { Work.SetHoopColor(c); Work.Refresh(); } }),
+                Item("Hoop &Color...", PickHoopColor),
                 Item("&Preview All...", Work.ShowPreviewAll),
                 Item("Show All", Work.ShowAll),
                 Item("Show Selected", Work.ShowSelected),
@@ -200,7 +202,7 @@ namespace Designer
                     return Menu("F&ont",
                         LetterMenu(),
                         Item("Letter &Font...", ChooseLetterFont),
-                        Item("Design &Name...", () => { string name = Ask("Design Name", Work.FontDesignName); if (name != null) Work.FontDesignName = name; }),
+                        Item("Design &Name...", AskDesignName),
                         Menu("File &Type", Item("UDF", () => Work.SetFontDesignerSystemMode(0)), Item("FOD", () => Work.SetFontDesignerSystemMode(1)),
                             Item("CFD", () => Work.SetFontDesignerSystemMode(2))),
                         Item("Stitch &Gauge...", () => FontStitchValue(true)),
@@ -210,7 +212,7 @@ namespace Designer
                         Item("Convert To Block", Work.ConvertToBlock),
                         Item("Reverse Points", Work.ReversePoints),
                         Item("Reverse Skeleton", Work.ReverseSkeleton),
-                        Toggle("View Stitches", () => stitchesShown, v => { stitchesShown = v; Work.ViewFontStitch(v, false); }),
+                        Toggle("View Stitches", () => stitchesShown, ViewFontStitches),
                         Item("Save Font Image", Work.SaveFontImage),
                         Item("Clear Design", Work.ClearFontDesign));
                 case AppType.FontPatternDesigner:
@@ -219,7 +221,7 @@ namespace Designer
                         Item("Convert To Bezier Stitch", Work.ConvertToBezierStitch),
                         Item("Outline From Image", OutlineFromImage),
                         Item("Straight Bezier", Work.StraightBezier),
-                        Toggle("View Block Stitches", () => stitchesShown, v => { stitchesShown = v; Work.ViewBezierBlockStitch(v); }),
+                        Toggle("View Block Stitches", () => stitchesShown, ViewBlockStitches),
                         Item("Select Pattern...", Work.SelectPattern),
                         Item("Start / End", Work.ActivatePatternStartEndSetting),
                         Item("Merge Blocks", Work.MergeStitchBlocks),
@@ -235,7 +237,7 @@ namespace Designer
                         Item("Sew Next", () => Work.RunNextSew()),
                         Item("Sew Previous", () => Work.RunPreviousSew()),
                         Item("Sew Last", () => Work.RunLastSew()),
-                        Menu("Colours", Enumerable.Range(0, MotifColourNames.Length).Select(i => (ToolStripItem)Item(MotifColourNames[i] + "...", () => PickMotifColour(i))).ToArray()),
+                        Menu("Colors", Enumerable.Range(0, MotifColorNames.Length).Select(i => (ToolStripItem)Item(MotifColorNames[i] + "...", () => PickMotifColor(i))).ToArray()),
                         Item("Size...", ShowMotifSize));
                 case AppType.MarkDesigner:
                     return Menu("M&ark",
@@ -243,7 +245,7 @@ namespace Designer
                 case AppType.QuiltTool:
                     return Menu("&Quilt",
                         Item("Build Quilt Board", BuildQuiltBoard),
-                        Item("Piece Colour...", PickPieceColour),
+                        Item("Piece Color...", PickPieceColor),
                         Item("Piece Image...", PickPieceImage),
                         Item("Delete Piece", () => EditPieces(b => b.DeleteSelection(), true)),
                         Item("Flip Piece", () => EditPieces(b => b.FlipSelections(true, false), false)),
@@ -261,8 +263,7 @@ namespace Designer
                 case AppType.BlockDesigner:
                     return Menu("&Block",
                         paintModeItem = Toggle("Paint Mode", () => Work.bBlockPaintMode, v => Work.bBlockPaintMode = v),
-                        Menu("Paint Colour", Item("Left Button...", () => { Color c = Work.PaintLeftColor; if (PickColour(ref c)) Work.PaintLeftColor = c; }),
-                            Item("Right Button...", () => { Color c = Work.PaintRightColor; if (PickColour(ref c)) Work.PaintRightColor = c; })),
+                        Menu("Paint Color", Item("Left Button...", () => PickPaintColor(true)), Item("Right Button...", () => PickPaintColor(false))),
                         Item("Undo Paint", Work.UndoBlockPaint),
                         Item("Redo Paint", Work.RedoBlockPaint));
             }
@@ -331,12 +332,29 @@ namespace Designer
                 case AppType.MotifDesigner: Work.NewMTFFile(); break;
                 case AppType.MarkDesigner: Work.NewMKFFile(); break;
                 case AppType.BlockDesigner: Work.NewBLKFile(); break;
+                case AppType.QuiltTool: NewQuilt(); break;
                 default: Work.NewFile(); break;
             }
-            if (paintModeItem != null) paintModeItem.Checked = Work.bBlockPaintMode;
+            if (paintModeItem != null)
+            {
+                paintModeItem.Checked = Work.bBlockPaintMode;
+            }
         }
 
         private ToolStripMenuItem paintModeItem;
+
+        /// <summary>
+        /// GraphicsData.Clear leaves the quilt board: it is emptied as OpenQTB empties it before
+        /// it reads one.
+        /// </summary>
+        private void NewQuilt()
+        {
+            if (Work.NewFile())
+            {
+                Work.GraphicsData.JigsawBoard.Dispose();
+                Work.Refresh();
+            }
+        }
 
         /// <summary>
         /// Each reader asks for the file itself when it is handed an empty name.
@@ -347,7 +365,10 @@ namespace Designer
             {
                 case AppType.FontDesigner:
                     // New letters start from the font that the file's letters come from.
-                    if (Work.ReadFOD("") && Work.GetFirstFontNameInFile() != "") letterFont = new Font(Work.GetFirstFontNameInFile(), 10f);
+                    if (Work.ReadFOD("") && Work.GetFirstFontNameInFile() != "")
+                    {
+                        letterFont = new Font(Work.GetFirstFontNameInFile(), 10f);
+                    }
                     break;
                 case AppType.FontPatternDesigner: Work.ReadFPD(""); break;
                 case AppType.MotifDesigner: Work.ReadMTF(""); break;
@@ -357,7 +378,10 @@ namespace Designer
                 case AppType.GraftTool: Work.ImportEmbroideryFile(true); break;
                 default: Work.ReadSED(""); break;
             }
-            if (paintModeItem != null) paintModeItem.Checked = Work.bBlockPaintMode;
+            if (paintModeItem != null)
+            {
+                paintModeItem.Checked = Work.bBlockPaintMode;
+            }
         }
 
         private void Save(AppType app, bool bNewFile)
@@ -437,9 +461,36 @@ namespace Designer
             string text = Ask(gauge ? "Stitch Gauge" : "Stitch Length", (gauge ? stitchGauge : stitchLength).ToString());
             if (text != null && float.TryParse(text, out value) && value > 0)
             {
-                if (gauge) Work.SetFontStitchGauge(value); else Work.SetFontStitchLength(value);
-                if (stitchesShown) Work.ViewFontStitch(true, false);
+                if (gauge)
+                    Work.SetFontStitchGauge(value);
+                else
+                    Work.SetFontStitchLength(value);
+                if (stitchesShown)
+                {
+                    Work.ViewFontStitch(true, false);
+                }
             }
+        }
+
+        private void AskDesignName()
+        {
+            string name = Ask("Design Name", Work.FontDesignName);
+            if (name != null)
+            {
+                Work.FontDesignName = name;
+            }
+        }
+
+        private void ViewFontStitches(bool show)
+        {
+            stitchesShown = show;
+            Work.ViewFontStitch(show, false);
+        }
+
+        private void ViewBlockStitches(bool show)
+        {
+            stitchesShown = show;
+            Work.ViewBezierBlockStitch(show);
         }
 
         /// <summary>
@@ -456,26 +507,56 @@ namespace Designer
             }
         }
 
+        /// <summary>
+        /// The run's place: the motif designer's sewing run has its own index and count.
+        /// </summary>
         private void ShowInformation()
         {
-            lblInformation.Text = string.Format("{0}  {1} / {2}", Work.ActiveTool, Work.StitchIdx, Work.StitchNum);
+            bool sew = Work.AppName == AppType.MotifDesigner;
+            lblInformation.Text = string.Format("{0}  {1} / {2}", Work.ActiveTool, sew ? Work.SewIdx : Work.StitchIdx, sew ? Work.SewNum : Work.StitchNum);
         }
 
-        private static readonly string[] MotifColourNames = { "Pen", "Lead", "Fabric", "Grid", "Overlap 1", "Overlap 2", "Overlap 3", "Overlap 4", "Overlap 5", "Overlap 6" };
+        private static readonly string[] MotifColorNames = { "Pen", "Lead", "Fabric", "Grid", "Overlap 1", "Overlap 2", "Overlap 3", "Overlap 4", "Overlap 5", "Overlap 6" };
 
         /// <summary>
-        /// One of the motif designer's colours (in the order of MotifColourNames).
+        /// One of the motif designer's colours (in the order of MotifColorNames).
         /// </summary>
-        private void PickMotifColour(int which)
+        private void PickMotifColor(int which)
         {
-            Color[] colours = new Color[4], overlap = new Color[6];
-            Work.GetMotifColors(out colours[0], out colours[1], out colours[2], out colours[3], overlap);
-            Color[] list = which < 4 ? colours : overlap;
+            Color[] colors = new Color[4], overlap = new Color[6];
+            Work.GetMotifColors(out colors[0], out colors[1], out colors[2], out colors[3], overlap);
+            Color[] list = which < 4 ? colors : overlap;
             int idx = which < 4 ? which : which - 4;
-            if (PickColour(ref list[idx]))
+            if (PickColor(ref list[idx]))
             {
-                Work.SetMotifColors(colours[0], colours[1], colours[2], colours[3], overlap);
+                Work.SetMotifColors(colors[0], colors[1], colors[2], colors[3], overlap);
             }
+        }
+
+        private void PickHoopColor()
+        {
+            Color c = Work.FabricColor;
+            if (PickColor(ref c))
+            {
+                Work.SetHoopColor(c);
+                Work.Refresh();
+            }
+        }
+
+        /// <summary>
+        /// The block designer's paint colour of the left or the right mouse button.
+        /// </summary>
+        private void PickPaintColor(bool left)
+        {
+            Color c = left ? Work.PaintLeftColor : Work.PaintRightColor;
+            if (!PickColor(ref c))
+            {
+                return;
+            }
+            if (left)
+                Work.PaintLeftColor = c;
+            else
+                Work.PaintRightColor = c;
         }
 
         private void ShowMotifSize()
@@ -484,31 +565,28 @@ namespace Designer
             MessageBox.Show(this, Work.GetMotifSize(ref width, ref height) ? string.Format("{0:0.0} x {1:0.0} mm", width, height) : "There is no motif path.", "Motif Size");
         }
 
-        private bool PickColour(ref Color colour)
+        private bool PickColor(ref Color color)
         {
-            using (ColorDialog dlg = new ColorDialog { Color = colour })
+            using (ColorDialog dlg = new ColorDialog { Color = color })
             {
                 if (dlg.ShowDialog(this) != DialogResult.OK)
                 {
                     return false;
                 }
-                colour = dlg.Color;
+                color = dlg.Color;
                 return true;
             }
         }
 
         /// <summary>
-        /// The picture goes to the centre with the image settings of Edit Image (a picture's own
-        /// defaults to begin with); WorkArea asks for the file.
+        /// The picture goes to the centre with a picture's own defaults (EZDesign applies no image
+        /// settings at import; Edit Image sets them later); WorkArea asks for the file.
         /// </summary>
         private void ImportImageAtCentre()
         {
-            using (frmImageEditor dlg = new frmImageEditor { Transparence = 100, Brightness = 50, Contrast = 50 })
+            if (Work.ImportImageAtCenter(CommonLib.ImageHandler.ImageProcessType.Transparency, 50, 100, 50))
             {
-                if (dlg.ShowDialog(this) == DialogResult.OK && Work.ImportImageAtCenter(dlg.ImageType, dlg.Brightness, dlg.Transparence, dlg.Contrast))
-                {
-                    Work.Refresh();
-                }
+                Work.Refresh();
             }
         }
 
@@ -562,13 +640,15 @@ namespace Designer
             using (Form dlg = new Form())
             {
                 TextBox box = new TextBox { Text = value, Dock = DockStyle.Top };
-                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(76, 28) };
+                Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(158, 28) };
                 dlg.Text = title;
                 dlg.ClientSize = new Size(240, 56);
                 dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
                 dlg.StartPosition = FormStartPosition.CenterParent;
-                dlg.Controls.AddRange(new Control[] { box, ok });
+                dlg.Controls.AddRange(new Control[] { box, ok, cancel });
                 dlg.AcceptButton = ok;
+                dlg.CancelButton = cancel;
                 return dlg.ShowDialog(this) == DialogResult.OK ? box.Text : null;
             }
         }
@@ -576,10 +656,10 @@ namespace Designer
         /// <summary>
         /// The quilt tool sets the picked piece on the board cells it is clicked on.
         /// </summary>
-        private void PickPieceColour()
+        private void PickPieceColor()
         {
             Color c = Color.Empty;
-            if (PickColour(ref c))
+            if (PickColor(ref c))
             {
                 Work.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, c, c.Name, ColorTranslator.ToHtml(c));
             }
@@ -657,7 +737,12 @@ namespace Designer
         private ToolStripMenuItem Toggle(string text, Func<bool> get, Action<bool> set)
         {
             ToolStripMenuItem item = new ToolStripMenuItem(text);
-            item.Click += (s, e) => { set(!get()); item.Checked = get(); Work.Refresh(); };
+            item.Click += (s, e) =>
+            {
+                set(!get());
+                item.Checked = get();
+                Work.Refresh();
+            };
             item.Checked = get();
             return item;
         }
