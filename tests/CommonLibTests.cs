@@ -103,7 +103,7 @@ namespace Tests
         #endregion
 
         [Fact]
-        public void ThreadList_OK_ReturnsPaletteThreadNearestToStartColour()
+        public void ThreadList_OK_ReturnsPaletteThreadNearestToStartColor()
         {
             using (StartupFolder cpf = new StartupFolder("CPF"))
             {
@@ -133,7 +133,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UserThread_NewPaletteAndColour_AreSavedAndReadBack()
+        public void UserThread_NewPaletteAndColor_AreSavedAndReadBack()
         {
             using (StartupFolder cpf = new StartupFolder("CPF"))
             {
@@ -190,7 +190,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FabricData_ReadsFtdFolder_AndDialogReturnsChosenTypeAndColour()
+        public void FabricData_ReadsFtdFolder_AndDialogReturnsChosenTypeAndColor()
         {
             string dir = Path.Combine(Path.GetTempPath(), "ftd" + ShortId());
             Directory.CreateDirectory(dir);

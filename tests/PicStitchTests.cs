@@ -200,7 +200,7 @@ namespace Tests
         /// The dialog is never shown, so Finish's closing question (a modal box) is not asked.
         /// </summary>
         [Fact]
-        public void PictureGoesThroughVectorizeToABlockPerColour()
+        public void PictureGoesThroughVectorizeToABlockPerColor()
         {
             Bitmap bmp = new Bitmap(120, 80);
             RectangleF rect = new RectangleF(10, 15, 40, 50);

@@ -330,7 +330,7 @@ namespace Tests
         }
 
         [Fact]
-        public void HusReaderReadsStitchesColoursAndJumpOfThePublicLayout()
+        public void HusReaderReadsStitchesColorsAndJumpOfThePublicLayout()
         {
             HUSFile hus = ReadHusVip<HUSFile>("pub.hus");
             Assert.Equal(new[] { 8 + 8, 4, 3 }, hus.StitchBlockList.Select(b => b.StitchNum));
@@ -350,7 +350,7 @@ namespace Tests
         }
 
         [Fact]
-        public void VipReaderDecodesTheColoursExactly()
+        public void VipReaderDecodesTheColorsExactly()
         {
             VIPFile vip = ReadHusVip<VIPFile>("pub.vip");
             Assert.Equal(23, vip.StitchCount);

@@ -323,7 +323,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PrintedPageOfADesignAwayFromTheOriginHoldsItsStitchesTextAndColourList()
+        public void PrintedPageOfADesignAwayFromTheOriginHoldsItsStitchesTextAndColorList()
         {
             using (Form form = new Form())
             {
