@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using CommonLib;
 using Designer;
 using WorkSystem;
 using Xunit;
@@ -61,6 +62,25 @@ namespace Tests
             return Directory.GetFiles(folder, "*.shape").Except(old).Single();
         }
 
+        // File > Import From Library...: the library, once shown, is handed to the job, then
+        // closed unless the job closed it.
+        private static void OpenLibrary(MainForm form, Action<frmLibrary> job)
+        {
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    frmLibrary lib = Application.OpenForms.OfType<frmLibrary>().FirstOrDefault(f => f.Visible);
+                    if (lib == null) return;
+                    timer.Stop();
+                    job(lib);
+                    if (lib.Visible) lib.Close();
+                };
+                timer.Start();
+                Click(form, "File", "Import From Library...");
+            }
+        }
+
         [Fact]
         public void AddToLibraryWritesTheSelectedShapeIntoTheUsersFolder()
         {
@@ -78,35 +98,103 @@ namespace Tests
         public void LibraryShapesPageGivesTheShapeToolItsShape()
         {
             using (MainForm form = new MainForm(AppType.EZDesign))
-            using (frmLibrary lib = new frmLibrary(form.Work))
             {
                 form.Show();
                 Application.DoEvents();
                 string name = Path.GetFileNameWithoutExtension(AddStarToLibrary(form));
-                // Shown as ImportFromLibrary shows it, but not modally.
-                lib.Show();
-                Application.DoEvents();
-                TreeView tree = (TreeView)lib.Controls.Find("treeView_StitchClass", true).Single();
-                Assert.Equal(Path.Combine(UserDesign, "myStitch"), tree.Nodes[tree.Nodes.Count - 1].Tag);
+                OpenLibrary(form, lib =>
+                {
+                    TabControl tabs = (TabControl)lib.Controls.Find("tabControl", true).Single();
+                    tabs.SelectedTab = (TabPage)lib.Controls.Find("tabPage_Shapes", true).Single();
+                    ListView shapes = (ListView)lib.Controls.Find("listView_Shapes", true).Single();
+                    shapes.Items.Cast<ListViewItem>().Single(i => i.Text == name).Selected = true;
+                    ((Button)lib.Controls.Find("btn_ConfirmShape", true).Single()).PerformClick();
+                });
 
-                TabControl tabs = (TabControl)lib.Controls.Find("tabControl", true).Single();
-                tabs.SelectedTab = (TabPage)lib.Controls.Find("tabPage_Shapes", true).Single();
-                ListView shapes = (ListView)lib.Controls.Find("listView_Shapes", true).Single();
-                shapes.Items.Cast<ListViewItem>().Single(i => i.Text == name).Selected = true;
-                ((Button)lib.Controls.Find("btn_ConfirmShape", true).Single()).PerformClick();
-                Assert.Equal(DialogResult.OK, lib.DialogResult);
-                Assert.False(lib.bImportStitch);
-                Assert.IsType<shapeStar>(lib.SelShape);
-
-                // The result is handed on as ImportFromLibrary does, and a click places the shape.
-                typeof(WorkArea).GetField("SelLibShape", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form.Work, lib.SelShape);
-                form.Work.ActiveTool = DrawToolType.Shape;
+                // The Shape tool is taken up, and a click places the shape.
+                Assert.Equal(DrawToolType.Shape, form.Work.ActiveTool);
                 Mouse(form.Work, "MouseDown", 300, 200);
                 Assert.Equal(2, form.Work.GraphicsData.DesignLayerCount);
                 // A new shape goes in at the front of the design layer.
                 GraphicShape placed = form.Work.GraphicsData.GetDesignObject(0);
                 Assert.IsType<shapeStar>(placed);
                 Assert.Equal(form.Work.ScreenPtToDataPt(new PointF(300, 200), form.Work.GridSnap), placed.SizeRectangle.Location);
+            }
+        }
+
+        [Fact]
+        public void LibraryListsTheUsersStitchFolderOnceItHoldsDesigns()
+        {
+            string folder = Path.Combine(UserDesign, "myStitch");
+            using (MainForm form = new MainForm(AppType.EZDesign))
+            {
+                form.Show();
+                Application.DoEvents();
+                string[] nodes = null;
+                string[] listed = null;
+                // Before anything is added, the user's folder is neither made nor listed.
+                OpenLibrary(form, lib => nodes = ((TreeView)lib.Controls.Find("treeView_StitchClass", true).Single()).Nodes.Cast<TreeNode>().Select(n => n.Tag.ToString()).ToArray());
+                Assert.DoesNotContain(folder, nodes);
+
+                // A stitch block added to the library makes the folder, and its node lists that
+                // design alone.
+                shapeStitch stitch = new shapeStitch(Enumerable.Range(0, 10).Select(i => new clsStitchPoint(new PointF(i * 10, (i % 2) * 50))).ToList(), Color.Red);
+                form.Work.GraphicsData.Add(stitch);
+                form.Work.GraphicsData.AddStitchToOrderList(stitch);
+                stitch.Selected = true;
+                using (Timer timer = new Timer { Interval = 100 })
+                {
+                    timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList().ForEach(f => f.Close());
+                    timer.Start();
+                    Click(form, "Edit", "Add To Library");
+                }
+                OpenLibrary(form, lib =>
+                {
+                    TreeView tree = (TreeView)lib.Controls.Find("treeView_StitchClass", true).Single();
+                    tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Tag.ToString() == folder);
+                    listed = ((ListView)lib.Controls.Find("listView_Stitches", true).Single()).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                });
+                Assert.Equal(Directory.GetFiles(folder, "*.zhs").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n), listed.OrderBy(n => n));
+                Assert.NotEmpty(listed);
+            }
+        }
+
+        [Fact]
+        public void OpenDialogPreviewsMarksFilledWithinTheirOutlines()
+        {
+            using (MainForm form = new MainForm(AppType.MarkDesigner))
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                form.Show();
+                Application.DoEvents();
+                Bitmap square = null;
+                Bitmap heart = null;
+                timer.Tick += (s, e) =>
+                {
+                    Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Controls.OfType<OpenFileDialogEx>().Any());
+                    if (dlg == null) return;
+                    timer.Stop();
+                    // The shipped marks' folder is typed in and opened, and its marks picked.
+                    Button open = dlg.Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "Open");
+                    open.Parent.Controls.OfType<TextBox>().Single().Text = Path.Combine(Application.StartupPath, "Mark");
+                    open.PerformClick();
+                    ListView files = dlg.Controls.OfType<ListView>().Single();
+                    PictureBox preview = (PictureBox)dlg.Controls.Find("picPreview", true).Single();
+                    files.Items.Cast<ListViewItem>().Single(i => i.Text == "Square.mkf").Selected = true;
+                    square = new Bitmap(preview.Image);
+                    files.Items.Cast<ListViewItem>().Single(i => i.Text == "Heart.mkf").Selected = true;
+                    heart = new Bitmap(preview.Image);
+                    dlg.Close();
+                };
+                timer.Start();
+                Click(form, "File", "Open...");
+                // The square is embossed round a square hole: filled in the ring, white in the hole.
+                Assert.NotEqual(Color.White.ToArgb(), square.GetPixel(square.Width / 10, square.Height / 2).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), square.GetPixel(square.Width / 2, square.Height / 2).ToArgb());
+                // The heart lies off the origin; centred, its fill keeps to its outline, clear of
+                // the margin below its tip.
+                Assert.NotEqual(Color.White.ToArgb(), heart.GetPixel(heart.Width / 2, heart.Height / 2).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), heart.GetPixel(heart.Width / 2, heart.Height - 2).ToArgb());
             }
         }
 

@@ -177,6 +177,7 @@ namespace WorkSystem
                             path[y].Y = (subData[y].Y * fScaleX + fStartPoint.Y);
                         }
                         p.AddLines(path);
+                        p.CloseFigure();
                         if (t == 0)
                         {
                             r = new Region(p);
@@ -478,6 +479,21 @@ namespace WorkSystem
                     StitchBlock.StitchPath[j].Pt.X -= centerX;
                     StitchBlock.StitchPath[j].Pt.Y -= centerY;
                 }
+            }
+            // Regions and dots are drawn with the blocks, so they move with them.
+            for (int i = 0; i < RegionDataList.Count; i++)
+            {
+                foreach (List<PointF> ring in RegionDataList[i])
+                {
+                    for (int j = 0; j < ring.Count; j++)
+                    {
+                        ring[j] = new PointF(ring[j].X - centerX, ring[j].Y - centerY);
+                    }
+                }
+            }
+            for (int i = 0; i < DotList.Count; i++)
+            {
+                DotList[i] = new PointF(DotList[i].X - centerX, DotList[i].Y - centerY);
             }
         }
 

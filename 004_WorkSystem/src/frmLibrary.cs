@@ -99,9 +99,9 @@ namespace WorkSystem
         #region Stitch Handler
         private void treeView_StitchClass_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            // All categories are root nodes, so this allows renaming only in the last category
-            // folder in tree order.
-            if (e.Node.Index == treeView_StitchClass.Nodes.Count - 1)
+            // All categories are root nodes, so this allows renaming only in the user's own
+            // folder, the last node when it is listed.
+            if (e.Node.Index == treeView_StitchClass.Nodes.Count - 1 && e.Node.Name == "TreeNode_" + myStitchFolder)
                 listView_Stitches.LabelEdit = true;
             else
                 listView_Stitches.LabelEdit = false;
@@ -206,7 +206,7 @@ namespace WorkSystem
         #region General Function
         /// <summary>
         /// Builds one root node per subfolder of the Stitches folder beside the executable, then
-        /// the user's own folder as the last node.
+        /// the user's own folder, when it exists, as the last node.
         /// </summary>
         private void SetStitchClassTree()
         {
@@ -238,12 +238,16 @@ namespace WorkSystem
                     treeView_StitchClass.Nodes.Add(node);
                 }
             }
+            // The user's folder is made by WorkArea.AddToLibrary, and is listed once it is there.
             di = new DirectoryInfo(Application.StartupPath + @"\" + UserDesignFolder + @"\" + myStitchFolder);
-            node = new TreeNode();
-            node.Name = "TreeNode_" + di.Name;
-            node.Text = di.Name;
-            node.Tag = di.FullName;
-            treeView_StitchClass.Nodes.Add(node);
+            if (di.Exists)
+            {
+                node = new TreeNode();
+                node.Name = "TreeNode_" + di.Name;
+                node.Text = di.Name;
+                node.Tag = di.FullName;
+                treeView_StitchClass.Nodes.Add(node);
+            }
             treeView_StitchClass.EndUpdate();
         }
 
