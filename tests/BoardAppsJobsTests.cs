@@ -190,15 +190,10 @@ namespace Tests
         [Fact]
         public void QuiltPieceSetOnTheBoardUndoesAndSurvivesQtbSaveAndOpen()
         {
-            using (MainForm form = Start(AppType.QuiltTool))
+            using (MainForm form = StartQuiltWithRedPiece(1, 2))
             {
                 WorkArea wa = form.Work;
                 clsJigsawBoard board = wa.GraphicsData.JigsawBoard;
-                Menu(form, "Quilt", "Build Quilt Board");
-                // The host's fabric list picks a piece; the image setter puts it where it is clicked.
-                board.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
-                wa.ActiveTool = DrawToolType.ImgSetter;
-                Click(wa, MouseButtons.Left, CellCentre(wa, 1, 2));
                 Assert.Equal(Color.Red, board.Board[1, 2].ItemObj);
                 // An image piece, as Piece Image... adds it to the library, in the board's last
                 // cell (the hoop holds the whole board).
@@ -227,16 +222,25 @@ namespace Tests
             }
         }
 
+        // A built quilt board with a red piece on one cell: the host's fabric list picks a piece;
+        // the image setter puts it where it is clicked.
+        private static MainForm StartQuiltWithRedPiece(int col, int row)
+        {
+            MainForm form = Start(AppType.QuiltTool);
+            WorkArea wa = form.Work;
+            Menu(form, "Quilt", "Build Quilt Board");
+            wa.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
+            wa.ActiveTool = DrawToolType.ImgSetter;
+            Click(wa, MouseButtons.Left, CellCentre(wa, col, row));
+            return form;
+        }
+
         [Fact]
         public void QuiltNewEmptiesTheBoard()
         {
-            using (MainForm form = Start(AppType.QuiltTool))
+            using (MainForm form = StartQuiltWithRedPiece(1, 2))
             {
                 WorkArea wa = form.Work;
-                Menu(form, "Quilt", "Build Quilt Board");
-                wa.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
-                wa.ActiveTool = DrawToolType.ImgSetter;
-                Click(wa, MouseButtons.Left, CellCentre(wa, 1, 2));
                 Assert.True(wa.GraphicsData.JigsawBoard.hasItem());
                 // "Do you want to save current data?" No.
                 using (Answer("MessageBoxForm", box => box.Controls.OfType<Button>().First(b => b.Text == "No").PerformClick()))
@@ -523,13 +527,8 @@ namespace Tests
         [Fact]
         public void QuiltPrintShowsThePiecesOnTheBoard()
         {
-            using (MainForm form = Start(AppType.QuiltTool))
+            using (MainForm form = StartQuiltWithRedPiece(0, 0))
             {
-                WorkArea wa = form.Work;
-                Menu(form, "Quilt", "Build Quilt Board");
-                wa.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
-                wa.ActiveTool = DrawToolType.ImgSetter;
-                Click(wa, MouseButtons.Left, CellCentre(wa, 0, 0));
                 // The 8x4 board fills the 650-wide margins, so its top-left cell starts at (100, 387).
                 Color px = PrintPages(form)[0].GetPixel(140, 428);
                 Assert.Equal(Color.Red.ToArgb(), px.ToArgb());
