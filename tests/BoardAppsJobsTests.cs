@@ -181,7 +181,7 @@ namespace Tests
             return pages;
         }
 
-        private static PointF CellCentre(WorkArea wa, int col, int row)
+        private static PointF CellCenter(WorkArea wa, int col, int row)
         {
             float w = wa.GraphicsData.JigsawBoard.GridWidth * 10f * wa.RealScaleX, h = wa.GraphicsData.JigsawBoard.GridHeight * 10f * wa.RealScaleY;
             return new PointF(wa.HoopRectangle.X + (col + 0.5f) * w, wa.HoopRectangle.Y + (row + 0.5f) * h);
@@ -201,7 +201,7 @@ namespace Tests
                 using (Bitmap bmp = new Bitmap(8, 8))
                     bmp.Save(png);
                 board.ImgLibList.Add(board.PickJigsawItem = new clsJigsawItem(Image.FromFile(png), "fabric.png", png, true));
-                Click(wa, MouseButtons.Left, CellCentre(wa, 7, 3));
+                Click(wa, MouseButtons.Left, CellCenter(wa, 7, 3));
                 Menu(form, "Edit", "Undo");
                 Menu(form, "Edit", "Undo");
                 Assert.Null(board.Board[1, 2]);
@@ -231,7 +231,7 @@ namespace Tests
             Menu(form, "Quilt", "Build Quilt Board");
             wa.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
             wa.ActiveTool = DrawToolType.ImgSetter;
-            Click(wa, MouseButtons.Left, CellCentre(wa, col, row));
+            Click(wa, MouseButtons.Left, CellCenter(wa, col, row));
             return form;
         }
 
@@ -259,7 +259,7 @@ namespace Tests
                 clsJigsawItem[,] cells = wa.GraphicsData.JigsawBoard.Board;
                 wa.GraphicsData.JigsawBoard.PickJigsawItem = new clsJigsawItem(null, clsJigsawItem.JigsawType.Color, Color.Red, "Red", "Red");
                 wa.ActiveTool = DrawToolType.ImgSetter;
-                Click(wa, MouseButtons.Left, CellCentre(wa, 2, 1));
+                Click(wa, MouseButtons.Left, CellCenter(wa, 2, 1));
                 Menu(form, "Quilt", "Rotate Piece");
                 Menu(form, "Quilt", "Flip Piece");
                 Assert.Equal(1, cells[2, 1].RotateDegree);
@@ -279,7 +279,7 @@ namespace Tests
         }
 
         [Fact]
-        public void QuiltPropertyResizesAndTurnsTheShapeAboutItsCentre()
+        public void QuiltPropertyResizesAndTurnsTheShapeAboutItsCenter()
         {
             using (MainForm form = Start(AppType.QuiltTool))
             {

@@ -46,10 +46,10 @@ namespace Tests
         }
 
         // A stitch block zigzagging across 0..200 x 0..100 (design units), put in the stitch
-        // layer and the stitch order.
-        private static shapeStitch AddZigzagStitch(WorkArea wa, int id, Color color)
+        // layer and the stitch order, after any lead points.
+        private static shapeStitch AddZigzagStitch(WorkArea wa, int id, Color color, params clsStitchPoint[] lead)
         {
-            List<clsStitchPoint> pts = new List<clsStitchPoint>();
+            List<clsStitchPoint> pts = new List<clsStitchPoint>(lead);
             for (int i = 0; i <= 20; i++)
                 pts.Add(new clsStitchPoint(new PointF(i * 10, (i % 2) * 100)));
             shapeStitch ss = new shapeStitch(pts, color);
@@ -328,7 +328,9 @@ namespace Tests
             using (Form form = new Form())
             {
                 WorkArea wa = CreateWorkArea(form);
-                AddZigzagStitch(wa, 1, Color.Red).Move(300, 200);
+                // The red block begins with a jump from far left, so the file form's first record
+                // moves away from the block's start.
+                AddZigzagStitch(wa, 1, Color.Red, new clsStitchPoint(CodeTypes.JumpCode, -100, 0)).Move(300, 200);
                 AddZigzagStitch(wa, 2, Color.Blue).Move(300, 400);
 
                 Assert.True(wa.GetStitchesData());
@@ -340,6 +342,10 @@ namespace Tests
                 List<int> red = Rows(page, 600, page.Width, c => c.R > 200 && c.G < 100 && c.B < 100);
                 List<int> blue = Rows(page, 600, page.Width, c => c.B > 200 && c.R < 100 && c.G < 100);
                 Assert.True(red.Count > 0 && blue.Count > 0 && red.Max() < blue.Min());
+                // The stitches are centred across the 17 inch page, 1632 pixels wide at 96 dpi.
+                Func<Color, bool> stitch = c => c.G < 100 && Math.Abs(c.R - c.B) > 150;
+                List<int> columns = Enumerable.Range(0, page.Width).Where(x => red.Concat(blue).Any(y => stitch(page.GetPixel(x, y)))).ToList();
+                Assert.InRange(columns.Min() + columns.Max() - 1632, -4, 4);
                 // Between the stitches and the list's first swatch: the name, size and stitch count
                 // lines, then the list's heading.
                 int firstSwatch = Enumerable.Range(0, page.Height).First(y => page.GetPixel(320, y).ToArgb() == Color.Red.ToArgb());

@@ -453,8 +453,8 @@ namespace WorkSystem
                     clsStitchPoint PathNode = Block.StitchPath[j];
                     if (j == 0)
                     {
-                        LastEndPos.X = Block.StartCoord.X;
-                        LastEndPos.Y = -Block.StartCoord.Y;
+                        LastEndPos.X = Block.StartCoord.X + PathNode.Pt.X;
+                        LastEndPos.Y = -Block.StartCoord.Y - PathNode.Pt.Y;
 
                         PointF StitchPoint = new PointF(LastEndPos.X, -LastEndPos.Y);
                         p2 = new PointF(LastEndPos.X * ZoomFactor + Pan.X, LastEndPos.Y * ZoomFactor + Pan.Y);

@@ -100,7 +100,7 @@ namespace Designer
                     Item("Import Embroidery File...", () => Work.ImportEmbroideryFile()),
                     Item("Import Image...", () => Work.ImportImageTool()),
                     Item("Import From Library...", () => Work.ImportFromLibrary()),
-                    Item("Import Image At Centre...", ImportImageAtCentre),
+                    Item("Import Image At Center...", ImportImageAtCenter),
                     Item("Export Image...", () => Work.SaveObjectToImageFile()),
                     Item("Export EXP...", ExportEXP) });
             }
@@ -582,7 +582,7 @@ namespace Designer
         /// The picture goes to the centre with a picture's own defaults (EZDesign applies no image
         /// settings at import; Edit Image sets them later); WorkArea asks for the file.
         /// </summary>
-        private void ImportImageAtCentre()
+        private void ImportImageAtCenter()
         {
             if (Work.ImportImageAtCenter(CommonLib.ImageHandler.ImageProcessType.Transparency, 50, 100, 50))
             {
