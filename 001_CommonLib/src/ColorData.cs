@@ -323,9 +323,8 @@ namespace CommonLib
                     // Expects a ".cpf" extension; without one, LastIndexOf returns -1 and
                     // Substring throws before the file is touched.
                     tmpFileName = FileName.Substring(0, pos) + ".tmp";
-                    // File.Copy does not overwrite, so a .tmp left from an earlier run makes the
-                    // save fail.
-                    System.IO.File.Copy(FileName, tmpFileName);
+                    // A .tmp left from an earlier run is replaced by a copy of the current file.
+                    System.IO.File.Copy(FileName, tmpFileName, true);
                 }
 
                 fout = System.IO.File.Open(FileName, FileMode.Create);
