@@ -239,7 +239,10 @@ namespace CommonLib
                     if (bImgBtn)
                     {
                         _buttonArray[i].BackgroundImageLayout = ImageLayout.Tile;
-                        _buttonArray[i].BackgroundImage = _fabricData.FabricFileList[FileIdx].FabricTypeList[TypeIdx].FabricColorList[i].imgPattern;
+                        if (FileIdx >= 0 && TypeIdx >= 0)
+                        {
+                            _buttonArray[i].BackgroundImage = FindPattern(_fabricData.FabricFileList[FileIdx].FabricTypeList[TypeIdx].FabricColorList, i);
+                        }
                     }
                     else
                     {
@@ -340,15 +343,24 @@ namespace CommonLib
                 for (int i = 0; i < _buttonArray.Length; i++)
                 {
                     Button btn = _buttonArray[i];
-                    // The pattern at list position i goes to button i. An exception, such as no
+                    // The pattern whose colour id is i goes to button i. An exception, such as no
                     // type being selected, stops the loop and leaves the remaining buttons
                     // unchanged.
-                    btn.BackgroundImage = _fabricData.FabricFileList[FileIdx].FabricTypeList[TypeIdx].FabricColorList[i].imgPattern;
+                    btn.BackgroundImage = FindPattern(_fabricData.FabricFileList[FileIdx].FabricTypeList[TypeIdx].FabricColorList, i);
                 }
             }
             catch
             {
             }
+        }
+
+        private static Image FindPattern(List<clsFabricColor> colorList, int colorId)
+        {
+            foreach (clsFabricColor c in colorList)
+            {
+                if (c.ColorId == colorId) return c.imgPattern;
+            }
+            return null;
         }
 
         private void GetCurrentSelectedIndex(string FabricName, string TypeNo)
