@@ -198,11 +198,11 @@ namespace PicStitch
                         int j = 0;
                         for (int l = 0; l < copypts.Count; l++)
                         {
-                            // The search index j only moves forward, so corners are matched in
-                            // order along the thinned list.
+                            // The search index j moves forward, so corners are matched in order
+                            // along the thinned list, and starts again once it passes the end.
                             if (copypts[l].CornerType > 0)
                             {
-                                if (j > newcps.Count)
+                                if (j >= newcps.Count)
                                     j = 0;
                                 while (j < newcps.Count)
                                 {
@@ -476,6 +476,7 @@ namespace PicStitch
                                     ix++;
                                 }
 
+                                CPMoveStart = true;
                                 MouseEventArgs mm = new MouseEventArgs(MouseButtons.Left, 1, ix, iy, 0);
                                 ImageControl_MouseUp(sender, mm);
                             }
@@ -897,8 +898,9 @@ namespace PicStitch
                 {
                     if (ShowOrgOutline)
                     {
-                        Bitmap org_copy = new Bitmap((Bitmap)org_image.Clone());
-                        G.DrawImage(org_copy, 0, 0, org_copy.Width, org_copy.Height);
+                        using (Bitmap org_clone = (Bitmap)org_image.Clone())
+                        using (Bitmap org_copy = new Bitmap(org_clone))
+                            G.DrawImage(org_copy, 0, 0, org_copy.Width, org_copy.Height);
                     }
 
                     funDrawBezierCurves(G);
@@ -1535,9 +1537,9 @@ namespace PicStitch
                             }
                             else
                             {
-                                // The table is rebuilt after each link, so the selection entry is
-                                // refreshed to hold the new relations.
-                                GenRelationTable();
+                                // The pair's relation is recomputed after each link, so the
+                                // selection entry is refreshed to hold the new relations.
+                                GenRelationTable(new List<int> { ci, cj });
                                 bci = new clsBezierSelector.clsSelectedBCInfo(ci, CPsF[ci], CP_closestate[ci],
                                                GetRelationList(ci));
                                 Selector.SelectedObj[i] = bci;
@@ -1692,9 +1694,9 @@ namespace PicStitch
 
                     // Sources are removed from the highest index first, and the merged outline is
                     // then added at the end.
-                    selectCps.Sort();
-                    for (int k = selectCps.Count - 1; k >= 0; k--)
-                        RemoveCPList(selectCps[k]);
+                    mergeOrder.Sort();
+                    for (int k = mergeOrder.Count - 1; k >= 0; k--)
+                        RemoveCPList(mergeOrder[k]);
                     UnSelectedAll();
                     
 
@@ -2875,7 +2877,7 @@ namespace PicStitch
                     if (update_cpeidx.Count == 1 && !CPMoveFree)
                     {
                         PointF p = KnotRelBeziers[0][1];
-                        CPs[cp_idx][knot_idx] = new ControlPoint(p.X, p.Y);
+                        CPs[cp_idx][knot_idx] = new ControlPoint(p.X, p.Y, CPs[cp_idx][knot_idx].CornerType);
                         CPsF[cp_idx][knot_idx] = new PointF(p.X, p.Y);
                     }
                     else
@@ -2887,7 +2889,8 @@ namespace PicStitch
 
                             PointF p = CPsF[cp_idx][knot_idx];
 
-                            CPs[cp_idx][knot_idx] = new ControlPoint(p.X + MoveFinalX, p.Y + MoveFinalY);
+                            CPs[cp_idx][knot_idx] = new ControlPoint(p.X + MoveFinalX, p.Y + MoveFinalY,
+                                CPs[cp_idx][knot_idx].CornerType);
                             CPsF[cp_idx][knot_idx] = new PointF(p.X + MoveFinalX, p.Y + MoveFinalY);
 
                             if (CP_closestate[cp_idx] && (knot_idx == 0 || knot_idx == CPs[cp_idx].Count - 1))
