@@ -377,7 +377,7 @@ namespace PicStitch
 
                     // The path is extended to EndP along outline 0 when both the last stitch and
                     // EndP can be located on it. Otherwise EndP is appended directly.
-                    if (EndP != PointF.Empty && fP.X != EndP.X && fP.Y != EndP.Y)
+                    if (EndP != PointF.Empty && (fP.X != EndP.X || fP.Y != EndP.Y))
                     {
                         if (clsFunction.GetLocationOnBC_Point(CPs[0], fP, out CPsIdx, out CPsT) == true)
                         {
@@ -484,6 +484,7 @@ namespace PicStitch
                             else if (addence.Count > 1)
                             {
                                 OLRegionIdx = addence[0];
+                                prestichP = enterP2OLP[0];
                                 double min = Lengthes[0];
                                 for (int i = 1; i < addence.Count; i++)
                                 {
@@ -1835,6 +1836,8 @@ namespace PicStitch
 
                 Region oRegion = new Region();
                 Region cRegion = new Region();
+                oRegion.MakeEmpty();
+                cRegion.MakeEmpty();
                 // Builds the outline path and region, plus a path and region for the connecting
                 // outlines at a scale of ptimes. Points tested against the second pair must be
                 // scaled by ptimes as well.
