@@ -48,7 +48,7 @@ namespace PicStitch
 
                     // tData becomes black where the pixel equals the picked colour and white
                     // elsewhere.
-                    funCB_ProcessFilter(null, tData, CR[c], Color.Black);
+                    funCB_ProcessFilter(bmp.Palette, tData, CR[c], Color.Black);
 
                     Bitmap tB1 = new Bitmap(w, h, bpp);
                     BitmapData tData1 = tB1.LockBits(new System.Drawing.Rectangle(0, 0, w, h), ImageLockMode.ReadWrite, bpp);
@@ -56,7 +56,7 @@ namespace PicStitch
                     // The second pass colours the black mask with the picked colour for ColorBmp.
                     // A white pick is skipped because its mask already needs no recolouring.
                     if (CR[c].R != 255 || CR[c].B != 255 || CR[c].G != 255)
-                        funCB_ProcessFilter(null, tData1, Color.Black, CR[c]);
+                        funCB_ProcessFilter(bmp.Palette, tData1, Color.Black, CR[c]);
 
                     Bitmap gB = new Bitmap(w, h, PixelFormat.Format8bppIndexed);
                     BitmapData gData = gB.LockBits(new System.Drawing.Rectangle(0, 0, w, h), System.Drawing.Imaging.ImageLockMode.ReadWrite, PixelFormat.Format8bppIndexed);
@@ -1004,8 +1004,8 @@ namespace PicStitch
                     for (int k = 0; k < w; k++)
                     {
                         // In this search the first index of the Point is the row and the second
-                        // the column. The bounds below test the row against w and the column
-                        // against h, and they match the array bounds only when the area is square.
+                        // the column. The bounds below test the row against h and the column
+                        // against w.
                         if (g_ahDA2[j, k] > g_iThrValue && g_nStack[j, k] == 0)
                         {
                             Point temp = new Point(j, k);
@@ -1033,7 +1033,7 @@ namespace PicStitch
                                             tmpstack.Push(temp);
                                         }
                                     }
-                                    if (tempx < w - 1 && tempy > 0)
+                                    if (tempx < h - 1 && tempy > 0)
                                     {
                                         if (g_ahDA2[tempx + 1, tempy - 1] > g_iThdValue)
                                         {
@@ -1049,7 +1049,7 @@ namespace PicStitch
                                             tmpstack.Push(temp);
                                         }
                                     }
-                                    if (tempx < w - 1)
+                                    if (tempx < h - 1)
                                     {
                                         if (g_ahDA2[tempx + 1, tempy] > g_iThdValue)
                                         {
@@ -1057,7 +1057,7 @@ namespace PicStitch
                                             tmpstack.Push(temp);
                                         }
                                     }
-                                    if (tempx > 0 && tempy < h - 1)
+                                    if (tempx > 0 && tempy < w - 1)
                                     {
                                         if (g_ahDA2[tempx - 1, tempy + 1] > g_iThdValue)
                                         {
@@ -1065,7 +1065,7 @@ namespace PicStitch
                                             tmpstack.Push(temp);
                                         }
                                     }
-                                    if (tempy < h - 1)
+                                    if (tempy < w - 1)
                                     {
                                         if (g_ahDA2[tempx, tempy + 1] > g_iThdValue)
                                         {
@@ -1073,7 +1073,7 @@ namespace PicStitch
                                             tmpstack.Push(temp);
                                         }
                                     }
-                                    if (tempx < w - 1 && tempy < h - 1)
+                                    if (tempx < h - 1 && tempy < w - 1)
                                     {
                                         if (g_ahDA2[tempx + 1, tempy + 1] > g_iThdValue)
                                         {
@@ -2190,46 +2190,55 @@ namespace PicStitch
         /// LabelNo, so it is no longer 0 and is not visited again. A 4-neighbour is always
         /// preferred. A diagonal step is taken only when there is no 4-neighbour and exactly one
         /// diagonal, and that diagonal has at most one further free neighbour. The walk stops at
-        /// branches. It recurses once per pixel, so a very long edge can use up the call stack.
+        /// branches. It takes one loop step per pixel.
         /// </summary>
         private void funCB_FindPath(ref Stack<Point> track_edge, ref int[,] imgEdge,
                                                         int x, int y, int h, int w, int LabelNo)
         {
             try
             {
-                if (imgEdge[y, x] == 0)
+                while (true)
                 {
-                    imgEdge[y, x] = LabelNo;
-                    track_edge.Push(new Point(x, y));
-                }
-
-                List<Point> tmpP = new List<Point>();
-                int pixelct4_1 = funCB_GetPixel4Neighbor1(imgEdge, x, y, h, w, ref tmpP);
-                List<Point> tmpP2 = new List<Point>();
-                int pixelct4_2 = funCB_GetPixel4Neighbor2(imgEdge, x, y, h, w, ref tmpP2);
-
-                if (pixelct4_1 > 0 || pixelct4_2 > 0)
-                {
-                    // With one or two 4-neighbours the first one found is followed, searching up,
-                    // left, right, down. With three or more the pixel is a junction, and the walk
-                    // stops there.
-                    if (pixelct4_1 > 0 && pixelct4_1 <= 2)
-                        funCB_FindPath(ref track_edge, ref imgEdge, tmpP[0].X, tmpP[0].Y, h, w, LabelNo);
-                    else if (pixelct4_1 == 0 && pixelct4_2 == 1)
+                    if (imgEdge[y, x] == 0)
                     {
-                        List<int> tDirect = new List<int>();
-                        int pixelct8 = funCB_GetPixel8Neighbor(imgEdge, tmpP2[0].X, tmpP2[0].Y, h, w, ref tmpP, ref tDirect);
-                        if (pixelct8 <= 1)//只能有一個
-                            funCB_FindPath(ref track_edge, ref imgEdge, tmpP2[0].X, tmpP2[0].Y, h, w, LabelNo);
+                        imgEdge[y, x] = LabelNo;
+                        track_edge.Push(new Point(x, y));
+                    }
+
+                    List<Point> tmpP = new List<Point>();
+                    int pixelct4_1 = funCB_GetPixel4Neighbor1(imgEdge, x, y, h, w, ref tmpP);
+                    List<Point> tmpP2 = new List<Point>();
+                    int pixelct4_2 = funCB_GetPixel4Neighbor2(imgEdge, x, y, h, w, ref tmpP2);
+
+                    if (pixelct4_1 > 0 || pixelct4_2 > 0)
+                    {
+                        // With one or two 4-neighbours the first one found is followed, searching up,
+                        // left, right, down. With three or more the pixel is a junction, and the walk
+                        // stops there.
+                        if (pixelct4_1 > 0 && pixelct4_1 <= 2)
+                        {
+                            x = tmpP[0].X;
+                            y = tmpP[0].Y;
+                        }
+                        else if (pixelct4_1 == 0 && pixelct4_2 == 1)
+                        {
+                            List<int> tDirect = new List<int>();
+                            int pixelct8 = funCB_GetPixel8Neighbor(imgEdge, tmpP2[0].X, tmpP2[0].Y, h, w, ref tmpP, ref tDirect);
+                            if (pixelct8 <= 1)//只能有一個
+                            {
+                                x = tmpP2[0].X;
+                                y = tmpP2[0].Y;
+                            }
+                            else
+                                return;
+                        }
                         else
                             return;
+
                     }
                     else
                         return;
-
                 }
-                else
-                    return;
             }
             catch (Exception Exp) { throw new Exception("funCB_FindPath:" + Exp.Message); }
         }
@@ -2386,133 +2395,139 @@ namespace PicStitch
         {
             try
             {
-                track_edge.Push(new Point(x, y));
+                while (true)
+                {
+                    track_edge.Push(new Point(x, y));
 
-                int currentSta = EdgeStatis[y, x];
-                List<int> connectLevel = new List<int>();
-                List<int> connectDirect = new List<int>();
-                bool blnNext = false;
-                // Contains tests text, so label 1 also matches a cell marked "12" or "21". A cell
-                // shared with such a label is then skipped for this path.
-                if ((y - 1 >= 0) && (imgEdge[y - 1, x] != "-1") && !(imgEdge[y - 1, x].Contains(LabelNo.ToString())))
-                {
-                    connectDirect.Add(1);
-                    connectLevel.Add(EdgeStatis[y - 1, x]);
-                }
-                if ((y + 1 < h) && (imgEdge[y + 1, x] != "-1") && !(imgEdge[y + 1, x].Contains(LabelNo.ToString())))
-                {
-                    connectDirect.Add(2);
-                    connectLevel.Add(EdgeStatis[y + 1, x]);
-                }
-                if ((y - 1 >= 0) && (x + 1 < w) && (imgEdge[y - 1, x + 1] != "-1") && !(imgEdge[y - 1, x + 1].Contains(LabelNo.ToString())))
-                {
-                    connectDirect.Add(3);
-                    connectLevel.Add(EdgeStatis[y - 1, x + 1]);
-                }
-                if ((x + 1 < w) && (imgEdge[y, x + 1] != "-1") && !(imgEdge[y, x + 1].Contains(LabelNo.ToString())))
-                {
-                    connectDirect.Add(4);
-                    connectLevel.Add(EdgeStatis[y, x + 1]);
-                }
-                if ((y + 1 < h) && (x + 1 < w) && (imgEdge[y + 1, x + 1] != "-1") && !(imgEdge[y + 1, x + 1].Contains(LabelNo.ToString())))
-                {
-                    connectDirect.Add(5);
-                    connectLevel.Add(EdgeStatis[y + 1, x + 1]);
-                }
-                if ((y - 1 >= 0) && (x - 1 >= 0) && (imgEdge[y - 1, x - 1] != "-1") && !(imgEdge[y - 1, x - 1].Contains(LabelNo.ToString())))
-                {
-                    connectDirect.Add(6);
-                    connectLevel.Add(EdgeStatis[y - 1, x - 1]);
-                }
-                if ((x - 1 >= 0) && (imgEdge[y, x - 1] != "-1") && !(imgEdge[y, x - 1].Contains(LabelNo.ToString())))
-                {
-                    connectDirect.Add(7);
-                    connectLevel.Add(EdgeStatis[y, x - 1]);
-                }
-                if ((y + 1 < h) && (x - 1 >= 0) && (imgEdge[y + 1, x - 1] != "-1") && !(imgEdge[y + 1, x - 1].Contains(LabelNo.ToString())))
-                {
-                    connectDirect.Add(8);
-                    connectLevel.Add(EdgeStatis[y + 1, x - 1]);
-                }
-
-                // The cell is marked only after its neighbours were gathered, so the current pixel
-                // never counts as its own neighbour.
-                if (imgEdge[y, x] == "0")
-                    imgEdge[y, x] = LabelNo.ToString();
-                else if (!imgEdge[y, x].Contains(LabelNo.ToString()))
-                    imgEdge[y, x] = imgEdge[y, x] + "," + LabelNo.ToString();
-
-                int cts = connectDirect.Count; //邊數
-                if (cts == 0)
-                    return;
-
-                int next = -1;
-
-                if (blnFirstLoop)
-                {
-                    if (cts > 0)
+                    int currentSta = EdgeStatis[y, x];
+                    List<int> connectLevel = new List<int>();
+                    List<int> connectDirect = new List<int>();
+                    bool blnNext = false;
+                    // Contains tests text, so label 1 also matches a cell marked "12" or "21". A cell
+                    // shared with such a label is then skipped for this path.
+                    if ((y - 1 >= 0) && (imgEdge[y - 1, x] != "-1") && !(imgEdge[y - 1, x].Contains(LabelNo.ToString())))
                     {
-                        blnNext = true;
-                        next = connectDirect[0];
+                        connectDirect.Add(1);
+                        connectLevel.Add(EdgeStatis[y - 1, x]);
                     }
-                }
-                else
-                {
-                    if (cts == 1)
+                    if ((y + 1 < h) && (imgEdge[y + 1, x] != "-1") && !(imgEdge[y + 1, x].Contains(LabelNo.ToString())))
                     {
-                        if (connectLevel[0] >= currentSta || connectLevel[0] == 1)
+                        connectDirect.Add(2);
+                        connectLevel.Add(EdgeStatis[y + 1, x]);
+                    }
+                    if ((y - 1 >= 0) && (x + 1 < w) && (imgEdge[y - 1, x + 1] != "-1") && !(imgEdge[y - 1, x + 1].Contains(LabelNo.ToString())))
+                    {
+                        connectDirect.Add(3);
+                        connectLevel.Add(EdgeStatis[y - 1, x + 1]);
+                    }
+                    if ((x + 1 < w) && (imgEdge[y, x + 1] != "-1") && !(imgEdge[y, x + 1].Contains(LabelNo.ToString())))
+                    {
+                        connectDirect.Add(4);
+                        connectLevel.Add(EdgeStatis[y, x + 1]);
+                    }
+                    if ((y + 1 < h) && (x + 1 < w) && (imgEdge[y + 1, x + 1] != "-1") && !(imgEdge[y + 1, x + 1].Contains(LabelNo.ToString())))
+                    {
+                        connectDirect.Add(5);
+                        connectLevel.Add(EdgeStatis[y + 1, x + 1]);
+                    }
+                    if ((y - 1 >= 0) && (x - 1 >= 0) && (imgEdge[y - 1, x - 1] != "-1") && !(imgEdge[y - 1, x - 1].Contains(LabelNo.ToString())))
+                    {
+                        connectDirect.Add(6);
+                        connectLevel.Add(EdgeStatis[y - 1, x - 1]);
+                    }
+                    if ((x - 1 >= 0) && (imgEdge[y, x - 1] != "-1") && !(imgEdge[y, x - 1].Contains(LabelNo.ToString())))
+                    {
+                        connectDirect.Add(7);
+                        connectLevel.Add(EdgeStatis[y, x - 1]);
+                    }
+                    if ((y + 1 < h) && (x - 1 >= 0) && (imgEdge[y + 1, x - 1] != "-1") && !(imgEdge[y + 1, x - 1].Contains(LabelNo.ToString())))
+                    {
+                        connectDirect.Add(8);
+                        connectLevel.Add(EdgeStatis[y + 1, x - 1]);
+                    }
+
+                    // The cell is marked only after its neighbours were gathered, so the current pixel
+                    // never counts as its own neighbour.
+                    if (imgEdge[y, x] == "0")
+                        imgEdge[y, x] = LabelNo.ToString();
+                    else if (!imgEdge[y, x].Contains(LabelNo.ToString()))
+                        imgEdge[y, x] = imgEdge[y, x] + "," + LabelNo.ToString();
+
+                    int cts = connectDirect.Count; //邊數
+                    if (cts == 0)
+                        return;
+
+                    int next = -1;
+
+                    if (blnFirstLoop)
+                    {
+                        if (cts > 0)
                         {
                             blnNext = true;
                             next = connectDirect[0];
                         }
-                        else
-                            return;
                     }
                     else
                     {
-                        int result_next = -1;
-                        int result = 0;
-                        int level = currentSta;
-                        // Picks the neighbour with the highest count that is still above the
-                        // current count, keeping the first one found on a tie. This steers the
-                        // walk toward junctions, whose count is higher.
-                        for (int i = 0; i < connectDirect.Count; i++)
+                        if (cts == 1)
                         {
-                            if (level < connectLevel[i])
+                            if (connectLevel[0] >= currentSta || connectLevel[0] == 1)
                             {
-                                result_next = connectDirect[i];
-                                result = 1;
-                                level = connectLevel[i];
+                                blnNext = true;
+                                next = connectDirect[0];
+                            }
+                            else
+                                return;
+                        }
+                        else
+                        {
+                            int result_next = -1;
+                            int result = 0;
+                            int level = currentSta;
+                            // Picks the neighbour with the highest count that is still above the
+                            // current count, keeping the first one found on a tie. This steers the
+                            // walk toward junctions, whose count is higher.
+                            for (int i = 0; i < connectDirect.Count; i++)
+                            {
+                                if (level < connectLevel[i])
+                                {
+                                    result_next = connectDirect[i];
+                                    result = 1;
+                                    level = connectLevel[i];
+                                }
+                            }
+                            if (result == 0)
+                                return;
+                            else if (result == 1)
+                            {
+                                blnNext = true;
+                                next = result_next;
                             }
                         }
-                        if (result == 0)
-                            return;
-                        else if (result == 1)
-                        {
-                            blnNext = true;
-                            next = result_next;
-                        }
                     }
-                }
 
-                if (blnNext)
-                {
-                    if (next == 1)
-                        funCB_FindPath(ref track_edge, ref imgEdge, EdgeStatis, x, y - 1, h, w, LabelNo, false);
-                    else if (next == 2)
-                        funCB_FindPath(ref track_edge, ref imgEdge, EdgeStatis, x, y + 1, h, w, LabelNo, false);
-                    else if (next == 3)
-                        funCB_FindPath(ref track_edge, ref imgEdge, EdgeStatis, x + 1, y - 1, h, w, LabelNo, false);
-                    else if (next == 4)
-                        funCB_FindPath(ref track_edge, ref imgEdge, EdgeStatis, x + 1, y, h, w, LabelNo, false);
-                    else if (next == 5)
-                        funCB_FindPath(ref track_edge, ref imgEdge, EdgeStatis, x + 1, y + 1, h, w, LabelNo, false);
-                    else if (next == 6)
-                        funCB_FindPath(ref track_edge, ref imgEdge, EdgeStatis, x - 1, y - 1, h, w, LabelNo, false);
-                    else if (next == 7)
-                        funCB_FindPath(ref track_edge, ref imgEdge, EdgeStatis, x - 1, y, h, w, LabelNo, false);
-                    else if (next == 8)
-                        funCB_FindPath(ref track_edge, ref imgEdge, EdgeStatis, x - 1, y + 1, h, w, LabelNo, false);
+                    if (blnNext)
+                    {
+                        if (next == 1)
+                            y = y - 1;
+                        else if (next == 2)
+                            y = y + 1;
+                        else if (next == 3)
+                            { x = x + 1; y = y - 1; }
+                        else if (next == 4)
+                            x = x + 1;
+                        else if (next == 5)
+                            { x = x + 1; y = y + 1; }
+                        else if (next == 6)
+                            { x = x - 1; y = y - 1; }
+                        else if (next == 7)
+                            x = x - 1;
+                        else if (next == 8)
+                            { x = x - 1; y = y + 1; }
+                    }
+                    else
+                        return;
+                    blnFirstLoop = false;
                 }
             }
             catch (Exception Exp) { throw new Exception("funCB_FindPath:" + Exp.Message); }
