@@ -658,7 +658,7 @@ namespace PicStitch
                 checkP = (SCenter.Y - ECenter.Y) / (SCenter.X - ECenter.X);
                 checkP = Convert.ToDouble(checkP.ToString("0.0000", culture), culture);
 
-                if (double.IsInfinity(S) && !double.IsInfinity(checkP) && !double.IsInfinity(S) && double.IsInfinity(checkP) && Convert.ToDouble(S.ToString("0.0000", culture), culture) != checkP)
+                if ((double.IsInfinity(S) && !double.IsInfinity(checkP)) || (!double.IsInfinity(S) && double.IsInfinity(checkP)) || (!double.IsInfinity(S) && !double.IsInfinity(checkP) && Convert.ToDouble(S.ToString("0.0000", culture), culture) != checkP))
                 {
                     int_candidate = funStitchPathSection_CuttingLine(Sidx, c_s, c_e, SCenter, S, _rel, t_s, t_e, c_loopback);
                     // The cut must give exactly two points. Otherwise the cut through the other
@@ -1069,6 +1069,7 @@ namespace PicStitch
                                 // On the start segment only crossings at or after pos1 count. On
                                 // the end segment only those at or before pos2 count, and both
                                 // rules apply when the start and end segment are the same.
+                                // Crossings on the segments between them all count.
                                 if (((i - 3) == si) && (Math.Abs(t[j]) >= pos1))
                                 {
                                     if ((i - 3) == ei)
@@ -1087,6 +1088,8 @@ namespace PicStitch
                                     if (Math.Abs(t[j]) <= pos2)
                                         blnrtn = true;
                                 }
+                                else if ((i - 3) != si)
+                                    blnrtn = true;
                                 if (blnrtn) return_val.Add(intP[j]);
                             }
                         }
