@@ -450,10 +450,9 @@ namespace PicStitch
             {
                 // Copies only the outer lists. The childblock values are copied, but their inner
                 // lists, like the inner schedule and point lists, are still shared with BS.
-                // Connected is made as a new zero matrix sized to the block count, and the values
-                // in BS.Connected are not copied.
+                // Connected is cloned, so its values are kept in a matrix not shared with BS.
                 Blocks = new List<childblock>(BS.Blocks);
-                Connected = new int[BS.Blocks.Count, BS.Blocks.Count];
+                Connected = (int[,])BS.Connected.Clone();
                 Stitch_Schedule = new List<List<int>>(BS.Stitch_Schedule);
                 G_StitchPoints = new List<List<PointF>>(BS.G_StitchPoints);
             }
