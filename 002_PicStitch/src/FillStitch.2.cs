@@ -327,6 +327,7 @@ namespace PicStitch
                                             cannext_set_tc_list.RemoveAt(DeleteItem);
                                             reverse_set_type_list.RemoveAt(DeleteItem);
                                             twoside_same_list.RemoveAt(DeleteItem);
+                                            recannext_set_list.RemoveAt(DeleteItem);
                                             // CandidateTANLineIdx is trimmed together with the
                                             // other lists so the jj loop below indexes all five in
                                             // step.
