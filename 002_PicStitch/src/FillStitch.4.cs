@@ -19,6 +19,12 @@ namespace PicStitch
         /// <param name="TAN_points">TAN點連線串列</param>
         private void GetValidTANLines(double S, double normal_S, ref List<List<TAN_point>> TAN_points)
         {
+            Bitmap myBitmap = null;
+            Graphics myGPH = null;
+            Graphics BitmapG = null;
+            GraphicsPath bufferPath = null;
+            List<GraphicsPath> BezierOutlinePath = null;
+            Region OuterRegion = null;
             // For each TAN point with cut knots, the knots are sorted along the cutting line and
             // the two that bracket the point are found. The ray from the point toward each is then
             // sampled pixel by pixel, and a knot is kept only if the stretch stays inside the
@@ -40,14 +46,14 @@ namespace PicStitch
                     direction = 2;
 
                 // The bitmap only supplies a Graphics for Region.IsEmpty; nothing is drawn on it.
-                Bitmap myBitmap = new Bitmap(2000, 2000);
+                myBitmap = new Bitmap(2000, 2000);
 
-                Graphics myGPH = Graphics.FromImage(myBitmap);
-                Graphics BitmapG = Graphics.FromImage(myBitmap);
+                myGPH = Graphics.FromImage(myBitmap);
+                BitmapG = Graphics.FromImage(myBitmap);
 
-                GraphicsPath bufferPath = new GraphicsPath();
-                List<GraphicsPath> BezierOutlinePath = new List<GraphicsPath>();
-                Region OuterRegion = new Region();
+                bufferPath = new GraphicsPath();
+                BezierOutlinePath = new List<GraphicsPath>();
+                OuterRegion = new Region();
 
                 for (i = 0; i < CPs.Count; i++)
                 {
@@ -70,7 +76,10 @@ namespace PicStitch
                         // default Region, which in GDI+ is infinite, and only the holes are
                         // removed from it.
                         if (i == 0)
+                        {
+                            OuterRegion.Dispose();
                             OuterRegion = new Region(bufferPath);
+                        }
                         else
                             OuterRegion.Exclude(bufferPath);
                     }
@@ -322,6 +331,7 @@ namespace PicStitch
 
                                             if (!Outer2.IsEmpty(myGPH))
                                                 moveLength++;
+                                            Outer2.Dispose();
 
                                             move++;
                                         }
@@ -614,7 +624,7 @@ namespace PicStitch
                                             break;
                                         }
 
-                                        if (!BezierOutlinePath[currentTAN_point.CPs_Idx].IsOutlineVisible(p, new Pen(Color.Black)) && !BezierOutlinePath[TCP_Obj_Idx].IsOutlineVisible(p, new Pen(Color.Black)))
+                                        if (!BezierOutlinePath[currentTAN_point.CPs_Idx].IsOutlineVisible(p, Pens.Black) && !BezierOutlinePath[TCP_Obj_Idx].IsOutlineVisible(p, Pens.Black))
                                         {
                                             bufferPath.Reset();
                                             Rectangle Be = new Rectangle(p.X, p.Y, 1, 1);
@@ -623,6 +633,7 @@ namespace PicStitch
 
                                             if (!Outer2.IsEmpty(myGPH))
                                                 moveLength++;
+                                            Outer2.Dispose();
 
                                             move++;
                                         }
@@ -784,6 +795,22 @@ namespace PicStitch
             catch
             {
 
+            }
+            finally
+            {
+                if (BezierOutlinePath != null)
+                    foreach (GraphicsPath path in BezierOutlinePath)
+                        path.Dispose();
+                if (OuterRegion != null)
+                    OuterRegion.Dispose();
+                if (bufferPath != null)
+                    bufferPath.Dispose();
+                if (BitmapG != null)
+                    BitmapG.Dispose();
+                if (myGPH != null)
+                    myGPH.Dispose();
+                if (myBitmap != null)
+                    myBitmap.Dispose();
             }
         }
 
