@@ -620,7 +620,7 @@ namespace PicStitch
             // and builds three regions: the filled area (outline 0 minus the other closed
             // outlines), the arc from the first crossing to the second (Half_Region), and the
             // complementary arc (Inside_Region). Their bounding boxes are then compared. The
-            // Bitmap, Graphics, paths and pens created here are never disposed.
+            // Bitmap, Graphics, paths and regions are disposed once the bounds have been read.
             try
             {
                 int i;
@@ -642,10 +642,13 @@ namespace PicStitch
                         A.Reset();
                         A.AddBeziers(CPs[i].ToArray());
                         if (i == 0)
+                        {
+                            Out_Region.Dispose();
                             Out_Region = new Region(A);
+                        }
                         else
                             Out_Region.Exclude(A);
-                        G.DrawPath(new Pen(Color.Black), A);
+                        G.DrawPath(Pens.Black, A);
                     }
                 }
                 Region Inside_Region = new Region();
@@ -768,8 +771,10 @@ namespace PicStitch
                             } while (temp_cp_idx <= n);
                         }
                         Draw_Graphics.AddLine(P2, P1);
+                        Half_Region.Dispose();
                         Half_Region = new Region(Draw_Graphics);
-                        G.DrawPath(new Pen(Color.Black), Draw_Graphics);
+                        G.DrawPath(Pens.Black, Draw_Graphics);
+                        Draw_Graphics.Dispose();
                     }
                     else
                     {
@@ -828,14 +833,22 @@ namespace PicStitch
                                 break;
                         } while (true);
                         Draw_Graphics.AddLine(P1, P2);
+                        Inside_Region.Dispose();
                         Inside_Region = new Region(Draw_Graphics);
-                        G.DrawPath(new Pen(Color.Black), Draw_Graphics);
+                        G.DrawPath(Pens.Black, Draw_Graphics);
+                        Draw_Graphics.Dispose();
                     }
                 }
 
                 RectangleF Rf1 = Out_Region.GetBounds(G);
                 RectangleF Rf2 = Inside_Region.GetBounds(G);
                 RectangleF Rf3 = Half_Region.GetBounds(G);
+                Out_Region.Dispose();
+                Inside_Region.Dispose();
+                Half_Region.Dispose();
+                A.Dispose();
+                G.Dispose();
+                Test_bmp.Dispose();
                 float a, a2, b1, b2, c1, c2;
                 a = Math.Abs(Rf2.Width - Rf3.Width);
                 a2 = Math.Abs(Rf2.Height - Rf3.Height);
