@@ -808,6 +808,10 @@ namespace PicStitch
                     if (other_rel == 1) end_decFraction = 1f;
                     else end_decFraction = 0f;
                 }
+                // An end at the curve's last point is taken as its first point (the two coincide),
+                // so that the walk, which never lands on that index, can stop there.
+                if (other_rel == 1 && end_intValue == pf.Length + 2) end_intValue = 3;
+                else if (other_rel == -1 && end_intValue == pf.Length - 1) end_intValue = 0;
 
                 // Walks the other curve from pos_tan toward pos_normal in the other_rel direction
                 // and wraps at either end. The walk stops only on reaching end_intValue, so the
@@ -1047,7 +1051,7 @@ namespace PicStitch
 
                 List<double> R_set1 = new List<double>();
                 List<double> R_set2 = new List<double>();
-                // Signed offsets across the line with slope S through newP1[0]. They are used both
+                // Signed positions along the line with slope S from newP1[0]. They are used both
                 // for the side test and as a sort key along the crossings.
                 if (S == 0d)
                 {
@@ -1062,9 +1066,9 @@ namespace PicStitch
                 else
                 {
                     for (right_intValue = 0; right_intValue < newP1.Count; right_intValue++)
-                        R_set1.Add((S * (newP1[right_intValue].X - newP1[0].X)) - (newP1[right_intValue].Y - newP1[0].Y));
+                        R_set1.Add((newP1[right_intValue].X - newP1[0].X) + (S * (newP1[right_intValue].Y - newP1[0].Y)));
                     for (right_intValue = 0; right_intValue < newP2.Count; right_intValue++)
-                        R_set2.Add((S * (newP2[right_intValue].X - newP1[0].X)) - (newP2[right_intValue].Y - newP1[0].Y));
+                        R_set2.Add((newP2[right_intValue].X - newP1[0].X) + (S * (newP2[right_intValue].Y - newP1[0].Y)));
                 }
 
                 List<int> idx1_index = new List<int>();
