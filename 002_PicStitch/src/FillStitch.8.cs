@@ -96,7 +96,7 @@ namespace PicStitch
 
                             Dis1 = clsFunction.GetTwoPointDistance(PartOf_line[0], CurLineEndP1);
                             Dis2 = clsFunction.GetTwoPointDistance(PartOf_line[0], CurLineEndP2);
-                            if (Dis2 > Dis1)
+                            if (Dis2 < Dis1)
                             {
                                 //line 中間有疏密點反向,區塊的最後一批線也要轉向
                                 PartOf_line = InvertLines(PartOf_line);
@@ -916,7 +916,7 @@ namespace PicStitch
                     do
                     {
                         fl = fl - minusfl;
-                        if (fl <= 0)
+                        if (fl <= 0 || minusfl <= 0)
                             break;
                         DynaLengths.Add(fl);
                     } while (fl > 0);
@@ -955,7 +955,7 @@ namespace PicStitch
                     // share one length.
                     if (i % 2 == 1)
                     {
-                        if (StitchFrequency > 0)
+                        if (StitchFrequency > 0 && DynaLengths.Count > 1)
                         {
                             DynaLen = DynaLengths[dynaIdx];
                             // dynaIdx moves back and forth between 0 and the last index instead of
