@@ -120,8 +120,8 @@ namespace PicStitch
                 float temp = SB_l;
                 SB_Ds.Add(temp);
                 // With StitchFrequency 0 or below the table holds only SB_L and every row uses the
-                // full length; at 100 the gap is zero, so the loop would never end.
-                if (StitchFrequency > 0)
+                // full length, and the same holds at 100 and above, where the gap is not positive.
+                if (StitchFrequency > 0 && StitchFrequency < 100)
                 {
                     float gap = SB_l * SB_LL;
                     while (true)
@@ -158,7 +158,7 @@ namespace PicStitch
                     // length when the loop steps one at a time.
                     if (i % 2 == 1)
                     {
-                        if (StitchFrequency > 0)
+                        if (StitchFrequency > 0 && StitchFrequency < 100)
                         {
                             SB_D = SB_Ds[SB_D_Datacounter];
                             if (footprint)
@@ -555,7 +555,7 @@ namespace PicStitch
                 List<float> SB_Ds = new List<float>();
                 float temp = SB_l;
                 SB_Ds.Add(temp);
-                if (StitchFrequency > 0)
+                if (StitchFrequency > 0 && StitchFrequency < 100)
                 {
                     float gap = SB_l * SB_LL;
                     while (true)
@@ -588,7 +588,7 @@ namespace PicStitch
 
                     if (i % 2 == 1)
                     {
-                        if (StitchFrequency > 0)
+                        if (StitchFrequency > 0 && StitchFrequency < 100)
                         {
                             SB_D = SB_Ds[SB_D_Datacounter];
                             if (footprint)
@@ -784,7 +784,7 @@ namespace PicStitch
                 List<float> SB_Ds = new List<float>();
                 float temp = SB_l;
                 SB_Ds.Add(temp);
-                if (StitchFrequency > 0)
+                if (StitchFrequency > 0 && StitchFrequency < 100)
                 {
                     float gap = SB_l * SB_LL;
                     while (true)
@@ -816,7 +816,7 @@ namespace PicStitch
                     LinePathCPs[1] = new ControlPoint(lines[i].X, lines[i].Y);
                     if (i % 2 == 1)
                     {
-                        if (StitchFrequency > 0)
+                        if (StitchFrequency > 0 && StitchFrequency < 100)
                         {
                             SB_D = SB_Ds[SB_D_Datacounter];
                             if (footprint)
