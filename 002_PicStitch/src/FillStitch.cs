@@ -18,6 +18,12 @@ namespace PicStitch
 
         /// <summary>繡線角度</summary>
         public double StitchAngle = 0;
+        /// <summary>
+        /// The angle the caller set, and the system angle GenStitches wrote over it into
+        /// StitchAngle. A later call that still finds the written value starts from the caller's
+        /// angle again.
+        /// </summary>
+        double setStitchAngle, systemStitchAngle = double.NaN;
 
         /// <summary>
         /// Lengths are stored in pixels and exposed in millimetres through the properties. For
@@ -246,6 +252,11 @@ namespace PicStitch
             if (UnderlayStitchObject != null)
                 UnderlayStitchObject.Dispose();
 
+            // StitchAngle still holding the system angle of an earlier call is put back to the
+            // angle the caller set, so the underlay and the fill convert it only once.
+            if (StitchAngle == systemStitchAngle)
+                StitchAngle = setStitchAngle;
+
             string s = "";
             if (blnUnderlay)
             {
@@ -265,9 +276,11 @@ namespace PicStitch
                 }
             }
 
-            // StitchAngle is changed in place to the system angle, so calling GenStitches again
-            // converts an angle that has already been converted.
+            // StitchAngle is changed in place to the system angle: the fill steps read it so, and
+            // ConvertStitchPara converts it back. The caller's angle is kept for a later call.
+            setStitchAngle = StitchAngle;
             StitchAngle = clsFunction.ConvertToSystemAngle(StitchAngle);
+            systemStitchAngle = StitchAngle;
 
             Stitch_S = clsFunction.ConvertToSlope(StitchAngle);
             Stitch_NormalS = clsFunction.ConvertToNormalSlope(Stitch_S);
