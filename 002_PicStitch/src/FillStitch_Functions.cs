@@ -277,7 +277,7 @@ namespace PicStitch
                     TGP.CloseFigure();
 
                     Region TR = new Region(TGP);
-                    Region tR;
+                    Region tR = null;
 
                     if (same_start_end_peepinfo)
                     {
@@ -286,6 +286,8 @@ namespace PicStitch
                             TGP.Reset();
                             TGP.AddBeziers(CPs[common_peepinfo[idx]].ToArray());
                             TGP.CloseFigure();
+                            if (tR != null)
+                                tR.Dispose();
                             tR = new Region(TGP);
                             // Whatever remains of the curve outline outside the strip. Empty, or
                             // no wider or taller than 5 px, means the curve lies inside this
@@ -307,6 +309,7 @@ namespace PicStitch
                         {
                             fe_idx = endnode_fidx;
                             te_idx = to_endnode_fidx;
+                            funCB_DisposeAll(tR, TR, TGP, G, Drawing_layer);
                             return true;
                         }
                     }
@@ -321,12 +324,17 @@ namespace PicStitch
                             TGP.Reset();
                             TGP.AddBeziers(CPs[cpsidx].ToArray());
                             TGP.CloseFigure();
+                            if (tR != null)
+                                tR.Dispose();
                             tR = new Region(TGP);
                             tR.Exclude(TR);
 
                             if (tR.IsEmpty(G) || tR.GetBounds(G).Width <= 5f ||
                             tR.GetBounds(G).Height <= 5f)
+                            {
+                                funCB_DisposeAll(tR, TR, TGP, G, Drawing_layer);
                                 return false;
+                            }
                         }
 
                         // A single shared curve is taken without a containment test.
@@ -342,6 +350,8 @@ namespace PicStitch
                                 TGP.Reset();
                                 TGP.AddBeziers(CPs[common_peepinfo[idx]].ToArray());
                                 TGP.CloseFigure();
+                                if (tR != null)
+                                    tR.Dispose();
                                 tR = new Region(TGP);
                                 tR.Exclude(TR);
 
@@ -364,6 +374,7 @@ namespace PicStitch
                         }
 
                     }
+                    funCB_DisposeAll(tR, TR, TGP, G, Drawing_layer);
                     //2.判斷屬於此區塊的分歧資訊有哪些
                     //3.取得分歧資訊的CP控制點資訊
                     //4.判斷是否為可生成路徑控制點資訊
@@ -569,7 +580,7 @@ namespace PicStitch
                                     break;
                                 }
                                 else
-                                    te_idx = tidx;
+                                    te_idx = fidx;
 
                             }
                         }
@@ -601,6 +612,14 @@ namespace PicStitch
             {
                 throw new Exception("funCB_GetLineEndPointIdx:" + Err.Message);
             }
+        }
+
+        /// <summary> Disposes each given object that is not null. </summary>
+        private static void funCB_DisposeAll(params IDisposable[] items)
+        {
+            foreach (IDisposable item in items)
+                if (item != null)
+                    item.Dispose();
         }
 
         /// <summary>
