@@ -106,6 +106,13 @@ namespace PicStitch
                 {
                     AntsTimer.Enabled = false;
                     this.Dispose();
+                    g.Dispose();
+                    mtx.Dispose();
+                    gpPath.Dispose();
+                    gpPath2.Dispose();
+                    region.Dispose();
+                    bp.Dispose();
+                    p.Dispose();
                     return;
                 }
                 // AddBeziers needs 3n+1 points, such as 4 or 7. Any other count throws.
@@ -122,7 +129,7 @@ namespace PicStitch
                     // The first closed path sets the fill region, and each later closed path is
                     // cut out of it, which leaves holes. If path 0 is open, the region stays the
                     // infinite default.
-                    if (i == 0) region = new Region(gpPath2);
+                    if (i == 0) { region.Dispose(); region = new Region(gpPath2); }
                     else
                         region.Exclude(gpPath2);
                 }
@@ -140,6 +147,11 @@ namespace PicStitch
 
             bp.Dispose();
             p.Dispose(); //must
+            g.Dispose();
+            mtx.Dispose();
+            gpPath.Dispose();
+            gpPath2.Dispose();
+            region.Dispose();
         }
 
         public void DrawAnts2()
@@ -183,6 +195,9 @@ namespace PicStitch
                 bp.Dispose();
                 p.Dispose(); //must
             }
+            g.Dispose();
+            mtx.Dispose();
+            gpPath.Dispose();
         }
 
         private void AntsTimer_Tick(object sender, EventArgs e)
