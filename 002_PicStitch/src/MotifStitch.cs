@@ -324,6 +324,9 @@ namespace PicStitch
             CrossLine.Clear();
             for (int m = local_Stitch_Points.Count - 1; m >= 0; m--) local_Stitch_Points[m].Clear();
             local_Stitch_Points.Clear();
+            Sorted_Knots.Clear();
+            CrossStitchLines.Clear();
+            Stitch_Points.Clear();
             return GenMotifStitchSteps();
         }
 
@@ -507,9 +510,8 @@ namespace PicStitch
 
                     int i;
                     float ti;
-                    // Both X and Y must differ before the lead-in is added. A BeginP that shares
-                    // either coordinate with the first stitch gets no lead-in.
-                    if (!BeginP.IsEmpty && p.X != BeginP.X && p.Y != BeginP.Y)
+                    // The lead-in is added only when BeginP differs from the first stitch.
+                    if (!BeginP.IsEmpty && (p.X != BeginP.X || p.Y != BeginP.Y))
                     {
 
                         // The lead-in is only built when BeginP lies on the outer outline CPs[0].
@@ -527,7 +529,7 @@ namespace PicStitch
                     //把尾巴接到終點
                     tempkonts = local_Stitch_Points[local_Stitch_Points.Count-1];
                     p = tempkonts[tempkonts.Count-1];
-                    if (!EndP.IsEmpty && p.X != EndP.X && p.Y != EndP.Y)
+                    if (!EndP.IsEmpty && (p.X != EndP.X || p.Y != EndP.Y))
                     {
 
                         if (clsFunction.GetLocationOnBC_Point(CPs[0], EndP, out i, out ti))
@@ -1733,7 +1735,7 @@ namespace PicStitch
                         else
                             throw new Exception("CrossStitchLine每分割線端點量需為偶數!");
                     }
-                    else if (CrossLine[m].CPs_Idx.Count != 1 || CrossLine[m].CPs_Idx[0] != -1) CrossLine.RemoveAt(m);
+                    else if (CrossLine[m].CPs_Idx.Count != 1 || CrossLine[m].CPs_Idx[0] != -1) CrossLine[m] = new line(-1, -1, -1, CrossLine[m].cut_knots[0]);
                 }
 
             }
