@@ -138,6 +138,8 @@ namespace PicStitch
                 {
                     //先依照CurrentP 取出最近的Bezier 
                     Beziers = GetNearsetBeziers(CurrentP, ref Start_CPIdx);
+                    if (CPs.Count <= 4)
+                        Start_CPIdx = 0;
                 }
 
                 //找最近的Bezier P
