@@ -615,7 +615,7 @@ namespace PicStitch
         }
         private void ParaInfo_Closing(object sender, FormClosingEventArgs e)
         {
-            if (Stage == 3)
+            if (Stage == 3 && btnStitchPara.Checked)
             {
                 mnuStitchPara_Click(sender, e);
                 e.Cancel = true;
