@@ -162,6 +162,7 @@ namespace PicStitch
         public override string GenStitches()
         {
             this.Stitch_Points.Clear();
+            this.RadialSeg.Clear(); this.Sorted_RadialKnot_All.Clear(); this.Sorted_RadialKnot.Clear(); this.RegionInfo.Clear();
             // Orientation must be fixed before rays are intersected, because knot positions along
             // each outline are compared as if all loops ran the same way.
             SortControlPoints(); //將點集依據順時針加以排序            
@@ -211,9 +212,8 @@ namespace PicStitch
                     int CPsIdx1; float CP_t1;
                     int CPsIdx2; float CP_t2;
                     P1 = this.Stitch_Points[0];
-                    // A join is added only when both X and Y differ from the begin point; a match
-                    // in either coordinate alone skips it.
-                    if (this.BeginP != PointF.Empty && P1.X != this.BeginP.X && P1.Y != this.BeginP.Y)
+                    // A join is added only when the first stitch differs from the begin point.
+                    if (this.BeginP != PointF.Empty && (P1.X != this.BeginP.X || P1.Y != this.BeginP.Y))
                     { 
                         // If either point cannot be located on the outer outline, the join falls
                         // back to the bare target point instead of a path along the outline.
@@ -230,12 +230,12 @@ namespace PicStitch
                             else joins_line.Add(new PointF(this.BeginP.X, this.BeginP.Y));
                         }
                         else joins_line.Add(new PointF(this.BeginP.X, this.BeginP.Y));
-                        this.Stitch_Points = clsFunction.PointsAppend(this.Stitch_Points, joins_line);        
+                        this.Stitch_Points = clsFunction.PointsAppend(joins_line, this.Stitch_Points);        
                     }
                     joins_line = new List<PointF>();
                     P1 = this.Stitch_Points[this.Stitch_Points.Count-1];
-                    // The same both-coordinates rule applies to the end point.
-                    if (this.EndP != PointF.Empty && P1.X != this.EndP.X && P1.Y != this.EndP.Y)
+                    // The same rule applies to the end point.
+                    if (this.EndP != PointF.Empty && (P1.X != this.EndP.X || P1.Y != this.EndP.Y))
                     {
                         if (clsFunction.GetLocationOnBC_Point(this.CPs[0], P1, out CPsIdx1, out CP_t1))
                         {
