@@ -739,9 +739,9 @@ namespace PicStitch
                                 if (tmp_out.StitchType == LineStitchOptionType.ZigZag)
                                 {
                                     ZigzagStitch zs = (ZigzagStitch)Convert.ChangeType(tmp_out, typeof(ZigzagStitch));
-                                    // The underlay list is read at index 0 without a count check,
-                                    // so it must hold at least one point here.
-                                    if (zs.UnderlayStitchObject != null)
+                                    // The underlay list is read at index 0, so an empty list is
+                                    // skipped here.
+                                    if (zs.UnderlayStitchObject != null && zs.UnderlayStitchObject.Stitch_Points.Count > 0)
                                     {
                                         List<DPoint> tstitch_points = zs.UnderlayStitchObject.Stitch_Points;
                                         Color cl = Color.Gray;
