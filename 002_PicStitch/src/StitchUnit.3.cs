@@ -733,8 +733,9 @@ namespace PicStitch
 				else
 				{
 					List<int> ResCPsFIndex = new List<int>();
-					for (int i = 0; i < CPsF.Count; i++) ResCPsFIndex.Add(i);
-					SetOutlineIdx(0, ResCPsFIndex);
+					for (int i = 1; i < CPsF.Count; i++) ResCPsFIndex.Add(i);
+					if (ResCPsFIndex.Count > 0) SetOutlineIdx(0, ResCPsFIndex);
+					else if (CPsF.Count > 0) Selected_OutlineIdx.Add(0);
 				}
 				if (Selected_OutlineIdx.Count == 1)
 				{
@@ -758,13 +759,14 @@ namespace PicStitch
 			// Otherwise the curve with the largest (least negative) distance is taken, which is
 			// the nearest one. Recursion depth grows with the number of curves.
 			int MaxDist = -9999;
+			int BestDist = int.MinValue;
 			if (Selected_OutlineIdx.Count == 0)
 				Selected_OutlineIdx.Add(CPsFIndex);
 			for (int i = 0; i < ResCPsFIndex.Count; i++)
 			{
 				int Dist = GetAdjacentCurveDist(CPsFIndex, ResCPsFIndex[i]);
 				if (Dist == 1) { MaxDist = ResCPsFIndex[i]; break; }
-				else if (Dist > MaxDist) { MaxDist = ResCPsFIndex[i]; }
+				else if (Dist > BestDist) { BestDist = Dist; MaxDist = ResCPsFIndex[i]; }
 			}
 			Selected_OutlineIdx.Add(MaxDist);
 			ResCPsFIndex.Remove(MaxDist);
