@@ -410,8 +410,11 @@ namespace PicStitch
                         DrawShape(itmpShapeID, G, 0, Color.Empty);
                     }
                 }
-                // The new bitmap replaces the image. The old image is not disposed here.
+                // The new bitmap replaces the image. The old image is disposed after it is replaced.
+                G.Dispose();
+                Image oldImage = _pic.Image;
                 _pic.Image = bmp;
+                if (oldImage != null) oldImage.Dispose();
                 _pic.Invalidate();
             }
             catch { }
