@@ -23,8 +23,10 @@ namespace PicStitch
                 // result survives a new run.
                 for (int i = 0; i < Blocks.Count; i++) Blocks[i].Dispose();
                 Blocks.Clear(); 
+                ImportVectorBParaID.Clear();
                 for (int i = 0; i < OutLines.Count; i++) OutLines[i].Dispose();
                 OutLines.Clear();
+                ImportVectorLParaID.Clear();
 
                 //Create Ezdesign Structures
                 for (int i = 0; i < Set_BlockPara.Count; i++)
@@ -57,8 +59,8 @@ namespace PicStitch
                     BlockStitch bs = clsFunction.SetStitchPara(BlockSPara, Set_Outline, Set_Link_CPsF, Set_CP_closestate);
                     Blocks.Add(bs);
                     // Records which Set_BlockPara entry produced Blocks[count-1]; GenStitchInfo
-                    // uses this to map a setting back to its block. The list is never cleared
-                    // here, so entries from earlier runs remain ahead of the new ones.
+                    // uses this to map a setting back to its block. The list is cleared together
+                    // with Blocks above, so it holds only the entries of this run.
                     ImportVectorBParaID.Add(i);
                 }
 
