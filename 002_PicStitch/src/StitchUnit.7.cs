@@ -58,9 +58,10 @@ namespace PicStitch
                         {
                             path.AddBeziers(cp[i][0].ToArray());
                         }
+                        r.Dispose();
                         r = new Region(path);
 
-                        dcp.DrawPath(new Pen(Color.Black), path);
+                        using (Pen pen = new Pen(Color.Black)) dcp.DrawPath(pen, path);
 
                         cp_path.Add(path);
                         cp_region.Add(r);
@@ -93,6 +94,7 @@ namespace PicStitch
                                     {
                                         result[cp_idx[i]].Add(cp_idx[j]);
                                     }
+                                    region.Dispose();
                                 }
                             }
                         }//for (j = 0; j < cp_path.Count; j++)
@@ -195,6 +197,8 @@ namespace PicStitch
                                     if (!delnum.Contains(ii)) delnum.Add(ii);
                                     if (!delnum.Contains(jj)) delnum.Add(jj);
                                 }
+                                OI.Dispose();
+                                IO.Dispose();
                             }
                         }
                         if (delnum.Count > 0)
@@ -208,6 +212,10 @@ namespace PicStitch
                 #endregion
                 // The result has one entry per cp entry. Any exception returns null instead of a
                 // list.
+                foreach (GraphicsPath gp in cp_path) gp.Dispose();
+                foreach (Region rg in cp_region) rg.Dispose();
+                dcp.Dispose();
+                bp.Dispose();
                 return result;
             }
             catch
@@ -995,8 +1003,9 @@ namespace PicStitch
                         #endregion
                     }
                     gpath.CloseFigure();
+                    tmpr.Dispose();
                     tmpr = new Region(gpath);
-                    dc.DrawPath(new Pen(Color.Black), gpath);
+                    using (Pen pen = new Pen(Color.Black)) dc.DrawPath(pen, gpath);
                     closeRegion.Add(tmpr);
                 }
 
@@ -1023,9 +1032,11 @@ namespace PicStitch
 
                                         if (region.IsEmpty(dc))
                                         {
+                                            region.Dispose();
                                             delidx.Add(i);
                                             break;
                                         }
+                                        region.Dispose();
                                     }//if(funCompareList(closeCPs[i], closeCPs[j])!=-1)
                                 }
                             }
@@ -1036,6 +1047,10 @@ namespace PicStitch
                 // remaining indices valid.
                 for (i = delidx.Count - 1; i >= 0; i--)
                     closeCPs.RemoveAt(delidx[i]);
+                foreach (Region cr in closeRegion) cr.Dispose();
+                dc.Dispose();
+                tmpBitmap.Dispose();
+                gpath.Dispose();
                 #endregion
                 #endregion
 
