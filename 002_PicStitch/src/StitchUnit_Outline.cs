@@ -344,7 +344,7 @@ namespace PicStitch
                                 Selected_BlockIdx.Add(selectedBlockIdx);
                                 // In centre mode, a region counts as selected only when its stitch
                                 // type is Triangle or Circle. For any other type the index is
-                                // added but isResult stays false, so no redraw happens.
+                                // removed again and isResult stays false, so no redraw happens.
                                 if (paraaction == 7 &&
                                     (bp.StitchPara.BlockStitchType == CommonLib.ZH_StitchGlobal.BlockStitchOptionType.Triangle || bp.StitchPara.BlockStitchType == CommonLib.ZH_StitchGlobal.BlockStitchOptionType.Circle))
                                 {                                   
@@ -361,6 +361,7 @@ namespace PicStitch
 
                                     isResult = true;
                                 }
+                                else Selected_BlockIdx.Remove(selectedBlockIdx);
                                 break;
                             }
                         }
