@@ -116,7 +116,7 @@ namespace PicStitch
                     if (!CP_closestate)
                     {
                         PointF point2 = list6[0];
-                        if (BeginP != PointF.Empty && point2.X != BeginP.X && point2.Y != BeginP.Y)
+                        if (BeginP != PointF.Empty && (point2.X != BeginP.X || point2.Y != BeginP.Y))
                         {
                             if (clsFunction.GetLocationOnBC_Point(CPs, BeginP, out index, out rate))
                             {
@@ -129,7 +129,7 @@ namespace PicStitch
                     PointF point4 = list6[list6.Count - 1];
                     // A running tail from the last stitch to EndP is appended when EndP lies on
                     // the outline.
-                    if (EndP != PointF.Empty && point4.X != EndP.X && point4.Y != EndP.Y)
+                    if (EndP != PointF.Empty && (point4.X != EndP.X || point4.Y != EndP.Y))
                     {
                         if (clsFunction.GetLocationOnBC_Point(CPs, EndP, out index, out rate))
                         {
