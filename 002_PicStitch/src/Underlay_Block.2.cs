@@ -316,7 +316,7 @@ namespace PicStitch
                 {
                     // The contour is treated as closed: once the last segment is passed, the scan
                     // wraps to the first one.
-                    if (i >= (CP_array.Length - 1))
+                    if (i + 3 >= CP_array.Length)
                         i = 0;
 
                     // Reaching the segment of the far end switches the stop limit from 1 to big_t,
@@ -382,7 +382,7 @@ namespace PicStitch
                     mindis = -1;
                     while (true)
                     {
-                        if (i >= (CP_array.Length - 1))
+                        if (i + 3 >= CP_array.Length)
                             i = 0;
 
                         if (bol_check_other_side_check_completed == false)
