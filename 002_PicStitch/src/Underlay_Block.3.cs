@@ -38,10 +38,11 @@ namespace PicStitch
             // out of it as a hole. A pixel counts as inside the shape only when it is in the outer
             // loop and in none of the inner loops.
             Region without_lines = new Region();
+            bool FirstClosedLoop = true;
             for (i = 0; i < CPs.Count; i++)
             {
-                // Open contours add no path, so with_lines_gp indexes can fall out of step with
-                // CPs indexes once an open contour comes before a closed one.
+                // Open contours add an empty path, so with_lines_gp indexes stay in step with
+                // CPs indexes.
                 if (clsFunction.IsClosedLoop(CPs[i]))
                 {
                     without_lines_gp.Reset();
@@ -53,12 +54,19 @@ namespace PicStitch
                     temp_gp.CloseFigure();
                     with_lines_gp.Add(temp_gp);
 
-                    // The outer boundary is taken from index 0 only. If CPs[0] is not closed, the
-                    // region stays as the default infinite Region and nothing is cut out of it.
-                    if (i == 0)
+                    // The outer boundary is the first closed contour; open contours before it
+                    // are skipped.
+                    if (FirstClosedLoop)
+                    {
+                        FirstClosedLoop = false;
                         without_lines = new Region(without_lines_gp);
+                    }
                     else
                         without_lines.Exclude(without_lines_gp);
+                }
+                else
+                {
+                    with_lines_gp.Add(new GraphicsPath());
                 }
 
             }
@@ -932,6 +940,12 @@ namespace PicStitch
                 // The original stack trace and inner exception are not kept; only the message text
                 // is carried over.
                 throw new Exception("TANLinesRearrange : " + ex.Message);
+            }
+            finally
+            {
+                without_lines_g.Dispose();
+                with_lines_g.Dispose();
+                bmp.Dispose();
             }
         }
     }
