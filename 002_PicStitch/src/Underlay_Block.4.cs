@@ -760,6 +760,7 @@ namespace PicStitch
                 System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
 
                 Region R1 = new Region();
+                bool FirstClosedLoop = true;
 
                 //part 1 boundary
                 i = 0;
@@ -771,13 +772,19 @@ namespace PicStitch
                         gp.Reset();
                         gp.AddBeziers(CPs[i].ToArray());
 
-                        if (i == 0)
+                        // The outer boundary is the first closed contour; open contours before it
+                        // are skipped.
+                        if (FirstClosedLoop)
+                        {
+                            FirstClosedLoop = false;
+                            R1.Dispose();
                             R1 = new Region(gp);
+                        }
                         else
                             R1.Exclude(gp);
 
                         //將region畫出來，debug用
-                        g.DrawPath(new Pen(Color.Black), gp);                        
+                        using (Pen pen = new Pen(Color.Black)) g.DrawPath(pen, gp);
                     }
                 }
 
@@ -907,10 +914,12 @@ namespace PicStitch
                         // The chord closes R2 back to its start.
                         gpp.AddLine(P2, P1);
 
+                        R2.Dispose();
                         R2 = new Region(gpp);
 
                         //將region畫出來，debug用
-                        g.DrawPath(new Pen(Color.Black), gpp);
+                        using (Pen pen = new Pen(Color.Black)) g.DrawPath(pen, gpp);
+                        gpp.Dispose();
                     }
                     else
                     {
@@ -980,10 +989,12 @@ namespace PicStitch
 
                         gpp.AddLine(P1, P2);
 
+                        R3.Dispose();
                         R3 = new Region(gpp);
 
                         //將region畫出來，debug用
-                        g.DrawPath(new Pen(Color.Black), gpp);
+                        using (Pen pen = new Pen(Color.Black)) g.DrawPath(pen, gpp);
+                        gpp.Dispose();
                     }
                 }
 
@@ -993,6 +1004,13 @@ namespace PicStitch
                 rectF1 = R1.GetBounds(g);
                 rectF2 = R2.GetBounds(g);
                 rectF3 = R3.GetBounds(g);
+
+                R1.Dispose();
+                R2.Dispose();
+                R3.Dispose();
+                gp.Dispose();
+                g.Dispose();
+                myBitmap.Dispose();
 
                 rpp1 = Math.Abs(rectF2.Width - rectF3.Width);
                 rpa1 = Math.Abs(rectF2.Height - rectF3.Height);
