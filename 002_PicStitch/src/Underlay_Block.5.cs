@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
+using System.Globalization;
 
 namespace PicStitch
 {
@@ -553,7 +554,7 @@ namespace PicStitch
                 // A draw position is split into a segment index and a parameter. For example, 3.25
                 // gives "3.25000", which uses control points 3 to 6 at t = 0.25. A whole-number
                 // result gives a point exactly at control point temp.
-                str = d2.ToString("0.00000");
+                str = d2.ToString("0.00000", CultureInfo.InvariantCulture);
                 parse = str.Split('.');
                 int temp = Convert.ToInt32(parse[0]);
                 p4[0] = target[temp];
@@ -569,12 +570,12 @@ namespace PicStitch
                 else
                 {
                     str = "0." + parse[1];
-                    cp_t = Convert.ToSingle(str);
+                    cp_t = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                     cutp1 = clsFunction.PointOfFraction(cp_t, p4);
                 }
 
 
-                str = d.ToString("0.00000");
+                str = d.ToString("0.00000", CultureInfo.InvariantCulture);
                 parse = str.Split('.');
                 temp = Convert.ToInt32(parse[0]);
                 p4[0] = target[temp];
@@ -590,7 +591,7 @@ namespace PicStitch
                 else
                 {
                     str = "0." + parse[1];
-                    cp_t = Convert.ToSingle(str);
+                    cp_t = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                     cutp2 = clsFunction.PointOfFraction(cp_t, p4);
                 }
 
@@ -777,7 +778,7 @@ namespace PicStitch
 
                 
 
-                str = temp2.ToString("0.00000");
+                str = temp2.ToString("0.00000", CultureInfo.InvariantCulture);
                 parse = str.Split('.');
                 temp_Int = Convert.ToInt32(parse[0]);
                 p4[0] = target[temp_Int];
@@ -794,7 +795,7 @@ namespace PicStitch
                 else
                 {
                     str = "0." + parse[1];
-                    cp_t = Convert.ToSingle(str);
+                    cp_t = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                     cut1 = clsFunction.PointOfFraction(cp_t, p4);
                 }
 
@@ -864,7 +865,7 @@ namespace PicStitch
                 target = CPs[cps_temp].ToArray();
 
 
-                str2 = o_pos.ToString("0.00000");
+                str2 = o_pos.ToString("0.00000", CultureInfo.InvariantCulture);
                 parse2 = str2.Split('.');
 
                 int temp_Int2 = Convert.ToInt32(parse2[0]);
@@ -875,7 +876,7 @@ namespace PicStitch
                 // limit which crossings count on the first and last segments.
                 if (parse2.Length == 2)
                 {
-                    minlimit = Convert.ToSingle("0." + parse2[1]);
+                    minlimit = Convert.ToSingle("0." + parse2[1], CultureInfo.InvariantCulture);
                     if (other_rel == -1)
                         temp_Int2 = temp_Int2 + 3;
                 }
@@ -887,14 +888,14 @@ namespace PicStitch
                         minlimit = 1;
                 }
 
-                str3 = o_pos2.ToString("0.00000");
+                str3 = o_pos2.ToString("0.00000", CultureInfo.InvariantCulture);
                 parse3 = str3.Split('.');
 
                 int temp_Int3 = Convert.ToInt32(parse3[0]);
 
                 if (parse3.Length == 2)
                 {
-                    maxlimit = Convert.ToSingle("0." + parse3[1]);
+                    maxlimit = Convert.ToSingle("0." + parse3[1], CultureInfo.InvariantCulture);
                     if (other_rel == 1)
                         temp_Int3 = temp_Int3 + 3;
                 }
@@ -905,6 +906,12 @@ namespace PicStitch
                     else
                         maxlimit = 0;
                 }
+                // An end at the contour's last point is taken as its first point (the two coincide),
+                // so that the walk, which never lands on that index, can stop there.
+                if (other_rel == 1 && temp_Int3 == target.Length + 2)
+                    temp_Int3 = 3;
+                else if (other_rel == -1 && temp_Int3 == target.Length - 1)
+                    temp_Int3 = 0;
 
                 target_p4_idx1 = temp_Int2;
 
