@@ -4,6 +4,7 @@ namespace PicStitch
     using System;
     using System.Drawing;
     using System.Drawing.Drawing2D;
+    using System.Globalization;
     using static System.Math;
     using System.Windows.Forms;
 
@@ -50,7 +51,7 @@ namespace PicStitch
                 List<PointF> POF = new List<PointF>();
                 List<float> medrg = new List<float>();
                 //取得pos點
-                str = Min_pos1.ToString("0.00000");
+                str = Min_pos1.ToString("0.00000", CultureInfo.InvariantCulture);
                 strAry = str.Split('.');
                 Topptr = Convert.ToInt32(strAry[0]);
                 // Four consecutive points starting at the index make one cubic Bézier segment, so
@@ -64,7 +65,7 @@ namespace PicStitch
                 else
                 {
                     str = "0." + strAry[1];
-                    med = Convert.ToSingle(str);
+                    med = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                     POF.Add(clsFunction.PointOfFraction(med, knot));
                 }
                 int PTA = 0;
@@ -151,8 +152,8 @@ namespace PicStitch
                 List<double> BLG = new List<double>();
                 List<double> GoneL = new List<double>();
 
-                // Points are ranked by signed offset across the slope line. Horizontal and
-                // vertical slopes use plain X or Y, because S*dx - dy cannot express an infinite
+                // Points are ranked by signed position along the slope line. Horizontal and
+                // vertical slopes use plain X or Y, because dx + S*dy cannot express an infinite
                 // slope.
                 if (S == 0)
                 {
@@ -166,12 +167,12 @@ namespace PicStitch
                 }
                 else
                 {
-                    // In the general case the list starts at index 1, so BLG[0] is missing and BLG
-                    // ends up one element shorter than POF and Tix.
-                    ptr = 1;
-                    for (; ptr < POF.Count; ptr++) BLG.Add(S * (POF[ptr].X - POF[0].X) - (POF[ptr].Y - POF[0].Y));
+                    // In the general case the list starts at index 0, so BLG has the same length
+                    // as POF and Tix.
                     ptr = 0;
-                    for (; ptr < GoneLine.Count; ptr++) GoneL.Add(S * (GoneLine[ptr].X - POF[0].X) - (GoneLine[ptr].Y - POF[0].Y));
+                    for (; ptr < POF.Count; ptr++) BLG.Add((POF[ptr].X - POF[0].X) + S * (POF[ptr].Y - POF[0].Y));
+                    ptr = 0;
+                    for (; ptr < GoneLine.Count; ptr++) GoneL.Add((GoneLine[ptr].X - POF[0].X) + S * (GoneLine[ptr].Y - POF[0].Y));
                 }
 
                 //控制點從頭到尾串接
@@ -492,14 +493,16 @@ namespace PicStitch
                     GP.AddPolygon(BL.ToArray()); GP.CloseFigure();
                     Region Rpg = new Region(GP);
 
-                    Region Rg;
+                    Region Rg = null;
+                    try
+                    {
                     if (FGo)
                     {
                         findptr = 0;
                         for (; findptr < n2.Count; findptr++)//從直線里選最近似的出來
                         {
                             GP.Reset(); GP.AddBeziers(CPs[n2[findptr]].ToArray()); GP.CloseFigure();//最外層curve線路軌跡
-                            Rg = new Region(GP); Rg.Exclude(Rpg);
+                            Rg?.Dispose(); Rg = new Region(GP); Rg.Exclude(Rpg);
                             // A curve counts as lying inside the strip between the two connection
                             // points when whatever is left outside the strip is empty or at most 5
                             // units wide or high.
@@ -526,7 +529,7 @@ namespace PicStitch
                         if (F_TANL.CPs_Idx[cidx] == F_TANL.CPs_Idx[cidx + from_step] && T_TANL.CPs_Idx[to_cidx] == T_TANL.CPs_Idx[to_cidx + to_step])
                         {
                             GP.Reset(); GP.AddBeziers(CPs[cpsidx].ToArray()); GP.CloseFigure();//最外層curve線路軌跡
-                            Rg = new Region(GP); Rg.Exclude(Rpg);
+                            Rg?.Dispose(); Rg = new Region(GP); Rg.Exclude(Rpg);
                             if (Rg.IsEmpty(g) || (Rg.GetBounds(g).Width <= 5 || Rg.GetBounds(g).Height <= 5)) return false;//內層
                         }
 
@@ -541,7 +544,7 @@ namespace PicStitch
                             for (; findptr < n2.Count; findptr++)//從直線里選最近似的出來
                             {
                                 GP.Reset(); GP.AddBeziers(CPs[n2[findptr]].ToArray()); GP.CloseFigure();//最外層curve線路軌跡
-                                Rg = new Region(GP); Rg.Exclude(Rpg);
+                                Rg?.Dispose(); Rg = new Region(GP); Rg.Exclude(Rpg);
                                 if (Rg.IsEmpty(g) || (Rg.GetBounds(g).Width <= 5 || Rg.GetBounds(g).Height <= 5))
                                 {
                                     fCPsidx = n2[findptr];
@@ -636,7 +639,7 @@ namespace PicStitch
                                     break;
                                 }
                                 if (!funBetweenTwoDrawPoint(pCount, fp[f_mid - 1], fp[f_mid], ref d, ref Min_pos1, ref Min_pos2)) throw new Exception("funGetDrawIdxTrend_new:無法取得兩資料點間中間點資訊!");
-                                str = Min_pos1.ToString("0.00000");
+                                str = Min_pos1.ToString("0.00000", CultureInfo.InvariantCulture);
                                 strAry = str.Split('.');
                                 pti = Convert.ToInt32(strAry[0]);
                                 knot[0] = points[pti]; knot[1] = points[++pti]; knot[2] = points[++pti]; knot[3] = points[++pti];
@@ -648,7 +651,7 @@ namespace PicStitch
                                 else
                                 {
                                     str = "0." + strAry[1];
-                                    med = Convert.ToSingle(str);
+                                    med = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                                     cross = clsFunction.PointOfFraction(med, knot);
                                 }
                                 if (S == 0) lenCheck = cross.Y - FP.Y;
@@ -681,7 +684,7 @@ namespace PicStitch
                                     break;
                                 }
                                 if (!funBetweenTwoDrawPoint(pCount, tp[t_mid - 1], tp[t_mid], ref d, ref Min_pos1, ref Min_pos2)) throw new Exception("funGetDrawIdxTrend_new:無法取得兩資料點間中間點資訊!");
-                                str = Min_pos1.ToString("0.00000");
+                                str = Min_pos1.ToString("0.00000", CultureInfo.InvariantCulture);
                                 strAry = str.Split('.');
                                 pti = Convert.ToInt32(strAry[0]);
                                 knot[0] = points[pti]; knot[1] = points[++pti]; knot[2] = points[++pti]; knot[3] = points[++pti];
@@ -693,7 +696,7 @@ namespace PicStitch
                                 else
                                 {
                                     str = "0." + strAry[1];
-                                    med = Convert.ToSingle(str);
+                                    med = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                                     cross = clsFunction.PointOfFraction(med, knot);
                                 }
                                 if (S == 0) lenCheck = cross.Y - TP.Y;
@@ -709,6 +712,11 @@ namespace PicStitch
                         }
                         else te_idx = tvalid[0];
 
+                    }
+                    }
+                    finally
+                    {
+                        Rg?.Dispose(); Rpg.Dispose(); GP.Dispose(); g.Dispose(); bt.Dispose();
                     }
                 }
 
@@ -908,22 +916,22 @@ namespace PicStitch
                     DG = true;
                 }
                 range1 = range2 = 0;
-                str = pos1.ToString("0.00000");
+                str = pos1.ToString("0.00000", CultureInfo.InvariantCulture);
                 strAry = str.Split('.');
                 FromPos = Convert.ToSingle(strAry[0]);
                 if (strAry.Length == 2)
                 {
                     str = "0." + strAry[1];
-                    med = Convert.ToSingle(str);
+                    med = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                 }
                 else med = 0;
-                str = pos2.ToString("0.00000");
+                str = pos2.ToString("0.00000", CultureInfo.InvariantCulture);
                 strAry = str.Split('.');
                 ToPos = Convert.ToSingle(strAry[0]);
                 if (strAry.Length == 2)
                 {
                     str = "0." + strAry[1];
-                    md = Convert.ToSingle(str);
+                    md = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                 }
                 else md = 0;
                 // range1 is the span going forward from pos1 to pos2 in whole segments, where each
@@ -944,7 +952,7 @@ namespace PicStitch
                 // fractional part is a parameter within a segment. The two parts are added
                 // separately, so a fraction that passes 1 carries into a further segment of 3.
                 mdpos = (float)d;
-                str = mdpos.ToString("0.00000");
+                str = mdpos.ToString("0.00000", CultureInfo.InvariantCulture);
                 strAry = str.Split('.');
                 if (!DG)
                 {
@@ -952,15 +960,15 @@ namespace PicStitch
                     if (strAry.Length == 2)
                     {
                         str = "0." + strAry[1];
-                        med = (pos1 - FromPos) + Convert.ToSingle(str);
+                        med = (pos1 - FromPos) + Convert.ToSingle(str, CultureInfo.InvariantCulture);
                         med = Convert.ToSingle(Convert.ToSingle(med).ToString("0.000000"));
-                        str = med.ToString();
+                        str = med.ToString(CultureInfo.InvariantCulture);
                         strAry = str.Split('.');
                         mdpos += Convert.ToSingle(strAry[0]) * 3;
                         if (strAry.Length == 2)
                         {
                             str = "0." + strAry[1];
-                            mdpos += Convert.ToSingle(str);
+                            mdpos += Convert.ToSingle(str, CultureInfo.InvariantCulture);
                         }
                     }
                     else mdpos += pos1 - FromPos;
@@ -972,22 +980,22 @@ namespace PicStitch
                     if (strAry.Length == 2)
                     {
                         str = "0." + strAry[1];
-                        med = (pos2 - ToPos) + Convert.ToSingle(str);
+                        med = (pos2 - ToPos) + Convert.ToSingle(str, CultureInfo.InvariantCulture);
                         med = Convert.ToSingle(Convert.ToSingle(med).ToString("0.000000"));
-                        str = med.ToString();
+                        str = med.ToString(CultureInfo.InvariantCulture);
                         strAry = str.Split('.');
                         mdpos += Convert.ToSingle(strAry[0]) * 3;
                         if (strAry.Length == 2)
                         {
                             str = "0." + strAry[1];
-                            mdpos += Convert.ToSingle(str);
+                            mdpos += Convert.ToSingle(str, CultureInfo.InvariantCulture);
                         }
 
                     }
                     else mdpos += pos2 - ToPos;
                 }
                 //先判斷大值超過繪製範圍?
-                str = mdpos.ToString("0.00000");
+                str = mdpos.ToString("0.00000", CultureInfo.InvariantCulture);
                 strAry = str.Split('.');
                 // Going past the last point wraps around to the start, since the curve is closed
                 // and its last point matches the first.
@@ -997,7 +1005,7 @@ namespace PicStitch
                 // When the inputs were swapped (DG), it steps from the original first position
                 // instead.
                 midpos1 = mdpos;
-                str = d.ToString("0.00000");
+                str = d.ToString("0.00000", CultureInfo.InvariantCulture);
                 strAry = str.Split('.');
                 if (!DG)
                 {
@@ -1007,15 +1015,15 @@ namespace PicStitch
                     if (strAry.Length == 2)
                     {
                         str = "0." + strAry[1];
-                        if ((pos1 - FromPos) - Convert.ToSingle(str) < 0)
+                        if ((pos1 - FromPos) - Convert.ToSingle(str, CultureInfo.InvariantCulture) < 0)
                         {
                             // At index 0 a negative fraction has to borrow from the last segment
                             // of the closed curve, which starts at pCount-1-3.
-                            if (mdpos == 0) mdpos = pCount - 1 - 3f + (1 + (pos1 - FromPos) - Convert.ToSingle(str));
-                            else mdpos = mdpos - 3f + (1 + (pos1 - FromPos) - Convert.ToSingle(str));
+                            if (mdpos == 0) mdpos = pCount - 1 - 3f + (1 + (pos1 - FromPos) - Convert.ToSingle(str, CultureInfo.InvariantCulture));
+                            else mdpos = mdpos - 3f + (1 + (pos1 - FromPos) - Convert.ToSingle(str, CultureInfo.InvariantCulture));
 
                         }
-                        else mdpos += (pos1 - FromPos) - Convert.ToSingle(str);
+                        else mdpos += (pos1 - FromPos) - Convert.ToSingle(str, CultureInfo.InvariantCulture);
                     }
                     else mdpos += pos1 - FromPos;
 
@@ -1026,12 +1034,12 @@ namespace PicStitch
                     if (strAry.Length == 2)
                     {
                         str = "0." + strAry[1];
-                        if ((pos2 - ToPos) - Convert.ToSingle(str) < 0)
+                        if ((pos2 - ToPos) - Convert.ToSingle(str, CultureInfo.InvariantCulture) < 0)
                         {
-                            if (mdpos == 0) mdpos = pCount - 1 - 3 + (1 + (pos2 - ToPos) - Convert.ToSingle(str));
-                            else mdpos = mdpos - 3 + (1 + (pos2 - ToPos) - Convert.ToSingle(str));
+                            if (mdpos == 0) mdpos = pCount - 1 - 3 + (1 + (pos2 - ToPos) - Convert.ToSingle(str, CultureInfo.InvariantCulture));
+                            else mdpos = mdpos - 3 + (1 + (pos2 - ToPos) - Convert.ToSingle(str, CultureInfo.InvariantCulture));
                         }
-                        else mdpos += (pos2 - ToPos) - Convert.ToSingle(str);
+                        else mdpos += (pos2 - ToPos) - Convert.ToSingle(str, CultureInfo.InvariantCulture);
                     }
                     else mdpos += pos2 - ToPos;
                 }
@@ -1041,13 +1049,13 @@ namespace PicStitch
                 if (mdpos < 0)
                 {
                     mdpos = Abs(mdpos);
-                    str = mdpos.ToString("0.00000");
+                    str = mdpos.ToString("0.00000", CultureInfo.InvariantCulture);
                     strAry = str.Split('.');
                     if (strAry.Length == 1) mdpos = (pCount - 1) - mdpos;
                     else
                     {
                         str = "0." + strAry[1];
-                        mdpos = (pCount - 1) - mdpos - 3 + (1 - Convert.ToSingle(str));
+                        mdpos = (pCount - 1) - mdpos - 3 + (1 - Convert.ToSingle(str, CultureInfo.InvariantCulture));
                     }
                 }
                 midpos2 = mdpos;
