@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Resources;
 using System.Drawing;
+using System.Globalization;
 
 namespace PicStitch
 {
@@ -1076,31 +1077,31 @@ namespace PicStitch
                 {
                     // The value is split at the decimal point of a 5-decimal string into the
                     // segment index and t. For example, 6.25 gives index 6 and t 0.25000.
-                    ss = CP_t1.ToString("0.00000");
+                    ss = CP_t1.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c1_s = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t1_s = 0;
-                    else t1_s = Convert.ToSingle("0." + sss[1]);
+                    else t1_s = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
 
-                    ss = CP_t2.ToString("0.00000");
+                    ss = CP_t2.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c1_e = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t1_e = 0;
-                    else t1_e = Convert.ToSingle("0." + sss[1]);
+                    else t1_e = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    ss = CP_t2.ToString("0.00000");
+                    ss = CP_t2.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c1_s = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t1_s = 0;
-                    else t1_s = Convert.ToSingle("0." + sss[1]);
+                    else t1_s = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
 
-                    ss = CP_t1.ToString("0.00000");
+                    ss = CP_t1.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c1_e = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t1_e = 0;
-                    else t1_e = Convert.ToSingle("0." + sss[1]);
+                    else t1_e = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
                 }
 
                 rel = BS.Block_Rel[1];
@@ -1115,31 +1116,31 @@ namespace PicStitch
 
                 if (rel == 1)
                 {
-                    ss = CP_t1.ToString("0.00000");
+                    ss = CP_t1.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c2_s = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t2_s = 0;
-                    else t2_s = Convert.ToSingle("0." + sss[1]);
+                    else t2_s = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
 
-                    ss = CP_t2.ToString("0.00000");
+                    ss = CP_t2.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c2_e = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t2_e = 0;
-                    else t2_e = Convert.ToSingle("0." + sss[1]);
+                    else t2_e = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    ss = CP_t2.ToString("0.00000");
+                    ss = CP_t2.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c2_s = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t2_s = 0;
-                    else t2_s = Convert.ToSingle("0." + sss[1]);
+                    else t2_s = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
 
-                    ss = CP_t1.ToString("0.00000");
+                    ss = CP_t1.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c2_e = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t2_e = 0;
-                    else t2_e = Convert.ToSingle("0." + sss[1]);
+                    else t2_e = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception ex)
@@ -1171,31 +1172,31 @@ namespace PicStitch
 
                 if (rel == 1)
                 {
-                    ss = CP_t1.ToString("0.00000");
+                    ss = CP_t1.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c_s = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t_s = 0;
-                    else t_s = Convert.ToSingle("0." + sss[1]);
+                    else t_s = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
 
-                    ss = CP_t2.ToString("0.00000");
+                    ss = CP_t2.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c_e = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t_e = 0;
-                    else t_e = Convert.ToSingle("0." + sss[1]);
+                    else t_e = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    ss = CP_t2.ToString("0.00000");
+                    ss = CP_t2.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c_s = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t_s = 0;
-                    else t_s = Convert.ToSingle("0." + sss[1]);
+                    else t_s = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
 
-                    ss = CP_t1.ToString("0.00000");
+                    ss = CP_t1.ToString("0.00000", CultureInfo.InvariantCulture);
                     sss = ss.Split('.');
                     c_e = Convert.ToInt32(sss[0]);
                     if (sss.Length == 1) t_e = 0;
-                    else t_e = Convert.ToSingle("0." + sss[1]);
+                    else t_e = Convert.ToSingle("0." + sss[1], CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception ex)
