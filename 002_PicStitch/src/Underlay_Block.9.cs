@@ -2,6 +2,7 @@ using CommonLib;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using static CommonLib.ZH_StitchGlobal;
 
@@ -52,43 +53,43 @@ namespace PicStitch
                 // segment.
                 if (vSegment == 1)
                 {
-                    checkData = draw_S.ToString("0.00000");
+                    checkData = draw_S.ToString("0.00000", CultureInfo.InvariantCulture);
                     pos = checkData.Split(new char[] { '.' });
                     c_s = Convert.ToInt32(pos[0]);
                     // Both branches keep t at 0 when the formatted value has no fractional part.
                     if (pos.Length == 1)
                         t_s = 0;
                     else
-                        t_s = Convert.ToSingle("0." + pos[1]);
+                        t_s = Convert.ToSingle("0." + pos[1], CultureInfo.InvariantCulture);
 
-                    checkData = draw_E.ToString("0.00000");
+                    checkData = draw_E.ToString("0.00000", CultureInfo.InvariantCulture);
                     pos = checkData.Split(new char[] { '.' });
                     c_e = Convert.ToInt32(pos[0]);
                     if (pos.Length == 1)
                         t_e = 0;
                     else
-                        t_e = Convert.ToSingle("0." + pos[1]);
+                        t_e = Convert.ToSingle("0." + pos[1], CultureInfo.InvariantCulture);
 
                 }
                 else
                 {
                     // The reversed case mirrors the forward one: start values come from draw_E and
                     // end values from draw_S.
-                    checkData = draw_E.ToString("0.00000");
+                    checkData = draw_E.ToString("0.00000", CultureInfo.InvariantCulture);
                     pos = checkData.Split(new char[] { '.' });
                     c_s = Convert.ToInt32(pos[0]);
                     if (pos.Length == 1)
                         t_s = 0;
                     else
-                        t_s = Convert.ToSingle("0." + pos[1]);
+                        t_s = Convert.ToSingle("0." + pos[1], CultureInfo.InvariantCulture);
 
-                    checkData = draw_S.ToString("0.00000");
+                    checkData = draw_S.ToString("0.00000", CultureInfo.InvariantCulture);
                     pos = checkData.Split(new char[] { '.' });
                     c_e = Convert.ToInt32(pos[0]);
                     if (pos.Length == 1)
                         t_e = 0;
                     else
-                        t_e = Convert.ToSingle("0." + pos[1]);
+                        t_e = Convert.ToSingle("0." + pos[1], CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception ex)
@@ -474,11 +475,11 @@ namespace PicStitch
 
                 // When this branch is skipped, the tangent line's own endpoints SP and LP are kept
                 // as the first row unchanged.
-                if (double.IsInfinity(S) &&
-                    !double.IsInfinity(S_Line) &&
+                if ((double.IsInfinity(S) &&
+                    !double.IsInfinity(S_Line)) ||
                     (!double.IsInfinity(S) &&
-                    double.IsInfinity(S_Line)) &&
-                    Convert.ToDouble(S.ToString("0.0000")) != S_Line)
+                    double.IsInfinity(S_Line)) ||
+                    (!double.IsInfinity(S) && Convert.ToDouble(S.ToString("0.0000")) != S_Line))
                 {
 
                     tempList_IPs = funStitchPathSection_CuttingLine(Sidx, si, ei, SP, S, Align, pos_s, pos_e, blnChkPos);
@@ -1107,6 +1108,8 @@ namespace PicStitch
                                     if (Math.Abs(pos[j]) <= pos2)
                                         bln = true;
                                 }
+                                else if (i - 3 != si)
+                                    bln = true;
 
                                 if (bln)
                                     tmp.Add(IP[j]);
