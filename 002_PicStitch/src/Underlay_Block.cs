@@ -183,6 +183,7 @@ namespace PicStitch
                         Underlay_Angle -= 45;
                         Underlay_Angle = clsFunction.ConvertToSystemAngle(Underlay_Angle);
                         ubsp.StitchAngle = Underlay_Angle;
+                        Underlay_Angle = BSA;
                         ubsp.StitchDetailType = CommonLib.ZH_StitchGlobal.BlockStitchDetailType.Type_EndRun_Stitch;
                         CommonLib.ZH_StitchGlobal.StitchPointsInfo SPI = new CommonLib.ZH_StitchGlobal.StitchPointsInfo(true);
                         SPI = clsStitchGenerator.GenStitches(ubsp, CommonLib.ZH_StitchGlobal.VectorPathType.Type_Bezier, CPs);
@@ -197,6 +198,7 @@ namespace PicStitch
                         Underlay_Angle += 45;
                         Underlay_Angle = clsFunction.ConvertToSystemAngle(Underlay_Angle);
                         ubsp.StitchAngle = Underlay_Angle;
+                        Underlay_Angle = BSA;
                         ubsp.StitchDetailType = CommonLib.ZH_StitchGlobal.BlockStitchDetailType.Type_EndRun_Stitch;
 
                         SPI = new CommonLib.ZH_StitchGlobal.StitchPointsInfo(true);
@@ -422,6 +424,7 @@ namespace PicStitch
                                     tmpList = clsFunction.OutlineRunning(PreP, StitchPList[0], clsFunction.RunningStep, CPs[0]);
                                     cb.Move_Points = clsFunction.PointsAppend(tmpList, cb.Move_Points);
                                     Stitch_Points = clsFunction.PointsAppend(Stitch_Points, tmpList);
+                                    PreP = PointF.Empty;
                                 }
                                 Stitch_Points = clsFunction.PointsAppend(Stitch_Points, StitchPList);
                             }
