@@ -487,7 +487,7 @@ namespace PicStitch
                 NodeInBC node = new NodeInBC(), edit = new NodeInBC();                
 
                 // Both locations are resolved first. The curve is reshaped later, and edit keeps
-                // the split position found on the original CPs.
+                // the split position found before the split.
                 if (BeginP != PointF.Empty)
                 {
                     if (clsFunction.GetLocationOnBC_Point(CPs, BeginP, out ii, out ff)) 
@@ -545,12 +545,17 @@ namespace PicStitch
                 else
                 {
                     // As in GenStitches, the open curve is reversed when BeginP lies nearer its
-                    // far end. edit was located before this reversal.
+                    // far end. edit is located again after this reversal.
                     if (BeginP != PointF.Empty)
                     {
                         List<PointF> pts1 = clsFunction.OutlineRunning(CPs[0], BeginP, spacing, CPs);
                         List<PointF> pts2 = clsFunction.OutlineRunning(BeginP, CPs[CPs.Count - 1], spacing, CPs);
-                        if (pts1.Count > pts2.Count) CPs.Reverse();
+                        if (pts1.Count > pts2.Count)
+                        {
+                            CPs.Reverse();
+                            if (EndP != PointF.Empty && clsFunction.GetLocationOnBC_Point(CPs, EndP, out ii, out ff))
+                                edit = new NodeInBC(0, ii, ff, EndP);
+                        }
                     }
 
                     if (EndP != PointF.Empty)
