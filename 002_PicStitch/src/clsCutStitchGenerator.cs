@@ -82,7 +82,7 @@ namespace PicStitch
                                     ind = ind - 1;
                                     if (ind >= 0)
                                     {
-                                        if ((preprestviousStitch.Code == CodeTypes.UnLock || preprestviousStitch.Code == CodeTypes.Lock && (pStr == tStr || pStr == "ON" || tStr == "ON")))
+                                        if ((preprestviousStitch.Code == CodeTypes.UnLock || preprestviousStitch.Code == CodeTypes.Lock) && (pStr == tStr || pStr == "ON" || tStr == "ON"))
                                             UpdatePreviousPt = true;
                                     }
                                     else
