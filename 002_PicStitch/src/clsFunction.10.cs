@@ -310,12 +310,12 @@ namespace PicStitch
                         // All four bounds must be found. The extra clause drops the case where the
                         // window would be the whole offset curve from head to tail, since a circle
                         // there has no single corner to separate.
-                        if (Correct_CI1_2 >= 0 && Correct_CI1_1 >= 0 && Correct_CI2_2 >= 0 && Correct_CI2_1 >= 0
+                        if (i < Corner_findex.Count && Correct_CI1_2 >= 0 && Correct_CI1_1 >= 0 && Correct_CI2_2 >= 0 && Correct_CI2_1 >= 0
                             && (!(Correct_CI1_2 == 0 && Correct_CI2_2 == 0 && Correct_CI1_1 == cOffset1.Count - 1) || Correct_CI2_1 != cOffset2.Count - 1))
                         {//四個連接點都有找到，且不是整條offset curve的頭尾
                             // StartingPoint_x is the circle's radius, and StartingPoint_y and
-                            // StartingPoint_z start as the corner's x and y. Each pass subtracts
-                            // the current radius from both, turning them into the top-left corner
+                            // StartingPoint_z start as the corner's x and y. Each pass sets them
+                            // to the corner's x and y minus the current radius, the top-left corner
                             // of the bounding box that AddEllipse needs.
                             float StartingPoint_x = Convert.ToSingle(L + Radius_inc), StartingPoint_y = cpoints[Corner_findex[i]].x, StartingPoint_z = cpoints[Corner_findex[i]].y;
                             List<ControlPoint> allCptOfC1 = new List<ControlPoint>(), allCptOfC2 = new List<ControlPoint>();
@@ -351,14 +351,10 @@ namespace PicStitch
                             // on each curve, or once the radius passes 4 * L.
                             do
                             {
-                                // Because the radius grows between passes, this subtraction only
-                                // moves the box by the increment, so the circle stays centred on
-                                // the corner. With corner x = 100 and radius 13, the first box
-                                // starts at 87. After the radius grows to 14, it starts at 87 - 14
-                                // = 73, which is not centred. The shift is cumulative, not
-                                // recomputed from the corner.
-                                StartingPoint_y -= StartingPoint_x;
-                                StartingPoint_z -= StartingPoint_x;
+                                // The box is recomputed from the corner on every pass, so the
+                                // circle stays centred on the corner as the radius grows.
+                                StartingPoint_y = cpoints[Corner_findex[i]].x - StartingPoint_x;
+                                StartingPoint_z = cpoints[Corner_findex[i]].y - StartingPoint_x;
                                 GraphicsPath gp_corner = new GraphicsPath();
                                 gp_corner.AddEllipse(StartingPoint_y, StartingPoint_z, 2 * StartingPoint_x, 2 * StartingPoint_x);
                                 // Flatten turns the ellipse into a polygon, so GetIntersection can
