@@ -414,7 +414,7 @@ namespace PicStitch
                             // only applies to closed curves, and open curves keep just the tail.
                             if (IsClosed) step1 = PointsAppend(step1, cp1.GetRange(0, mm + 1));
                         }
-                        if (cp1_percent_record[i] > 0) step1.Add(cp1_intersection_record_pt[i + 1]);
+                        if (cp1_percent_record[i] > 0) step1.Add(cp1_intersection_record_pt[i]);
 
 
                         step2 = new List<PointF>();
@@ -427,7 +427,7 @@ namespace PicStitch
                             step2 = cp2.GetRange(kk, cp2.Count - kk);
                             if (IsClosed) step2 = PointsAppend(step2, cp2.GetRange(0, mm + 1));
                         }
-                        if (cp2_percent_record[i + 1] > 0) step2.Add(cp2_intersection_record_pt[i + 1]);
+                        if (cp2_percent_record[i] > 0) step2.Add(cp2_intersection_record_pt[i]);
 
                         // A piece with fewer than two points cannot be stitched, so it is not
                         // added.
