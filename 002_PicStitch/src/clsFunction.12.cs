@@ -338,7 +338,7 @@ namespace PicStitch
                                 }
                             }
                         }
-                        else
+                        else if (cnt < cp1.Count - 1)
                         {
                             dist1x = GetTwoPointDistance(cp1[cnt][3], cp1[cnt + 1][0]);
                             dist2x = GetTwoPointDistance(cp2[cnt][3], cp2[cnt + 1][0]);
