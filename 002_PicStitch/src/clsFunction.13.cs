@@ -810,6 +810,7 @@ namespace PicStitch
                 else
                     L = new List<PointF>(List_PointF);
 
+                g.Dispose(); _bitmap.Dispose(); r_1.Dispose(); r_2.Dispose(); g_1.Dispose();
                 return L;
             }
             catch
@@ -850,6 +851,7 @@ namespace PicStitch
                 else
                     L = new List<PointF>(n_CP1);
 
+                g.Dispose(); _bitmap.Dispose(); r_1.Dispose(); r_2.Dispose(); g_1.Dispose();
                 return L;
             }
             catch
@@ -892,6 +894,7 @@ namespace PicStitch
                 else
                     L = new List<PointF>(List_PointF2);
 
+                g.Dispose(); _bitmap.Dispose(); r_1.Dispose(); r_2.Dispose(); g_1.Dispose();
                 return L;
             }
             catch
@@ -931,6 +934,7 @@ namespace PicStitch
                     L = new List<PointF>(n_CP1);
                 else
                     L = new List<PointF>(n_CP2);
+                g.Dispose(); _bitmap.Dispose(); r_1.Dispose(); r_2.Dispose(); g_1.Dispose();
                 return L;
             }
             catch
