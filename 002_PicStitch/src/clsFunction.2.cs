@@ -843,16 +843,16 @@ namespace PicStitch
 
                     tempidx = -1;
                     Dist = double.NaN;
-                    for (i = 1; i < Distances.Count; i++)
+                    for (i = 0; i < Distances.Count; i++)
                     {
-                        if (i == 1 || Dist > Distances[i])
+                        if (i == 0 || Dist > Distances[i])
                         {
                             Dist = Distances[i];
                             tempidx = i;
                         }
                     }
 
-                    if (tempidx > 0)
+                    if (tempidx >= 0)
                     {
                         Knot = new NodeInBC(tempKnots[tempidx]);
 
