@@ -667,8 +667,8 @@ namespace PicStitch
                             {
                                 // The chosen point is matched back to its parameter by exact
                                 // coordinate equality with the solver output.
-                                if (tmpP[z].X == LST_p[index].X &&
-                                    tmpP[z].Y == LST_p[index].Y)
+                                if (tmpP[z].X == LST_o[index].X &&
+                                    tmpP[z].Y == LST_o[index].Y)
                                 {
                                     To_t = fT[z];
                                     I = tmpP[z];
@@ -735,8 +735,8 @@ namespace PicStitch
                         {
                             for (int z = 0; z < rs; z++)
                             {
-                                if (tmpP[z].X == LST_p[index].X &&
-                                    tmpP[z].Y == LST_p[index].Y)
+                                if (tmpP[z].X == LST_o[index].X &&
+                                    tmpP[z].Y == LST_o[index].Y)
                                 {
                                     From_t = fT[z];
                                     I = tmpP[z];
@@ -1115,7 +1115,7 @@ namespace PicStitch
                                 IsTheSamePoint(C1, N2, "") ||
                                 IsTheSamePoint(C2, N1, "") ||
                                 IsTheSamePoint(C2, N2, ""))
-                            { continue; }
+                            { cal_lines.Add(new PointF(C2.X, C2.Y)); continue; }
 
                             PointF I = PointF.Empty;
                             if (GetIntersection(C1, C2, N1, N2, out I))
@@ -1148,7 +1148,7 @@ namespace PicStitch
                                 IsTheSamePoint(C1, W2, "") ||
                                 IsTheSamePoint(C2, W1, "") ||
                                 IsTheSamePoint(C2, W2, ""))
-                            { continue; }
+                            { cal_lines.Add(new PointF(C2.X, C2.Y)); continue; }
 
                             PointF I = PointF.Empty;
                             if (GetIntersection(C1, C2, W1, W2, out I))
