@@ -20,7 +20,7 @@ namespace PicStitch
             List<Double> lstLength = new List<Double>();
             try
             {
-                List<PointF> AllPoints = new List<PointF>();
+                List<PointF> AllPoints = new List<PointF>(lines);
                 bool isIntersection = false;
                 // Each pass cuts at the first crossing found, keeps the longer side, and starts
                 // again until no crossing remains.
@@ -369,8 +369,9 @@ namespace PicStitch
                 }
                 else
                 {
-                    for (int i = id1; i <= id2; i = i + 3)
+                    for (int k = id1; k <= (id2 < id1 ? id2 + BCs.Count - 1 : id2); k = k + 3)
                     {
+                        int i = id2 < id1 ? k % (BCs.Count - 1) : k;
                         if (i == id1)            //the first node
                         {
                             // A start node at t = 1 lies on the next anchor, so its segment adds
@@ -849,6 +850,8 @@ namespace PicStitch
                             PointF tempP = new PointF(tempPoints[i].X, tempPoints[i].Y);
                             tempPoints[i] = new PointF(tempPoints[j].X, tempPoints[j].Y);
                             tempPoints[j] = new PointF(tempP.X, tempP.Y);
+                            x = tempPoints[i].X;
+                            y = tempPoints[i].Y;
                         }
                     }
                 }
