@@ -217,7 +217,7 @@ namespace PicStitch
                 }
 
                 // 如果交點不存在,拋出異常
-                if (float.IsNaN(x) || float.IsNaN(y))
+                if (float.IsNaN(x) || float.IsNaN(y) || float.IsInfinity(x) || float.IsInfinity(y))
                     throw new Exception("GetIntersection邏輯有誤!");
 
                 PA = new PointF(x, y);
@@ -679,6 +679,11 @@ namespace PicStitch
             {
                 // 將線的斜率換算成方程式
                 float Slope = (P1.Y - P2.Y) / (P1.X - P2.X);
+                if (P == P1 || P == P2)
+                {
+                    sidevalue = 0;
+                    return true;
+                }
                 float slope_1 = (P1.Y - P.Y) / (P1.X - P.X);
                 float slope_2 = (P2.Y - P.Y) / (P2.X - P.X);
 
@@ -1023,6 +1028,8 @@ namespace PicStitch
                 int zoom_scale = 2;
                 Region reg = new Region();
                 Region big_reg = new Region();
+                reg.MakeEmpty();
+                big_reg.MakeEmpty();
                 GetBeziersRegion(BCs, zoom_scale, ref GP, ref big_GP, ref reg, ref big_reg);
                 r_v = GetValidLineNodes(GP, big_GP, reg, big_reg, zoom_scale, Node, returnState, ref State);
                 return r_v;
