@@ -604,8 +604,8 @@ namespace PicStitch
         /// <summary>
         /// Same sweep as above, but step sets the direction and the increment. For zero, vertical
         /// or negative slopes, step 1 starts at top-left and any other value starts at
-        /// bottom-right. For positive slopes, step -1 starts at bottom-left. The end tests only
-        /// check the upper bound, so a negative step stops only through a found contact.
+        /// bottom-right. For positive slopes, step -1 starts at bottom-left. A negative step ends
+        /// at the matching lower bound.
         /// </summary>
         internal static int funGetStitchStartPoint(PointF[] ppoints, bool blnClosed, double S, int step, out PointF StartP)
         {
@@ -803,6 +803,7 @@ namespace PicStitch
                         {
                             curP.X += step;
                             if (curP.X > ElementBounds.X + ElementBounds.Width) break;
+                            if (step < 0 && curP.X < ElementBounds.X) break;
                         }
                         else
                         {
@@ -810,10 +811,12 @@ namespace PicStitch
                             if (S != 0 && !double.IsInfinity(S))
                             {
                                 if (curP.Y > ElementBounds.Y + ElementBounds.Height * 2) break;
+                                if (step < 0 && curP.Y < ElementBounds.Y - ElementBounds.Height) break;
                             }
                             else
                             {
                                 if (curP.Y > ElementBounds.Y + ElementBounds.Height) break;
+                                if (step < 0 && curP.Y < ElementBounds.Y) break;
                             }
                         }
 
@@ -885,6 +888,7 @@ namespace PicStitch
                             //Line & Slope is all same (Possible is 3 points collinear) 
                             blnLLine_MultProb = true;
                         }
+                        else blnLLine_MultProb = false;
                     }else{
                         blnLLine_MultProb = false;
                     }  
@@ -938,6 +942,7 @@ namespace PicStitch
                             //Line & Slope is all same (Possible is 3 points collinear) 
                             blnRLine_MultProb = true;
                         }
+                        else blnRLine_MultProb = false;
                     }
                     else
                     {
