@@ -864,7 +864,7 @@ namespace PicStitch
             try
             {
                 List<PointF> In_LineNode = new List<PointF>();
-                for (int i = 0; i < check_P.Length - 1; i++)
+                for (int i = 0; i < check_P.Length; i++)
                 {
                     bool XIn, YIn;
                     XIn = YIn = false;
