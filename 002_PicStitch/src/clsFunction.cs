@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -107,6 +108,7 @@ namespace PicStitch
         //裁剪圖片
         internal static Bitmap CroppedBitmap(Bitmap srcImage, int StartX, int StartY, int Width, int Height)
         {
+            BitmapData srcData = null;
             try
             {
                 int srcWidth = srcImage.Width, srcH = srcImage.Height;
@@ -115,7 +117,7 @@ namespace PicStitch
                 Rectangle srcRect = new Rectangle(0, 0, srcWidth, srcH);
 
                 //將 Bitmap 鎖定到系統記憶體中
-                BitmapData srcData = srcImage.LockBits(new Rectangle(0, 0, srcWidth, srcH), ImageLockMode.ReadOnly, srcFormat);
+                srcData = srcImage.LockBits(new Rectangle(0, 0, srcWidth, srcH), ImageLockMode.ReadOnly, srcFormat);
 
                 //建立 Bitmap 點陣列.
                 int Length = srcData.Stride * srcData.Height;   //整個bitmap的比素數
@@ -133,7 +135,7 @@ namespace PicStitch
                         // The copy assumes StartX and StartY lie inside the source and that the
                         // crop fits. Out-of-range values throw, and the catch then returns
                         // srcImage itself instead of a new bitmap.
-                        int OriginalImagePos = (StartX * srcData.Stride) + (y * srcData.Stride) + (StartY * pixelByteSize) + x;
+                        int OriginalImagePos = (StartY * srcData.Stride) + (y * srcData.Stride) + (StartX * pixelByteSize) + x;
                         int NewImagePos = (y * Width * pixelByteSize) + x;
 
                         // ARGB 四個矩陣值 A->透明度、B->顏色-藍、 G->顏色-綠、 R->顏色-紅
@@ -153,12 +155,15 @@ namespace PicStitch
                 System.Runtime.InteropServices.Marshal.Copy(ExtendedImage, 0, NewImageData.Scan0, ExtendedImage.Length);
                 //非同步解除對於Bitmap影像的記憶體鎖定
                 srcImage.UnlockBits(srcData);
+                srcData = null;
                 NewBitmap.UnlockBits(NewImageData);
 
                 return NewBitmap;
             }
             catch
             {
+                if (srcData != null)
+                    srcImage.UnlockBits(srcData);
                 // On failure the caller receives the same bitmap instance it passed in, not a
                 // copy.
                 return srcImage;
@@ -169,6 +174,7 @@ namespace PicStitch
         //擴張圖片
         internal static Bitmap ExpandBitmap(Bitmap srcImage, int EnlargeSize, Color fillC)
         {
+            BitmapData srcData = null;
             try
             {
                 int srcWidth = srcImage.Width, srcH = srcImage.Height;
@@ -177,7 +183,7 @@ namespace PicStitch
                 PixelFormat srcFormat = srcImage.PixelFormat;
                 int pixelByteSize = GetPixelInfoSize(srcFormat);
                 //將 Bitmap 鎖定到系統記憶體中
-                BitmapData srcData = srcImage.LockBits(new Rectangle(0, 0, srcWidth, srcH), ImageLockMode.ReadOnly, srcFormat);
+                srcData = srcImage.LockBits(new Rectangle(0, 0, srcWidth, srcH), ImageLockMode.ReadOnly, srcFormat);
                 //建立 Bitmap的Byte矩陣.
                 int Length = srcData.Stride * srcData.Height;
                 byte[] bytes = new byte[Length];
@@ -238,12 +244,15 @@ namespace PicStitch
                 System.Runtime.InteropServices.Marshal.Copy(ExtendedImage, 0, NewImageData.Scan0, ExtendedImage.Length);
                 //非同步解除對於Bitmap影像的記憶體鎖定
                 srcImage.UnlockBits(srcData);
+                srcData = null;
                 NewBitmap.UnlockBits(NewImageData);
 
                 return NewBitmap;
             }
             catch
             {
+                if (srcData != null)
+                    srcImage.UnlockBits(srcData);
                 return srcImage;
             }
         }
@@ -307,8 +316,8 @@ namespace PicStitch
                 // Positions are encoded as "index.fraction": the integer part is the control-point
                 // index of a segment start (a multiple of 3) and the fraction is the Bezier t
                 // inside that segment. Formatting to 5 decimals and splitting on '.' separates the
-                // two parts. This assumes '.' is the culture's decimal separator.
-                s = pos1.ToString(format);
+                // two parts. The invariant culture is used, so the separator is always '.'.
+                s = pos1.ToString(format, CultureInfo.InvariantCulture);
                 parts = s.Split('.');
 
                 posStart1 = Convert.ToSingle(parts[0]);
@@ -316,7 +325,7 @@ namespace PicStitch
                 if (parts.Length == 2)//point
                 {
                     s = "0." + parts[1];
-                    posStart2 = Convert.ToSingle(s);
+                    posStart2 = Convert.ToSingle(s, CultureInfo.InvariantCulture);
 
                     posStart2 = float.Parse(posStart2.ToString(format));
                     // A fraction that rounds to 1.00000 means the end of the segment, so it is
@@ -334,14 +343,14 @@ namespace PicStitch
 
                 #region posEnd 的處理.
 
-                s = pos2.ToString(format);
+                s = pos2.ToString(format, CultureInfo.InvariantCulture);
                 parts = s.Split('.');
 
                 posEnd1 = Convert.ToSingle(parts[0]);
                 if (parts.Length == 2)//point
                 {
                     s = "0." + parts[1];
-                    posEnd2 = Convert.ToSingle(s);
+                    posEnd2 = Convert.ToSingle(s, CultureInfo.InvariantCulture);
 
                     posEnd2 = float.Parse(posEnd2.ToString(format));
                     if (posEnd2 == 1)  //換點時
@@ -380,7 +389,7 @@ namespace PicStitch
 
                 #region posBig 的處理.
                 poststart = (float)d;
-                s = poststart.ToString(format);
+                s = poststart.ToString(format, CultureInfo.InvariantCulture);
                 parts = s.Split('.');
 
                 if (!reverse)//正向計算
@@ -391,17 +400,17 @@ namespace PicStitch
                     if (parts.Length == 2)//point
                     {
                         s = "0." + parts[1];
-                        pos = (pos1 - posStart1) + Convert.ToSingle(s);
+                        pos = (pos1 - posStart1) + Convert.ToSingle(s, CultureInfo.InvariantCulture);
                         pos = float.Parse(pos.ToString(format));
 
-                        s = pos.ToString();
+                        s = pos.ToString(CultureInfo.InvariantCulture);
                         parts = s.Split('.');
 
                         poststart += (Convert.ToSingle(parts[0])) * 3;
                         if (parts.Length == 2)
                         {
                             s = "0." + parts[1];
-                            poststart += Convert.ToSingle(s);
+                            poststart += Convert.ToSingle(s, CultureInfo.InvariantCulture);
                         }
                     }
                     else
@@ -414,24 +423,24 @@ namespace PicStitch
                     if (parts.Length == 2)//point
                     {
                         s = "0." + parts[1];
-                        pos = (pos2 - posEnd1) + Convert.ToSingle(s);
+                        pos = (pos2 - posEnd1) + Convert.ToSingle(s, CultureInfo.InvariantCulture);
                         pos = float.Parse(pos.ToString(format));
 
-                        s = pos.ToString();
+                        s = pos.ToString(CultureInfo.InvariantCulture);
                         parts = s.Split('.');
 
                         poststart += (Convert.ToSingle(parts[0])) * 3;
                         if (parts.Length == 2)
                         {
                             s = "0." + parts[1];
-                            poststart += Convert.ToSingle(s);
+                            poststart += Convert.ToSingle(s, CultureInfo.InvariantCulture);
                         }
                     }
                     else
                         poststart += pos2 - posEnd1;
                 }
 
-                s = poststart.ToString(format);
+                s = poststart.ToString(format, CultureInfo.InvariantCulture);
                 parts = s.Split('.');
                 // Wraps a midpoint that went past the last segment start back to the beginning of
                 // the closed path.
@@ -445,7 +454,7 @@ namespace PicStitch
 
                 #region posSmall 的處理.
 
-                s = d.ToString(format);
+                s = d.ToString(format, CultureInfo.InvariantCulture);
                 parts = s.Split('.');
 
                 if (!reverse)//正向計算
@@ -457,15 +466,15 @@ namespace PicStitch
                     if (parts.Length == 2)//point
                     {
                         s = "0." + parts[1];
-                        if ((pos1 - posStart1 - Convert.ToSingle(s)) < 0)
+                        if ((pos1 - posStart1 - Convert.ToSingle(s, CultureInfo.InvariantCulture)) < 0)
                         {
                             if (posend == 0)
-                                posend = (pCount - 1f - 3f) + ((1 + (pos1 - posStart1)) - Convert.ToSingle(s));
+                                posend = (pCount - 1f - 3f) + ((1 + (pos1 - posStart1)) - Convert.ToSingle(s, CultureInfo.InvariantCulture));
                             else
-                                posend = posend - 3f + ((1 + (pos1 - posStart1)) - Convert.ToSingle(s));
+                                posend = posend - 3f + ((1 + (pos1 - posStart1)) - Convert.ToSingle(s, CultureInfo.InvariantCulture));
                         }
                         else
-                            posend += (pos1 - posStart1) - Convert.ToSingle(s);
+                            posend += (pos1 - posStart1) - Convert.ToSingle(s, CultureInfo.InvariantCulture);
                     }
                     else
                         posend += pos1 - posStart1;
@@ -476,15 +485,15 @@ namespace PicStitch
                     if (parts.Length == 2)//point
                     {
                         s = "0." + parts[1];
-                        if ((pos2 - posEnd1 - Convert.ToSingle(s)) < 0)
+                        if ((pos2 - posEnd1 - Convert.ToSingle(s, CultureInfo.InvariantCulture)) < 0)
                         {
                             if (posend == 0)
-                                posend = (pCount - 1f - 3f) + ((1 + (pos2 - posEnd1)) - Convert.ToSingle(s));
+                                posend = (pCount - 1f - 3f) + ((1 + (pos2 - posEnd1)) - Convert.ToSingle(s, CultureInfo.InvariantCulture));
                             else
-                                posend = posend - 3f + ((1 + (pos2 - posEnd1)) - Convert.ToSingle(s));
+                                posend = posend - 3f + ((1 + (pos2 - posEnd1)) - Convert.ToSingle(s, CultureInfo.InvariantCulture));
                         }
                         else
-                            posend += (pos2 - posEnd1) - Convert.ToSingle(s);
+                            posend += (pos2 - posEnd1) - Convert.ToSingle(s, CultureInfo.InvariantCulture);
                     }
                     else
                         posend += pos2 - posEnd1;
@@ -495,7 +504,7 @@ namespace PicStitch
                 if (posend < 0)
                 {
                     posend = Math.Abs(posend);
-                    s = posend.ToString(format);
+                    s = posend.ToString(format, CultureInfo.InvariantCulture);
                     parts = s.Split('.');
 
                     if (parts.Length == 1)
@@ -503,7 +512,7 @@ namespace PicStitch
                     else
                     {
                         s = "0." + parts[1];
-                        posend = pCount - 1 - posend - 3f + (1f - Convert.ToSingle(s));
+                        posend = pCount - 1 - posend - 3f + (1f - Convert.ToSingle(s, CultureInfo.InvariantCulture));
                     }
                 }
                 midpos2 = posend;
@@ -533,7 +542,7 @@ namespace PicStitch
                 // must name a segment start with three more control points after it, otherwise the
                 // indexing throws.
                 pos = float.Parse(pos.ToString("0.00000"));//取小數後5位
-                string s = Convert.ToString(pos.ToString("0.00000"));
+                string s = Convert.ToString(pos.ToString("0.00000", CultureInfo.InvariantCulture));
                 string[] parts = s.Split('.');
                 int index = Convert.ToInt32(parts[0]);
 
@@ -547,7 +556,7 @@ namespace PicStitch
                 else
                 {
                     s = "0." + parts[1];
-                    pp = PointOfFraction(Convert.ToSingle(s), bezier);
+                    pp = PointOfFraction(Convert.ToSingle(s, CultureInfo.InvariantCulture), bezier);
                 }
 
                 return pp;
