@@ -117,6 +117,7 @@ namespace PicStitch
                     GraphicsPath gp = new GraphicsPath();
                     Region TestRegionOriginal = new Region();
                     Region TestRegion = new Region();
+                    bool FirstClosedLoop = true;
                     for (int j = 0; j < RegionData.RegionPtsList.Count; j++)
                     {
                         List<PointF> RegionPt = RegionData.RegionPtsList[j];
@@ -129,8 +130,9 @@ namespace PicStitch
                             // The first closed loop is the outer boundary. Every later loop is cut
                             // out of it as a hole, and this is done for both the original and the
                             // scaled region.
-                            if (j == 0)
+                            if (FirstClosedLoop)
                             {
+                                FirstClosedLoop = false;
                                 TestRegionOriginal = new Region(gp);
 
                                 gp.Reset();
