@@ -961,15 +961,15 @@ namespace PicStitch
                     if (BPInfo.BlockStitchType == ZH_StitchGlobal.BlockStitchOptionType.ComplexFillStitch)
                         cboBlockStitchType.SelectedIndex = 1;
                     else if (BPInfo.BlockStitchType == ZH_StitchGlobal.BlockStitchOptionType.ShiftStitch)
-                        cboBlockStitchType.SelectedIndex = 2;
+                        SelectStitchIndex(cboBlockStitchType, 2);
                     else if (BPInfo.BlockStitchType == ZH_StitchGlobal.BlockStitchOptionType.SatinStitch)
-                        cboBlockStitchType.SelectedIndex = 3;
+                        SelectStitchIndex(cboBlockStitchType, 3);
                     else if (BPInfo.BlockStitchType == ZH_StitchGlobal.BlockStitchOptionType.RandomStitch)
-                        cboBlockStitchType.SelectedIndex = 4;
+                        SelectStitchIndex(cboBlockStitchType, 4);
                     else if (BPInfo.BlockStitchType == ZH_StitchGlobal.BlockStitchOptionType.ZigzagStitch)
-                        cboBlockStitchType.SelectedIndex = 5;
+                        SelectStitchIndex(cboBlockStitchType, 5);
                     else if (BPInfo.BlockStitchType == ZH_StitchGlobal.BlockStitchOptionType.RunningEmbroidery)
-                        cboBlockStitchType.SelectedIndex = 6;
+                        SelectStitchIndex(cboBlockStitchType, 6);
 
                 }
 
@@ -1008,18 +1008,24 @@ namespace PicStitch
                     if (LPInfo.LineStitchType == ZH_StitchGlobal.LineStitchOptionType.RunningStitch)
                         cboLineStitchType.SelectedIndex = 1;
                     else if (LPInfo.LineStitchType == ZH_StitchGlobal.LineStitchOptionType.TripleStitch)
-                        cboLineStitchType.SelectedIndex = 2;
+                        SelectStitchIndex(cboLineStitchType, 2);
                     else if (LPInfo.LineStitchType == ZH_StitchGlobal.LineStitchOptionType.BeanStitch)
-                        cboLineStitchType.SelectedIndex = 3;
+                        SelectStitchIndex(cboLineStitchType, 3);
                     else if (LPInfo.LineStitchType == ZH_StitchGlobal.LineStitchOptionType.ZigzagStitch)
-                        cboLineStitchType.SelectedIndex = 4;
+                        SelectStitchIndex(cboLineStitchType, 4);
                     else if (LPInfo.LineStitchType == ZH_StitchGlobal.LineStitchOptionType.WaveStitch)
-                        cboLineStitchType.SelectedIndex = 5;
+                        SelectStitchIndex(cboLineStitchType, 5);
                 }
 
                 SetOutlineControlValue(LPInfo);
             }
             catch (Exception ex) { throw new Exception(ex.Message, ex); }
+        }
+
+        // A type the list does not offer is shown with no type selected.
+        private static void SelectStitchIndex(ComboBox cbo, int index)
+        {
+            cbo.SelectedIndex = index < cbo.Items.Count ? index : -1;
         }
 
         private void btnStitchPara_Apply_Click(object sender, EventArgs e)
