@@ -1053,7 +1053,7 @@ namespace TextProcess
                             prevInterP = PointData[j + 1].Pt;
                             cIdx = j + 1;
                         }
-                        if (!prevInterP.Equals(InterData1.LineP2))
+                        if (!prevInterP.Equals(InterData2.LineP2))
                         {
                             break;
                         }
@@ -2495,8 +2495,8 @@ namespace TextProcess
                                         bBreakFlag = IsBreakPoint(ShapeData, lineID, skLP[k], out SKCenterPt);
                                         if (bBreakFlag)
                                         {
-                                            float dist1 = GeoMath.PointsDistance(skLP[j], startPt);
-                                            if (GeoMath.PointsDistance(skLP[j], endPt) > dist1)
+                                            float dist1 = GeoMath.PointsDistance(skLP[k], startPt);
+                                            if (GeoMath.PointsDistance(skLP[k], endPt) > dist1)
                                             {
                                                 bEnd = false;
                                                 break;
@@ -3341,9 +3341,10 @@ namespace TextProcess
                     float ff2 = GeoMath.PointsDistance(EP2, tempP2);
                     if (ff2 / ff1 > 8 || ff2 / ff1 < 1 / 8f)
                     {
-                        if (tIdx2 == pList.Count - 1)
+                        if (tIdx2 == 0)
                         {
                             pList.Add(EP2); 
+                            tIdx2 = pList.Count - 1;
                         }
                         else
                         {
@@ -3361,7 +3362,7 @@ namespace TextProcess
                         {
                             tempP1 = EP2;
                             tIdx1 = tIdx2;
-                            tIdx2++;
+                            tIdx2 = (tIdx2 + 1) % pList.Count;
                         }
                     }
                     ShapeData.HeadSKLP1 = tempP1;
@@ -3507,9 +3508,10 @@ namespace TextProcess
                     float ff2 = GeoMath.PointsDistance(EP2, tempP2);
                     if (ff2 / ff1 > 8 || ff2 / ff1 < 1 / 8f)
                     {
-                        if (tIdx2 == pList.Count - 1)
+                        if (tIdx2 == 0)
                         {
                             pList.Add(EP2);
+                            tIdx2 = pList.Count - 1;
                         }
                         else
                         {
@@ -3527,7 +3529,7 @@ namespace TextProcess
                         {
                             tempP1 = EP2;
                             tIdx1 = tIdx2;
-                            tIdx2++;
+                            tIdx2 = (tIdx2 + 1) % pList.Count;
                         }
                     }
                     ShapeData.TailSKLP1 = tempP1;
@@ -3926,24 +3928,31 @@ namespace TextProcess
         /// </summary>
         private int IsABIncluded(List<PointF> ShapeA, List<PointF> ShapeB)
         {
-            Graphics graphicsObj = Graphics.FromImage(new Bitmap(2000, 2000));
-            GraphicsPath gp1 = new GraphicsPath(); //경로 개체 선언,
-            gp1.AddPolygon(ShapeA.ToArray());
-            GraphicsPath gp2 = new GraphicsPath(); //경로 개체 선언,
-            gp2.AddPolygon(ShapeB.ToArray());
-
-            Region rg1 = new Region(gp1);
-            rg1.Exclude(gp2);
-            if (rg1.IsEmpty(graphicsObj))
+            using (Bitmap bmp = new Bitmap(2000, 2000))
+            using (Graphics graphicsObj = Graphics.FromImage(bmp))
+            using (GraphicsPath gp1 = new GraphicsPath()) //경로 개체 선언,
+            using (GraphicsPath gp2 = new GraphicsPath()) //경로 개체 선언,
             {
-                return 0;
-            }
+                gp1.AddPolygon(ShapeA.ToArray());
+                gp2.AddPolygon(ShapeB.ToArray());
 
-            Region rg2 = new Region(gp2);
-            rg2.Exclude(gp1);
-            if (rg2.IsEmpty(graphicsObj))
-            {
-                return 1;
+                using (Region rg1 = new Region(gp1))
+                {
+                    rg1.Exclude(gp2);
+                    if (rg1.IsEmpty(graphicsObj))
+                    {
+                        return 0;
+                    }
+                }
+
+                using (Region rg2 = new Region(gp2))
+                {
+                    rg2.Exclude(gp1);
+                    if (rg2.IsEmpty(graphicsObj))
+                    {
+                        return 1;
+                    }
+                }
             }
 
             return -1;
