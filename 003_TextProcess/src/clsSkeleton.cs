@@ -206,6 +206,7 @@ namespace TextProcess
                                 // Any 2 left from the first pass is cleared once this scan reaches
                                 // it.
                                 nTempImg[x, y] = 0;
+                                bL = true;
                             }
                         }
                     }
@@ -466,7 +467,7 @@ namespace TextProcess
                         }
                 }
             }
-            else
+            // Strokes without junctions are chained from the remaining untraced pixels.
             {
                 bool bL = true;
                 // ChainAllPoints returns false once no untraced skeleton pixel is left. Chains of
