@@ -16,6 +16,7 @@ namespace WorkSystem
         private float _moveDx;
         private float _moveDy;
         private List<int> _selectedIdxList = new List<int>();
+        private static Cursor _targetCursor;
 
         /// <summary>
         /// Chooses the drag mode for this press: point edit, resize, rotate, move, lock or
@@ -402,7 +403,9 @@ namespace WorkSystem
                             {
                                 if (tmp.EditMode > 0)
                                 {
-                                    tmpCursor = new Cursor(Resources.Target.GetHicon());
+                                    if (_targetCursor == null)
+                                        _targetCursor = new Cursor(Resources.Target.GetHicon());
+                                    tmpCursor = _targetCursor;
                                 }
                                 else
                                     tmpCursor = Cursors.SizeAll;
