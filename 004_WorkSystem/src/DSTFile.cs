@@ -312,10 +312,10 @@ namespace WorkSystem
         public override int WriteFile(string FilePath)
         {
             // The file name without its extension becomes the label written into the header. A
-            // name with no dot makes the index -1.
+            // name with no dot (index -1) is used whole.
             FileInfo fi = new System.IO.FileInfo(FilePath);
             int length = fi.Name.LastIndexOf('.');
-            _outFileName = fi.Name.Substring(0, length);
+            _outFileName = length < 0 ? fi.Name : fi.Name.Substring(0, length);
             FileStream fs = new System.IO.FileStream(FilePath, System.IO.FileMode.Create);
             int Size = WriteFile(fs);
             fs.Close();
