@@ -300,13 +300,15 @@ namespace WorkSystem
                     clr.B = info[4];
                     // The colour number is padded to four digits, so 42 becomes "0042".
                     clr.ColorNo = (info[5] * 256 + info[6]).ToString("0000");
-                    for (; info[k] != 0; k++)
-                        strTmp = strTmp + ((char)info[k]).ToString();
+                    int s = k;
+                    for (; info[k] != 0; k++) { }
+                    strTmp = Encoding.Default.GetString(info, s, k - s);
                     clr.BrandName = strTmp;
                     strTmp = "";
                     k++;
-                    for (; info[k] != 0; k++)
-                        strTmp = strTmp + ((char)info[k]).ToString();
+                    s = k;
+                    for (; info[k] != 0; k++) { }
+                    strTmp = Encoding.Default.GetString(info, s, k - s);
                     clr.ColorName = strTmp;
                     CLrs[i] = clr;
                 }
@@ -334,6 +336,7 @@ namespace WorkSystem
         {
             //訊息寫檔
             int p = FilePath.LastIndexOf('.');
+            if (p < 0) p = FilePath.Length;
             string runPath3 = FilePath.Substring(0, p) + ".inf";
             WriteInfo(StitchBlockList, runPath3);
 
@@ -639,6 +642,7 @@ namespace WorkSystem
 
                 //寫入訊息檔
                 int pInx = FileName.LastIndexOf('.');
+                if (pInx < 0) pInx = FileName.Length;
                 string runInfPath = FileName.Substring(0, pInx) + ".inf";
                 WriteInfo(StitchBlockList, runInfPath);
 
