@@ -970,7 +970,8 @@ namespace WorkSystem
             PointF UnTransferPoint = new PointF(0f, 0f);
             PointF TransferXY = new PointF(0f, 0f);
 
-            UnTransferPoint = GetHandleXY(HandleNo, out TransferXY);	//原外框
+            GetHandleXY(HandleNo, out TransferXY);	//原外框
+            UnTransferPoint = GeoMath.Rotate(TransferXY, Center, Rotation);
 
             for (int i = 0; i < GroupData.Count; i++)
             {
@@ -1653,19 +1654,18 @@ namespace WorkSystem
                 LSPara.LineMotifLength = reader.ReadSingle();
                 LSPara.Flip_H = reader.ReadByte();
                 LSPara.Flip_V = reader.ReadByte();
-                // This second motif block is cleared into BSPara again, even though the writer
-                // took it from LSPara. As a result, BSPara ends up holding the line motif data
-                // after a "1.1"/"1.11" load.
-                BSPara.MotifPath.Clear();
+                // This second motif block is read into LSPara, matching the writer, which took it
+                // from LSPara.
+                LSPara.MotifPath.Clear();
                 iCount = reader.ReadInt32();
                 for (int i = 0; i < iCount; i++)
                 {
                     pX = reader.ReadSingle();
                     pY = reader.ReadSingle();
-                    BSPara.MotifPath.Add(new PointF(pX, pY));
+                    LSPara.MotifPath.Add(new PointF(pX, pY));
                 }
-                BSPara.MotifName = reader.ReadString();
-                BSPara.MotifType = reader.ReadByte();
+                LSPara.MotifName = reader.ReadString();
+                LSPara.MotifType = reader.ReadByte();
 
                 LSPara.EVType = reader.ReadByte();
                 LSPara.EVStitchLength = reader.ReadSingle();
@@ -1781,9 +1781,8 @@ namespace WorkSystem
                 writer.Write((byte)BSPara.Flip_H);
                 writer.Write((byte)BSPara.Flip_V);
                 // BSPara.MotifPath is written here and LSPara.MotifPath is written further down.
-                // The "1.1" reader loads both blocks into BSPara.MotifPath, and the second one
-                // overwrites the first. Any change to the order of fields on either side must be
-                // mirrored on the other.
+                // The "1.1" reader loads each block back into its own parameter set. Any change to
+                // the order of fields on either side must be mirrored on the other.
                 writer.Write(BSPara.MotifPath.Count);
                 for (int i = 0; i < BSPara.MotifPath.Count; i++)
                 {
