@@ -477,8 +477,14 @@ namespace WorkSystem
             int UndoID = _UndoBuffer.GetNewUndoID();
             // Processed from the highest index down, so moving a later object never shifts an
             // earlier one that has not yet been handled.
+            int BackLimit = _DesignLayerList.Count - 1;
             for (int i = listObj.Count - 1; i >= 0; i--)
             {
+                if (listIndex[i] >= BackLimit)
+                {
+                    BackLimit = listIndex[i] - 1;
+                    continue;
+                }
                 // The object is inserted two slots ahead and then its old slot is removed, so it
                 // ends up one slot further on. At index 3 in a list of 6 it is inserted at 5,
                 // index 3 is removed, and it lands at 4.
@@ -885,9 +891,9 @@ namespace WorkSystem
                     {
                         // The old values are captured before ClearBSData and FillObject change
                         // them, so undo can put them back.
-                        string OldBrand = shapeObj.LSPara.BrandName;
-                        string OldColorName = shapeObj.LSPara.ColorName;
-                        string OldColorNo = shapeObj.LSPara.ColorNo;
+                        string OldBrand = shapeObj.BSPara.BrandName;
+                        string OldColorName = shapeObj.BSPara.ColorName;
+                        string OldColorNo = shapeObj.BSPara.ColorNo;
                         Color OldColor = shapeObj.FillColor;
                         bool OldFilled = shapeObj.Filled;
                         shapeObj.FillColor = fillColor;
@@ -1246,7 +1252,20 @@ namespace WorkSystem
                         objpls.CheckPointsInArea(SelectedRegion, IndexList);
                         if (IndexList.Count > 0)
                         {
-                            DeletePointList(IndexList);
+                            int UndoID = _UndoBuffer.GetNewUndoID();
+                            if (IndexList.Count > 1 && IndexList[0] < IndexList[1])
+                            {
+                                IndexList.Reverse();
+                            }
+                            for (int j = 0; j < IndexList.Count; j++)
+                            {
+                                int newIndex = IndexList[j];
+                                List<clsStitchPoint> Outpt = objpls.DeletePoint(ref newIndex);
+                                if (Outpt.Count > 0)
+                                {
+                                    AddToUndoBuffer_DeleteOrAddPoint(objpls, OPType.DeletePt, UndoID, newIndex, Outpt);
+                                }
+                            }
                         }
                     }
                 }
