@@ -949,10 +949,10 @@ namespace  WorkSystem
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                bool bAllTypeImageShape = false;
+                bool bAllTypeImageShape = true;
                 foreach(GraphicShape copyShapeObj in _CopyList)
                 {
-                    if(copyShapeObj.GetType().Name == "shapeImage")
+                    if(copyShapeObj.GetType().Name != "shapeImage")
                     {
                         bAllTypeImageShape = false;
                         break;      //跳出Foreach
