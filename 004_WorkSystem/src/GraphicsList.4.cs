@@ -484,6 +484,7 @@ namespace WorkSystem
                             shapeBezierObj.ID = GetAvailableID();
                             outlineObjectList.Add(shapeBezierObj);
                         }
+                        int ID = GetNewUndoID();
                         // save outline objects to undo buffer and objects list
                         do
                         {
@@ -498,6 +499,7 @@ namespace WorkSystem
                                 }
                             }
                             Add(outlineObjectList[sel]);
+                            AddToUndoBuffer(outlineObjectList[sel], OPType.New, ID);
                             outlineObjectList.RemoveAt(sel);
                         }
                         while (outlineObjectList.Count > 0);
