@@ -137,7 +137,7 @@ namespace WorkSystem
                     shapeFontOutline outline = outlineList[i];
                     lineList.Add(outline.GetPointList(false));
                 }
-                if (lineList.Count > 0)
+                if (bOutline && lineList.Count > 0)
                 {
                     // The outline path starts from the end of the last block drawn, so it follows
                     // on from the fill stitches.
@@ -495,7 +495,7 @@ namespace WorkSystem
                     // so the head indexes still hold.
                     for (int i = SkLine.Count - 1; i >= 0; i--)
                     {
-                        if (i == SkLinePointsIdx[1])
+                        if (i == SkLinePointsIdx[1] + 1)
                         {
                             SkLine[i] = intersectPointsList[1];
                             SkLine.RemoveRange(i + 1, SkLine.Count - (i + 1));
