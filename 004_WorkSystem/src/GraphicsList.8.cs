@@ -82,10 +82,10 @@ namespace WorkSystem
                         if (File.Exists(vFiles[i]))
                         {
                             clsMotifData mData = new clsMotifData();
-                            // GetMotifFileData can return null on a header mismatch, which makes
-                            // the Count check throw; the outer catch then ends the whole scan.
+                            // GetMotifFileData can return null on a header mismatch; such a file
+                            // is skipped and the scan goes on.
                             mData = GetMotifFileData(vFiles[i], UnitRealScaleX, UnitRealScaleY);
-                            if (mData.PointList.Count > 0)
+                            if (mData != null && mData.PointList.Count > 0)
                             {
                                 String Key = vFiles[i];
                                 // The key keeps only the file name after the last backslash, so
@@ -119,7 +119,7 @@ namespace WorkSystem
                         {
                             clsMotifData mData = new clsMotifData();
                             mData = GetMotifFileData(vFiles[i], UnitRealScaleX, UnitRealScaleY);
-                            if (mData.PointList.Count > 0)
+                            if (mData != null && mData.PointList.Count > 0)
                             {
                                 String Key = vFiles[i];
                                 int nn = Key.LastIndexOf("\\");
