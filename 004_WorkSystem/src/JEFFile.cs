@@ -356,7 +356,7 @@ namespace WorkSystem
                 "0xE3BE81","224","Bamboo"
             };
             int arrayLength = arrayHtmlColor.Length/3;
-            int ColorIndex = ((ThreadCode - 1) % arrayLength);
+            int ColorIndex = (((ThreadCode - 1) % arrayLength) + arrayLength) % arrayLength;
 
             int arrayIndex = ColorIndex * 3;
             if (arrayIndex < arrayHtmlColor.Length)
