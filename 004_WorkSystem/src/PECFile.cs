@@ -353,7 +353,7 @@ namespace WorkSystem
                         {
                             maxX = nX;
                         }
-                        else if (nX < minX)
+                        if (nX < minX)
                         {
                             minX = nX;
                         }
@@ -361,7 +361,7 @@ namespace WorkSystem
                         {
                             maxY = -nY;
                         }
-                        else if (-nY < minY)
+                        if (-nY < minY)
                         {
                             minY = -nY;
                         }
