@@ -295,7 +295,6 @@ namespace WorkSystem
 								StitchCount += Stitches;
 								sb.EndCoord = new Point( X_Pos, Y_Pos );
 								sb.StitchNum = Stitches;
-								sb.ColorId = i;
 								StitchBlockList.Add( sb );
 								sb = new clsStitchBlock();
 								sb.BrandName = "";
@@ -325,13 +324,13 @@ namespace WorkSystem
 						// 次へ向けて数値を保持
 						if( X_Pos > MaxX )
 							MaxX = X_Pos;
-						else if( X_Pos < MinX )
+						if( X_Pos < MinX )
 							MinX = X_Pos;
 						// Y is negated so the extents are in screen orientation with Y growing
 						// downward.
 						if( -Y_Pos > MaxY )
 							MaxY = -Y_Pos;
-						else if( -Y_Pos < MinY )
+						if( -Y_Pos < MinY )
 							MinY = -Y_Pos;
 						LastCode = code;
 						if( code == CodeTypes.End ) {
