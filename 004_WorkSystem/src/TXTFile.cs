@@ -33,9 +33,10 @@ namespace WorkSystem
             bool bEOR = false;
             try
             {
-                // Only the point list is cleared here; blocks and colours from earlier reads stay
-                // in their lists.
+                // The point, block and colour lists are cleared so earlier reads do not carry over.
                 this.PointList.Clear();
+                StitchBlockList.Clear();
+                ColorList.Clear();
                 hFile = new StreamReader(FileName);
                 while ((sCommand = hFile.ReadLine()) != null)
                 {
@@ -105,14 +106,11 @@ namespace WorkSystem
                     float tempY = 0;
                     for (int i = 0; i < tempList.Count; i++)
                     {
-                        tempX = tempList[i].X;
-                        if (i > 0)
-                        {
-                            // Only Y is accumulated from earlier points, while X is taken as is;
-                            // with points (1,2),(4,6) this gives (0,1),(2,4).
-                            tempY += tempList[i - 1].Y;
-                        }
-                        PointList.Add(new PointF(tempY, tempX));
+                        // Each point is an offset from the previous one; the running totals are
+                        // rotated like absolute points.
+                        tempX += tempList[i].X;
+                        tempY += tempList[i].Y;
+                        PointList.Add(new PointF(tempY, -tempX));
                     }
                 }
                 
