@@ -570,7 +570,10 @@ namespace WorkSystem
                 _stitchPoint.Y = StitchPt.Y / _realScaleY * 0.1f;
             }
 
+            g.Dispose();
+            var oldImage = picWorkArea.Image;
             picWorkArea.Image = bmp;
+            if (oldImage != null && oldImage != bmp) oldImage.Dispose();
 
             // Returning false tells the caller the last stitch is shown. The auto run is cleared
             // at the same point.
