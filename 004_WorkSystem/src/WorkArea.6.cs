@@ -510,6 +510,7 @@ namespace WorkSystem
 				if (flag2)
 				{
 					this.GraftParaData.Thread_BuildGraft.Abort();
+					this.GraftParaData.Thread_BuildGraft.Join();
 				}
 				bool flag3 = !this.GraftParaData.Timer_Progress.Enabled;
 				if (flag3)
@@ -541,6 +542,7 @@ namespace WorkSystem
 				{
 					string fileName = saveFileDialog.FileName;
 					this.Cursor = Cursors.WaitCursor;
+					bool saveFailed = false;
 					// StitchesDataList is read by the same index as HoopRangeList, so the two
 					// lists must stay aligned one for one.
 					for (int i = 0; i < this.GraftParaData.StitchesDataList.Count; i++)
@@ -584,6 +586,12 @@ namespace WorkSystem
 								BinaryWriter binaryWriter = new BinaryWriter(fileStream);
 								bool flag4 = p.WriteFile(binaryWriter, clsStitchesData.BlockList, clsStitchesData.BlockJumpList, new List<clsAppliqueData>());
 								fileStream.Close();
+								// WriteFile reports its own errors by returning false; only a
+								// section without blocks is expected to write nothing.
+								if (!flag4 && clsStitchesData.BlockList.Count > 0)
+								{
+									saveFailed = true;
+								}
 								// When WriteFile reports failure, the partial file is deleted so
 								// that no broken section file is left behind.
 								bool flag5 = !flag4 && File.Exists(text);
@@ -595,9 +603,10 @@ namespace WorkSystem
 						}
 						catch
 						{
+							saveFailed = true;
 						}
 					}
-					MessageBox.Show("Save complete");
+					MessageBox.Show(saveFailed ? "Some section files could not be saved" : "Save complete");
 					this.Cursor = Cursors.Default;
 				}
 			}
