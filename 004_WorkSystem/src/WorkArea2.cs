@@ -329,6 +329,10 @@ namespace WorkSystem
 										image.RotateFlip(type);
 									}
 									Functions.FillPattern(g, image, rectDraw);
+									if(!this.GraphicsData.JigsawBoard.IsAutoCollaged)
+									{
+										image.Dispose();
+									}
 								}
 							}
 						}
@@ -494,6 +498,7 @@ namespace WorkSystem
 			this.PopupMenu_QuiltTool_EditPoint.Enabled=bCanDelete;
 			this.PopupMenu_QuiltTool_AddPoint.Enabled=bCanAdd;
 			this.PopupMenu_QuiltTool_DeletePoint.Enabled=bCanAdd;
+			this.PopupMenu_QuiltTool_EditPoint.Visible=true;
 
 			// When points can be both added and edited, the edit item is hidden, and delete needs
 			// a chosen point.
@@ -583,7 +588,7 @@ namespace WorkSystem
 
 		/// <summary>
 		/// Saves the board. Without a file name, or when bNewFile is set, a dialog asks for one.
-		/// Otherwise the current name's extension becomes .qtb, and the name must contain a dot.
+		/// Otherwise the current name's extension becomes .qtb, or .qtb is added when it has none.
 		/// </summary>
 		public bool SaveAsQTB(bool bNewFile)
 		{
@@ -610,8 +615,7 @@ namespace WorkSystem
 				}
 				else
 				{
-					int splitIdx=_currFileName.LastIndexOf(System.Convert.ToChar(@"."));
-					_currFileName=_currFileName.Substring(0,splitIdx)+".qtb";
+					_currFileName=Path.ChangeExtension(_currFileName,".qtb");
 					FileName=_currFileName;
 				}
 				return WriteQTB(FileName);
