@@ -398,8 +398,8 @@ namespace WorkSystem
         }
         public void SaveFontImage()
         {
-            // Letter ID 0 is excluded here as well as the unset value -1.
-            if (_fontLetterID <= 0)
+            // Only the unset value -1 is excluded; letter ID 0 is valid.
+            if (_fontLetterID < 0)
                 return;
 
             if (_currFileName == "")
