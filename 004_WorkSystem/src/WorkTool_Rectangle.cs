@@ -76,6 +76,7 @@ namespace WorkSystem
                             MousePoint.Y = MouseDownPt.Y - (MousePoint.X - MouseDownPt.X);
                         else
                             MousePoint.Y = MouseDownPt.Y + (MousePoint.X - MouseDownPt.X);
+                        PT.Y = System.Math.Min(MousePoint.Y, MouseDownPt.Y);
                     }
                     shapeRectangle = new shapeRectangle(PT.X, PT.Y, System.Math.Abs(MousePoint.X - MouseDownPt.X), System.Math.Abs(MousePoint.Y - MouseDownPt.Y), WA.PenColor, WA.FillColor, WA.DrawFilled, WA.LineWidth);
                 }
