@@ -66,7 +66,7 @@ namespace WorkSystem
                     // TryParse turns the version into a decimal so that ranges like 1.4 to 1.6 can
                     // be compared. Decimal keeps values like 1.2M exact, so the equality checks
                     // are reliable.
-                    if (!decimal.TryParse(ReadFileVersion, out readVersion))
+                    if (!decimal.TryParse(ReadFileVersion, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out readVersion))
                     {
                         MessageBox.Show("The file format is not available !", "Open Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         DataReader.Close();
