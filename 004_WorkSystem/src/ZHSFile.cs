@@ -327,9 +327,9 @@ namespace WorkSystem
                 UnknownCount = 0;
                 JumpCountInFile = 0;
 
-                // The first block takes colour 0. Later blocks take the colour index carried by
-                // the StopCode or ColorChangeCode record that opens them.
-                ColorId = 0;
+                // The first block takes the colour of the first block-table entry. Later blocks take
+                // the colour index carried by the StopCode or ColorChangeCode record that opens them.
+                ColorId = BlockData.Count > 0 ? BlockData[0].ColorId : 0;
                 bFirst = false;
                 firstdx = 0;
                 firstdy = 0;
@@ -1511,9 +1511,8 @@ namespace WorkSystem
                 // give 103 + 80 + 11 = 194.
                 int offblockData = 103 + 20 * OutBlockData.Count + 8 + 3;
                 // Colour count byte, 3 RGB bytes per colour, the 16-bit brand length, and then the
-                // brand text. The text length is counted in characters, which equals the written
-                // byte count only while each character encodes to one byte.
-                int offcolors = 1 + 3 * ColorNum + 2 + BrandInfo.Length;
+                // brand text. The text length is counted in the bytes written by Encoding.Default.
+                int offcolors = 1 + 3 * ColorNum + 2 + Encoding.Default.GetByteCount( BrandInfo );
                 // 16-bit count plus 5 bytes per appliqué entry.
                 int offappliData = 2 + 5 * AppliqueDataList.Count;
 
