@@ -487,7 +487,7 @@ namespace WorkSystem
 								try
 								{
 									MemoryStream ms = new MemoryStream(ImgBytes);
-									this.TargetImg = (Bitmap)Image.FromStream(ms);
+									using (Image tmpImg = Image.FromStream(ms)) this.TargetImg = new Bitmap(tmpImg);
 									ms.Dispose();
 								}
 								catch { }
@@ -770,11 +770,12 @@ namespace WorkSystem
 		private float GetHueDis(float Hue1, float Hue2)
 		{
 			// Hues above 180 are moved into the range -180 to 180 before subtracting. For example,
-			// 350 and 10 give 20. This does not give the shortest arc for every pair: 170 and 190
-			// give 340.
+			// 350 and 10 give 20. The difference is then folded to the shortest arc: 170 and 190
+			// give 20.
 			if (Hue1 > 180) Hue1 = Hue1 - 360;
 			if (Hue2 > 180) Hue2 = Hue2 - 360;
-			return Math.Abs(Hue1 - Hue2);
+			float HueDis = Math.Abs(Hue1 - Hue2);
+			return Math.Min(HueDis, 360 - HueDis);
 		}
 
 		/// <summary>
