@@ -176,9 +176,9 @@ namespace WorkSystem
 			set
 			{
 				// Only the remainder modulo 4 is kept, so the value counts quarter turns, e.g. 5
-				// becomes 1. A negative value stays negative, since C# % keeps the sign, e.g. -1
-				// stays -1, and GetRotateFlip then treats it like 3.
-				value = value % 4;
+				// becomes 1. A negative value is wrapped into 0 to 3, e.g. -1
+				// becomes 3.
+				value = ((value % 4) + 4) % 4;
 				this._RotateDegree = value;
 			}
 		}
@@ -502,7 +502,9 @@ namespace WorkSystem
 							try
 							{
 								MemoryStream ms = new MemoryStream(ImgBytes);
-								this.ItemImg = (Bitmap)Image.FromStream(ms);
+								Image tmpImg = Image.FromStream(ms);
+								this.ItemImg = new Bitmap(tmpImg);
+								tmpImg.Dispose();
 								ms.Dispose();
 							}
 							catch { }
@@ -619,7 +621,7 @@ namespace WorkSystem
 
 			// These are the YCbCr chroma values, both offset by 128, so a neutral grey gives about
 			// 128 for each.
-			Cb = 0.148f * red - 0.291f * green + 0.439f * blue+128;
+			Cb = -0.148f * red - 0.291f * green + 0.439f * blue+128;
 			Cr = 0.439f * red - 0.368f * green - 0.071f * blue+128;
 			// The RGB rule must pass first: red must be dominant and bright enough, and the spread
 			// must be over 15. Only then do the chroma ranges decide, and either range alone is
