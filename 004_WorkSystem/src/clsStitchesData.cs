@@ -93,7 +93,7 @@ namespace WorkSystem
 
             // Shapes are not disposed here because StitchShapeList may be the caller's list that
             // GetZHSStitchesData stored.
-            StitchShapeList.Clear();
+            StitchShapeList = new List<shapeStitch>();
 
             for (int i = 0; i < BlockList.Count; i++)
             {
@@ -652,9 +652,10 @@ namespace WorkSystem
                 g.DrawString(ColorData.BrandName, font, blackBrush, x + (int)(intWidth * 0.5), y);
             }
             phd.ptCurrentPosition.Y = y;
-            // When the loop finishes, the truncation flag is cleared so that the next section
-            // starts with its usual heading gap.
+            // When the loop finishes, the truncation flag and resume index are cleared so that the
+            // next section starts with its usual heading gap from its first block.
             phd.bHasTruncatedData = false;
+            phd.PrintOrderIdx = 0;
         }
         public void DrawGraftColorList(ref int CurY, Graphics g, int pageWidth, int pageHeight, clsStitchesData StitchesData, int PrintDataIdx)
         {
