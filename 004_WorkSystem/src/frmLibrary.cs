@@ -262,6 +262,7 @@ namespace WorkSystem
 
             listView_Stitches.BeginUpdate();
             listView_Stitches.Items.Clear();
+            imageList_Stitches.Images.Clear();
             for (int i = 0; i < fileNames.Length; i++)
             {
                 ListViewItem item = new ListViewItem();
