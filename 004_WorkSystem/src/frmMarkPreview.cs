@@ -285,7 +285,10 @@ namespace WorkSystem
                     }
                 }
 
+                Image oldImage = picPath.BackgroundImage;
                 picPath.BackgroundImage = newbitmap;
+                if (oldImage != null)
+                    oldImage.Dispose();
                 picPath.Width = imagewidth;
                 picPath.Height = imageheight;
 
@@ -302,8 +305,9 @@ namespace WorkSystem
                 if (bLoad)
                     ClientSize = new Size(iWidth, iHeight);
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show("Error : " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
