@@ -227,8 +227,9 @@ namespace WorkSystem
         private void ApplySettings()
         {
             // SelectedItem is null if curLangName matched no item and the user picked none, and
-            // ToString then throws.
-            CommonLib.Settings.curLangName = comboBox_Language.SelectedItem.ToString();
+            // the saved name is then kept.
+            if (comboBox_Language.SelectedItem != null)
+                CommonLib.Settings.curLangName = comboBox_Language.SelectedItem.ToString();
         }
     }
 }
