@@ -83,8 +83,8 @@ namespace WorkSystem
 
             // Rounded to one decimal to match DecimalPlaces = 1. The Value setter throws outside
             // the designer range of 5.0 to 10000.
-            numUpDown_WReal.Value = decimal.Parse(sizeShape.Width.ToString("0.0"));
-            numUpDown_HReal.Value = decimal.Parse(sizeShape.Height.ToString("0.0"));
+            numUpDown_WReal.Value = Math.Min(numUpDown_WReal.Maximum, Math.Max(numUpDown_WReal.Minimum, decimal.Parse(sizeShape.Width.ToString("0.0"))));
+            numUpDown_HReal.Value = Math.Min(numUpDown_HReal.Maximum, Math.Max(numUpDown_HReal.Minimum, decimal.Parse(sizeShape.Height.ToString("0.0"))));
             bAllowMaintain = true;
             //args
             LastEdit = LastEditState.None;
@@ -110,8 +110,8 @@ namespace WorkSystem
             numUpDown_HRatio.Value = numUpDown_WRatio.Value = 100;
 
             //real size
-            numUpDown_WReal.Value = decimal.Parse(sizeShape.Width.ToString("0.0"));
-            numUpDown_HReal.Value = decimal.Parse(sizeShape.Height.ToString("0.0"));
+            numUpDown_WReal.Value = Math.Min(numUpDown_WReal.Maximum, Math.Max(numUpDown_WReal.Minimum, decimal.Parse(sizeShape.Width.ToString("0.0"))));
+            numUpDown_HReal.Value = Math.Min(numUpDown_HReal.Maximum, Math.Max(numUpDown_HReal.Minimum, decimal.Parse(sizeShape.Height.ToString("0.0"))));
             bAllowMaintain = true;
             //args 
             LastEdit = LastEditState.None;
@@ -335,12 +335,12 @@ namespace WorkSystem
                     float ratio = (float)sizeShape.Height / (float)sizeShape.Width;
                     // The entered value is cut to whole millimetres before scaling, so 80.7 is
                     // treated as 80.
-                    this.numUpDown_HReal.Value = (decimal)((int)(numUpDown_WReal.Value) * ratio);
+                    this.numUpDown_HReal.Value = Math.Min(numUpDown_HReal.Maximum, Math.Max(numUpDown_HReal.Minimum, (decimal)((int)(numUpDown_WReal.Value) * ratio)));
                 }
                 else if (LastEdit == LastEditState.Height)
                 {
                     float ratio = (float)sizeShape.Width / (float)sizeShape.Height;
-                    this.numUpDown_WReal.Value = (decimal)((int)(numUpDown_HReal.Value) * ratio);
+                    this.numUpDown_WReal.Value = Math.Min(numUpDown_WReal.Maximum, Math.Max(numUpDown_WReal.Minimum, (decimal)((int)(numUpDown_HReal.Value) * ratio)));
                 }
             }
             bAllowMaintain = true;
