@@ -333,12 +333,30 @@ namespace WorkSystem
 			else if (this.LastEdit == frmSetSize.LastEditState.Width)
 			{
 				float num = this.sizeShape.Height / this.sizeShape.Width;
-				this.numUpDown_HReal.Value = (decimal)((float)this.numUpDown_WReal.Value * num);
+				decimal d = (decimal)((float)this.numUpDown_WReal.Value * num);
+				if (d < this.numUpDown_HReal.Minimum)
+				{
+					d = this.numUpDown_HReal.Minimum;
+				}
+				if (d > this.numUpDown_HReal.Maximum)
+				{
+					d = this.numUpDown_HReal.Maximum;
+				}
+				this.numUpDown_HReal.Value = d;
 			}
 			else if (this.LastEdit == frmSetSize.LastEditState.Height)
 			{
 				float num = this.sizeShape.Width / this.sizeShape.Height;
-				this.numUpDown_WReal.Value = (decimal)((float)this.numUpDown_HReal.Value * num);
+				decimal d = (decimal)((float)this.numUpDown_HReal.Value * num);
+				if (d < this.numUpDown_WReal.Minimum)
+				{
+					d = this.numUpDown_WReal.Minimum;
+				}
+				if (d > this.numUpDown_WReal.Maximum)
+				{
+					d = this.numUpDown_WReal.Maximum;
+				}
+				this.numUpDown_WReal.Value = d;
 			}
 			this.bAllowMaintain = true;
 		}
