@@ -917,9 +917,9 @@ namespace WorkSystem
         {
             try
             {
-                // Only undo when a preview exists. With the first constructor SrcShapeObj stays
-                // null, but the flag then never leaves true, so this block is not reached.
-                if (!bFirstPreBuild)
+                // Restore the settings whenever a shape was supplied. With the first constructor
+                // SrcShapeObj stays null, so this block is not reached.
+                if (SrcShapeObj != null)
                 {
                     string shapeClass = SrcShapeObj.GetType().Name;
                     // The fields below are also assigned one by one from the snapshot, so each of
@@ -980,7 +980,7 @@ namespace WorkSystem
                         }
                     }
 
-                    if (GraphicsPath.GetStitchOrderList(true).Count > 0)
+                    if (!bFirstPreBuild && GraphicsPath.GetStitchOrderList(true).Count > 0)
                     {
                         GraphicsPath.RemoveStitchListAt(0);
                         GraphicsPath.ReSetStitchesOrder();
