@@ -793,7 +793,7 @@ namespace WorkSystem
             Drawing2D.GraphicsPath tempPath = new Drawing2D.GraphicsPath();
             if (Pts.Count > 0)
             {
-                if (Pts.Count > 2)
+                if (Pts.Count > 3)
                     tempPath.AddBeziers(Pts.ToArray());
                 else tempPath.AddLines(Pts.ToArray());
             }
@@ -952,7 +952,7 @@ namespace WorkSystem
                     result.Add(new clsStitchPoint(newPt[2]));
 
                     // PointIndex now refers to the inserted middle anchor.
-                    PointIndex = PointIndex + 2;
+                    PointIndex = PointIndex + 3;
                 }
                 AreaPath = null;
             }
@@ -1127,9 +1127,9 @@ namespace WorkSystem
                     PointF ptEnd = PointList[PointList.Count - 1];
                     PointList[0] = new PointF(ptEnd.X, ptEnd.Y);
                 }
-                NewSizeData();
-                AreaPath = null;
             }
+            NewSizeData();
+            AreaPath = null;
         }
 
         public override bool IsEditObject()
