@@ -685,6 +685,7 @@ namespace WorkSystem
             }
             catch
             {
+                throw;
             }
         }
 
@@ -699,6 +700,7 @@ namespace WorkSystem
                 this.PointList.Clear();
                 byte r, g, b;
                 float x, y;
+                List<int> removedIdx = new List<int>();
                 int ptCount = reader.ReadInt32();
 
                 if (ptCount > 0)
@@ -721,6 +723,7 @@ namespace WorkSystem
                             this.PointList.RemoveAt(i);
                             this.PointList.RemoveAt(i - 1);
                             this.PointList.RemoveAt(i - 2);
+                            removedIdx.Add(i);
                         }
                     }
 
@@ -762,14 +765,14 @@ namespace WorkSystem
 
                         // The saved indices were written against the list as stored, before
                         // zero-length segments were removed above.
-                        this._dirStartIdx = reader.ReadInt32();
+                        this._dirStartIdx = ShiftForRemoved(reader.ReadInt32(), removedIdx);
                         this._dirStart_t = reader.ReadSingle();
 
                         x = reader.ReadSingle() * RealScaleX;
                         y = -reader.ReadSingle() * RealScaleY;
                         this._dirEndPt = new PointF(x, y);
 
-                        this._dirEndIdx = reader.ReadInt32();
+                        this._dirEndIdx = ShiftForRemoved(reader.ReadInt32(), removedIdx);
                         this._dirEnd_t = reader.ReadSingle();
 
                         this.bLongStitch = reader.ReadBoolean();
@@ -808,6 +811,17 @@ namespace WorkSystem
             {
             }
             return false;
+        }
+
+        private static int ShiftForRemoved(int idx, List<int> removed)
+        {
+            int shifted = idx;
+            foreach (int i in removed)
+            {
+                if (idx >= i)
+                    shifted -= 3;
+            }
+            return shifted;
         }
     }
 }
