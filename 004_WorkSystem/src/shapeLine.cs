@@ -967,9 +967,8 @@ namespace WorkSystem
                 }
                 if (Rotation != 0)
                 {
-                    // The pivot comes from AreaPath's bounds, so AreaPath must already be built.
-                    // If it is null the catch returns null.
-                    RectangleF rr = AreaPath.GetBounds();
+                    // The pivot comes from the unrotated path's own bounds, as in CreateAreaRegion.
+                    RectangleF rr = path.GetBounds();
                     Matrix m = new Matrix();
                     m.RotateAt(Rotation, new PointF(rr.Left + rr.Width / 2.0F, rr.Top + rr.Height / 2.0F), MatrixOrder.Append);
                     path.Transform(m);
