@@ -36,7 +36,7 @@ namespace WorkSystem
         }
         public shapeOutline(List<PointF> CtrlPointList, Color lineColor)
         {
-            base.Initialize();
+            Initialize();
             for (int i = 0; i < CtrlPointList.Count; i++)
             {
                 PointList.Add(new PointF(CtrlPointList[i].X, CtrlPointList[i].Y));
@@ -328,7 +328,7 @@ namespace WorkSystem
                         // On a closed outline, a run that starts at point 0 and a run that ends at
                         // the last point are one stretch across the seam, so they are joined into
                         // a single piece.
-                        if (fIdx[0] == 0 && eIdx[eIdx.Count - 1] == PointList.Count - 1)
+                        if (ClosePath && fIdx[0] == 0 && eIdx[eIdx.Count - 1] == PointList.Count - 1)
                         {
                             List<PointF> lp = new List<PointF>();
                             for (Int32 i = eIdx[0]; i <= eIdx[eIdx.Count - 1]; i++)
