@@ -772,6 +772,13 @@ namespace WorkSystem
 					return true;
 				}
 			}
+			if (ClosePath && PtList.Length > 2)
+			{
+				PointF p1 = PtList[PtList.Length - 1];
+				PointF p2 = PtList[0];
+				if (GeoMath.IsPointOnLine(mousePt, p1, p2) && GeoMath.PointToLineDistance(mousePt, p1, p2) < 5)
+					return true;
+			}
 			return false;
 		}
 		public virtual void AddPoint(PointF Pt)
