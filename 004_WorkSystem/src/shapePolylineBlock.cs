@@ -668,7 +668,7 @@ namespace WorkSystem
                         break;
                 }
             }
-            catch { }
+            catch { throw; }
 
         }
 
