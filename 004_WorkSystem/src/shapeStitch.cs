@@ -323,18 +323,18 @@ namespace WorkSystem
 
                         _markDataList.Add(newData);
                     }
+                }
 
-                    _orgPointList.Clear();
-                    foreach (PointF p in obj._orgPointList)
-                    {
-                        _orgPointList.Add(new PointF(p.X, p.Y));
-                    }
+                _orgPointList.Clear();
+                foreach (PointF p in obj._orgPointList)
+                {
+                    _orgPointList.Add(new PointF(p.X, p.Y));
+                }
 
-                    _orgCodeList.Clear();
-                    foreach (CommonLib.CodeTypes code in obj._orgCodeList)
-                    {
-                        _orgCodeList.Add(code);
-                    }
+                _orgCodeList.Clear();
+                foreach (CommonLib.CodeTypes code in obj._orgCodeList)
+                {
+                    _orgCodeList.Add(code);
                 }
 
 
@@ -379,6 +379,13 @@ namespace WorkSystem
                     TextureBrush brush = new TextureBrush(image);
                     brush.ScaleTransform(1f, 1f);
                     g.FillPath(brush, path);
+                    brush.Dispose();
+                    matrix2.Dispose();
+                    path.Dispose();
+                    if (!ReferenceEquals(image, AppliqueImg))
+                    {
+                        image.Dispose();
+                    }
                 }
 
 
@@ -479,6 +486,13 @@ namespace WorkSystem
                     TextureBrush brush = new TextureBrush(image);
                     brush.ScaleTransform(1f, 1f);
                     g.FillPath(brush, path);
+                    brush.Dispose();
+                    matrix2.Dispose();
+                    path.Dispose();
+                    if (!ReferenceEquals(image, AppliqueImg))
+                    {
+                        image.Dispose();
+                    }
                 }
 
 
@@ -565,6 +579,8 @@ namespace WorkSystem
             brush.InterpolationColors = cb;
 
             g.FillPath(brush, path);
+            brush.Dispose();
+            path.Dispose();
         }
 
 
@@ -1002,9 +1018,9 @@ namespace WorkSystem
             {
                 //insert
                 bool bInsert;
-                // An index before the last point means the points go back in the middle; otherwise
+                // An index inside the list means the points go back at that index; otherwise
                 // they are appended at the tail.
-                if (PtIdx < PointList.Count - 1)
+                if (PtIdx < PointList.Count)
                 {
                     bInsert = true;
                 }
