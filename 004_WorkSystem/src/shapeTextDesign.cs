@@ -212,6 +212,27 @@ namespace WorkSystem
 				this._unitRealScaleX = shapeTextDesign._unitRealScaleX;
 				this._unitRealScaleY = shapeTextDesign._unitRealScaleY;
 				this._letterHeight = shapeTextDesign._letterHeight;
+				this.bRegion = shapeTextDesign.bRegion;
+				this.RegionColor = shapeTextDesign.RegionColor;
+				this.RegionBrandName = shapeTextDesign.RegionBrandName;
+				this.RegionColorName = shapeTextDesign.RegionColorName;
+				this.RegionColorNo = shapeTextDesign.RegionColorNo;
+				this.RegionGauge = shapeTextDesign.RegionGauge;
+				this.RegionLength = shapeTextDesign.RegionLength;
+				this.RegionStitchType = shapeTextDesign.RegionStitchType;
+				this.bLongStitch = shapeTextDesign.bLongStitch;
+				this.bOutline = shapeTextDesign.bOutline;
+				this.OutlineColor = shapeTextDesign.OutlineColor;
+				this.OutlineBrandName = shapeTextDesign.OutlineBrandName;
+				this.OutlineColorName = shapeTextDesign.OutlineColorName;
+				this.OutlineColorNo = shapeTextDesign.OutlineColorNo;
+				this.OutlineStitchType = shapeTextDesign.OutlineStitchType;
+				this.OutlineLength = shapeTextDesign.OutlineLength;
+				this.OutlineStitchTimes = shapeTextDesign.OutlineStitchTimes;
+				this.OutlineGauge = shapeTextDesign.OutlineGauge;
+				this.OutlineWidth = shapeTextDesign.OutlineWidth;
+				this.bOutlineUnderLay = shapeTextDesign.bOutlineUnderLay;
+				this.bStitchPath = shapeTextDesign.bStitchPath;
 				this.LetterIDList.Clear();
 				foreach (int item in shapeTextDesign.LetterIDList)
 				{
@@ -1071,9 +1092,9 @@ namespace WorkSystem
 					}
 					else if (this._alignType == 1)
 					{
-						// Advance is the box height plus any overhang below it, times _scaleSize,
+						// Advance is the box height times _scaleSize, plus any overhang below it,
 						// plus the spacing.
-						y += (bound.Height + num3 - (clsLetterFont2.Bound.Y + clsLetterFont2.Bound.Height)) * this._scaleSize + this._pixelSpace;
+						y += bound.Height * this._scaleSize + (num3 - (clsLetterFont2.Bound.Y + clsLetterFont2.Bound.Height)) + this._pixelSpace;
 					}
 				}
 				if (this._alignType == 1 && this._letterAlign > 0)
