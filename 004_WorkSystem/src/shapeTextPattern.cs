@@ -66,6 +66,7 @@ namespace WorkSystem
             {
                 base.CopyProperty(shapeObj);
                 shapeTextPattern srcShape = (shapeTextPattern)shapeObj;
+                _patternBlockList = new List<clsPatternBlockData>(srcShape._patternBlockList);
             }
 
             catch (Exception ex)
@@ -413,7 +414,7 @@ namespace WorkSystem
 
                         blockFillPath.Dispose();
                     }
-                    else if (_block.BlockType == (byte)ZH_StitchGlobal.VectorType.LINE)
+                    else if (_block.BlockType == (byte)ZH_StitchGlobal.VectorType.LINE || _block.BlockType == (byte)ZH_StitchGlobal.VectorType.POLYLINE)
                     {
                         blockPath.AddLines(_block.BlockPts.ToArray());
                     }
