@@ -78,10 +78,11 @@ namespace WorkSystem
                         }
                         else
                         {
-                            // newPolyline is not set to null here, so a later move or right click
-                            // still sees the disposed polyline as non-null.
+                            // newPolyline is set to null here, so a later move or right click
+                            // sees the tool as idle.
                             WA.GraphicsData.RemoveDesignListObject(this.newPolyline);
                             this.newPolyline.Dispose();
+                            this.newPolyline = null;
                             this._drawing = false;
                             WA.bMultiPointsTool = false;
                         }
