@@ -40,6 +40,7 @@ namespace WorkSystem
                         {
                             WA.GraphicsData.RemoveDesignListObject(newPolyline);
                             newPolyline.Dispose();
+                            newPolyline = null;
                             _drawing = false;
                             WA.bMultiPointsTool = false;
                         }
