@@ -176,6 +176,25 @@ namespace Tests
             AssertRegionStitches(Run(dlg => Apply(dlg, BP, null)));
         }
 
+        /// <summary>
+        /// A radial fill given a begin point on the outline starts there: the join from the begin
+        /// point along the outline comes before the fill, not after it.
+        /// </summary>
+        [Fact]
+        public void RadialFillStartsAtTheBeginPoint()
+        {
+            GraphicsPathEllipse(out List<PointF> cps);
+            RadialStitch rs = new RadialStitch(new List<List<PointF>> { cps }, new List<List<List<PointF>>> { new List<List<PointF>>() },
+                new List<bool> { true }, ZH_StitchGlobal.BlockStitchOptionType.Radial);
+            rs.CenterP = new PointF(CX, CY);
+            rs.BeginP = cps[6];
+
+            Assert.Equal("", rs.GenStitches());
+
+            Assert.True(rs.Stitch_Points.Count > 20);
+            Assert.Equal(rs.BeginP, rs.Stitch_Points[0]);
+        }
+
         [Theory]
         [InlineData(ZH_StitchGlobal.LineStitchOptionType.Zigzag)]
         [InlineData(ZH_StitchGlobal.LineStitchOptionType.Triple)]
