@@ -296,6 +296,31 @@ namespace Tests
         }
 
         /// <summary>
+        /// A region or outline whose stored stitch type the form's list does not offer (satin,
+        /// triple) is shown with no type chosen instead of failing.
+        /// </summary>
+        [Fact]
+        public void StoredTypeTheListDoesNotOfferIsShownUnchosen()
+        {
+            Type formType = typeof(PicStitchMain).Assembly.GetType("PicStitch.frmParaSetting");
+            using (Form form = (Form)Activator.CreateInstance(formType, true))
+            {
+                form.Show();
+                ZH_StitchGlobal.BlockStitchPara BP = new ZH_StitchGlobal.BlockStitchPara(true);
+                BP.BlockStitchType = ZH_StitchGlobal.BlockStitchOptionType.SatinStitch;
+                ZH_StitchGlobal.LineStitchPara LP = new ZH_StitchGlobal.LineStitchPara(true);
+                LP.LineStitchType = ZH_StitchGlobal.LineStitchOptionType.TripleStitch;
+                foreach (object[] show in new[] { new object[] { BP, true, false }, new object[] { LP, true } })
+                {
+                    try { formType.GetMethod("ShowParaInfo", show.Select(a => a.GetType()).ToArray()).Invoke(form, show); }
+                    catch (TargetInvocationException ex) { throw ex.InnerException; }
+                    ComboBox type = (ComboBox)Field(form, show.Length == 3 ? "cboBlockStitchType" : "cboLineStitchType");
+                    Assert.Equal(-1, type.SelectedIndex);
+                }
+            }
+        }
+
+        /// <summary>
         /// The settings form's angle dial: dragging towards the upper right (slope S = -1) and
         /// letting go sets the fill angle to 45; typing 90 turns the dial upright.
         /// </summary>
