@@ -175,6 +175,40 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// A .tmp left beside the palette by an earlier run does not stop a save, and is not
+        /// copied back over the palette.
+        /// </summary>
+        [Fact]
+        public void ColorTable_SaveWithLeftoverTmp_KeepsNewColors()
+        {
+            using (StartupFolder cpf = new StartupFolder("CPF"))
+            using (Timer answer = new Timer())
+            {
+                answer.Interval = 100;
+                answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(f => f.Close());
+                answer.Start();
+                string brand = "T" + ShortId();
+                string fileName = cpf.File(brand + ".cpf");
+                string tmpName = cpf.File(brand + ".tmp");
+                clsColorTable tbl = new clsColorTable(fileName);
+                tbl.BrandName = brand;
+                tbl.ColorList.Add(Thread(brand, "Green", "300", Color.FromArgb(0, 160, 0)));
+                Assert.Equal(1, tbl.WriteColorFile());
+                File.Move(fileName, tmpName);
+                tbl.ColorList[0] = Thread(brand, "Red", "100", Color.FromArgb(255, 0, 0));
+                Assert.Equal(1, tbl.WriteColorFile());
+
+                tbl.ColorList.Add(Thread(brand, "Blue", "200", Color.FromArgb(0, 0, 255)));
+                Assert.Equal(1, tbl.WriteColorFile());
+
+                clsColorTable read = new clsColorTable(fileName);
+                Assert.Equal(2, read.ReadColorFile());
+                Assert.Equal(new[] { "Red", "Blue" }, read.ColorList.Select(c => c.ColorName).ToArray());
+                Assert.False(File.Exists(tmpName));
+            }
+        }
+
         [Fact]
         public void ColorTable_FindClosestThread_TakesSmallestRgbDistanceAndFirstOnTie()
         {
