@@ -195,6 +195,29 @@ namespace Tests
             Assert.Equal(rs.BeginP, rs.Stitch_Points[0]);
         }
 
+        /// <summary>
+        /// A fill at stitch frequency 100 leaves no length to vary, so it stitches at the full
+        /// length as at 0; the table of row lengths must not grow without end.
+        /// </summary>
+        [Fact]
+        public void FillAtFrequency100StitchesAsAt0()
+        {
+            ZH_StitchGlobal.BlockStitchPara BP = new ZH_StitchGlobal.BlockStitchPara(true);
+            BP.BlockStitchType = ZH_StitchGlobal.BlockStitchOptionType.FixedPath;
+            List<PointF> square = new List<PointF> { new PointF(0, 0), new PointF(80, 0), new PointF(80, 60), new PointF(0, 60), new PointF(0, 0) };
+            Func<int, List<PointF>> fill = frequency =>
+            {
+                ZH_StitchGlobal.BlockStitchPara para = BP;
+                para.StitchFrequency = frequency;
+                return clsStitchGenerator.GenStitches(para, ZH_StitchGlobal.VectorPathType.LINE, square).StitchPoints.Select(s => s.Pt).ToList();
+            };
+
+            System.Threading.Tasks.Task<List<PointF>> full = System.Threading.Tasks.Task.Run(() => fill(100));
+            Assert.True(full.Wait(TimeSpan.FromSeconds(20)), "the fill at frequency 100 does not end");
+            Assert.True(full.Result.Count > 20);
+            Assert.Equal(fill(0), full.Result);
+        }
+
         [Theory]
         [InlineData(ZH_StitchGlobal.LineStitchOptionType.Zigzag)]
         [InlineData(ZH_StitchGlobal.LineStitchOptionType.Triple)]
