@@ -218,6 +218,39 @@ namespace Tests
             Assert.Equal(fill(0), full.Result);
         }
 
+        /// <summary>
+        /// A fill around a hole is cut into several blocks. Each block after the first starts at
+        /// the row end next to where the one before stopped, so no stitch runs across the hole.
+        /// </summary>
+        [Theory]
+        [InlineData(0)]
+        [InlineData(30)]
+        public void FillAroundAHoleNeverStitchesAcrossIt(double angle)
+        {
+            List<List<PointF>> cps = new List<List<PointF>>();
+            foreach (RectangleF r in new[] { new RectangleF(30, 20, 140, 110), new RectangleF(70, 50, 60, 50) })
+                using (System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath())
+                {
+                    gp.AddEllipse(r);
+                    cps.Add(new List<PointF>(gp.PathPoints));
+                    if (cps.Last()[0] != cps.Last().Last()) cps.Last().Add(cps.Last()[0]);
+                }
+            FillStitch fs = new FillStitch(cps, new List<List<List<PointF>>> { new List<List<PointF>>(), new List<List<PointF>>() },
+                new List<bool> { true, true }, ZH_StitchGlobal.BlockStitchOptionType.FixedPath);
+            fs.StitchAngle = angle;
+
+            Assert.Equal("", fs.GenStitches());
+
+            Assert.True(fs.ChildBlocks.Blocks.Count > 1);
+            List<PointF> stitches = fs.ChildBlocks.G_StitchPoints.SelectMany(g => g).ToList();
+            Assert.True(stitches.Count > 100, "stitch points: " + stitches.Count);
+            // The hole, 2 units smaller all round: no point of any stitch may lie inside it.
+            Func<PointF, PointF, bool> acrossHole = (a, b) => Enumerable.Range(0, 21).Any(k =>
+                Math.Pow((a.X + k / 20f * (b.X - a.X) - 100) / 28, 2) + Math.Pow((a.Y + k / 20f * (b.Y - a.Y) - 75) / 23, 2) < 1);
+            int across = Enumerable.Range(1, stitches.Count - 1).FirstOrDefault(i => acrossHole(stitches[i - 1], stitches[i]));
+            Assert.True(across == 0, "across the hole: " + stitches[Math.Max(across - 1, 0)] + " to " + stitches[across]);
+        }
+
         [Theory]
         [InlineData(ZH_StitchGlobal.LineStitchOptionType.Zigzag)]
         [InlineData(ZH_StitchGlobal.LineStitchOptionType.Triple)]
