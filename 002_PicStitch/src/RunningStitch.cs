@@ -143,7 +143,7 @@ namespace PicStitch
                         temppf = leftpfs[0];
                         // On an open path a lead-in from the begin point to the first stitch is
                         // sewn first, only when the begin point lies on the curve.
-                        if (BeginP != PointF.Empty && temppf.X != BeginP.X && temppf.Y != BeginP.Y)
+                        if (BeginP != PointF.Empty && (temppf.X != BeginP.X || temppf.Y != BeginP.Y))
                         {
                             if (clsFunction.GetLocationOnBC_Point(CPs, BeginP, out idx, out t))
                             {
@@ -158,7 +158,7 @@ namespace PicStitch
                     temppf = leftpfs[leftpfs.Count - 1];
                     // A tail running from the last stitch to the chosen end point is added when
                     // that point lies on the curve.
-                    if (EndP != PointF.Empty && temppf.X != EndP.X && temppf.Y != EndP.Y)
+                    if (EndP != PointF.Empty && (temppf.X != EndP.X || temppf.Y != EndP.Y))
                     {
                         if (clsFunction.GetLocationOnBC_Point(CPs, EndP, out idx, out t))
                         {
