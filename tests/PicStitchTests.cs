@@ -268,6 +268,25 @@ namespace Tests
         }
 
         /// <summary>
+        /// An open line with a start point set begins its stitches there, also where the point
+        /// shares one coordinate with the line's first stitch.
+        /// </summary>
+        [Theory]
+        [InlineData(ZH_StitchGlobal.LineStitchOptionType.Running)]
+        [InlineData(ZH_StitchGlobal.LineStitchOptionType.Triple)]
+        public void OpenLineStitchesFromTheStartPoint(ZH_StitchGlobal.LineStitchOptionType type)
+        {
+            ZH_StitchGlobal.LineStitchPara LP = new ZH_StitchGlobal.LineStitchPara(true);
+            LP.LineStitchType = type;
+            LP.StartP = new PointF(30, 0);
+            List<PointF> polyline = new List<PointF> { new PointF(0, 0), new PointF(100, 0), new PointF(100, 60) };
+
+            List<clsStitchPoint> stitches = clsStitchGenerator.GenStitches(LP, ZH_StitchGlobal.VectorPathType.lineSimple, polyline).StitchPoints;
+
+            Assert.Equal(LP.StartP, stitches[0].Pt);
+        }
+
+        /// <summary>
         /// Picture mode from Build Stitches: red and blue are picked from the picture, Apply makes
         /// their regions, the Vectorize button (shown in picture mode) fits the curves, and Sew
         /// Setting, Layout and Finish give one fill block over the rectangle and one over the disc,
