@@ -161,6 +161,27 @@ namespace Tests
             Assert.All(bar.StitchList, p => Assert.True(p.Y == 10 || p.Y == 30, "bar stitch off its edges: " + p));
         }
 
+        /// <summary>
+        /// A letter of two parts, one with a junction and one without (a T beside a bar): the part
+        /// without a junction gets its skeleton line too.
+        /// </summary>
+        [Fact]
+        public void PartWithoutAJunctionBesideAJunctionKeepsItsSkeletonLine()
+        {
+            PointF[] t = { new PointF(10, 10), new PointF(100, 10), new PointF(100, 30), new PointF(65, 30), new PointF(65, 110), new PointF(45, 110), new PointF(45, 30), new PointF(10, 30) };
+            PointF[] bar = { new PointF(106, 20), new PointF(120, 20), new PointF(120, 110), new PointF(106, 110) };
+            clsSkeleton sk = new clsSkeleton();
+            using (Bitmap bmp = DrawLetter(t, bar))
+            using (Bitmap dest = new Bitmap(bmp.Width, bmp.Height))
+            {
+                Assert.True(sk.Thinning(bmp, dest, true));
+            }
+
+            Assert.Equal(3, sk.IntersectList.Single().BranchNum);
+            List<PointF> barLine = Assert.Single(sk.LinesList, l => l.All(p => p.X > 103));
+            Assert.True(barLine.Max(p => p.Y) - barLine.Min(p => p.Y) > 60, "bar line too short");
+        }
+
         [Fact]
         public void LetterOIsFilledAsARingBetweenItsTwoOutlines()
         {
