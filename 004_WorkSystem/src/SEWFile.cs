@@ -256,7 +256,7 @@ namespace WorkSystem
                                 };
 
             int k = sewCodes.Length / 3;
-            int m = (ThreadCode - 1) % k;
+            int m = (((ThreadCode - 1) % k) + k) % k;
             int p = m * 3;
             if (p < sewCodes.Length)
                 color = sewCodes[p];
