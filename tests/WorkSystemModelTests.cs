@@ -70,6 +70,30 @@ namespace Tests
         }
 
         [Fact]
+        public void SedKeepsTheFillAndTheLineMotifApart()
+        {
+            GraphicsList gl = new GraphicsList();
+            shapeRectangle rect = NewRectangle(gl, 10, 20, 100, 50);
+            rect.BSPara.MotifPath.Add(new PointF(1, 2));
+            rect.BSPara.MotifName = "fill.mtf";
+            rect.LSPara.MotifPath.Add(new PointF(3, 4));
+            rect.LSPara.MotifPath.Add(new PointF(5, 6));
+            rect.LSPara.MotifName = "line.mtf";
+
+            MemoryStream ms = new MemoryStream();
+            gl.WriteObject(new BinaryWriter(ms), 1f, 1f);
+            ms.Position = 0;
+            GraphicsList read = new GraphicsList();
+            Assert.True(read.ReadObject(new BinaryReader(ms), 1f, 1f, "1.11"));
+
+            GraphicShape back = read.GetDesignObject(0);
+            Assert.Equal("fill.mtf", back.BSPara.MotifName);
+            Assert.Equal(new[] { new PointF(1, 2) }, back.BSPara.MotifPath);
+            Assert.Equal("line.mtf", back.LSPara.MotifName);
+            Assert.Equal(new[] { new PointF(3, 4), new PointF(5, 6) }, back.LSPara.MotifPath);
+        }
+
+        [Fact]
         public void ReadObjectRefusesAnUnknownVersion()
         {
             GraphicsList gl = new GraphicsList();
