@@ -104,8 +104,9 @@ namespace Tests
         [Fact]
         public void SavedZhsReadsBackTheStitchBlocks()
         {
+            // The brand text takes more bytes than characters; the stitch data must still be found.
             GraphicsList gl = new GraphicsList();
-            NewStitch(gl, Color.Red, 0, 0, 10, 0, 20, 0, 20, 10);
+            NewStitch(gl, Color.Red, 0, 0, 10, 0, 20, 0, 20, 10).BrandName = "G\u00fctermann";
             NewStitch(gl, Color.Blue, 50, 50, 60, 50, 60, 60);
             gl.bWriteZHSBmp = false;
 
@@ -115,6 +116,7 @@ namespace Tests
             ZHSFile zhs = new ZHSFile();
             Assert.True(zhs.ReadFile(new MemoryStream(ms.ToArray())) >= 0);
             Assert.Equal(2, zhs.StitchBlockList.Count);
+            Assert.Equal("G\u00fctermann", zhs.StitchBlockList[0].BrandName);
             Assert.Equal(Color.Blue.B, zhs.StitchBlockList[1].colorB);
             List<clsStitchPoint> last = zhs.StitchBlockList[1].StitchPath.Where(p => p.Code == CodeTypes.Stitch).ToList();
             Assert.Equal(60, last[last.Count - 1].Pt.X, 0);
