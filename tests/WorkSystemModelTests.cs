@@ -156,6 +156,35 @@ namespace Tests
         }
 
         [Fact]
+        public void StitchFilesAreWrittenToANameWithoutExtension()
+        {
+            clsStitchBlock block = new clsStitchBlock();
+            block.StartCoord = new PointF(0, 0);
+            block.StitchPath.Add(new clsStitchPoint(CodeTypes.STITCH, 0, 0));
+            block.StitchPath.Add(new clsStitchPoint(CodeTypes.STITCH, 100, 50));
+            string path = Path.Combine(Path.GetTempPath(), "wsmodel_" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                DSTFile dst = new DSTFile();
+                dst.StitchBlockList.Add(block);
+                dst.GetSizeRange();
+                Assert.True(dst.WriteFile(path) > 0);
+                Assert.True(new DSTFile().ReadFile(path) > 0);
+
+                EXPFile exp = new EXPFile();
+                exp.StitchBlockList.Add(block);
+                exp.ColorList.Add(new clsColorData());
+                Assert.True(exp.WriteFile(path) > 0);
+                Assert.True(File.Exists(path + ".inf"));
+            }
+            finally
+            {
+                File.Delete(path);
+                File.Delete(path + ".inf");
+            }
+        }
+
+        [Fact]
         public void PcsWriteAndReadKeepsPointsAndSplitsLongStitchesEvenly()
         {
             PCSFile pcs = new PCSFile();
