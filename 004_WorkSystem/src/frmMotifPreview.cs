@@ -513,7 +513,10 @@ namespace WorkSystem
                 }
                 
 
+                Image oldImage = picPath.BackgroundImage;
                 picPath.BackgroundImage = pathBitmap;
+                if (oldImage != null)
+                    oldImage.Dispose();
                 // picPath takes the bitmap's size so the panel's scroll range covers it.
                 picPath.Width = canvasWidth;
                 picPath.Height = canvasHeight;                
