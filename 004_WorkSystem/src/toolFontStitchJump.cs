@@ -45,8 +45,9 @@ namespace WorkSystem
                             // remain, so the whole block is removed from the design and disposed.
                             WA.GraphicsData.RemoveDesignListObject(newFontStitch);
                             newFontStitch.Dispose();
-                            // newFontStitch is not set to null here, so later moves and double
-                            // clicks still reach the disposed shape.
+                            // newFontStitch is set to null here, so later moves and double
+                            // clicks see the tool as idle.
+                            newFontStitch = null;
                             _drawing = false;
                             WA.bMultiPointsTool = false;
                         }
