@@ -1057,8 +1057,8 @@ namespace WorkSystem
 
         /// <summary>
         /// Writes blocks in pattern order, then outlines, then images, matching the layout
-        /// ReadFPD_1_0 expects. On an exception the stream is left partly written and only a
-        /// message is shown.
+        /// ReadFPD_1_0 expects. An exception is passed on to the caller, which reports the
+        /// failed save.
         /// </summary>
         internal void WriteFPD(BinaryWriter writer, float RealScaleX, float RealScaleY)
         {
@@ -1129,9 +1129,9 @@ namespace WorkSystem
                     imgObj.WriteFPDFile(writer, RealScaleX, RealScaleY);
                 }
             }
-            catch (Exception ex)
+            catch
             {
-                MessageBox.Show("Error : " + ex.Message, "Write FPD", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                throw;
             }
         }
 
