@@ -309,6 +309,36 @@ namespace Tests
         }
 
         [Fact]
+        public void QuiltPropertyOpensForAShapeUnderFiveMillimetres()
+        {
+            using (MainForm form = Start(AppType.QuiltTool))
+            {
+                WorkArea wa = form.Work;
+                wa.GridSnap = false;
+                RectangleF hoop = wa.HoopRectangle;
+                // 4 x 4 mm: below the 5 mm the dialog's real-size fields start at
+                float mm = 10 * wa.RealScaleX;
+                Menu(form, "Tools", "Rectangle");
+                Drag(wa, new PointF(hoop.X + 20, hoop.Y + 20), new PointF(hoop.X + 20 + 4 * mm, hoop.Y + 20 + 4 * mm));
+                Menu(form, "Edit", "Select All");
+                GraphicShape shape = wa.GraphicsData.GetSelectedObject();
+                RectangleF before = shape.SizeRectangle;
+                Assert.True(before.Width < 5 * mm);
+
+                using (Answer("frmQuiltProperty", dlg =>
+                {
+                    ((NumericUpDown)dlg.Controls.Find("numUpDown_WRatio", true).Single()).Value = 200;
+                    Button(dlg, "btnOK").PerformClick();
+                }))
+                {
+                    Menu(form, "Quilt", "Property...");
+                }
+
+                Assert.Equal(before.Width * 2, shape.SizeRectangle.Width, 0);
+            }
+        }
+
+        [Fact]
         public void QuiltCombineShapesReplacesTwoOverlappingShapesWithTheirUnion()
         {
             using (MainForm form = Start(AppType.QuiltTool))
