@@ -314,6 +314,22 @@ namespace Tests
         }
 
         [Fact]
+        public void RedoPutsAStitchPointBackBetweenTheLastTwo()
+        {
+            GraphicsList gl = new GraphicsList();
+            shapeStitch s = NewStitch(gl, Color.Red, 0, 0, 10, 0, 20, 0, 30, 0);
+            s.Selected = true;
+            Assert.True(gl.NewPoint(new PointF(25, 0)));
+            List<PointF> inserted = s.GetPointList(false);
+            Assert.Equal(new PointF(25, 0), inserted[3]);
+
+            Assert.True(gl.Undo());
+            Assert.Equal(4, s.PointCount);
+            Assert.True(gl.Redo());
+            Assert.Equal(inserted, s.GetPointList(false));
+        }
+
+        [Fact]
         public void GroupAndUngroupSelection()
         {
             GraphicsList gl = new GraphicsList();
