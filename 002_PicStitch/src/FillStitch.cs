@@ -116,9 +116,9 @@ namespace PicStitch
         /// <summary>客制化 孔雀類型的定義檔的FILE名稱-右邊使用</summary>
         public string FeatherName2 = "";
         /// <summary>客制化 孔雀類型的定義檔的FILE名稱-左邊使用-1平行線,2角度線</summary>  
-        public short FeatherType1 = (short)0;
+        public short FeatherType1 = 0;
         /// <summary>客制化 孔雀類型的定義檔的FILE名稱-右邊使用-1平行線,2角度線</summary>  
-        public short FeatherType2 = (short)0;
+        public short FeatherType2 = 0;
 
         /// <summary>設定孔雀線長度</summary>
         float SB_FeatherLength1 = clsFunction.ConvertToPixel(30);

@@ -934,7 +934,7 @@ namespace PicStitch
                     // 1/sin(90 - angle). For example, an angle of 30 and L = 0.4 gives 0.4 / 0.866
                     // = 0.462. Horizontal and vertical slopes keep L as it is.
                     L /= (float)Math.Sin((90 - StitchAngle) * Math.PI / 180);
-                    L = (float)Math.Abs(L);
+                    L = Math.Abs(L);
                 }
 
                 if (_childB.Block_Shape == 1)
@@ -969,7 +969,7 @@ namespace PicStitch
 
                     // The half-circle branch skips the angle scaling and only forces L to be
                     // positive.
-                    L = (float)Math.Abs(L);
+                    L = Math.Abs(L);
                     int counter = 2;
                     bool _nChange = false;
                     do

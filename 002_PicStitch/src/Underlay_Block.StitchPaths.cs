@@ -30,7 +30,7 @@ namespace PicStitch
                     // rows advance by moving S1.Y. 0.017453292519943295 is π/180, so the angle is
                     // in degrees. For example, StitchAngle 60 gives sin(30°) = 0.5, so L = 2
                     // becomes a Y step of 4.
-                    L /= (float)Math.Sin((double)(90 - StitchAngle) * 0.017453292519943295);
+                    L /= (float)Math.Sin((90 - StitchAngle) * 0.017453292519943295);
                     // The sine can be negative for some angles, and the step must stay positive so
                     // rows keep moving the same way.
                     L = Math.Abs(L);

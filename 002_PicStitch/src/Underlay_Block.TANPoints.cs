@@ -485,7 +485,7 @@ namespace PicStitch
                             // meet every line along its whole length. So it is skipped if its
                             // slope matches S within about 1e-4, or if both slopes are infinite
                             // (vertical).
-                            if (Math.Abs((double)Line_K - S) < 0.00009999999747378752 || (double.IsInfinity(Line_K) && double.IsInfinity(S)))
+                            if (Math.Abs(Line_K - S) < 0.00009999999747378752 || (double.IsInfinity(Line_K) && double.IsInfinity(S)))
                             {
                                 CT_line = true;
                             }
