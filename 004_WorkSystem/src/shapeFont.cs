@@ -520,7 +520,7 @@ namespace WorkSystem
                 string sText = Text[0].ToString();
                 StringFormat drawFormat = StringFormat.GenericDefault;
                 PointF newStartPoint = new PointF((SizeRectangle.X + _shiftX), (SizeRectangle.Y + _shiftY));
-                //GeoMath.CheckNoFontFallback函式檢查是否有字型提示字(Hints) Mantis 992
+                //GeoMath.CheckNoFontFallback函式檢查是否有字型提示字(Hints)
                 _unSupportInFont = GeoMath.CheckNoFontFallback(sText, new Font(_fontName, (_sizeInPoints * _scaleSize)));
                 if (_unSupportInFont)
                 {
@@ -739,7 +739,7 @@ namespace WorkSystem
         /// <param name="reader">File Reader</param>
         /// <param name="RealScaleX">Real scale of Horizontal</param>
         /// <param name="RealScaleY">Real scale of Vertical</param>
-        /// <param name="readFileVersion">設計檔案的版本；Fix Mantis0001004(Re-size in cross stich too big issue)</param>
+        /// <param name="readFileVersion">設計檔案的版本</param>
         public override bool ReadFile(BinaryReader reader, float RealScaleX, float RealScaleY, string readFileVersion)
         {
             try
