@@ -744,24 +744,24 @@ namespace WorkSystem
         {
             try
             {
-                float newX = (float)reader.ReadSingle() * RealScaleX;
+                float newX = reader.ReadSingle() * RealScaleX;
                 // Y is negated because the file stores Y pointing up and the canvas uses Y
                 // pointing down. WriteFile applies the inverse.
-                float newY = -(float)reader.ReadSingle() * RealScaleY;
-                float newWidth = (float)reader.ReadSingle() * RealScaleX;
-                float newHeight = (float)reader.ReadSingle() * RealScaleY;
+                float newY = -reader.ReadSingle() * RealScaleY;
+                float newWidth = reader.ReadSingle() * RealScaleX;
+                float newHeight = reader.ReadSingle() * RealScaleY;
                 SizeRectangle = new RectangleF(newX, newY, newWidth, newHeight);
 
                 _text = reader.ReadString();
                 _fontName = reader.ReadString();
-                _fontStyle = (int)reader.ReadInt32();
-                _size = (int)reader.ReadInt32();
+                _fontStyle = reader.ReadInt32();
+                _size = reader.ReadInt32();
                 _scaleSize = reader.ReadSingle();
 
                 _shiftX = reader.ReadSingle() * RealScaleX;
                 _shiftY = reader.ReadSingle() * RealScaleY;
 
-                _letterID = (int)reader.ReadInt32();
+                _letterID = reader.ReadInt32();
 
                 // The child IDs count up from this shape's ID in file order: outlines first, then
                 // each block followed by its skeleton.
@@ -775,8 +775,8 @@ namespace WorkSystem
                     for (int j = 0; j < nPoints; j++)
                     {
                         //---Recalculate X, Y
-                        newX = (float)reader.ReadSingle() * RealScaleX;
-                        newY = -(float)reader.ReadSingle() * RealScaleY;
+                        newX = reader.ReadSingle() * RealScaleX;
+                        newY = -reader.ReadSingle() * RealScaleY;
                         PointF newPt = new PointF(newX, newY);
                         newPointList.Add(newPt);
                     }
@@ -799,8 +799,8 @@ namespace WorkSystem
                     for (int j = 0; j < nPoints; j++)
                     {
                         //---Recalculate X, Y
-                        newX = (float)reader.ReadSingle() * RealScaleX;
-                        newY = -(float)reader.ReadSingle() * RealScaleY;
+                        newX = reader.ReadSingle() * RealScaleX;
+                        newY = -reader.ReadSingle() * RealScaleY;
                         PointF newPt = new PointF(newX, newY);
                         newPointList.Add(newPt);
                     }
@@ -821,8 +821,8 @@ namespace WorkSystem
                         for (int j = 0; j < nPoints; j++)
                         {
                             //---Recalculate X, Y
-                            newX = (float)reader.ReadSingle() * RealScaleX;
-                            newY = -(float)reader.ReadSingle() * RealScaleY;
+                            newX = reader.ReadSingle() * RealScaleX;
+                            newY = -reader.ReadSingle() * RealScaleY;
                             PointF newPt = new PointF(newX, newY);
                             newPointSkList.Add(newPt);
                         }

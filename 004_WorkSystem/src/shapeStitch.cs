@@ -1197,11 +1197,11 @@ namespace WorkSystem
                     int ptCount = reader.ReadInt32();
                     for (int j = 0; j < ptCount; j++)
                     {
-                        float x = (float)reader.ReadSingle() * RealScaleX;
+                        float x = reader.ReadSingle() * RealScaleX;
                         // Y is negated and scaled here to undo WriteFile, which divides by the
                         // scale and negates. For example, a stored (5, 3) with scale 10 loads as
                         // (50, -30).
-                        float y = -(float)reader.ReadSingle() * RealScaleY;
+                        float y = -reader.ReadSingle() * RealScaleY;
                         path.PointList.Add(new PointF(x, y));
                     }
                     EdgeList.Add(path);
@@ -1251,8 +1251,8 @@ namespace WorkSystem
                             int ptCount = reader.ReadInt32();
                             for (int k = 0; k < ptCount; k++)
                             {
-                                float x = (float)reader.ReadSingle() * RealScaleX;
-                                float y = -(float)reader.ReadSingle() * RealScaleY;
+                                float x = reader.ReadSingle() * RealScaleX;
+                                float y = -reader.ReadSingle() * RealScaleY;
                                 ptList.Add(new PointF(x, y));
                             }
 
@@ -1275,8 +1275,8 @@ namespace WorkSystem
                                 int ptCount = reader.ReadInt32();
                                 for (int l = 0; l < ptCount; l++)
                                 {
-                                    float x = (float)reader.ReadSingle() * RealScaleX;
-                                    float y = -(float)reader.ReadSingle() * RealScaleY;
+                                    float x = reader.ReadSingle() * RealScaleX;
+                                    float y = -reader.ReadSingle() * RealScaleY;
                                     ptList.Add(new PointF(x, y));
                                 }
 
@@ -1297,8 +1297,8 @@ namespace WorkSystem
                         int count = reader.ReadInt32();
                         for (int i = 0; i < count; i++)
                         {
-                            float x = (float)reader.ReadSingle() * RealScaleX;
-                            float y = -(float)reader.ReadSingle() * RealScaleY;
+                            float x = reader.ReadSingle() * RealScaleX;
+                            float y = -reader.ReadSingle() * RealScaleY;
                             _orgPointList.Add(new PointF(x, y));
                             _orgCodeList.Add((CommonLib.CodeTypes)reader.ReadInt32()); //Code
                         }
