@@ -131,8 +131,8 @@ namespace WorkSystem
             else
             {
                 // Ratio against the original size, so 75.0 mm on a 50.0 mm shape becomes 1.5.
-                ratioWidth = (float)numUpDown_WReal.Value / (float)sizeShape.Width;
-                ratioHeight = (float)numUpDown_HReal.Value / (float)sizeShape.Height;
+                ratioWidth = (float)numUpDown_WReal.Value / sizeShape.Width;
+                ratioHeight = (float)numUpDown_HReal.Value / sizeShape.Height;
             }
 
             if (bCanRotate)
@@ -332,14 +332,14 @@ namespace WorkSystem
             {
                 if (LastEdit == LastEditState.Width)
                 {
-                    float ratio = (float)sizeShape.Height / (float)sizeShape.Width;
+                    float ratio = sizeShape.Height / sizeShape.Width;
                     // The entered value is cut to whole millimetres before scaling, so 80.7 is
                     // treated as 80.
                     this.numUpDown_HReal.Value = Math.Min(numUpDown_HReal.Maximum, Math.Max(numUpDown_HReal.Minimum, (decimal)((int)(numUpDown_WReal.Value) * ratio)));
                 }
                 else if (LastEdit == LastEditState.Height)
                 {
-                    float ratio = (float)sizeShape.Width / (float)sizeShape.Height;
+                    float ratio = sizeShape.Width / sizeShape.Height;
                     this.numUpDown_WReal.Value = Math.Min(numUpDown_WReal.Maximum, Math.Max(numUpDown_WReal.Minimum, (decimal)((int)(numUpDown_HReal.Value) * ratio)));
                 }
             }

@@ -517,8 +517,8 @@ namespace WorkSystem
                 writer.Write((int)_scaleWidth);
                 writer.Write((int)_scaleHeight);
 
-                writer.Write((float)_LeftTop.X);
-                writer.Write((float)_LeftTop.Y);
+                writer.Write(_LeftTop.X);
+                writer.Write(_LeftTop.Y);
 
                 writer.Write(ColorNum);
                 writer.Write((short)ImageType);
@@ -599,8 +599,8 @@ namespace WorkSystem
             try
             {
                 writer.Write(Rotation);
-                float x = (float)SizeRectangle.X / RealScaleX;
-                float y = -(float)SizeRectangle.Y / RealScaleY;
+                float x = SizeRectangle.X / RealScaleX;
+                float y = -SizeRectangle.Y / RealScaleY;
                 float width = SizeRectangle.Width / RealScaleX;
                 float height = SizeRectangle.Height / RealScaleY;
                 writer.Write(x);
@@ -615,8 +615,8 @@ namespace WorkSystem
                 writer.Write((int)_scaleWidth);
                 writer.Write((int)_scaleHeight);
 
-                writer.Write((float)_LeftTop.X);
-                writer.Write((float)_LeftTop.Y);
+                writer.Write(_LeftTop.X);
+                writer.Write(_LeftTop.Y);
 
                 writer.Write(ColorNum);
                 writer.Write((short)ImageType);

@@ -71,7 +71,7 @@ namespace WorkSystem
                         {
                             // The figure starts as two points one unit apart. The second becomes
                             // the point that follows the mouse.
-                            newMotifLines = new shapeMotifLines((float)ptCurrent.X, (float)ptCurrent.Y, (float)(ptCurrent.X + 1), (float)(ptCurrent.Y + 1));
+                            newMotifLines = new shapeMotifLines(ptCurrent.X, ptCurrent.Y, ptCurrent.X + 1, ptCurrent.Y + 1);
                             newMotifLines.Selected = true;
 
                             newMotifLines.bShowNeedle = WA.bShowNeedle;
