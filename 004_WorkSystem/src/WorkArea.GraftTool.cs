@@ -297,26 +297,26 @@ namespace WorkSystem
 		/// </summary>
 		public void DrawGraftAll(Graphics graph, int pageWidth, int pageHeight, int StartX, int StrartY)
 		{
-			float num = 1f;
-			int num2 = 2 * StartX;
+			float scale = 1f;
+			int totalMargin = 2 * StartX;
 			// The scale is the smaller of the width fit and the height fit. For example, a page of
 			// 800 by 1000, margin 50 and a range of 350 by 400 gives 700/350 = 2 for width and
 			// 900/400 = 2.25 for height, so 2 is used. In the height case StrartY is also taken
 			// off the usable height.
-			num = (float)(pageWidth - num2) / this.GraftParaData.FullRange.Width;
-			bool flag = num > (float)(pageHeight - num2) / this.GraftParaData.FullRange.Height;
+			scale = (float)(pageWidth - totalMargin) / this.GraftParaData.FullRange.Width;
+			bool flag = scale > (float)(pageHeight - totalMargin) / this.GraftParaData.FullRange.Height;
 			if (flag)
 			{
-				num = (float)(pageHeight - StrartY - num2) / this.GraftParaData.FullRange.Height;
+				scale = (float)(pageHeight - StrartY - totalMargin) / this.GraftParaData.FullRange.Height;
 			}
 			PointF pan = default(PointF);
 			pan.X = (float)(pageWidth / 2);
 			// The range is centred on the origin, so the pan places its centre half a height (plus
 			// 1) below the top and then moves it down by the page offsets.
-			pan.Y = (this.GraftParaData.FullRange.Height / 2f + 1f) * num;
+			pan.Y = (this.GraftParaData.FullRange.Height / 2f + 1f) * scale;
 			pan.Y += (float)(StrartY + StartX);
-			this.GraphicsData.Draw(graph, num, pan, this.bShowNeedle, this._showJump);
-			this.DrawGraftGrid(graph, num, pan);
+			this.GraphicsData.Draw(graph, scale, pan, this.bShowNeedle, this._showJump);
+			this.DrawGraftGrid(graph, scale, pan);
 		}
 
 		/// <summary>
@@ -328,12 +328,12 @@ namespace WorkSystem
 		{
 			// A margin of 2.5 cm in device pixels: DpiY / 2.54 is pixels per cm. At 600 dpi this
 			// is 590.
-			int num = (int)(2.5 * (double)g.DpiY / 2.54);
+			int margin = (int)(2.5 * (double)g.DpiY / 2.54);
 			PointF pan = this._pan;
 			pan.Y = this._pan.Y + (float)CurY;
 			// The range's right edge sits one margin in from pageWidth, because its centre is
 			// placed half a scaled width left of that point.
-			pan.X = (float)Convert.ToInt16((float)pageWidth - this.GraftParaData.FullRange.Width / 2f * this._zoomScale - (float)num);
+			pan.X = (float)Convert.ToInt16((float)pageWidth - this.GraftParaData.FullRange.Width / 2f * this._zoomScale - (float)margin);
 			this.DrawGraftGrid(g, this._zoomScale, pan);
 			CurY = Convert.ToInt16(this.GraftParaData.FullRange.Height / 2f * this._zoomScale + pan.Y);
 			RectangleF value = this.GraftParaData.HoopRangeList[PrintDataIdx].Value;
@@ -389,20 +389,20 @@ namespace WorkSystem
 						// Sections are stored column by column, so the 1-based column is idx /
 						// RowCount + 1 and the row is the remainder + 1. For example, with
 						// RowCount 3 and idx 7 this gives column 3, row 2.
-						int num = this.GraftParaData.currGraftIdx / this.GraftParaData.RowCount + 1;
-						int num2 = this.GraftParaData.currGraftIdx - (num - 1) * this.GraftParaData.RowCount + 1;
+						int column = this.GraftParaData.currGraftIdx / this.GraftParaData.RowCount + 1;
+						int row = this.GraftParaData.currGraftIdx - (column - 1) * this.GraftParaData.RowCount + 1;
 						// The line is moved inward by half the pen width, converted to design
 						// units, so the full stroke stays inside the section.
-						float num3 = pen2.Width / 2f / ZoomFactor;
-						bool flag3 = 1 <= num - 1 && num - 1 <= this.GraftParaData.ColumnCount;
+						float halfPenWidth = pen2.Width / 2f / ZoomFactor;
+						bool flag3 = 1 <= column - 1 && column - 1 <= this.GraftParaData.ColumnCount;
 						if (flag3)
 						{
-							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value.X + num3, value.Y, value.X + num3, value.Y + value.Height));
+							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value.X + halfPenWidth, value.Y, value.X + halfPenWidth, value.Y + value.Height));
 						}
-						bool flag4 = 1 <= num2 - 1 && num2 - 1 <= this.GraftParaData.RowCount;
+						bool flag4 = 1 <= row - 1 && row - 1 <= this.GraftParaData.RowCount;
 						if (flag4)
 						{
-							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value.X, value.Y + num3, value.X + value.Width, value.Y + num3));
+							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value.X, value.Y + halfPenWidth, value.X + value.Width, value.Y + halfPenWidth));
 						}
 					}
 				}
@@ -451,15 +451,15 @@ namespace WorkSystem
 					if (flag3)
 					{
 						RectangleF value2 = this.GraftParaData.HoopRangeList[this.GraftParaData.currGraftIdx].Value;
-						int num = this.GraftParaData.currGraftIdx / this.GraftParaData.RowCount + 1;
-						int num2 = this.GraftParaData.currGraftIdx - (num - 1) * this.GraftParaData.RowCount + 1;
+						int column = this.GraftParaData.currGraftIdx / this.GraftParaData.RowCount + 1;
+						int row = this.GraftParaData.currGraftIdx - (column - 1) * this.GraftParaData.RowCount + 1;
 						// A right neighbour exists while column + 1 is still within ColumnCount.
-						bool flag4 = 1 <= num + 1 && num + 1 <= this.GraftParaData.ColumnCount;
+						bool flag4 = 1 <= column + 1 && column + 1 <= this.GraftParaData.ColumnCount;
 						if (flag4)
 						{
 							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value2.X + value2.Width, value2.Y, value2.X + value2.Width, value2.Y + value2.Height));
 						}
-						bool flag5 = 1 <= num2 + 1 && num2 + 1 <= this.GraftParaData.RowCount;
+						bool flag5 = 1 <= row + 1 && row + 1 <= this.GraftParaData.RowCount;
 						if (flag5)
 						{
 							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value2.X, value2.Y + value2.Height, value2.X + value2.Width, value2.Y + value2.Height));
@@ -487,15 +487,15 @@ namespace WorkSystem
 				RectangleF dataRectangle = this.GraphicsData.GetDataRectangle(false);
 				// The overlap in design units is offset times scale times 10, the same conversion
 				// the grid uses.
-				float num = (float)offset * this._realScaleX * 10f;
-				float num2 = (float)offset * this._realScaleY * 10f;
+				float overlapX = (float)offset * this._realScaleX * 10f;
+				float overlapY = (float)offset * this._realScaleY * 10f;
 				// Each section after the first adds one hoop minus the overlap. For example, a
 				// design 500 wide, a hoop 200 wide and an overlap of 20 give (500-20)/(200-20) =
 				// 2.67, so 3 columns.
-				this.GraftParaData.ColumnCount = (int)Math.Ceiling((double)((dataRectangle.Width - num) / (size.Width - num)));
-				this.GraftParaData.RowCount = (int)Math.Ceiling((double)((dataRectangle.Height - num2) / (size.Height - num2)));
-				this.GraftParaData.GridOffsetX = num;
-				this.GraftParaData.GridOffsetY = num2;
+				this.GraftParaData.ColumnCount = (int)Math.Ceiling((double)((dataRectangle.Width - overlapX) / (size.Width - overlapX)));
+				this.GraftParaData.RowCount = (int)Math.Ceiling((double)((dataRectangle.Height - overlapY) / (size.Height - overlapY)));
+				this.GraftParaData.GridOffsetX = overlapX;
+				this.GraftParaData.GridOffsetY = overlapY;
 				this.GraftParaData.HoopSize = size;
 				// Calculate FullRange based on current parameters
 				this.GraftParaData.CalFullRange();
