@@ -304,8 +304,7 @@ namespace WorkSystem
 			// 900/400 = 2.25 for height, so 2 is used. In the height case StrartY is also taken
 			// off the usable height.
 			scale = (float)(pageWidth - totalMargin) / this.GraftParaData.FullRange.Width;
-			bool flag = scale > (float)(pageHeight - totalMargin) / this.GraftParaData.FullRange.Height;
-			if (flag)
+			if (scale > (float)(pageHeight - totalMargin) / this.GraftParaData.FullRange.Height)
 			{
 				scale = (float)(pageHeight - StrartY - totalMargin) / this.GraftParaData.FullRange.Height;
 			}
@@ -375,15 +374,12 @@ namespace WorkSystem
 			Pen pen = new Pen(Color.Red);
             pen.DashPattern = DashPattern1;
             Pen pen2 = new Pen(Color.Red);
-			bool flag = this.GraftParaData.ColumnCount > 0 && this.GraftParaData.RowCount > 0;
-			if (flag)
+			if (this.GraftParaData.ColumnCount > 0 && this.GraftParaData.RowCount > 0)
 			{
 				GraphicsPath graphicsPath = new GraphicsPath();
-				bool bDrawPart = this.GraftParaData.bDrawPart;
-				if (bDrawPart)
+				if (this.GraftParaData.bDrawPart)
 				{
-					bool flag2 = this.GraftParaData.StitchesDataList.Count > 0 && this.GraftParaData.StitchesDataList[this.GraftParaData.currGraftIdx].BlockList.Count > 0;
-					if (flag2)
+					if (this.GraftParaData.StitchesDataList.Count > 0 && this.GraftParaData.StitchesDataList[this.GraftParaData.currGraftIdx].BlockList.Count > 0)
 					{
 						RectangleF value = this.GraftParaData.HoopRangeList[this.GraftParaData.currGraftIdx].Value;
 						// Sections are stored column by column, so the 1-based column is idx /
@@ -394,13 +390,11 @@ namespace WorkSystem
 						// The line is moved inward by half the pen width, converted to design
 						// units, so the full stroke stays inside the section.
 						float halfPenWidth = pen2.Width / 2f / ZoomFactor;
-						bool flag3 = 1 <= column - 1 && column - 1 <= this.GraftParaData.ColumnCount;
-						if (flag3)
+						if (1 <= column - 1 && column - 1 <= this.GraftParaData.ColumnCount)
 						{
 							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value.X + halfPenWidth, value.Y, value.X + halfPenWidth, value.Y + value.Height));
 						}
-						bool flag4 = 1 <= row - 1 && row - 1 <= this.GraftParaData.RowCount;
-						if (flag4)
+						if (1 <= row - 1 && row - 1 <= this.GraftParaData.RowCount)
 						{
 							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value.X, value.Y + halfPenWidth, value.X + value.Width, value.Y + halfPenWidth));
 						}
@@ -423,12 +417,10 @@ namespace WorkSystem
 			Pen pen = new Pen(Color.Red);
             pen.DashPattern = DashPattern1;
             Pen pen2 = new Pen(Color.Red);
-			bool flag = this.GraftParaData.ColumnCount > 0 && this.GraftParaData.RowCount > 0;
-			if (flag)
+			if (this.GraftParaData.ColumnCount > 0 && this.GraftParaData.RowCount > 0)
 			{
 				GraphicsPath graphicsPath = new GraphicsPath();
-				bool flag2 = !this.GraftParaData.bDrawPart;
-				if (flag2)
+				if (!this.GraftParaData.bDrawPart)
 				{
 					for (int i = 0; i < this.GraftParaData.HoopRangeList.Count; i++)
 					{
@@ -439,28 +431,24 @@ namespace WorkSystem
 				matrix.Scale(ZoomFactor, ZoomFactor, MatrixOrder.Append);
 				matrix.Translate(Pan.X, Pan.Y, MatrixOrder.Append);
 				graphicsPath.Transform(matrix);
-				bool bDrawPart = this.GraftParaData.bDrawPart;
-				if (bDrawPart)
+				if (this.GraftParaData.bDrawPart)
 				{
 					RectangleF value = this.GraftParaData.HoopRangeList[this.GraftParaData.currGraftIdx].Value;
 					Region r = new Region(this.GraftParaData.FullRange);
 					r.Xor(value);
 					r.Transform(matrix);
 					g.FillRegion(new SolidBrush(Color.FromArgb(200, 255, 255, 255)), r);
-					bool flag3 = this.GraftParaData.StitchesDataList.Count > 0 && this.GraftParaData.StitchesDataList[this.GraftParaData.currGraftIdx].BlockList.Count > 0;
-					if (flag3)
+					if (this.GraftParaData.StitchesDataList.Count > 0 && this.GraftParaData.StitchesDataList[this.GraftParaData.currGraftIdx].BlockList.Count > 0)
 					{
 						RectangleF value2 = this.GraftParaData.HoopRangeList[this.GraftParaData.currGraftIdx].Value;
 						int column = this.GraftParaData.currGraftIdx / this.GraftParaData.RowCount + 1;
 						int row = this.GraftParaData.currGraftIdx - (column - 1) * this.GraftParaData.RowCount + 1;
 						// A right neighbour exists while column + 1 is still within ColumnCount.
-						bool flag4 = 1 <= column + 1 && column + 1 <= this.GraftParaData.ColumnCount;
-						if (flag4)
+						if (1 <= column + 1 && column + 1 <= this.GraftParaData.ColumnCount)
 						{
 							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value2.X + value2.Width, value2.Y, value2.X + value2.Width, value2.Y + value2.Height));
 						}
-						bool flag5 = 1 <= row + 1 && row + 1 <= this.GraftParaData.RowCount;
-						if (flag5)
+						if (1 <= row + 1 && row + 1 <= this.GraftParaData.RowCount)
 						{
 							g.DrawPath(pen2, this.getGpath(ZoomFactor, Pan, value2.X, value2.Y + value2.Height, value2.X + value2.Width, value2.Y + value2.Height));
 						}
