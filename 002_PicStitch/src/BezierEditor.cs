@@ -87,7 +87,7 @@ namespace PicStitch
             {
                 // The point marker size shrinks with zoom but never below 2 units. At zoom 4 it
                 // would be 1, so it is held at 2.
-                zoom_scale = (float)value;
+                zoom_scale = value;
 
                 pt_size = 4f / zoom_scale;
                 if (pt_size < 2f)

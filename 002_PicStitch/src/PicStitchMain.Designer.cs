@@ -923,7 +923,7 @@ namespace PicStitch
                 }
                 toolCbo_Zoom.Text = tmpTtxt + "%";
                 toolCbo_Zoom.SelectionLength = 0;
-                Zoom = float.Parse(tmpTtxt.ToString());
+                Zoom = float.Parse(tmpTtxt);
             }
         }
         private void CheckZoom(float new_scale)

@@ -266,13 +266,13 @@ namespace PicStitch
 
                         // Each kept parameter is evaluated back on the curve, using the same
                         // power-basis coefficients as above.
-                        tmpP.X = ((-CP[0].X + 3F * CP[1].X - 3F * CP[2].X + CP[3].X) * (float)rt[i] * (float)rt[i] * (float)rt[i]) +
-                         ((3F * CP[0].X - 6F * CP[1].X + 3F * CP[2].X) * (float)rt[i] * (float)rt[i]) +
-                         ((-3F * CP[0].X + 3F * CP[1].X) * (float)rt[i]) + CP[0].X;
+                        tmpP.X = ((-CP[0].X + 3F * CP[1].X - 3F * CP[2].X + CP[3].X) * rt[i] * rt[i] * rt[i]) +
+                         ((3F * CP[0].X - 6F * CP[1].X + 3F * CP[2].X) * rt[i] * rt[i]) +
+                         ((-3F * CP[0].X + 3F * CP[1].X) * rt[i]) + CP[0].X;
 
-                        tmpP.Y = ((-CP[0].Y + 3F * CP[1].Y - 3F * CP[2].Y + CP[3].Y) * (float)rt[i] * (float)rt[i] * (float)rt[i]) +
-                        ((3F * CP[0].Y - 6F * CP[1].Y + 3F * CP[2].Y) * (float)rt[i] * (float)rt[i]) +
-                        ((-3F * CP[0].Y + 3F * CP[1].Y) * (float)rt[i]) + CP[0].Y;
+                        tmpP.Y = ((-CP[0].Y + 3F * CP[1].Y - 3F * CP[2].Y + CP[3].Y) * rt[i] * rt[i] * rt[i]) +
+                        ((3F * CP[0].Y - 6F * CP[1].Y + 3F * CP[2].Y) * rt[i] * rt[i]) +
+                        ((-3F * CP[0].Y + 3F * CP[1].Y) * rt[i]) + CP[0].Y;
 
                         rx[i] = new PointF(tmpP.X, tmpP.Y);
                     }
