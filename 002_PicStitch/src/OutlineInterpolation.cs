@@ -196,8 +196,7 @@ namespace PicStitch
                 int Nearst_CPIdx = -1;
                 float Nearst_t = -1;
                 double Nearst_d = 0;
-                PointF NearstP = GetNearestBezierPointMain(Beziers, CurrentP, ref Nearst_CPIdx, ref Nearst_t, ref Nearst_d);
-                return NearstP;
+                return GetNearestBezierPointMain(Beziers, CurrentP, ref Nearst_CPIdx, ref Nearst_t, ref Nearst_d);
             }
             catch
             {

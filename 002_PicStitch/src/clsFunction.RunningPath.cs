@@ -914,8 +914,7 @@ namespace PicStitch
         public static List<PointF> funRunningPathForLine1(List<PointF> arr_sp, double SL_max, double SL_min, double L)
         {
 
-            List<PointF> dots = new List<PointF>();
-            return dots;
+            return new List<PointF>();
 
         }
 

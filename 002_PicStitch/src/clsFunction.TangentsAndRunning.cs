@@ -1143,8 +1143,7 @@ namespace PicStitch
             {
                 //讀取角落情況 判斷走線方式
                 List<ControlPoint> RP = CornerCheck(ppoints, Corner_thres);
-                List<PointF> NP = funRunningPath(L, RP.ToArray());
-                return NP;
+                return funRunningPath(L, RP.ToArray());
             }
             catch
             {
