@@ -21,7 +21,7 @@ namespace WorkSystem
 		/// </summary>
 		public static string ReadFontPatternFileHead(BinaryReader reader, string FileID)
 		{
-			string text;
+			string result;
 			try
 			{
 				// PeekChar returns -1 at end of stream, so a file with no bytes is reported as
@@ -29,32 +29,30 @@ namespace WorkSystem
 				if (reader.PeekChar() < 1)
 				{
 					MessageBox.Show("The file is empty !", "Open Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-					text = "";
+					result = "";
 				}
 				else
 				{
 					// ReadString reads a length-prefixed string, so the ID has to be written the
 					// same way by BinaryWriter.Write(string).
-					bool flag = reader.ReadString() != FileID;
-					if (flag)
+					if (reader.ReadString() != FileID)
 					{
 						MessageBox.Show("The file format is not available !", "Open Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-						text = "";
+						result = "";
 					}
 					else
 					{
-						string text2 = reader.ReadString();
+						string version = reader.ReadString();
 						// Only these two versions are accepted. A new file version has to be added
 						// here or it is rejected as unavailable.
-						bool flag2 = text2 != "1.0" && text2 != "1.1";
-						if (flag2)
+						if (version != "1.0" && version != "1.1")
 						{
 							MessageBox.Show("The file format is not available !", "Open Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-							text = "";
+							result = "";
 						}
 						else
 						{
-							text = text2;
+							result = version;
 						}
 					}
 				}
@@ -62,9 +60,9 @@ namespace WorkSystem
 			catch (Exception ex)
 			{
 				MessageBox.Show("Exception:" + ex.Message, "ReadFile Error");
-				text = "";
+				result = "";
 			}
-			return text;
+			return result;
 		}
 
 		/// <summary>
@@ -95,15 +93,12 @@ namespace WorkSystem
             Region r = new Region(GraftParaData.FullRange);
             r.Transform(gpathMatrix);
             g.FillRegion(new SolidBrush(Color.White), r);
-            bool gridEnabled = _gridEnabled;
-            if (gridEnabled)
+            if (_gridEnabled)
             {
-                bool flag2 = _gridSpace > 0f;
-                if (flag2)
+                if (_gridSpace > 0f)
                 {
                     RectangleF rect = GraftParaData.FullRange;
-                    bool flag3 = rect.Width == 0f && rect.Height == 0f;
-                    if (flag3)
+                    if (rect.Width == 0f && rect.Height == 0f)
                     {
                         rect = _hoopRectangle;
                     }
@@ -117,20 +112,19 @@ namespace WorkSystem
                     // scale. For example, a grid space of 5 and a scale of 2 give 100 units
                     // between lines.
                     float w = _gridSpace * 10f * _realScaleX;
-                    float num = _gridSpace * 10f * _realScaleY;
-                    int num2 = 0;
+                    float h = _gridSpace * 10f * _realScaleY;
+                    int lineNo = 0;
                     // Columns are laid out from x = 0 outward, first to the right and then to the
                     // left, so a grid line always passes through the origin. The stop tests use
                     // plus or minus half the width, which assumes the rectangle is centred on the
                     // origin.
-                    float num3 = 0f;
+                    float x = 0f;
                     // The 1-unit margin keeps a line from landing exactly on the border.
-                    while (num3 < width / 2f - 1f)
+                    while (x < width / 2f - 1f)
                     {
-                        bool gridLine = _gridLine;
-                        if (gridLine)
+                        if (_gridLine)
                         {
-                            gpath.AddLine(num3, top, num3, top + height);
+                            gpath.AddLine(x, top, x, top + height);
                             gpath.StartFigure();
                         }
                         else
@@ -139,95 +133,94 @@ namespace WorkSystem
                             // keeps the two strokes, and each later pair, from being joined into
                             // one connected line.
                             int cnt = 1;
-                            float y = num;
+                            float y = h;
                             while (y < height / 2f - 1f)
                             {
-                                gpath.AddLine(num3 - 1f, y, num3 + 1f, y);
+                                gpath.AddLine(x - 1f, y, x + 1f, y);
                                 gpath.StartFigure();
-                                gpath.AddLine(num3, y - 1f, num3, y + 1f);
+                                gpath.AddLine(x, y - 1f, x, y + 1f);
                                 gpath.StartFigure();
                                 cnt++;
                                 // Positions are recomputed as count times spacing instead of being
                                 // summed, so float error does not build up across many lines.
-                                y = (float)cnt * num;
+                                y = (float)cnt * h;
                             }
                             int cnt2 = 1;
-                            y = -num;
+                            y = -h;
                             while (y > -height / 2f + 1f)
                             {
-                                gpath.AddLine(num3 - 1f, y, num3 + 1f, y);
+                                gpath.AddLine(x - 1f, y, x + 1f, y);
                                 gpath.StartFigure();
-                                gpath.AddLine(num3, y - 1f, num3, y + 1f);
+                                gpath.AddLine(x, y - 1f, x, y + 1f);
                                 gpath.StartFigure();
                                 cnt2++;
-                                y = (float)cnt2 * -num;
+                                y = (float)cnt2 * -h;
                             }
                         }
-                        num2++;
-                        num3 = (float)num2 * w;
+                        lineNo++;
+                        x = (float)lineNo * w;
                     }
                     // Counting starts at 1 because the column at 0 was already drawn by the first
                     // loop.
-                    num2 = 1;
-                    num3 = -w;
-                    while (num3 > -width / 2f + 1f)
+                    lineNo = 1;
+                    x = -w;
+                    while (x > -width / 2f + 1f)
                     {
                         bool gridLine2 = _gridLine;
                         if (gridLine2)
                         {
-                            gpath.AddLine(num3, top, num3, top + height);
+                            gpath.AddLine(x, top, x, top + height);
                             gpath.StartFigure();
                         }
                         else
                         {
                             int cnt3 = 1;
-                            float y2 = num;
+                            float y2 = h;
                             while (y2 < height / 2f - 1f)
                             {
-                                gpath.AddLine(num3 - 1f, y2, num3 + 1f, y2);
+                                gpath.AddLine(x - 1f, y2, x + 1f, y2);
                                 gpath.StartFigure();
-                                gpath.AddLine(num3, y2 - 1f, num3, y2 + 1f);
+                                gpath.AddLine(x, y2 - 1f, x, y2 + 1f);
                                 gpath.StartFigure();
                                 cnt3++;
-                                y2 = (float)cnt3 * num;
+                                y2 = (float)cnt3 * h;
                             }
                             int cnt4 = 1;
-                            y2 = -num;
+                            y2 = -h;
                             while (y2 > -height / 2f + 1f)
                             {
-                                gpath.AddLine(num3 - 1f, y2, num3 + 1f, y2);
+                                gpath.AddLine(x - 1f, y2, x + 1f, y2);
                                 gpath.StartFigure();
-                                gpath.AddLine(num3, y2 - 1f, num3, y2 + 1f);
+                                gpath.AddLine(x, y2 - 1f, x, y2 + 1f);
                                 gpath.StartFigure();
                                 cnt4++;
-                                y2 = (float)cnt4 * -num;
+                                y2 = (float)cnt4 * -h;
                             }
                         }
-                        num2++;
-                        num3 = -(float)num2 * w;
+                        lineNo++;
+                        x = -(float)lineNo * w;
                     }
                     // Horizontal lines are only needed in line mode; in dot mode the crosses
                     // already cover every row.
-                    bool flag4 = _gridLine;
-                    if (flag4)
+                    if (_gridLine)
                     {
-                        num2 = 0;
+                        lineNo = 0;
                         float y3 = 0f;
                         while (y3 < height / 2f - 1f)
                         {
                             gpath.AddLine(left, y3, left + width, y3);
                             gpath.StartFigure();
-                            num2++;
-                            y3 = (float)num2 * num;
+                            lineNo++;
+                            y3 = (float)lineNo * h;
                         }
-                        num2 = 1;
-                        y3 = -num;
+                        lineNo = 1;
+                        y3 = -h;
                         while (y3 > -height / 2f + 1f)
                         {
                             gpath.AddLine(left, y3, left + width, y3);
                             gpath.StartFigure();
-                            num2++;
-                            y3 = (float)num2 * -num;
+                            lineNo++;
+                            y3 = (float)lineNo * -h;
                         }
                     }
                     gpath.Transform(gpathMatrix);
@@ -245,8 +238,7 @@ namespace WorkSystem
         private void DrawGraftGrid(Graphics g, float ZoomFactor, PointF Pan)
 		{
 			// Draws nothing until BuildGraftData has set a column and row count above zero.
-			bool flag = this.GraftParaData.ColumnCount > 0 && this.GraftParaData.RowCount > 0;
-			if (flag)
+			if (this.GraftParaData.ColumnCount > 0 && this.GraftParaData.RowCount > 0)
 			{
 				GraphicsPath graphicsPath = new GraphicsPath();
 				bool bDrawPart = this.GraftParaData.bDrawPart;
@@ -468,8 +460,7 @@ namespace WorkSystem
         /// </summary>
         public void BuildGraftData(int offset)
 		{
-			bool flag = this.GraphicsData.StitchLayerCount == 0;
-			if (!flag)
+			if (this.GraphicsData.StitchLayerCount != 0)
 			{
 				SizeF size = this.HoopRectangle.Size;
 				RectangleF dataRectangle = this.GraphicsData.GetDataRectangle(false);
@@ -494,14 +485,12 @@ namespace WorkSystem
 				// Only one build may run at a time. A build that is still running is aborted
 				// before StartIndex data is rebuilt, so two threads never fill StitchesDataList
 				// together.
-				bool flag2 = this.GraftParaData.Thread_BuildGraft != null && this.GraftParaData.Thread_BuildGraft.IsAlive;
-				if (flag2)
+				if (this.GraftParaData.Thread_BuildGraft != null && this.GraftParaData.Thread_BuildGraft.IsAlive)
 				{
 					this.GraftParaData.Thread_BuildGraft.Abort();
 					this.GraftParaData.Thread_BuildGraft.Join();
 				}
-				bool flag3 = !this.GraftParaData.Timer_Progress.Enabled;
-				if (flag3)
+				if (!this.GraftParaData.Timer_Progress.Enabled)
 				{
 					// The progress timer is started before the thread starts so that progress is
 					// shown from the first section.
@@ -518,15 +507,13 @@ namespace WorkSystem
 		/// </summary>
 		public void SaveAsGraft()
 		{
-			bool flag = this.GraphicsData.StitchLayerCount == 0 || this.GraftParaData.HoopRangeList.Count == 0;
-			if (!flag)
+			if (!(this.GraphicsData.StitchLayerCount == 0 || this.GraftParaData.HoopRangeList.Count == 0))
 			{
 				SaveFileDialog saveFileDialog = new SaveFileDialog();
 				saveFileDialog.InitialDirectory = this._currFilePath;
 				saveFileDialog.Title = "Save File";
 				saveFileDialog.FileName = this._impFileName;
-				bool flag2 = saveFileDialog.ShowDialog() == DialogResult.OK;
-				if (flag2)
+				if (saveFileDialog.ShowDialog() == DialogResult.OK)
 				{
 					string fileName = saveFileDialog.FileName;
 					this.Cursor = Cursors.WaitCursor;
@@ -538,8 +525,7 @@ namespace WorkSystem
 						try
 						{
 							clsStitchesData clsStitchesData = this.GraftParaData.StitchesDataList[i];
-							bool flag3 = clsStitchesData != null;
-							if (flag3)
+							if (clsStitchesData != null)
 							{
 								ZHSFile p = new ZHSFile();
 								p.bWriteBmp = this.GraphicsData.bWriteZHSBmp;
@@ -559,7 +545,7 @@ namespace WorkSystem
 								p.HoopNo = hoopNo.ToCharArray();
 								p.HoopWidth = hoopWidth;
 								p.HoopHeight = hoopHeight;
-								string text = string.Concat(new object[]
+								string sectionFileName = string.Concat(new object[]
 								{
 									fileName,
 									"_",
@@ -570,22 +556,21 @@ namespace WorkSystem
 								});
 								// FileMode.Create overwrites a section file left from an earlier
 								// save.
-								FileStream fileStream = File.Open(text, FileMode.Create);
+								FileStream fileStream = File.Open(sectionFileName, FileMode.Create);
 								BinaryWriter binaryWriter = new BinaryWriter(fileStream);
-								bool flag4 = p.WriteFile(binaryWriter, clsStitchesData.BlockList, clsStitchesData.BlockJumpList, new List<clsAppliqueData>());
+								bool written = p.WriteFile(binaryWriter, clsStitchesData.BlockList, clsStitchesData.BlockJumpList, new List<clsAppliqueData>());
 								fileStream.Close();
 								// WriteFile reports its own errors by returning false; only a
 								// section without blocks is expected to write nothing.
-								if (!flag4 && clsStitchesData.BlockList.Count > 0)
+								if (!written && clsStitchesData.BlockList.Count > 0)
 								{
 									saveFailed = true;
 								}
 								// When WriteFile reports failure, the partial file is deleted so
 								// that no broken section file is left behind.
-								bool flag5 = !flag4 && File.Exists(text);
-								if (flag5)
+								if (!written && File.Exists(sectionFileName))
 								{
-									File.Delete(text);
+									File.Delete(sectionFileName);
 								}
 							}
 						}
@@ -611,8 +596,7 @@ namespace WorkSystem
 				try
 				{
 					clsStitchesData graftStitches = this.GetGraftStitches(this.GraftParaData.HoopRangeList[i].Value, this.GraftParaData.HoopRangeList[i].Key);
-					bool flag = graftStitches != null;
-					if (flag)
+					if (graftStitches != null)
 					{
 						this.GraftParaData.StitchesDataList.Add(graftStitches);
 					}
@@ -637,18 +621,17 @@ namespace WorkSystem
         private clsStitchesData GetGraftStitches(RectangleF rect, Point HoopLocation)
         {
             clsStitchesData result = null;
-            int num = 0;
+            int inset = 0;
             List<PointF> list = new List<PointF>();
-            // A closed polygon: the fifth point repeats the first. num is the inset, which is zero
+            // A closed polygon: the fifth point repeats the first. The inset is zero
             // here.
-            list.Add(new PointF(rect.Left + (float)num, rect.Top + (float)num));
-            list.Add(new PointF(rect.Left + (float)num, rect.Bottom - (float)num));
-            list.Add(new PointF(rect.Right - (float)num, rect.Bottom - (float)num));
-            list.Add(new PointF(rect.Right - (float)num, rect.Top + (float)num));
-            list.Add(new PointF(rect.Left + (float)num, rect.Top + (float)num));
+            list.Add(new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
+            list.Add(new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
+            list.Add(new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
+            list.Add(new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
+            list.Add(new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
             List<shapeStitch> stitchInAreaPoints = this.GraphicsData.GetStitchInAreaPoints(list, false);
-            bool flag = stitchInAreaPoints.Count > 0;
-            if (flag)
+            if (stitchInAreaPoints.Count > 0)
             {
                 List<List<clsStitchPoint>> list2 = new List<List<clsStitchPoint>>();
                 foreach (shapeStitch shapeStitch in stitchInAreaPoints)
@@ -659,22 +642,20 @@ namespace WorkSystem
                 // Each cut list is expected at the same index as its source shape in
                 // stitchInAreaPoints, because colours and names are looked up by that index below.
                 List<List<clsStitchPoint>> list3 = clsCutStitchGenerator.StitchCutting(list, list2);
-                bool flag2 = false;
+                bool anyStitchInside = false;
                 foreach (List<clsStitchPoint> list4 in list3)
                 {
-                    bool flag3 = list4.Count > 0;
-                    if (flag3)
+                    if (list4.Count > 0)
                     {
-                        flag2 = true;
+                        anyStitchInside = true;
                         break;
                     }
                 }
-                bool flag4 = flag2;
-                if (flag4)
+                if (anyStitchInside)
                 {
                     // Jump marks are placed 60 design units apart, times the real scale.
                     float w = 60f * this._realScaleX;
-                    float num2 = 60f * this._realScaleY;
+                    float h = 60f * this._realScaleY;
                     shapeStitch shapeStitch2 = null;
                     List<clsStitchPoint> list5 = new List<clsStitchPoint>();
                         // A section that is neither in the first column nor in the first row gets
@@ -682,53 +663,53 @@ namespace WorkSystem
                         // edge.
                         if (HoopLocation.X != 0 && this.GraftParaData.ColumnCount > 1 && HoopLocation.Y != 0 && this.GraftParaData.RowCount > 1)
                         {
-                            clsStitchPoint item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Top + (float)num));
+                            clsStitchPoint item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
                             list5.Add(item);
                             int inNumber = 1;
-                            while (rect.Right - w * (float)inNumber - (float)num > rect.Left + (float)num)
+                            while (rect.Right - w * (float)inNumber - (float)inset > rect.Left + (float)inset)
                             {
-                                item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber + (float)num, rect.Top + (float)num));
+                                item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber + (float)inset, rect.Top + (float)inset));
                                 list5.Add(item);
                                 inNumber++;
                             }
-                            item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Top + (float)num));
+                            item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
                             list5.Add(item);
                             int inNumber2 = 1;
-                            while (rect.Top + num2 * (float)inNumber2 + (float)num < rect.Bottom - (float)num)
+                            while (rect.Top + h * (float)inNumber2 + (float)inset < rect.Bottom - (float)inset)
                             {
-                                item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Top + num2 * (float)inNumber2 + (float)num));
+                                item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + h * (float)inNumber2 + (float)inset));
                                 list5.Add(item);
                                 inNumber2++;
                             }
-                            item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Bottom - (float)num));
+                            item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
                             list5.Add(item);
                         }
                         else if (HoopLocation.X != 0 && this.GraftParaData.ColumnCount > 1)
                         {
-                            clsStitchPoint item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Top + (float)num));
+                            clsStitchPoint item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
                             list5.Add(item2);
                             int inNumber3 = 1;
-                            while (rect.Top + num2 * (float)inNumber3 + (float)num < rect.Bottom - (float)num)
+                            while (rect.Top + h * (float)inNumber3 + (float)inset < rect.Bottom - (float)inset)
                             {
-                                item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Top + num2 * (float)inNumber3 + (float)num));
+                                item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + h * (float)inNumber3 + (float)inset));
                                 list5.Add(item2);
                                 inNumber3++;
                             }
-                            item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Bottom - (float)num));
+                            item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
                             list5.Add(item2);
                         }
                         else if (HoopLocation.Y != 0 && this.GraftParaData.RowCount > 1)
                         {
-                            clsStitchPoint item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Top + (float)num));
+                            clsStitchPoint item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
                             list5.Add(item3);
                             int inNumber4 = 1;
-                            while (rect.Right - w * (float)inNumber4 - (float)num > rect.Left + (float)num)
+                            while (rect.Right - w * (float)inNumber4 - (float)inset > rect.Left + (float)inset)
                             {
-                                item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber4 + (float)num, rect.Top + (float)num));
+                                item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber4 + (float)inset, rect.Top + (float)inset));
                                 list5.Add(item3);
                                 inNumber4++;
                             }
-                            item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Top + (float)num));
+                            item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
                             list5.Add(item3);
                         }
                     if (list5.Count > 0)
@@ -742,73 +723,70 @@ namespace WorkSystem
                     // column or the last row.
                     if (HoopLocation.X != this.GraftParaData.ColumnCount - 1 && this.GraftParaData.ColumnCount > 1 && HoopLocation.Y != this.GraftParaData.RowCount - 1 && this.GraftParaData.RowCount > 1)
                     {
-                        clsStitchPoint item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Top + (float)num));
+                        clsStitchPoint item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
                         list6.Add(item4);
                         int inNumber5 = 1;
-                        while (rect.Top + num2 * (float)inNumber5 + (float)num < rect.Bottom - (float)num)
+                        while (rect.Top + h * (float)inNumber5 + (float)inset < rect.Bottom - (float)inset)
                         {
-                            item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Top + num2 * (float)inNumber5 + (float)num));
+                            item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + h * (float)inNumber5 + (float)inset));
                             list6.Add(item4);
                             inNumber5++;
                         }
-                        item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Bottom - (float)num));
+                        item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
                         list6.Add(item4);
                         int inNumber6 = 1;
-                        while (rect.Right - w * (float)inNumber6 - (float)num > rect.Left + (float)num)
+                        while (rect.Right - w * (float)inNumber6 - (float)inset > rect.Left + (float)inset)
                         {
-                            item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber6 - (float)num, rect.Bottom - (float)num));
+                            item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber6 - (float)inset, rect.Bottom - (float)inset));
                             list6.Add(item4);
                             inNumber6++;
                         }
-                        item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Bottom - (float)num));
+                        item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
                         list6.Add(item4);
                     }
                     else if (HoopLocation.X != this.GraftParaData.ColumnCount - 1 && this.GraftParaData.ColumnCount > 1)
                     {
-                        clsStitchPoint item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Top + (float)num));
+                        clsStitchPoint item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
                         list6.Add(item5);
                         int inNumber7 = 1;
-                        while (rect.Top + num2 * (float)inNumber7 + (float)num < rect.Bottom - (float)num)
+                        while (rect.Top + h * (float)inNumber7 + (float)inset < rect.Bottom - (float)inset)
                         {
-                            item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Top + num2 * (float)inNumber7 + (float)num));
+                            item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + h * (float)inNumber7 + (float)inset));
                             list6.Add(item5);
                             inNumber7++;
                         }
-                        item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Bottom - (float)num));
+                        item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
                         list6.Add(item5);
                     }
                     else if (HoopLocation.Y != this.GraftParaData.RowCount - 1 && this.GraftParaData.RowCount > 1)
                     {
-                        clsStitchPoint item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)num, rect.Bottom - (float)num));
+                        clsStitchPoint item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
                         list6.Add(item6);
                         int inNumber8 = 1;
-                        while (rect.Right - w * (float)inNumber8 - (float)num > rect.Left + (float)num)
+                        while (rect.Right - w * (float)inNumber8 - (float)inset > rect.Left + (float)inset)
                         {
-                            item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber8 - (float)num, rect.Bottom - (float)num));
+                            item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber8 - (float)inset, rect.Bottom - (float)inset));
                             list6.Add(item6);
                             inNumber8++;
                         }
-                        item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)num, rect.Bottom - (float)num));
+                        item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
                         list6.Add(item6);
                     }
-                    bool flag5 = list6.Count > 0;
-                    if (flag5)
+                    if (list6.Count > 0)
                     {
                         shapeStitch4 = new shapeStitch(list6, Color.Red);
                     }
                     // The order of the output is leading marks, then the cut stitches by colour,
                     // then trailing marks.
                     List<shapeStitch> list7 = new List<shapeStitch>();
-                    bool flag6 = shapeStitch2 != null;
-                    if (flag6)
+                    if (shapeStitch2 != null)
                     {
                         list7.Add(shapeStitch2);
                     }
                     for (int i = 0; i < list3.Count; i++)
                     {
                         List<clsStitchPoint> list8 = list3[i];
-                        bool flag7 = list8.Count > 0;
-                        if (flag7)
+                        if (list8.Count > 0)
                         {
                             Color penColor = stitchInAreaPoints[i].PenColor;
                             string brandName = stitchInAreaPoints[i].BrandName;
@@ -822,8 +800,7 @@ namespace WorkSystem
                             list7.Add(shapeStitch5);
                         }
                     }
-                    bool flag8 = shapeStitch4 != null;
-                    if (flag8)
+                    if (shapeStitch4 != null)
                     {
                         list7.Add(shapeStitch4);
                     }
@@ -906,24 +883,24 @@ namespace WorkSystem
 		private void SetPopupMenuStatus_MarkDesigner()
 		{
 			int selectionCount = this.GraphicsData.SelectionCount;
-			bool flag = selectionCount > 0;
-			bool flag2 = this.GraphicsData.IsExistImage();
-			bool flag3 = this.GraphicsData.IsOneImageObject() != null;
+			bool hasSelection = selectionCount > 0;
+			bool imageExists = this.GraphicsData.IsExistImage();
+			bool oneImageSelected = this.GraphicsData.IsOneImageObject() != null;
 			this.GraphicsData.GetExistMotifLines(false);
-			bool flag4 = false;
+			bool editMode = false;
 			// CanEditObject also fills _selPointIdx, which the Delete Point state below relies on,
 			// so it must run first.
-			bool flag5 = this.GraphicsData.CanEditObject(ref flag4, ref this._selPointIdx);
-			this.PopupMenu_MarkDesigner_EditPoint.Enabled = flag5;
-			// Edit Point is hidden when the object is editable and flag4 is also set.
-			this.PopupMenu_MarkDesigner_EditPoint.Visible = !(flag5 && flag4);
+			bool canEdit = this.GraphicsData.CanEditObject(ref editMode, ref this._selPointIdx);
+			this.PopupMenu_MarkDesigner_EditPoint.Enabled = canEdit;
+			// Edit Point is hidden when the object is editable and editMode is also set.
+			this.PopupMenu_MarkDesigner_EditPoint.Visible = !(canEdit && editMode);
 			this.PopupMenu_MarkDesigner_AddPoint.Enabled = selectionCount == 1 && this.CanAddPoint;
-			this.PopupMenu_MarkDesigner_DeletePoint.Enabled = (this._selPointIdx >= 0 || (selectionCount == 1 && flag5 && this._selPointIdx >= 0));
-			this.PopupMenu_MarkDesigner_Cut.Enabled = flag;
-			this.PopupMenu_MarkDesigner_Copy.Enabled = flag;
+			this.PopupMenu_MarkDesigner_DeletePoint.Enabled = (this._selPointIdx >= 0 || (selectionCount == 1 && canEdit && this._selPointIdx >= 0));
+			this.PopupMenu_MarkDesigner_Cut.Enabled = hasSelection;
+			this.PopupMenu_MarkDesigner_Copy.Enabled = hasSelection;
 			this.PopupMenu_MarkDesigner_Paste.Enabled = (this.IsPasteEnabled() || CommonLib.ImageHandler.ClipboardContainImage());
-			this.PopupMenu_MarkDesigner_EditImage.Enabled = flag3;
-			this.PopupMenu_MarkDesigner_LockImage.Enabled = flag2;
+			this.PopupMenu_MarkDesigner_EditImage.Enabled = oneImageSelected;
+			this.PopupMenu_MarkDesigner_LockImage.Enabled = imageExists;
 			this.PopupMenu_MarkDesigner_LockImage.Checked = this._allImageLocked;
 		}
 
