@@ -516,44 +516,44 @@ namespace WorkSystem
 			PointF empty = new PointF(0f, 0f);
 			PointF empty2 = new PointF(0f, 0f);
 			this._presetScale = ScaleY;
-			float num = base.SizeRectangle.Width * (this._presetScale - 1f);
-			float num2 = base.SizeRectangle.Height * (this._presetScale - 1f);
+			float widthChange = base.SizeRectangle.Width * (this._presetScale - 1f);
+			float heightChange = base.SizeRectangle.Height * (this._presetScale - 1f);
 			base.bPresettingResize = true;
 			switch (ResizedHandle)
 			{
 			case 1:
 			case 2:
 				base.GetHandleXY(1, out empty);
-				empty.X -= num;
-				empty.Y -= num2;
+				empty.X -= widthChange;
+				empty.Y -= heightChange;
 				base.GetHandleXY(5, out empty2);
 				break;
 			case 3:
 			case 4:
 				this._presetScale = ScaleX;
-				num = base.SizeRectangle.Width * (this._presetScale - 1f);
-				num2 = base.SizeRectangle.Height * (this._presetScale - 1f);
+				widthChange = base.SizeRectangle.Width * (this._presetScale - 1f);
+				heightChange = base.SizeRectangle.Height * (this._presetScale - 1f);
 				base.GetHandleXY(7, out empty);
 				base.GetHandleXY(3, out empty2);
-				empty2.X += num;
-				empty2.Y -= num2;
+				empty2.X += widthChange;
+				empty2.Y -= heightChange;
 				break;
 			case 5:
 			case 6:
 				base.GetHandleXY(1, out empty);
 				base.GetHandleXY(5, out empty2);
-				empty2.X += num;
-				empty2.Y += num2;
+				empty2.X += widthChange;
+				empty2.Y += heightChange;
 				break;
 			case 7:
 			case 8:
 				this._presetScale = ScaleX;
-				num = base.SizeRectangle.Width * (this._presetScale - 1f);
-				num2 = base.SizeRectangle.Height * (this._presetScale - 1f);
+				widthChange = base.SizeRectangle.Width * (this._presetScale - 1f);
+				heightChange = base.SizeRectangle.Height * (this._presetScale - 1f);
 				base.GetHandleXY(3, out empty);
 				base.GetHandleXY(7, out empty2);
-				empty2.X -= num;
-				empty2.Y += num2;
+				empty2.X -= widthChange;
+				empty2.Y += heightChange;
 				break;
 			}
 			base.PresetRectangle = GeoMath.GetNormalizedRectangle(empty, empty2);
@@ -618,15 +618,15 @@ namespace WorkSystem
 				this._space = reader.ReadInt32();
 				this._size = reader.ReadInt32();
 				this._scaleSize = (float)this._size / 10f;
-				int num = reader.ReadInt32();
+				int letterIdCount = reader.ReadInt32();
 				int i;
-				for (i = 0; i < num; i++)
+				for (i = 0; i < letterIdCount; i++)
 				{
 					this.LetterIDList.Add(reader.ReadInt32());
 				}
-				int num2 = reader.ReadInt32();
+				int letterCount = reader.ReadInt32();
 				i = 0;
-				while (i < num2)
+				while (i < letterCount)
 				{
 					shapeTextDesign.clsLetterFont clsLetterFont = new shapeTextDesign.clsLetterFont();
 					float x = reader.ReadSingle() * RealScaleX;
@@ -634,22 +634,22 @@ namespace WorkSystem
 					float width = reader.ReadSingle() * RealScaleX;
 					float height = reader.ReadSingle() * RealScaleX;
 					clsLetterFont.Bound = new RectangleF(x, y, width, height);
-					int num3 = reader.ReadInt32();
+					int blockCount = reader.ReadInt32();
 					int j;
-					for (j = 0; j < num3; j++)
+					for (j = 0; j < blockCount; j++)
 					{
 						clsLetterBlockData clsLetterBlockData = new clsLetterBlockData();
 						clsLetterBlockData.BlockType = reader.ReadInt32();
-						int num4 = reader.ReadInt32();
-						for (int k = 0; k < num4; k++)
+						int pointCount = reader.ReadInt32();
+						for (int k = 0; k < pointCount; k++)
 						{
 							x = reader.ReadSingle() * RealScaleX;
 							y = -reader.ReadSingle() * RealScaleY;
 							PointF item = new PointF(x, y);
 							clsLetterBlockData.BlockPts.Add(item);
 						}
-						num4 = reader.ReadInt32();
-						for (int l = 0; l < num4; l++)
+						pointCount = reader.ReadInt32();
+						for (int l = 0; l < pointCount; l++)
 						{
 							x = reader.ReadSingle() * RealScaleX;
 							y = -reader.ReadSingle() * RealScaleY;
@@ -658,13 +658,13 @@ namespace WorkSystem
 						}
 						clsLetterFont.BlockList.Add(clsLetterBlockData);
 					}
-					int num5 = reader.ReadInt32();
+					int outlineCount = reader.ReadInt32();
 					j = 0;
-					while (j < num5)
+					while (j < outlineCount)
 					{
 						List<PointF> list = new List<PointF>();
-						int num6 = reader.ReadInt32();
-						for (int m = 0; m < num6; m++)
+						int outlinePointCount = reader.ReadInt32();
+						for (int m = 0; m < outlinePointCount; m++)
 						{
 							x = reader.ReadSingle() * RealScaleX;
 							y = -reader.ReadSingle() * RealScaleY;
@@ -716,10 +716,10 @@ namespace WorkSystem
 				this._pathType = (VectorPathType)reader.ReadInt16();
 				// The path shape follows only when path points were written. WriteFile writes an
 				// empty string in its place when there is no shape.
-				int num7 = reader.ReadInt32();
-				if (num7 > 0)
+				int pathPointCount = reader.ReadInt32();
+				if (pathPointCount > 0)
 				{
-					for (int n = 0; n < num7; n++)
+					for (int n = 0; n < pathPointCount; n++)
 					{
 						float x = reader.ReadSingle() * RealScaleX;
 						float y = -reader.ReadSingle() * RealScaleY;
@@ -1032,8 +1032,8 @@ namespace WorkSystem
 				float y = base.SizeRectangle.Y;
 				float x2 = base.SizeRectangle.X;
 				float y2 = base.SizeRectangle.Y;
-				float num = 0f;
-				float num2 = 0f;
+				float offsetX = 0f;
+				float offsetY = 0f;
 				for (int j = 0; j < this._letterDesignList.Count; j++)
 				{
 					shapeTextDesign.clsLetterFont clsLetterFont = this._letterDesignList[j];
@@ -1041,32 +1041,32 @@ namespace WorkSystem
 					// _letterHeight, whatever its own bound says. This keeps a shared baseline
 					// band across the row. Only the X and width of the font bound are used.
 					RectangleF bound = new RectangleF(clsLetterFont.Bound.X, -this._letterHeight * 0.5f, clsLetterFont.Bound.Width, this._letterHeight);
-					// num and num2 map a font-unit point onto the layout cursor. With _scaleSize
-					// 2, a bound X of 5 and a cursor x of 100, num is 100 - 10 = 90, so a point at
+					// offsetX and offsetY map a font-unit point onto the layout cursor. With _scaleSize
+					// 2, a bound X of 5 and a cursor x of 100, offsetX is 100 - 10 = 90, so a point at
 					// X 5 lands at 100.
-					num = x - bound.X * this._scaleSize;
-					num2 = y - bound.Y * this._scaleSize;
+					offsetX = x - bound.X * this._scaleSize;
+					offsetY = y - bound.Y * this._scaleSize;
 					shapeTextDesign.clsLetterFont clsLetterFont2 = new shapeTextDesign.clsLetterFont();
 					clsLetterFont2.Bound = new RectangleF(x, y, bound.Width * this._scaleSize, bound.Height * this._scaleSize);
-					// In a column, num3 tracks the lowest scaled point of the letter. Descenders
+					// In a column, letterBottom tracks the lowest scaled point of the letter. Descenders
 					// that fall below the box then push the next letter down by the overhang.
-					float num3 = clsLetterFont2.Bound.Y + clsLetterFont2.Bound.Height;
+					float letterBottom = clsLetterFont2.Bound.Y + clsLetterFont2.Bound.Height;
 					foreach (clsLetterBlockData clsLetterBlockData in clsLetterFont.BlockList)
 					{
 						clsLetterBlockData clsLetterBlockData2 = new clsLetterBlockData();
 						clsLetterBlockData2.BlockType = clsLetterBlockData.BlockType;
 						for (int k = 0; k < clsLetterBlockData.BlockPts.Count; k++)
 						{
-							PointF pointF = new PointF(clsLetterBlockData.BlockPts[k].X * this._scaleSize + num, clsLetterBlockData.BlockPts[k].Y * this._scaleSize + num2);
+							PointF pointF = new PointF(clsLetterBlockData.BlockPts[k].X * this._scaleSize + offsetX, clsLetterBlockData.BlockPts[k].Y * this._scaleSize + offsetY);
 							clsLetterBlockData2.BlockPts.Add(pointF);
-							if (this._alignType == 1 && pointF.Y > num3)
+							if (this._alignType == 1 && pointF.Y > letterBottom)
 							{
-								num3 = pointF.Y;
+								letterBottom = pointF.Y;
 							}
 						}
 						for (int l = 0; l < clsLetterBlockData.SkeletonPts.Count; l++)
 						{
-							PointF pointF2 = new PointF(clsLetterBlockData.SkeletonPts[l].X * this._scaleSize + num, clsLetterBlockData.SkeletonPts[l].Y * this._scaleSize + num2);
+							PointF pointF2 = new PointF(clsLetterBlockData.SkeletonPts[l].X * this._scaleSize + offsetX, clsLetterBlockData.SkeletonPts[l].Y * this._scaleSize + offsetY);
 							clsLetterBlockData2.SkeletonPts.Add(pointF2);
 						}
 						clsLetterFont2.BlockList.Add(clsLetterBlockData2);
@@ -1076,11 +1076,11 @@ namespace WorkSystem
 						List<PointF> list2 = new List<PointF>();
 						for (int m = 0; m < list.Count; m++)
 						{
-							PointF pointF3 = new PointF(list[m].X * this._scaleSize + num, list[m].Y * this._scaleSize + num2);
+							PointF pointF3 = new PointF(list[m].X * this._scaleSize + offsetX, list[m].Y * this._scaleSize + offsetY);
 							list2.Add(pointF3);
-							if (this._alignType == 1 && pointF3.Y > num3)
+							if (this._alignType == 1 && pointF3.Y > letterBottom)
 							{
-								num3 = pointF3.Y;
+								letterBottom = pointF3.Y;
 							}
 						}
 						clsLetterFont2.OutlinesList.Add(list2);
@@ -1094,7 +1094,7 @@ namespace WorkSystem
 					{
 						// Advance is the box height times _scaleSize, plus any overhang below it,
 						// plus the spacing.
-						y += bound.Height * this._scaleSize + (num3 - (clsLetterFont2.Bound.Y + clsLetterFont2.Bound.Height)) + this._pixelSpace;
+						y += bound.Height * this._scaleSize + (letterBottom - (clsLetterFont2.Bound.Y + clsLetterFont2.Bound.Height)) + this._pixelSpace;
 					}
 				}
 				if (this._alignType == 1 && this._letterAlign > 0)
@@ -1113,9 +1113,9 @@ namespace WorkSystem
 				// follows one.
 				if (this._alignType < 2)
 				{
-					num = x2 - base.SizeRectangle.X;
-					num2 = y2 - base.SizeRectangle.Y;
-					this.Move(num, num2);
+					offsetX = x2 - base.SizeRectangle.X;
+					offsetY = y2 - base.SizeRectangle.Y;
+					this.Move(offsetX, offsetY);
 					this._shapePath = null;
 					this._pathList.Clear();
 				}
@@ -1131,44 +1131,44 @@ namespace WorkSystem
 		{
 			try
 			{
-				float num = 0f;
+				float maxWidth = 0f;
 				foreach (shapeTextDesign.clsLetterFont clsLetterFont in this._letterFontList)
 				{
-					if (clsLetterFont.Bound.Width > num)
+					if (clsLetterFont.Bound.Width > maxWidth)
 					{
-						num = clsLetterFont.Bound.Width;
+						maxWidth = clsLetterFont.Bound.Width;
 					}
 				}
-				float num2 = 0f;
+				float shiftX = 0f;
 				for (int i = 0; i < this._letterFontList.Count; i++)
 				{
 					shapeTextDesign.clsLetterFont clsLetterFont2 = this._letterFontList[i];
 					if (this._letterAlign == 1)
 					{
-						num2 = (num - clsLetterFont2.Bound.Width) * 0.5f;
-						clsLetterFont2.Bound.X = clsLetterFont2.Bound.X + num2;
+						shiftX = (maxWidth - clsLetterFont2.Bound.Width) * 0.5f;
+						clsLetterFont2.Bound.X = clsLetterFont2.Bound.X + shiftX;
 					}
 					else if (this._letterAlign == 2)
 					{
-						num2 = num - clsLetterFont2.Bound.Width;
-						clsLetterFont2.Bound.X = clsLetterFont2.Bound.X + num2;
+						shiftX = maxWidth - clsLetterFont2.Bound.Width;
+						clsLetterFont2.Bound.X = clsLetterFont2.Bound.X + shiftX;
 					}
 					foreach (clsLetterBlockData clsLetterBlockData in clsLetterFont2.BlockList)
 					{
 						for (int j = 0; j < clsLetterBlockData.BlockPts.Count; j++)
 						{
-							clsLetterBlockData.BlockPts[j] = new PointF(clsLetterBlockData.BlockPts[j].X + num2, clsLetterBlockData.BlockPts[j].Y);
+							clsLetterBlockData.BlockPts[j] = new PointF(clsLetterBlockData.BlockPts[j].X + shiftX, clsLetterBlockData.BlockPts[j].Y);
 						}
 						for (int k = 0; k < clsLetterBlockData.SkeletonPts.Count; k++)
 						{
-							clsLetterBlockData.SkeletonPts[k] = new PointF(clsLetterBlockData.SkeletonPts[k].X + num2, clsLetterBlockData.SkeletonPts[k].Y);
+							clsLetterBlockData.SkeletonPts[k] = new PointF(clsLetterBlockData.SkeletonPts[k].X + shiftX, clsLetterBlockData.SkeletonPts[k].Y);
 						}
 					}
 					foreach (List<PointF> list in clsLetterFont2.OutlinesList)
 					{
 						for (int l = 0; l < list.Count; l++)
 						{
-							list[l] = new PointF(list[l].X + num2, list[l].Y);
+							list[l] = new PointF(list[l].X + shiftX, list[l].Y);
 						}
 					}
 				}
@@ -1187,8 +1187,8 @@ namespace WorkSystem
 				{
 					shapeTextDesign.clsLetterFont clsLetterFont = this._letterFontList[i];
 					float x = clsLetterFont.Bound.X + clsLetterFont.Bound.Width * 0.5f;
-					float num = clsLetterFont.Bound.Y + clsLetterFont.Bound.Height * 0.5f;
-					PointF point = new PointF(x, num);
+					float centerY = clsLetterFont.Bound.Y + clsLetterFont.Bound.Height * 0.5f;
+					PointF point = new PointF(x, centerY);
 					PointF point2 = default(PointF);
 					// Picks the letter's anchor on its own box. vType 0 is the bottom centre, 1
 					// the centre, 2 the top centre. Any other value leaves the anchor at the
@@ -1201,7 +1201,7 @@ namespace WorkSystem
 						break;
 					case 1:
 						point2.X = x;
-						point2.Y = num;
+						point2.Y = centerY;
 						break;
 					case 2:
 						point2.X = x;
@@ -1216,23 +1216,23 @@ namespace WorkSystem
 					// Letters with no matching path point keep their row layout.
 					if (i < list.Count)
 					{
-						float num2 = list[i].X - point2.X;
-						float num3 = list[i].Y - point2.Y;
+						float dx = list[i].X - point2.X;
+						float dy = list[i].Y - point2.Y;
 						// Bound is only shifted, never rotated. It stays the unrotated box of the
 						// letter at its new place.
-						clsLetterFont.Bound.X = clsLetterFont.Bound.X + num2;
-						clsLetterFont.Bound.Y = clsLetterFont.Bound.Y + num3;
+						clsLetterFont.Bound.X = clsLetterFont.Bound.X + dx;
+						clsLetterFont.Bound.Y = clsLetterFont.Bound.Y + dy;
 						foreach (clsLetterBlockData clsLetterBlockData in clsLetterFont.BlockList)
 						{
 							for (int j = 0; j < clsLetterBlockData.BlockPts.Count; j++)
 							{
 								PointF pointF = GeoMath.Rotate(clsLetterBlockData.BlockPts[j], point, (float)rotation);
-								clsLetterBlockData.BlockPts[j] = new PointF(pointF.X + num2, pointF.Y + num3);
+								clsLetterBlockData.BlockPts[j] = new PointF(pointF.X + dx, pointF.Y + dy);
 							}
 							for (int k = 0; k < clsLetterBlockData.SkeletonPts.Count; k++)
 							{
 								PointF pointF2 = GeoMath.Rotate(clsLetterBlockData.SkeletonPts[k], point, (float)rotation);
-								clsLetterBlockData.SkeletonPts[k] = new PointF(pointF2.X + num2, pointF2.Y + num3);
+								clsLetterBlockData.SkeletonPts[k] = new PointF(pointF2.X + dx, pointF2.Y + dy);
 							}
 						}
 						foreach (List<PointF> list2 in clsLetterFont.OutlinesList)
@@ -1240,7 +1240,7 @@ namespace WorkSystem
 							for (int l = 0; l < list2.Count; l++)
 							{
 								PointF pointF3 = GeoMath.Rotate(list2[l], point, (float)rotation);
-								list2[l] = new PointF(pointF3.X + num2, pointF3.Y + num3);
+								list2[l] = new PointF(pointF3.X + dx, pointF3.Y + dy);
 							}
 						}
 					}
@@ -1264,31 +1264,31 @@ namespace WorkSystem
 					{
 						list2.Add(this._letterFontList[i].Bound.Width);
 					}
-					float num = this._pixelSpace;
+					float letterSpace = this._pixelSpace;
 					if (this._hType == 3)
 					{
-						num = 0f;
+						letterSpace = 0f;
 					}
 					List<int> list3 = new List<int>();
 					// Spacing is zeroed when _hType is 3, so that mode places letters by width
 					// alone. The point list and angle list are filled in place.
-					GeoMath.GetPathSegmentPointsAndAngles(this._pathList, this._pathType, this._letterRotated, this._shapePath.ClosePath, list2, (int)this._hType, num, list, list3);
+					GeoMath.GetPathSegmentPointsAndAngles(this._pathList, this._pathType, this._letterRotated, this._shapePath.ClosePath, list2, (int)this._hType, letterSpace, list, list3);
 					for (int j = 0; j < list3.Count; j++)
 					{
 						if (j < this._letterFontList.Count)
 						{
-							int num2 = list3[j];
+							int angle = list3[j];
 							// Flipping to the other side turns each letter by 180 degrees, kept in
 							// 0..359. For example, 270 becomes 450, then 90.
 							if (this._otherSide)
 							{
-								num2 += 180;
-								if (num2 > 359)
+								angle += 180;
+								if (angle > 359)
 								{
-									num2 -= 360;
+									angle -= 360;
 								}
 							}
-							this._letterFontList[j].Rotation = num2;
+							this._letterFontList[j].Rotation = angle;
 						}
 					}
 					// Letters past the last path point still need a position. On a closed path
