@@ -277,10 +277,10 @@ namespace WorkSystem
 
                 //顏色數量
                 info = br_Nssp.ReadBytes(4);
-                int num = ByteArrayToValue(info);
+                int colorCount = ByteArrayToValue(info);
 
-                clsColorData[] CLrs = new clsColorData[num];
-                for (int i = 0; i < num; i++)
+                clsColorData[] CLrs = new clsColorData[colorCount];
+                for (int i = 0; i < colorCount; i++)
                 {
                     clsColorData clr = new clsColorData();
                     int k = 7;
@@ -819,8 +819,8 @@ namespace WorkSystem
                 b = ValueToByteArray(threadlen + 8, 4);
                 wr.Write(b);
                 //放顏色數量
-                byte num = (byte)(ThreadList.Count);
-                b = new byte[] { 0, 0, 0, num };
+                byte colorCount = (byte)(ThreadList.Count);
+                b = new byte[] { 0, 0, 0, colorCount };
                 wr.Write(b);
                 for (int i = 0; i < ThreadList.Count; i++)
                 {

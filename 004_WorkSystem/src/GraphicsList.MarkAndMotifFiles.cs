@@ -661,16 +661,16 @@ namespace WorkSystem
         /// </summary>
         internal bool ReadMKF(BinaryReader reader, float RealScaleX, float RealScaleY, string sVersion)
         {
-            bool flag;
+            bool result;
             if (sVersion == "1.0")
             {
-                flag = ReadMKF_1_0(reader, RealScaleX, RealScaleY, sVersion);
+                result = ReadMKF_1_0(reader, RealScaleX, RealScaleY, sVersion);
             }
             else
             {
-                flag = false;
+                result = false;
             }
-            return flag;
+            return result;
         }
 
         internal bool ReadMKF_1_0(BinaryReader reader, float RealScaleX, float RealScaleY, string sVersion)
@@ -1113,16 +1113,16 @@ namespace WorkSystem
         /// </summary>
         internal bool ReadMTF(BinaryReader reader, float RealScaleX, float RealScaleY, string sVersion)
         {
-            bool flag;
+            bool result;
             if (sVersion == "1.0")
             {
-                flag = ReadMTF_1_0(reader, RealScaleX, RealScaleY, sVersion);
+                result = ReadMTF_1_0(reader, RealScaleX, RealScaleY, sVersion);
             }
             else
             {
-                flag = false;
+                result = false;
             }
-            return flag;
+            return result;
         }
 
         internal bool ReadMTF_1_0(BinaryReader reader, float RealScaleX, float RealScaleY, string sVersion)

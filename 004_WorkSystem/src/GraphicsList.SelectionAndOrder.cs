@@ -1283,12 +1283,12 @@ namespace WorkSystem
             {
                 if (obj.Selected && obj.CanEdit && obj.EditMode == 2)
                 {
-                    int num = obj.GetPointCount();
+                    int pointCount = obj.GetPointCount();
                     // Only an index divisible by 3 starts a segment. On an open path, the last
                     // point starts none, so it is refused.
                     if ((obj.SelPointIdx % 3) == 0)
                     {
-                        if (((obj.ClosePath == false) && (obj.SelPointIdx < (num - 1))) || obj.ClosePath == true)
+                        if (((obj.ClosePath == false) && (obj.SelPointIdx < (pointCount - 1))) || obj.ClosePath == true)
                         {
                             testObj = obj;
                         }

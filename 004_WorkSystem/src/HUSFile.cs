@@ -69,8 +69,8 @@ namespace WorkSystem
                 BinaryReader reader = new BinaryReader(sFile);
                 int fileSize = (int)reader.BaseStream.Length;
                 int magicCode = reader.ReadInt32();
-                int num1 = reader.ReadInt32(); //  number of command sequences
-                int num2 = reader.ReadInt32(); //  number of colors
+                int commandCount = reader.ReadInt32(); //  number of command sequences
+                int colorCount = reader.ReadInt32(); //  number of colors
                 MaxXY.X = reader.ReadInt16();
                 MaxXY.Y = reader.ReadInt16();
                 MinXY.X = reader.ReadInt16();
@@ -81,13 +81,13 @@ namespace WorkSystem
                 int iDyStart = reader.ReadInt32();
                 string sName = Encoding.Default.GetString(reader.ReadBytes(8));
                 reader.ReadBytes(2);
-                if (num1 < 0 || num2 < 0 || iStitchTypeStart < 0 || iDxStart < iStitchTypeStart ||
+                if (commandCount < 0 || colorCount < 0 || iStitchTypeStart < 0 || iDxStart < iStitchTypeStart ||
                     iDyStart < iDxStart || iDyStart > fileSize)
                 {
                     sFile.Close();
                     return -2;
                 }
-                for (n = 0; n < num2; n++)
+                for (n = 0; n < colorCount; n++)
                 {
                     int idx = reader.ReadInt16();
                     clsColorData colorData = new clsColorData(HusThreads[(idx >= 0 && idx < HusThreads.Length) ? idx : 0]);
@@ -97,22 +97,22 @@ namespace WorkSystem
                 reader.BaseStream.Position = iStitchTypeStart;
                 byte[] abStitchType = new byte[iDxStart - iStitchTypeStart + 1];
                 binaryReadBytes(reader, abStitchType, iDxStart - iStitchTypeStart);
-                byte[] dataStitchType = husDecompressData(abStitchType, (iDxStart - iStitchTypeStart), num1 + 1);
+                byte[] dataStitchType = husDecompressData(abStitchType, (iDxStart - iStitchTypeStart), commandCount + 1);
 
                 reader.BaseStream.Position = iDxStart;
                 byte[] bytesDX = new byte[iDyStart - iDxStart + 1];
                 binaryReadBytes(reader, bytesDX, iDyStart - iDxStart);
-                byte[] abDx = husDecompressData(bytesDX, iDyStart - iDxStart, num1);
+                byte[] abDx = husDecompressData(bytesDX, iDyStart - iDxStart, commandCount);
 
                 reader.BaseStream.Position = iDyStart;
                 byte[] bytesDY = new byte[fileSize - iDyStart + 1];
                 binaryReadBytes(reader, bytesDY, fileSize - iDyStart);
-                byte[] abDy = husDecompressData(bytesDY, fileSize - iDyStart, num1);
+                byte[] abDy = husDecompressData(bytesDY, fileSize - iDyStart, commandCount);
 
                 bool startLine = true;
                 clsStitchBlock sb = new clsStitchBlock();
-                total = num1;
-                for (n = 0; n < num1; n++)
+                total = commandCount;
+                for (n = 0; n < commandCount; n++)
                 {
                     int dx = husDecodeByte(abDx[n]);
                     int dy = husDecodeByte(abDy[n]);

@@ -76,9 +76,9 @@ namespace WorkSystem
                     sFile.Close();
                     return -2;
                 }
-                int num1 = reader.ReadInt32(); //  number of command sequences
+                int commandCount = reader.ReadInt32(); //  number of command sequences
 
-                int num2 = reader.ReadInt32(); //  number of colors
+                int colorCount = reader.ReadInt32(); //  number of colors
                 MaxXY.X = reader.ReadInt16();
                 MaxXY.Y = reader.ReadInt16();
                 MinXY.X = reader.ReadInt16();
@@ -90,7 +90,7 @@ namespace WorkSystem
                 string sDesigner = Encoding.Default.GetString(reader.ReadBytes(8));
                 reader.ReadBytes(2);
                 byte[] abEncryption = VipColorKey; // colour decryption key
-                if (num1 < 0 || num2 < 0 || num2 > abEncryption.Length / 4 ||
+                if (commandCount < 0 || colorCount < 0 || colorCount > abEncryption.Length / 4 ||
                     iStitchTypeStart < 0 || iDxStart < iStitchTypeStart ||
                     iDyStart < iDxStart || iDyStart > fileSize)
                 {
@@ -99,7 +99,7 @@ namespace WorkSystem
                 }
 
                 reader.ReadBytes(4);
-                vipSignature = reader.ReadBytes(4 * num2);
+                vipSignature = reader.ReadBytes(4 * colorCount);
                 int[] abColor = new int[vipSignature.Length];
                 int decryptKey;
                 int signValue = 0;
@@ -112,7 +112,7 @@ namespace WorkSystem
                 }
                 n = 0;
 
-                for (; n < num2; n++)
+                for (; n < colorCount; n++)
                 {
                     int i2 = n << 2; // n * 4
                     clsColorData colorData = new clsColorData();
@@ -125,23 +125,23 @@ namespace WorkSystem
                 reader.BaseStream.Position = iStitchTypeStart; 
                 byte[] abStitchType = new byte[iDxStart - iStitchTypeStart + 1];
                 binaryReadBytes(reader, abStitchType, iDxStart - iStitchTypeStart);
-                byte[] dataStitchType = husDecompressData(abStitchType, (iDxStart - iStitchTypeStart), num1 + 1);
+                byte[] dataStitchType = husDecompressData(abStitchType, (iDxStart - iStitchTypeStart), commandCount + 1);
 
                 reader.BaseStream.Position = iDxStart;
                 byte[] bytesDX = new byte[iDyStart - iDxStart + 1];
                 binaryReadBytes(reader, bytesDX, iDyStart - iDxStart);
-                byte[] abSignature1 = husDecompressData(bytesDX, iDyStart - iDxStart, num1);
+                byte[] abSignature1 = husDecompressData(bytesDX, iDyStart - iDxStart, commandCount);
 
                 reader.BaseStream.Position = iDyStart;
                 byte[] bytesDY = new byte[fileSize - iDyStart + 1];
                 binaryReadBytes(reader, bytesDY, fileSize - iDyStart);
-                byte[] abSignature2 = husDecompressData(bytesDY, fileSize - iDyStart, num1);
+                byte[] abSignature2 = husDecompressData(bytesDY, fileSize - iDyStart, commandCount);
                 bool isJump = true;
                 isBlockEnd = false;
                 bool startLine = true;
                 clsStitchBlock sb = new clsStitchBlock();
-                total = num1;
-                for (n = 0; n < num1; n++)
+                total = commandCount;
+                for (n = 0; n < commandCount; n++)
                 {
                     int dx = husDecodeByte(abSignature1[n]);
                     int dy = husDecodeByte(abSignature2[n]);

@@ -321,19 +321,19 @@ namespace WorkSystem
 			{
 				if (this.LastEdit == frmSetSize.LastEditState.Width)
 				{
-					float num = (float)1;
-					this.numUpDown_HRatio.Value = (decimal)((int)this.numUpDown_WRatio.Value * num);
+					float ratio = (float)1;
+					this.numUpDown_HRatio.Value = (decimal)((int)this.numUpDown_WRatio.Value * ratio);
 				}
 				else if (this.LastEdit == frmSetSize.LastEditState.Height)
 				{
-					float num = (float)1;
-					this.numUpDown_WRatio.Value = (decimal)((int)this.numUpDown_HRatio.Value * num);
+					float ratio = (float)1;
+					this.numUpDown_WRatio.Value = (decimal)((int)this.numUpDown_HRatio.Value * ratio);
 				}
 			}
 			else if (this.LastEdit == frmSetSize.LastEditState.Width)
 			{
-				float num = this.sizeShape.Height / this.sizeShape.Width;
-				decimal d = (decimal)((float)this.numUpDown_WReal.Value * num);
+				float ratio = this.sizeShape.Height / this.sizeShape.Width;
+				decimal d = (decimal)((float)this.numUpDown_WReal.Value * ratio);
 				if (d < this.numUpDown_HReal.Minimum)
 				{
 					d = this.numUpDown_HReal.Minimum;
@@ -346,8 +346,8 @@ namespace WorkSystem
 			}
 			else if (this.LastEdit == frmSetSize.LastEditState.Height)
 			{
-				float num = this.sizeShape.Width / this.sizeShape.Height;
-				decimal d = (decimal)((float)this.numUpDown_HReal.Value * num);
+				float ratio = this.sizeShape.Width / this.sizeShape.Height;
+				decimal d = (decimal)((float)this.numUpDown_HReal.Value * ratio);
 				if (d < this.numUpDown_WReal.Minimum)
 				{
 					d = this.numUpDown_WReal.Minimum;
