@@ -166,8 +166,7 @@ namespace WorkSystem
                     x = -w;
                     while (x > -width / 2f + 1f)
                     {
-                        bool gridLine2 = _gridLine;
-                        if (gridLine2)
+                        if (_gridLine)
                         {
                             gpath.AddLine(x, top, x, top + height);
                             gpath.StartFigure();
@@ -241,8 +240,7 @@ namespace WorkSystem
 			if (this.GraftParaData.ColumnCount > 0 && this.GraftParaData.RowCount > 0)
 			{
 				GraphicsPath graphicsPath = new GraphicsPath();
-				bool bDrawPart = this.GraftParaData.bDrawPart;
-				if (bDrawPart)
+				if (this.GraftParaData.bDrawPart)
 				{
 					// currGraftIdx must be a valid index into HoopRangeList whenever bDrawPart is
 					// set.
@@ -259,8 +257,7 @@ namespace WorkSystem
 				matrix.Scale(ZoomFactor, ZoomFactor, MatrixOrder.Append);
 				matrix.Translate(Pan.X, Pan.Y, MatrixOrder.Append);
 				graphicsPath.Transform(matrix);
-				bool bDrawPart2 = this.GraftParaData.bDrawPart;
-				if (bDrawPart2)
+				if (this.GraftParaData.bDrawPart)
 				{
 					RectangleF value = this.GraftParaData.HoopRangeList[this.GraftParaData.currGraftIdx].Value;
 					Region r = new Region(this.GraftParaData.FullRange);
@@ -622,30 +619,30 @@ namespace WorkSystem
         {
             clsStitchesData result = null;
             int inset = 0;
-            List<PointF> list = new List<PointF>();
+            List<PointF> sectionOutline = new List<PointF>();
             // A closed polygon: the fifth point repeats the first. The inset is zero
             // here.
-            list.Add(new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
-            list.Add(new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
-            list.Add(new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
-            list.Add(new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
-            list.Add(new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
-            List<shapeStitch> stitchInAreaPoints = this.GraphicsData.GetStitchInAreaPoints(list, false);
+            sectionOutline.Add(new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
+            sectionOutline.Add(new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
+            sectionOutline.Add(new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
+            sectionOutline.Add(new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
+            sectionOutline.Add(new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
+            List<shapeStitch> stitchInAreaPoints = this.GraphicsData.GetStitchInAreaPoints(sectionOutline, false);
             if (stitchInAreaPoints.Count > 0)
             {
-                List<List<clsStitchPoint>> list2 = new List<List<clsStitchPoint>>();
+                List<List<clsStitchPoint>> stitchLists = new List<List<clsStitchPoint>>();
                 foreach (shapeStitch shapeStitch in stitchInAreaPoints)
                 {
                     List<clsStitchPoint> stitchData = shapeStitch.GetStitchData(true);
-                    list2.Add(stitchData);
+                    stitchLists.Add(stitchData);
                 }
                 // Each cut list is expected at the same index as its source shape in
                 // stitchInAreaPoints, because colours and names are looked up by that index below.
-                List<List<clsStitchPoint>> list3 = clsCutStitchGenerator.StitchCutting(list, list2);
+                List<List<clsStitchPoint>> cutLists = clsCutStitchGenerator.StitchCutting(sectionOutline, stitchLists);
                 bool anyStitchInside = false;
-                foreach (List<clsStitchPoint> list4 in list3)
+                foreach (List<clsStitchPoint> cutList in cutLists)
                 {
-                    if (list4.Count > 0)
+                    if (cutList.Count > 0)
                     {
                         anyStitchInside = true;
                         break;
@@ -656,164 +653,164 @@ namespace WorkSystem
                     // Jump marks are placed 60 design units apart, times the real scale.
                     float w = 60f * this._realScaleX;
                     float h = 60f * this._realScaleY;
-                    shapeStitch shapeStitch2 = null;
-                    List<clsStitchPoint> list5 = new List<clsStitchPoint>();
+                    shapeStitch leadingMarkShape = null;
+                    List<clsStitchPoint> leadingMarks = new List<clsStitchPoint>();
                         // A section that is neither in the first column nor in the first row gets
                         // an L-shaped path: right to left along the top edge, then down the left
                         // edge.
                         if (HoopLocation.X != 0 && this.GraftParaData.ColumnCount > 1 && HoopLocation.Y != 0 && this.GraftParaData.RowCount > 1)
                         {
                             clsStitchPoint item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
-                            list5.Add(item);
+                            leadingMarks.Add(item);
                             int inNumber = 1;
                             while (rect.Right - w * (float)inNumber - (float)inset > rect.Left + (float)inset)
                             {
                                 item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber + (float)inset, rect.Top + (float)inset));
-                                list5.Add(item);
+                                leadingMarks.Add(item);
                                 inNumber++;
                             }
                             item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
-                            list5.Add(item);
+                            leadingMarks.Add(item);
                             int inNumber2 = 1;
                             while (rect.Top + h * (float)inNumber2 + (float)inset < rect.Bottom - (float)inset)
                             {
                                 item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + h * (float)inNumber2 + (float)inset));
-                                list5.Add(item);
+                                leadingMarks.Add(item);
                                 inNumber2++;
                             }
                             item = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
-                            list5.Add(item);
+                            leadingMarks.Add(item);
                         }
                         else if (HoopLocation.X != 0 && this.GraftParaData.ColumnCount > 1)
                         {
                             clsStitchPoint item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
-                            list5.Add(item2);
+                            leadingMarks.Add(item2);
                             int inNumber3 = 1;
                             while (rect.Top + h * (float)inNumber3 + (float)inset < rect.Bottom - (float)inset)
                             {
                                 item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + h * (float)inNumber3 + (float)inset));
-                                list5.Add(item2);
+                                leadingMarks.Add(item2);
                                 inNumber3++;
                             }
                             item2 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
-                            list5.Add(item2);
+                            leadingMarks.Add(item2);
                         }
                         else if (HoopLocation.Y != 0 && this.GraftParaData.RowCount > 1)
                         {
                             clsStitchPoint item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
-                            list5.Add(item3);
+                            leadingMarks.Add(item3);
                             int inNumber4 = 1;
                             while (rect.Right - w * (float)inNumber4 - (float)inset > rect.Left + (float)inset)
                             {
                                 item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber4 + (float)inset, rect.Top + (float)inset));
-                                list5.Add(item3);
+                                leadingMarks.Add(item3);
                                 inNumber4++;
                             }
                             item3 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Top + (float)inset));
-                            list5.Add(item3);
+                            leadingMarks.Add(item3);
                         }
-                    if (list5.Count > 0)
+                    if (leadingMarks.Count > 0)
                     {
-                        shapeStitch2 = new shapeStitch(list5, Color.Red);
+                        leadingMarkShape = new shapeStitch(leadingMarks, Color.Red);
                     }
-                    shapeStitch shapeStitch4 = null;
-                    List<clsStitchPoint> list6 = new List<clsStitchPoint>();
+                    shapeStitch trailingMarkShape = null;
+                    List<clsStitchPoint> trailingMarks = new List<clsStitchPoint>();
                     // The trailing marks mirror the leading ones. They run down the right edge and
                     // then right to left along the bottom, for sections that are not in the last
                     // column or the last row.
                     if (HoopLocation.X != this.GraftParaData.ColumnCount - 1 && this.GraftParaData.ColumnCount > 1 && HoopLocation.Y != this.GraftParaData.RowCount - 1 && this.GraftParaData.RowCount > 1)
                     {
                         clsStitchPoint item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
-                        list6.Add(item4);
+                        trailingMarks.Add(item4);
                         int inNumber5 = 1;
                         while (rect.Top + h * (float)inNumber5 + (float)inset < rect.Bottom - (float)inset)
                         {
                             item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + h * (float)inNumber5 + (float)inset));
-                            list6.Add(item4);
+                            trailingMarks.Add(item4);
                             inNumber5++;
                         }
                         item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
-                        list6.Add(item4);
+                        trailingMarks.Add(item4);
                         int inNumber6 = 1;
                         while (rect.Right - w * (float)inNumber6 - (float)inset > rect.Left + (float)inset)
                         {
                             item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber6 - (float)inset, rect.Bottom - (float)inset));
-                            list6.Add(item4);
+                            trailingMarks.Add(item4);
                             inNumber6++;
                         }
                         item4 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
-                        list6.Add(item4);
+                        trailingMarks.Add(item4);
                     }
                     else if (HoopLocation.X != this.GraftParaData.ColumnCount - 1 && this.GraftParaData.ColumnCount > 1)
                     {
                         clsStitchPoint item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + (float)inset));
-                        list6.Add(item5);
+                        trailingMarks.Add(item5);
                         int inNumber7 = 1;
                         while (rect.Top + h * (float)inNumber7 + (float)inset < rect.Bottom - (float)inset)
                         {
                             item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Top + h * (float)inNumber7 + (float)inset));
-                            list6.Add(item5);
+                            trailingMarks.Add(item5);
                             inNumber7++;
                         }
                         item5 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
-                        list6.Add(item5);
+                        trailingMarks.Add(item5);
                     }
                     else if (HoopLocation.Y != this.GraftParaData.RowCount - 1 && this.GraftParaData.RowCount > 1)
                     {
                         clsStitchPoint item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - (float)inset, rect.Bottom - (float)inset));
-                        list6.Add(item6);
+                        trailingMarks.Add(item6);
                         int inNumber8 = 1;
                         while (rect.Right - w * (float)inNumber8 - (float)inset > rect.Left + (float)inset)
                         {
                             item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Right - w * (float)inNumber8 - (float)inset, rect.Bottom - (float)inset));
-                            list6.Add(item6);
+                            trailingMarks.Add(item6);
                             inNumber8++;
                         }
                         item6 = new clsStitchPoint(CodeTypes.Jump, new PointF(rect.Left + (float)inset, rect.Bottom - (float)inset));
-                        list6.Add(item6);
+                        trailingMarks.Add(item6);
                     }
-                    if (list6.Count > 0)
+                    if (trailingMarks.Count > 0)
                     {
-                        shapeStitch4 = new shapeStitch(list6, Color.Red);
+                        trailingMarkShape = new shapeStitch(trailingMarks, Color.Red);
                     }
                     // The order of the output is leading marks, then the cut stitches by colour,
                     // then trailing marks.
-                    List<shapeStitch> list7 = new List<shapeStitch>();
-                    if (shapeStitch2 != null)
+                    List<shapeStitch> parts = new List<shapeStitch>();
+                    if (leadingMarkShape != null)
                     {
-                        list7.Add(shapeStitch2);
+                        parts.Add(leadingMarkShape);
                     }
-                    for (int i = 0; i < list3.Count; i++)
+                    for (int i = 0; i < cutLists.Count; i++)
                     {
-                        List<clsStitchPoint> list8 = list3[i];
-                        if (list8.Count > 0)
+                        List<clsStitchPoint> cutPoints = cutLists[i];
+                        if (cutPoints.Count > 0)
                         {
                             Color penColor = stitchInAreaPoints[i].PenColor;
                             string brandName = stitchInAreaPoints[i].BrandName;
                             string colorName = stitchInAreaPoints[i].ColorName;
                             string colorNo = stitchInAreaPoints[i].ColorNo;
-                            shapeStitch shapeStitch5 = new shapeStitch(list8, penColor, brandName, colorName, colorNo);
-                            shapeStitch5.CanMark = stitchInAreaPoints[i].CanMark;
+                            shapeStitch cutShape = new shapeStitch(cutPoints, penColor, brandName, colorName, colorNo);
+                            cutShape.CanMark = stitchInAreaPoints[i].CanMark;
                             // The size data is rebuilt because the cut stitch list differs from
                             // the source shape.
-                            shapeStitch5.NewSizeData();
-                            list7.Add(shapeStitch5);
+                            cutShape.NewSizeData();
+                            parts.Add(cutShape);
                         }
                     }
-                    if (shapeStitch4 != null)
+                    if (trailingMarkShape != null)
                     {
-                        list7.Add(shapeStitch4);
+                        parts.Add(trailingMarkShape);
                     }
                     // Every part is moved so that the centre of the combined bounds is at the
                     // origin, which puts the section file's coordinates around zero.
-                    RectangleF objectsBound = this.GraphicsData.GetObjectsBound(list7);
+                    RectangleF objectsBound = this.GraphicsData.GetObjectsBound(parts);
                     PointF pointF = new PointF((objectsBound.Left + objectsBound.Right) * 0.5f, (objectsBound.Top + objectsBound.Bottom) * 0.5f);
-                    for (int j = 0; j < list7.Count; j++)
+                    for (int j = 0; j < parts.Count; j++)
                     {
-                        list7[j].Move(-pointF.X, -pointF.Y);
+                        parts[j].Move(-pointF.X, -pointF.Y);
                     }
                     clsStitchesData clsStitchesData = new clsStitchesData();
-                    clsStitchesData.GetZHSStitchesData(list7, this._realScaleX, this._realScaleY, this._unitScale, true);
+                    clsStitchesData.GetZHSStitchesData(parts, this._realScaleX, this._realScaleY, this._unitScale, true);
                     result = clsStitchesData;
                 }
             }
