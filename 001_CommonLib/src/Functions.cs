@@ -254,7 +254,7 @@ namespace CommonLib
                     // 16-bit integer aborts the read, but the values read so far are kept.
                     while (line != null && line != "")
                     {
-                        Ans.Add((short)Convert.ToInt16(line));
+                        Ans.Add(Convert.ToInt16(line));
                         line = sr.ReadLine();
                     }
                     sr.Close();

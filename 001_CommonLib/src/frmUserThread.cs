@@ -180,7 +180,7 @@ namespace CommonLib
 					this.dgvBrandColor.RowCount = ClrTbl.ColorList.Count;
 					for(int i=0; i<this.dgvBrandColor.RowCount; i++)
 					{
-						clsColorData ClrData = (clsColorData)ClrTbl.ColorList[i];
+						clsColorData ClrData = ClrTbl.ColorList[i];
 						this.dgvBrandColor.Rows[i].Cells[0].Value = 1+i;
 						this.dgvBrandColor.Rows[i].Cells[1].Style.BackColor = Color.FromArgb( ClrData.R, ClrData.G, ClrData.B );
 						this.dgvBrandColor.Rows[i].Cells[1].Style.SelectionBackColor = Color.FromArgb( ClrData.R, ClrData.G, ClrData.B );
@@ -219,7 +219,7 @@ namespace CommonLib
 					this.dgvUserColor.RowCount = ClrTbl.ColorList.Count;
 					for(int i=0; i<this.dgvUserColor.RowCount; i++)
 					{
-						clsColorData	ClrData	= (clsColorData)ClrTbl.ColorList[i];
+						clsColorData	ClrData	= ClrTbl.ColorList[i];
 						this.dgvUserColor.Rows[i].Cells[0].Value = 1+i;
 						this.dgvUserColor.Rows[i].Cells[1].Style.BackColor = Color.FromArgb( ClrData.R, ClrData.G, ClrData.B );
 						this.dgvUserColor.Rows[i].Cells[1].Style.SelectionBackColor = Color.FromArgb( ClrData.R, ClrData.G, ClrData.B );
@@ -327,12 +327,12 @@ namespace CommonLib
 				dlg.Dispose();
 				if(bResult==true)
 				{
-					clsColorTable ClrTbl = (clsColorTable)UserColorTableList[UserIdx];
+					clsColorTable ClrTbl = UserColorTableList[UserIdx];
 					if(bEditColor==true)
 					{
 						// Column 0 shows index+1, so subtracting one gives the ColorList position.
 						int RowIdx     = (int)this.dgvUserColor.SelectedRows[0].Cells[0].Value-1;
-						clsColorData ClrData =(clsColorData)ClrTbl.ColorList[RowIdx];
+						clsColorData ClrData =ClrTbl.ColorList[RowIdx];
 						ClrData.BrandName = strBrandName;
 						ClrData.ColorName = strColorName;
 						ClrData.ColorNo = strColorNo;
@@ -394,7 +394,7 @@ namespace CommonLib
 			{
 				for(int i=0; i<UserColorTableList.Count; i++)
 				{
-					clsColorTable tbl = (clsColorTable)UserColorTableList[i];
+					clsColorTable tbl = UserColorTableList[i];
 					if(tbl.ColorList.Count>0)
 						tbl.WriteColorFile();
 					else
@@ -403,7 +403,7 @@ namespace CommonLib
 
 				for(int i=0; i<DeleteFileList.Count; i++)
 				{
-					string strFileName = (string)DeleteFileList[i];
+					string strFileName = DeleteFileList[i];
 					DeleteUserThreadFile(strFileName);
 				}
 
@@ -455,7 +455,7 @@ namespace CommonLib
 				if(MessageBox.Show(strText + "(" + this.dgvUserColor.SelectedRows[0].Cells[3].Value.ToString() + ")", strCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2)==DialogResult.No)
 					return;
 
-				clsColorTable ClrTbl = (clsColorTable)UserColorTableList[UserIdx];
+				clsColorTable ClrTbl = UserColorTableList[UserIdx];
 				ClrTbl.ColorList.RemoveAt(RowIdx);
 				this.dgvUserColor.Rows.RemoveAt(RowIdx);
 
@@ -500,7 +500,7 @@ namespace CommonLib
 			try
 			{
 				int UserIdx= this.cboUserList.SelectedIndex;
-				clsColorTable ClrTbl = (clsColorTable)UserColorTableList[UserIdx];
+				clsColorTable ClrTbl = UserColorTableList[UserIdx];
 				clsColorData F1 = ClrTbl.ColorList[Idx1];
 				clsColorData F2 = ClrTbl.ColorList[Idx2];
 				ClrTbl.ColorList.RemoveAt(Idx1);

@@ -2720,7 +2720,7 @@ namespace TextProcess
                         // Example: start (10,5) and end (0,8) give atan(-3/10) ≈ -16.7°. That is
                         // under 30°, so the line is ordered left to right, and since start.X >
                         // end.X it is reversed.
-                        skAngle = Math.Atan((float)(startPt.Y - endPt.Y) / (startPt.X - endPt.X)) * (180 / Math.PI);
+                        skAngle = Math.Atan((startPt.Y - endPt.Y) / (startPt.X - endPt.X)) * (180 / Math.PI);
                     }
 
                     if (Math.Abs(skAngle) < 30)
