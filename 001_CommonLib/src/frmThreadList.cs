@@ -94,9 +94,9 @@ namespace CommonLib
 				if (this.dgvColor.SelectedRows.Count > 0)
 				{
 					this.dgvColor.SelectedRows[0].Cells[1].Style.SelectionBackColor = this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor;
-					int r = (int)this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.R;
-					int g = (int)this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.G;
-					int b = (int)this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.B;
+					int r = this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.R;
+					int g = this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.G;
+					int b = this.dgvColor.SelectedRows[0].Cells[1].Style.BackColor.B;
 					this.lblRGBValue.Text = string.Concat(new object[]
 					{
 						"RGB : ",
@@ -195,7 +195,7 @@ namespace CommonLib
 			{
 				// The largest possible distance is sqrt(3*255²) ≈ 441.7, so any row beats this
 				// start value.
-				double num = 999999.0;
+				double minDist = 999999.0;
 				int selectedIndex = -1;
 				for (int i = 0; i < this.dgvColor.RowCount; i++)
 				{
@@ -203,11 +203,11 @@ namespace CommonLib
 					// Euclidean RGB distance. Byte subtraction promotes to int, so negative
 					// differences square correctly; e.g. (255,0,0) vs (250,10,0) gives
 					// sqrt(25+100) ≈ 11.2.
-					double num2 = Math.Sqrt(Math.Pow((double)((int)(this.StitchColor.R - backColor.R)), 2.0) + Math.Pow((double)((int)(this.StitchColor.G - backColor.G)), 2.0) + Math.Pow((double)((int)(this.StitchColor.B - backColor.B)), 2.0));
+					double dist = Math.Sqrt(Math.Pow(this.StitchColor.R - backColor.R, 2.0) + Math.Pow(this.StitchColor.G - backColor.G, 2.0) + Math.Pow(this.StitchColor.B - backColor.B, 2.0));
 					// Strict < keeps the earliest row on ties.
-					if (num2 < num)
+					if (dist < minDist)
 					{
-						num = num2;
+						minDist = dist;
 						selectedIndex = i;
 					}
 				}
@@ -251,8 +251,8 @@ namespace CommonLib
 			{
 				// Every file in CPF beside the executable is tried. Only files yielding at least
 				// one colour are kept.
-				string text = Application.StartupPath + "\\" + "CPF";
-				DirectoryInfo directoryInfo = new DirectoryInfo(text);
+				string folder = Application.StartupPath + "\\" + "CPF";
+				DirectoryInfo directoryInfo = new DirectoryInfo(folder);
 				if (directoryInfo.Exists)
 				{
 					// Cleared only when the folder exists, so a missing folder leaves earlier
@@ -260,7 +260,7 @@ namespace CommonLib
 					this.ColorTableList.Clear();
 					foreach (FileInfo fileInfo in directoryInfo.GetFiles())
 					{
-						clsColorTable clsColorTable = new clsColorTable(text + "\\" + fileInfo.Name);
+						clsColorTable clsColorTable = new clsColorTable(folder + "\\" + fileInfo.Name);
 						if (clsColorTable.ReadColorFile() > 0)
 						{
 							this.ColorTableList.Add(clsColorTable);
@@ -270,17 +270,17 @@ namespace CommonLib
 				else
 				{
 					string caption = "Error";
-					string text2 = "The color palettes directory (CPF) is not exist !";
+					string message = "The color palettes directory (CPF) is not exist !";
 					if (Settings.curLanguage != null)
 					{
-						string text3 = Settings.curLanguage.ApplyMessage("MsgTip_Error");
-						text3 = ((text3 != "") ? text3 : caption);
-						caption = text3;
-						text3 = Settings.curLanguage.ApplyMessage("Msg_CPFMissing");
-						text3 = ((text3 != "") ? text3 : text2);
-						text2 = text3;
+						string translated = Settings.curLanguage.ApplyMessage("MsgTip_Error");
+						translated = ((translated != "") ? translated : caption);
+						caption = translated;
+						translated = Settings.curLanguage.ApplyMessage("Msg_CPFMissing");
+						translated = ((translated != "") ? translated : message);
+						message = translated;
 					}
-					MessageBox.Show(text2, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
 			catch (Exception ex)
@@ -305,8 +305,8 @@ namespace CommonLib
 						clsColorData clsColorData = clsColorTable.ColorList[i];
 						// The Index column is 1-based.
 						this.dgvColor.Rows[i].Cells[this.Column_ColorIdx.Name].Value = i + 1;
-						this.dgvColor.Rows[i].Cells[this.Column_ColorValue.Name].Style.BackColor = System.Drawing.Color.FromArgb((int)clsColorData.R, (int)clsColorData.G, (int)clsColorData.B);
-						this.dgvColor.Rows[i].Cells[this.Column_ColorValue.Name].Style.SelectionBackColor = System.Drawing.Color.FromArgb((int)clsColorData.R, (int)clsColorData.G, (int)clsColorData.B);
+						this.dgvColor.Rows[i].Cells[this.Column_ColorValue.Name].Style.BackColor = System.Drawing.Color.FromArgb(clsColorData.R, clsColorData.G, clsColorData.B);
+						this.dgvColor.Rows[i].Cells[this.Column_ColorValue.Name].Style.SelectionBackColor = System.Drawing.Color.FromArgb(clsColorData.R, clsColorData.G, clsColorData.B);
 						this.dgvColor.Rows[i].Cells[this.Column_ColorName.Name].Value = clsColorData.ColorName;
 						this.dgvColor.Rows[i].Cells[this.Column_ColorNo.Name].Value = clsColorData.ColorNo;
 						this.dgvColor.Rows[i].Cells[this.Column_BrandName.Name].Value = clsColorData.BrandName;
@@ -315,21 +315,21 @@ namespace CommonLib
 						// giving name width 349-225=124 with brand and 349-135=214 without.
 						if (clsColorTable.FileType == 2)
 						{
-							int num = (int)(this.dgvColor.ClientSize.Width - this.dgvColor.Font.Size * 2.3);
+							int gridWidth = (int)(this.dgvColor.ClientSize.Width - this.dgvColor.Font.Size * 2.3);
 							this.dgvColor.Columns[0].Width = (int)(this.dgvColor.Font.Size * 5f);
 							this.dgvColor.Columns[1].Width = (int)(this.dgvColor.Font.Size * 4f);
 							this.dgvColor.Columns[3].Width = (int)(this.dgvColor.Font.Size * 10f);
 							this.dgvColor.Columns[4].Width = (int)(this.dgvColor.Font.Size * 6f);
-							this.dgvColor.Columns[2].Width = num - (int)(this.dgvColor.Font.Size * 25f);
+							this.dgvColor.Columns[2].Width = gridWidth - (int)(this.dgvColor.Font.Size * 25f);
 							this.dgvColor.Columns[3].Visible = true;
 						}
 						else
 						{
-							int num2 = (int)(this.dgvColor.ClientSize.Width - this.dgvColor.Font.Size * 2.3);
+							int gridWidth = (int)(this.dgvColor.ClientSize.Width - this.dgvColor.Font.Size * 2.3);
 							this.dgvColor.Columns[0].Width = (int)(this.dgvColor.Font.Size * 5f);
 							this.dgvColor.Columns[1].Width = (int)(this.dgvColor.Font.Size * 4f);
 							this.dgvColor.Columns[4].Width = (int)(this.dgvColor.Font.Size * 6f);
-							this.dgvColor.Columns[2].Width = num2 - (int)(this.dgvColor.Font.Size * 15f);
+							this.dgvColor.Columns[2].Width = gridWidth - (int)(this.dgvColor.Font.Size * 15f);
 							this.dgvColor.Columns[3].Visible = false;
 						}
 					}
@@ -361,12 +361,12 @@ namespace CommonLib
 				string text = "Please input the Color No !";
 				if (Settings.curLanguage != null)
 				{
-					string text2 = Settings.curLanguage.ApplyMessage("MsgTip_Error");
-					text2 = ((text2 != "") ? text2 : caption);
-					caption = text2;
-					text2 = Settings.curLanguage.ApplyMessage("Msg_NoColorNum");
-					text2 = ((text2 != "") ? text2 : text);
-					text = text2;
+					string translated = Settings.curLanguage.ApplyMessage("MsgTip_Error");
+					translated = ((translated != "") ? translated : caption);
+					caption = translated;
+					translated = Settings.curLanguage.ApplyMessage("Msg_NoColorNum");
+					translated = ((translated != "") ? translated : text);
+					text = translated;
 				}
 				MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				this.txtColorNo.Focus();
@@ -385,28 +385,28 @@ namespace CommonLib
 		{
 			try
 			{
-				int num = -1;
-				int num2 = 999999;
+				int foundRow = -1;
+				int bestPos = 999999;
 				for (int i = 0; i < this.dgvColor.Rows.Count; i++)
 				{
 					string text = this.dgvColor.Rows[i].Cells[this.Column_ColorNo.Name].Value.ToString();
 					if (text.ToUpper() == ColorNo.ToUpper())
 					{
-						num = i;
+						foundRow = i;
 						break;
 					}
-					int num3 = text.IndexOf(ColorNo, StringComparison.OrdinalIgnoreCase);
-					if (num3 >= 0 && num3 < num2)
+					int pos = text.IndexOf(ColorNo, StringComparison.OrdinalIgnoreCase);
+					if (pos >= 0 && pos < bestPos)
 					{
-						num = i;
-						num2 = num3;
+						foundRow = i;
+						bestPos = pos;
 					}
 				}
-				if (num >= 0)
+				if (foundRow >= 0)
 				{
-					this.dgvColor.FirstDisplayedScrollingRowIndex = num;
-					this.dgvColor.Rows[num].Selected = true;
-					this.dgvColor.CurrentCell = this.dgvColor.Rows[num].Cells[1];
+					this.dgvColor.FirstDisplayedScrollingRowIndex = foundRow;
+					this.dgvColor.Rows[foundRow].Selected = true;
+					this.dgvColor.CurrentCell = this.dgvColor.Rows[foundRow].Cells[1];
 					this.dgvColor.Focus();
 				}
 				else
