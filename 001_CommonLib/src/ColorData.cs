@@ -143,8 +143,8 @@ namespace CommonLib
             int idx = -1;
             for (int i = 0; i < ColorList.Count; i++)
             {
-                Color orimft = ColorList[i].color;
-                var diff1 = Math.Sqrt(Math.Pow(color.R - orimft.R, 2) + Math.Pow(color.G - orimft.G, 2) + Math.Pow(color.B - orimft.B, 2));
+                Color threadColor = ColorList[i].color;
+                var diff1 = Math.Sqrt(Math.Pow(color.R - threadColor.R, 2) + Math.Pow(color.G - threadColor.G, 2) + Math.Pow(color.B - threadColor.B, 2));
                 if (diff1 < diff)
                 {
                     diff = diff1;

@@ -2294,14 +2294,14 @@ namespace TextProcess
                 PointF endPt1 = new PointF(0, 0);
                 PointF startPt2 = new PointF(0, 0);
                 PointF endPt2 = new PointF(0, 0);
-                PointF AkidSKIntPt = new PointF(0, 0);
+                PointF apartSKIntPt = new PointF(0, 0);
                 int cnt = 0;
 
                 for (int j = 0; j < CutDataList.Count; j++)
                 {
                     if (CutDataList[j].APDataIdx == APDataIdx)
                     {
-                        AkidSKIntPt = ApartDataList[APDataIdx].SkIntersecPt;
+                        apartSKIntPt = ApartDataList[APDataIdx].SkIntersecPt;
                         // A (0,0) start means no cut line has been taken yet. Up to two cut lines
                         // of this crossing are read.
                         if (startPt1.Equals(new PointF(0, 0)))
@@ -2323,11 +2323,11 @@ namespace TextProcess
                 {
                     // A point whose straight line to the crossing centre passes through a cut line
                     // lies beyond that cut, so it is rejected.
-                    if (GeoMath.LinesIntersection(SKInterPtList[j], AkidSKIntPt, startPt1, endPt1, ref ip) == 0)
+                    if (GeoMath.LinesIntersection(SKInterPtList[j], apartSKIntPt, startPt1, endPt1, ref ip) == 0)
                     {
                         SKInterOkList[j] = false;
                     }
-                    else if (GeoMath.LinesIntersection(SKInterPtList[j], AkidSKIntPt, startPt2, endPt2, ref ip) == 0)
+                    else if (GeoMath.LinesIntersection(SKInterPtList[j], apartSKIntPt, startPt2, endPt2, ref ip) == 0)
                     {
                         SKInterOkList[j] = false;
                     }
@@ -2374,7 +2374,7 @@ namespace TextProcess
 
                             if (bRet == true)
                             {
-                                float tempDist = GeoMath.PointToLineDistance(AkidSKIntPt, ep1, ep2);
+                                float tempDist = GeoMath.PointToLineDistance(apartSKIntPt, ep1, ep2);
                                 if (minDistance > tempDist)
                                 {
                                     selIdx1 = i;
