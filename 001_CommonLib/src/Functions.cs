@@ -310,8 +310,7 @@ namespace CommonLib
         public static int GetColorDis(Color color1, Color color2)
         {
             // Manhattan distance over RGB with alpha ignored, ranging from 0 to 765.
-            int Dis = Math.Abs(color1.R - color2.R) + Math.Abs(color1.G - color2.G) + Math.Abs(color1.B - color2.B);
-            return Dis;
+            return Math.Abs(color1.R - color2.R) + Math.Abs(color1.G - color2.G) + Math.Abs(color1.B - color2.B);
         }
 
         public static Color GetColorByBrightness(Color srcColor, int brightness)
@@ -363,9 +362,7 @@ namespace CommonLib
             // 400x200 into 100x100 gives 100x50.
             scale = Math.Min(w, h);
             
-            System.Drawing.Image bitTemp = srcImg.GetThumbnailImage((int)(srcImg.Width * scale), (int)(srcImg.Height * scale), null, new System.IntPtr());
-            
-            return bitTemp;
+            return srcImg.GetThumbnailImage((int)(srcImg.Width * scale), (int)(srcImg.Height * scale), null, new System.IntPtr());
         }
 
         public static void FillPattern(Graphics g, Image image, RectangleF rect)
