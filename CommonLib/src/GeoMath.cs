@@ -182,7 +182,7 @@ namespace CommonLib
 
         /// <summary>
         /// The same arrow head for the caller that receives the corners with out
-        /// (004_WorkSystem/src/shapeBezierBlock.cs); a ref and an out overload cannot share one
+        /// (WorkSystem/src/shapeBezierBlock.cs); a ref and an out overload cannot share one
         /// signature, so this one takes its sizes as double.
         /// </summary>
         public static void GetArrow2Points(PointF PtFrom, PointF PtTo, double ArrowLen, double ArrowWidth, out PointF PtLeft, out PointF PtRight)
