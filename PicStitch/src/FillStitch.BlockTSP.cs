@@ -823,6 +823,8 @@ namespace PicStitch
                                                     }
                                                     else
                                                     {
+                                                        ret = clsFunction.PointsAppend(ret, mStitchPoints);
+                                                        ret = clsFunction.PointsAppend(ret, P1);
                                                     }
                                                 }
                                                 else
@@ -858,6 +860,8 @@ namespace PicStitch
                                                     }
                                                     else
                                                     {
+                                                        ret = clsFunction.PointsAppend(ret, mStitchPoints);
+                                                        ret = clsFunction.PointsAppend(ret, P1);
                                                     }
                                                 }
                                                 else

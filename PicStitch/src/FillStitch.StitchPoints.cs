@@ -447,8 +447,6 @@ namespace PicStitch
         {
             try
             {
-                // If the gap text cannot be converted, the exception lands in the empty catch and
-                // no block is rebuilt.
                 float GF = Convert.ToSingle(SB_G, culture);
 
                 List<List<int>> ChildBlocks_SitechSchedule = new List<List<int>>(ChildBlocks.Stitch_Schedule);
@@ -459,8 +457,7 @@ namespace PicStitch
                         int idx = ChildBlocks_SitechSchedule[i][j];
                         childblock cure = ChildBlocks.Blocks[idx];
                         List<PointF> newP = new List<PointF>();
-                        // A failure here throws. The empty catch then silently skips every
-                        // remaining block.
+                        // A failure here throws, and the fill fails with the block's error.
                         if (!funCreateStitchPath1_new(S, GF, out newP, cure))
                             throw new Exception("填繡計算發生邏輯例外!");
 
@@ -639,8 +636,9 @@ namespace PicStitch
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                throw new Exception("GenFillLineSection:" + ex.Message);
             }
         }
 

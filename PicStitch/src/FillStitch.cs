@@ -596,11 +596,13 @@ namespace PicStitch
                                 funCB_FindSortedEdgeNodeIdx(CPs_Idx_value, CPs_idx, p_Idx, end_idx1, ref Edge_Cut_Idx1);
                                 funCB_FindSortedEdgeNodeIdx(CPs_Idx_value, CPs_nextIdx, p_nextIdx, end_idx2, ref Edge_Cut_Idx2);
                                 // If either end node is missing from the sorted edge list, or the
-                                // two ends are more than one position apart, the whole method
-                                // returns and no block from the second pass is added, including
-                                // those already gathered in tmp_childblocks.
+                                // two ends are more than one position apart, this edge pair forms
+                                // no block and the next pair is tried.
                                 if (!(Edge_Cut_Idx1 != -1 && Edge_Cut_Idx2 != -1) || Math.Abs(Edge_Cut_Idx1 - Edge_Cut_Idx2) > 1)
-                                    return;
+                                {
+                                    e++;
+                                    continue;
+                                }
 
 
                                 //2016-11-13
