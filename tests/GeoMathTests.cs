@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Linq;
+using System.Reflection;
 using CommonLib;
+using PicStitch;
 using Xunit;
 
 namespace Tests
@@ -119,6 +123,89 @@ namespace Tests
                 Assert.True(GeoMath.PointsDistance(fill[i - 1], fill[i]) <= 4.001f);
 
             Assert.Equal(4, GeoMath.ChainFillStitchByTwoStitchPath(a, b, 0, 4f, true, 1f, 0f).Count);
+        }
+
+        /// <summary>
+        /// The zigzag outline from the canvas (GenZigzagStitchByBCOffset) stays within half its
+        /// width of the line, also on a segment that turns right round, where the start and end
+        /// normals point opposite ways.
+        /// </summary>
+        [Fact]
+        public void ZigzagByOffsetStaysAlongAUTurnSegment()
+        {
+            List<PointF> bz = new List<PointF> { new PointF(0, 0), new PointF(0, 40), new PointF(40, 40), new PointF(40, 0) };
+            List<PointF> zig = clsZigzagStitchGenerator.GenZigzagStitchByBCOffset(ZH_StitchGlobal.VectorPathType.Bezier, bz, 20f, 60f, false);
+            PointF[] line;
+            using (GraphicsPath gp = new GraphicsPath())
+            {
+                gp.AddBeziers(bz.ToArray());
+                gp.Flatten();
+                line = gp.PathPoints;
+            }
+            float half = 60f * 96f / 254f / 2;
+            Assert.True(zig.Count > 10, "stitch points: " + zig.Count);
+            Assert.All(zig, p => Assert.True(line.Min(q => GeoMath.PointsDistance(p, q)) <= half + 1, "off the line: " + p));
+        }
+
+        /// <summary>
+        /// Colour blocks pad the picture by 5 white pixels before finding edges and take the
+        /// padding off again, so the edges of a 24bpp picture lie on its red square as for 32bpp.
+        /// </summary>
+        [Fact]
+        public void ColorBlockEdgesOfA24bppPictureLieOnTheShape()
+        {
+            Bitmap bmp = new Bitmap(61, 50, PixelFormat.Format24bppRgb);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                g.FillRectangle(Brushes.Red, 20, 10, 20, 20);
+            }
+            ColorBlocks cb = new ColorBlocks(bmp, new List<Color> { Color.FromArgb(255, 0, 0) }, false);
+            List<Point> edge = cb.Blocks.SelectMany(b => b.PEdges).SelectMany(e => e).ToList();
+            Assert.True(edge.Count > 40, "edge points: " + edge.Count);
+            Assert.All(edge, p => Assert.True(p.X >= 19 && p.X <= 40 && p.Y >= 9 && p.Y <= 30, "off the square: " + p));
+        }
+
+        /// <summary>
+        /// A motif fill made again on the same object after an edit, here of the spacing, stitches
+        /// as a new object with the edited settings does: the angle and offset are taken as set.
+        /// </summary>
+        [Fact]
+        public void MotifFillMadeAgainAfterAnEditMatchesAFreshFill()
+        {
+            List<PointF> square = new List<PointF> { new PointF(0, 0) };
+            PointF[] corners = { new PointF(90, 0), new PointF(90, 60), new PointF(0, 60), new PointF(0, 0) };
+            foreach (PointF c in corners)
+            {
+                PointF a = square[square.Count - 1];
+                square.Add(new PointF(a.X + (c.X - a.X) / 3, a.Y + (c.Y - a.Y) / 3));
+                square.Add(new PointF(a.X + 2 * (c.X - a.X) / 3, a.Y + 2 * (c.Y - a.Y) / 3));
+                square.Add(c);
+            }
+            Func<double, BlockStitch> motif = hDistance =>
+            {
+                ZH_StitchGlobal.BlockStitchPara BP = new ZH_StitchGlobal.BlockStitchPara(true);
+                BP.BlockStitchType = ZH_StitchGlobal.BlockStitchOptionType.Motif;
+                BP.MotifAngle = 30;
+                BP.MotifOffset = 60;
+                BP.MotifHDistance = hDistance;
+                BP.Motif_w = BP.n_Motif_w = BP.Motif_h = BP.n_Motif_h = 50;
+                BP.MotifLength = 20;
+                BP.MotifPath = new List<PointF> { new PointF(-9, 0), new PointF(-4.5f, -6), new PointF(0, 0), new PointF(4.5f, 6), new PointF(9, 0) };
+                MethodInfo set = typeof(clsFunction).GetMethod("SetStitchPara", BindingFlags.Static | BindingFlags.NonPublic, null,
+                    new[] { typeof(ZH_StitchGlobal.BlockStitchPara), typeof(List<List<PointF>>), typeof(List<List<List<PointF>>>), typeof(List<bool>) }, null);
+                return (BlockStitch)set.Invoke(null, new object[] { BP, new List<List<PointF>> { square }, new List<List<List<PointF>>> { new List<List<PointF>> { square } }, new List<bool> { true } });
+            };
+
+            BlockStitch edited = motif(0);
+            Assert.Equal("", edited.GenStitches());
+            ((MotifStitch)edited).MotifHDistance = 20;
+            Assert.Equal("", edited.GenStitches());
+            BlockStitch fresh = motif(20);
+            Assert.Equal("", fresh.GenStitches());
+
+            Assert.True(fresh.Stitch_Points.Count > 20, "stitch points: " + fresh.Stitch_Points.Count);
+            Assert.Equal(fresh.Stitch_Points, edited.Stitch_Points);
         }
     }
 }

@@ -263,6 +263,12 @@ namespace PicStitch
         public int Flip_H = 0;
         public int Flip_V = 0;
         public double MotifAngle = 0;//以數學公式的角度轉為system的角度
+        /// <summary>
+        /// The angle the caller set, and the system angle GenMotifStitchSteps wrote over it into
+        /// MotifAngle. A later call that still finds the written value starts from the caller's
+        /// angle again.
+        /// </summary>
+        double setMotifAngle, systemMotifAngle = double.NaN;
         internal double MotifAngle2 = 0;//垂度
         internal double Motif_S2 = 0;
         internal double H_Spacing = 0;//填繡向水平間距（與繡線方向垂直）
@@ -344,20 +350,25 @@ namespace PicStitch
         {
             try
             {
+                // MotifAngle still holding the system angle of an earlier call is put back to the
+                // angle the caller set, so it is converted only once.
+                if (MotifAngle == systemMotifAngle)
+                    MotifAngle = setMotifAngle;
+
                 // The second grid direction starts perpendicular to the first one.
                 MotifAngle2 = MotifAngle + 90;
                 float vspacing = Convert.ToSingle(V_Spacing + clsFunction.ConvertToPixel(n_h));
                 float hspacing = Convert.ToSingle(H_Spacing + clsFunction.ConvertToPixel(n_w));
 
                 //處理偏移
-                offset = Convert.ToSingle(offset) % hspacing;
+                double dblOffset = Convert.ToSingle(offset) % hspacing;
                 // A positive offset tilts the second direction away from the perpendicular by 90 -
                 // atan(vspacing/offset) degrees. For example, with vspacing 30 and offset 30,
                 // atan(1) is 45, so the lean is 45 degrees and MotifAngle2 becomes MotifAngle +
                 // 135.
-                if (offset > 0)
+                if (dblOffset > 0)
                 {
-                    float temp1 = vspacing / Convert.ToSingle(offset);
+                    float temp1 = vspacing / Convert.ToSingle(dblOffset);
                     double temp2 = Math.Atan(temp1) * (180 / Math.PI);
                     temp2 = 90 - temp2;
                     MotifAngle2 = MotifAngle2 + temp2;
@@ -366,10 +377,12 @@ namespace PicStitch
                 //處理角度
                 double dblAngle1 = clsFunction.ConvertToSystemAngle(MotifAngle);
                 double dblAngle2 = clsFunction.ConvertToSystemAngle(MotifAngle2);
-                // From this point MotifAngle and MotifAngle2 hold system angles, so calling this
-                // method again would convert values that are already converted.
+                // From this point MotifAngle and MotifAngle2 hold system angles; the caller's
+                // MotifAngle is kept for a later call.
+                setMotifAngle = MotifAngle;
                 MotifAngle = dblAngle1;
                 MotifAngle2 = dblAngle2;
+                systemMotifAngle = MotifAngle;
 
                 //算斜角
                 if (MotifAngle % 180 == 0)

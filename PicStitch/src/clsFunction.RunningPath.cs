@@ -987,7 +987,7 @@ namespace PicStitch
                     // theta_c is the angle between the start and end normals, clamped so rounding
                     // past ±1 cannot make Acos return NaN.
                     if (dot_product >= 1) theta_c = 0;
-                    else if (dot_product <= -1) theta_c = 180;
+                    else if (dot_product <= -1) theta_c = Math.PI;
                     else theta_c = Math.Acos(dot_product);
 
                     // t1 is the start normal's angle mapped into 0..2π from its cosine and sine.

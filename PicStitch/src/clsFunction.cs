@@ -125,7 +125,10 @@ namespace PicStitch
                 System.Runtime.InteropServices.Marshal.Copy(srcData.Scan0, bytes, 0, Length);
 
                 //放置圖片矩陣
-                byte[] ExtendedImage = new byte[Width * Height * pixelByteSize];
+                // Rows are laid out with the new bitmap's stride, the row bytes rounded up to a
+                // multiple of 4, so the buffer can be copied into it in one block.
+                int newStride = (Width * pixelByteSize + 3) / 4 * 4;
+                byte[] ExtendedImage = new byte[newStride * Height];
 
                 //設定圖片矩陣值
                 for (int y = 0; y < Height; y++)
@@ -136,7 +139,7 @@ namespace PicStitch
                         // crop fits. Out-of-range values throw, and the catch then returns
                         // srcImage itself instead of a new bitmap.
                         int OriginalImagePos = (StartY * srcData.Stride) + (y * srcData.Stride) + (StartX * pixelByteSize) + x;
-                        int NewImagePos = (y * Width * pixelByteSize) + x;
+                        int NewImagePos = (y * newStride) + x;
 
                         // ARGB 四個矩陣值 A->透明度、B->顏色-藍、 G->顏色-綠、 R->顏色-紅
                         for (int b = 0; b < pixelByteSize; b++)
@@ -147,10 +150,7 @@ namespace PicStitch
                 }
 
                 // 建立新的圖片(新整理過)
-                Bitmap NewBitmap = new Bitmap(Width, Height);
-                // The packed buffer is copied in one block, which assumes the new bitmap's stride
-                // equals Width × pixelByteSize. That holds when the row byte count is a multiple
-                // of 4.
+                Bitmap NewBitmap = new Bitmap(Width, Height, srcFormat);
                 BitmapData NewImageData = NewBitmap.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, srcFormat);
                 System.Runtime.InteropServices.Marshal.Copy(ExtendedImage, 0, NewImageData.Scan0, ExtendedImage.Length);
                 //非同步解除對於Bitmap影像的記憶體鎖定
@@ -192,9 +192,12 @@ namespace PicStitch
 
                 #region 擴張 Bitmap
                 int totalWidth = srcWidth + (2 * EnlargeSize), totalHeight = srcH + (2 * EnlargeSize);
-                byte[] ExtendedImage = new byte[totalWidth * totalHeight * pixelByteSize]; //放置圖片
+                // Rows are laid out with the new bitmap's stride, the row bytes rounded up to a
+                // multiple of 4, so the buffer can be copied into it in one block.
+                int totalStride = (totalWidth * pixelByteSize + 3) / 4 * 4;
+                byte[] ExtendedImage = new byte[totalStride * totalHeight]; //放置圖片
 
-                byte[] fillColorByteArray = new byte[pixelByteSize];
+                byte[] fillColorByteArray = new byte[] { fillC.B, fillC.G, fillC.R, fillC.A };
 
 
 
@@ -203,14 +206,12 @@ namespace PicStitch
                 {
                     for (int x = 0; x < totalWidth * pixelByteSize; x += pixelByteSize)
                     {
-                        int NewImagePos = (y * totalWidth * pixelByteSize) + x;
+                        int NewImagePos = (y * totalStride) + x;
 
-                        // The fill writes 4 bytes per pixel in BGRA order, so this path relies on
-                        // a 32bpp format. A 3-byte or 1-byte format runs past the row and throws.
-                        ExtendedImage[NewImagePos] = fillC.B;
-                        ExtendedImage[NewImagePos + 1] = fillC.G;
-                        ExtendedImage[NewImagePos + 2] = fillC.R;
-                        ExtendedImage[NewImagePos + 3] = fillC.A;
+                        // The fill writes the pixel's bytes in BGRA order: B, G, R for 24bpp and
+                        // B alone for 8bpp.
+                        for (int b = 0; b < pixelByteSize; b++)
+                            ExtendedImage[NewImagePos + b] = fillColorByteArray[b];
                     }
                 }
 
@@ -219,14 +220,11 @@ namespace PicStitch
                 {
                     for (int x = 0; x < srcWidth * pixelByteSize; x += pixelByteSize)
                     {
-                        // The source offset uses srcWidth × pixelByteSize rather than Stride. That
-                        // matches only when the source rows have no padding; for 32bpp this always
-                        // holds.
-                        int OriginalImagePos = (y * srcWidth * pixelByteSize) + x;
+                        int OriginalImagePos = (y * srcData.Stride) + x;
                         // Places each source row EnlargeSize rows down and EnlargeSize pixels in.
                         // Example: EnlargeSize=2 on a 10×10 image gives 14×14 with a 2-pixel
                         // border.
-                        int NewImagePos = (EnlargeSize * totalWidth * pixelByteSize) + (y * totalWidth * pixelByteSize) + (EnlargeSize * pixelByteSize) + x;
+                        int NewImagePos = (EnlargeSize * totalStride) + (y * totalStride) + (EnlargeSize * pixelByteSize) + x;
 
                         // ARGB 四個矩陣值 A->透明度、B->顏色-藍、 G->顏色-綠、 R->顏色-紅
                         for (int b = 0; b < pixelByteSize; b++)
@@ -238,7 +236,7 @@ namespace PicStitch
                 #endregion
 
                 // 建立新的圖片(新整理過)
-                Bitmap NewBitmap = new Bitmap(totalWidth, totalHeight);
+                Bitmap NewBitmap = new Bitmap(totalWidth, totalHeight, srcFormat);
                 BitmapData NewImageData = NewBitmap.LockBits(
                     new Rectangle(0, 0, totalWidth, totalHeight), ImageLockMode.WriteOnly, srcFormat);
                 System.Runtime.InteropServices.Marshal.Copy(ExtendedImage, 0, NewImageData.Scan0, ExtendedImage.Length);
