@@ -422,5 +422,135 @@ namespace Tests
                 }
             }
         }
+
+        private static object Member(object o, string name, params object[] args)
+        {
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            if (args.Length == 0) return o.GetType().GetField(name, flags).GetValue(o);
+            try { return o.GetType().GetMethod(name, flags).Invoke(o, args); }
+            catch (TargetInvocationException ex) { throw ex.InnerException; }
+        }
+
+        private static void Press(Control c, PointF at)
+        {
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(at.X), (int)Math.Round(at.Y), 0) });
+        }
+
+        /// <summary>
+        /// Stitch > Build Stitches on an imported line drawing (a rectangle cut in two by a line): in
+        /// the picture-to-stitch dialog its black is picked, thinned and vectorized, which gives a
+        /// left, a middle and a right outline, and in Sew Setting the left region's boundary (the
+        /// left and middle outline, linked) gets a running line. The job then works on the outlines
+        /// (left, middle, right) and the dialog is cancelled; its questions are answered Yes.
+        /// Returns the outlines that keep a stitch setting after the job.
+        /// </summary>
+        private static List<int> SewSettingOfTheLeftRegion(Action<Action<string>, Action<int>, int[]> job, out int[] outlines)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "designers_test_drawing.png");
+            using (Bitmap bmp = new Bitmap(120, 90))
+            using (Graphics g = Graphics.FromImage(bmp))
+            using (Pen pen = new Pen(Color.Black, 3))
+            {
+                g.Clear(Color.White);
+                g.DrawRectangle(pen, 10, 10, 100, 70);
+                g.DrawLine(pen, 60, 10, 60, 80);
+                bmp.Save(path);
+            }
+            List<int> set = null, before = null;
+            int[] lmr = null;
+            Exception failed = null;
+            try
+            {
+                using (MainForm form = Start(AppType.EZDesign))
+                using (Timer timer = new Timer { Interval = 100 })
+                {
+                    form.Work.ImportImage(path);
+                    Mouse(form.Work, "MouseDown", MouseButtons.Left, new PointF(-60, -45));
+                    Menu(form, "Edit", "Select All");
+                    timer.Tick += (s, e) =>
+                    {
+                        Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                        if (box != null) box.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Yes").PerformClick();
+                        PicStitch.PicStitchMain dlg = Application.OpenForms.OfType<PicStitch.PicStitchMain>().FirstOrDefault(f => f.Visible);
+                        if (dlg == null || lmr != null) return;
+                        lmr = new int[0];
+                        dlg.BeginInvoke((Action)(() =>
+                        {
+                            try
+                            {
+                                PictureBox picture = (PictureBox)Member(dlg, "pictureBox");
+                                Press(picture, new PointF(10 * picture.Image.Width / 120f, 40 * picture.Image.Width / 120f));
+                                ((List<Button>)Member(dlg, "Array_button")).First(b => b.Text == "x").PerformClick();
+                                ((CheckBox)Member(dlg, "chkthinning")).Checked = true;
+                                ((Button)Member(dlg, "btnCR_Apply")).PerformClick();
+                                ((ToolStripButton)Member(dlg, "btnCurveFitting")).PerformClick();
+                                ((ToolStripButton)Member(dlg, "btnStitchSet")).PerformClick();
+
+                                PicStitch.StitchUnit su = (PicStitch.StitchUnit)Member(dlg, "SBs");
+                                List<int> left = su.Block_Outline[0].Region_Outline.Single().OutlineIdx, right = su.Block_Outline[1].Region_Outline.Single().OutlineIdx;
+                                int middle = left.Intersect(right).Single();
+                                lmr = new[] { left.Single(i => i != middle), middle, right.Single(i => i != middle) };
+                                // a tool button of the outline column, and a click on the middle of an outline's first curve
+                                Action<string> tool = name => Member(dlg, name, null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                                Action<int> click = i =>
+                                {
+                                    List<PointF> c = su.CPsF[i];
+                                    PointF p = new PointF((c[0].X + 3 * c[1].X + 3 * c[2].X + c[3].X) / 8, (c[0].Y + 3 * c[1].Y + 3 * c[2].Y + c[3].Y) / 8);
+                                    Press(picture, new PointF(p.X * su.zoom_scale + PicStitch.clsFunction.Pan.X, p.Y * su.zoom_scale + PicStitch.clsFunction.Pan.Y));
+                                };
+
+                                tool("btnOLSelectRegion_MouseClick");
+                                Press(picture, new PointF(su.CPsF[lmr[0]].Average(p => p.X) * su.zoom_scale + PicStitch.clsFunction.Pan.X,
+                                    su.CPsF[lmr[0]].Average(p => p.Y) * su.zoom_scale + PicStitch.clsFunction.Pan.Y));
+                                object settings = Member(dlg, "ParaInfo");
+                                ((ComboBox)Member(settings, "cboLineStitchType")).SelectedIndex = 1;
+                                ((Panel)Member(settings, "pnlLinePicker")).BackColor = Color.Blue;
+                                Member(settings, "btnStitchPara_Apply_Click", null, EventArgs.Empty);
+
+                                Func<List<int>> kept = () => su.GetApplyOutlinePara().Where(o => o.StitchPara.LineStitchType != ZH_StitchGlobal.LineStitchOptionType.NONE)
+                                    .SelectMany(o => o.OutlineIdx != -1 ? new List<int> { o.OutlineIdx } : o.Linked_Outline.OutlineIdx).OrderBy(i => i).ToList();
+                                before = kept();
+                                job(tool, click, lmr);
+                                set = kept();
+                            }
+                            catch (Exception ex) { failed = ex; }
+                            dlg.Close();
+                        }));
+                    };
+                    timer.Start();
+                    Menu(form, "Stitch", "Build Stitches");
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+            if (failed != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
+            Assert.Equal(new[] { lmr[0], lmr[1] }.OrderBy(i => i), before);
+            outlines = lmr;
+            return set;
+        }
+
+        /// <summary>
+        /// Clearing the left outline's setting, picked on its own with the outline tool (after a
+        /// first click on the middle one) or linked with the right one, leaves the middle outline
+        /// the running line it had with the left one.
+        /// </summary>
+        [Theory]
+        [InlineData("btnOLSelect_MouseClick")]
+        [InlineData("btnOLSelectFreeLink_MouseClick")]
+        public void ClearingPartOfALinkedOutlineKeepsTheOthersSetting(string tool)
+        {
+            int[] lmr;
+            List<int> set = SewSettingOfTheLeftRegion((pick, click, outlines) =>
+            {
+                pick(tool);
+                if (tool == "btnOLSelect_MouseClick") { click(outlines[1]); click(outlines[0]); }
+                else { click(outlines[0]); click(outlines[2]); }
+                pick("btnOLClear_MouseClick");
+            }, out lmr);
+            Assert.Equal(new[] { lmr[1] }, set);
+        }
     }
 }

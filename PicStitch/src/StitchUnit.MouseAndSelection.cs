@@ -468,7 +468,7 @@ namespace PicStitch
 						{
 							// Cycling: if the hits are [3, 7, 9] and 7 was selected, 9 is chosen
 							// next; after 9 it wraps back to 3. If the previous outline is not
-							// among the hits, count stays -1 and nothing is selected.
+							// among the hits, the first hit is chosen.
 							int k = select_n.IndexOf(kk[0]);
 							if (k >= 0)
 							{
@@ -476,6 +476,7 @@ namespace PicStitch
 								else k++;
 								count = select_n[k];
 							}
+							else count = select_n[0];
 						}
 						if (count >= 0)
 						{

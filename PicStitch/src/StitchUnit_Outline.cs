@@ -639,12 +639,20 @@ namespace PicStitch
                                     List<LinkedOutline> lOutlines = new List<LinkedOutline>();
                                     if (SplitLinkedOutline(Set_OutlinePara[j].Linked_Outline, Selected_OutlineIdx[i], ref lOutlines))
                                     {
-                                        // tmpPara holds the old settings, but only Initialize is
-                                        // applied after a successful split.
+                                        // tmpPara holds the old settings, which the pieces left
+                                        // after the split keep.
                                         CommonLib.ZH_StitchGlobal.LineStitchPara tmpPara = Set_OutlinePara[j].StitchPara;
-                                        OutlinePara tmp0 = Set_OutlinePara[j];
-                                        tmp0.StitchPara.Initialize();
-                                        Set_OutlinePara[j] = tmp0;
+                                        Set_OutlinePara.RemoveAt(j);
+                                        for (int k = 0; k < lOutlines.Count; k++)
+                                        {
+                                            OutlinePara tagO = new OutlinePara(true);
+                                            if (lOutlines[k].OutlineIdx.Count == 1)
+                                                tagO.OutlineIdx = lOutlines[k].OutlineIdx[0];
+                                            else
+                                                tagO.Linked_Outline = new LinkedOutline(lOutlines[k]);
+                                            tagO.StitchPara = tmpPara;
+                                            Set_OutlinePara.Add(tagO);
+                                        }
                                         isResult = true;
                                         break;
                                     }
@@ -683,9 +691,17 @@ namespace PicStitch
                                 if (SplitLinkedOutline(Set_OutlinePara[j].Linked_Outline, LinkedUIdxs, ref lOutlines))
                                 {
                                     CommonLib.ZH_StitchGlobal.LineStitchPara tmpPara = Set_OutlinePara[j].StitchPara;
-                                    OutlinePara tmp0 = Set_OutlinePara[j];
-                                    tmp0.StitchPara.Initialize();
-                                    Set_OutlinePara[j] = tmp0;
+                                    Set_OutlinePara.RemoveAt(j);
+                                    for (int k = 0; k < lOutlines.Count; k++)
+                                    {
+                                        OutlinePara tagO = new OutlinePara(true);
+                                        if (lOutlines[k].OutlineIdx.Count == 1)
+                                            tagO.OutlineIdx = lOutlines[k].OutlineIdx[0];
+                                        else
+                                            tagO.Linked_Outline = new LinkedOutline(lOutlines[k]);
+                                        tagO.StitchPara = tmpPara;
+                                        Set_OutlinePara.Add(tagO);
+                                    }
                                     isResult = true;
                                     break;
                                 }
