@@ -381,5 +381,68 @@ namespace Tests
                 Assert.True(HasSwatch(pages.Last(), Color.Blue) && !HasSwatch(pages.Last(), Color.Green));
             }
         }
+
+        [Theory]
+        [InlineData(0, 0.1)]
+        [InlineData(75, 0.75)]
+        public void SetSizeDialogRealSizeGivesTheRatioAndKeepsTheTenPercentFloor(int width, double ratio)
+        {
+            using (Form form = new Form())
+            {
+                WorkArea wa = CreateWorkArea(form);
+                wa.ActiveTool = DrawToolType.Rectangle;
+                Drag(wa, 100, 100, 200, 180);
+                wa.GraphicsData.GetDesignObject(0).Selected = true;
+
+                using (frmSetSize dlg = new frmSetSize(wa))
+                using (Timer timer = Answer<frmSetSize>(d =>
+                {
+                    ((RadioButton)d.Controls.Find("radioButton_RealSize", true).Single()).Checked = true;
+                    NumericUpDown real = (NumericUpDown)d.Controls.Find("numUpDown_WReal", true).Single();
+                    real.Value = width * real.Value / 100;
+                    Click(d, "btnOK");
+                }))
+                {
+                    Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+                    Assert.Equal(ratio, dlg.ratioWidth, 2);
+                    Assert.Equal(1, dlg.ratioHeight, 2);
+                }
+            }
+        }
+
+        [Fact]
+        public void PatternFileWithABezierBlockGivesItsStitchPath()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "worksystem_tools_test.fpd");
+            using (Designer.MainForm form = DesignerAppsJobsTests.Start(AppType.FontPatternDesigner))
+            {
+                WorkArea wa = form.Work;
+                wa.GridSnap = false;
+                DesignerAppsJobsTests.Menu(form, "Tools", "ClosedBezier");
+                Point[] clicks = { new Point(300, 200), new Point(400, 150), new Point(500, 200), new Point(400, 250) };
+                foreach (Point p in clicks)
+                {
+                    Mouse(wa, "MouseMove", MouseButtons.None, p.X, p.Y);
+                    Mouse(wa, "MouseDown", MouseButtons.Left, p.X, p.Y);
+                    Mouse(wa, "MouseUp", MouseButtons.Left, p.X, p.Y);
+                }
+                Mouse(wa, "MouseDown", MouseButtons.Left, 400, 250);
+                Mouse(wa, "MouseDoubleClick", MouseButtons.Left, 400, 250);
+                Mouse(wa, "MouseUp", MouseButtons.Left, 400, 250);
+                try
+                {
+                    Assert.True(wa.WriteFPD(path));
+                    // Read back in file units, as the stitch path is built at unit scale 1.
+                    shapeTextPattern pattern = wa.GraphicsData.GetPatternFileData(path, 1, 1);
+
+                    shapeStitch stitch = Assert.Single(pattern.GetStitchPath());
+                    Assert.True(stitch.GetPointCount() > 10);
+                }
+                finally
+                {
+                    System.IO.File.Delete(path);
+                }
+            }
+        }
     }
 }

@@ -802,6 +802,7 @@ namespace WorkSystem
                 this._stitchPoint.X = (pPoint.X / this._realScaleX) / this._unitScale * 0.1f;
                 this._stitchPoint.Y = (pPoint.Y / this._realScaleY) / this._unitScale * 0.1f;
             }
+            objGraph.Dispose();
             
             this.picWorkArea.Image = objBitmap;
 

@@ -92,9 +92,10 @@ namespace WorkSystem
 			}
 			else
 			{
-				// Factor = requested size / original size. For example, 75.0 / 50.0 gives 1.5.
-				this.ratioWidth = (float)this.numUpDown_WReal.Value / this.sizeShape.Width;
-				this.ratioHeight = (float)this.numUpDown_HReal.Value / this.sizeShape.Height;
+				// Factor = requested size / original size, not below the percent boxes' 10 %. For
+				// example, 75.0 / 50.0 gives 1.5.
+				this.ratioWidth = Math.Max((float)this.numUpDown_WReal.Value / this.sizeShape.Width, 0.1f);
+				this.ratioHeight = Math.Max((float)this.numUpDown_HReal.Value / this.sizeShape.Height, 0.1f);
 			}
 			// Closes the modal dialog. The caller reads ratioWidth and ratioHeight afterwards.
 			this.DialogResult = DialogResult.OK;

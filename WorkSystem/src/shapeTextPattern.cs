@@ -279,6 +279,7 @@ namespace WorkSystem
                             _tmpBlock.LSPara.LineZigDensity = _block.LineZigDensity;
                             _tmpBlock.LSPara.LineZigWidth = (float)_block.LineZigWidth;
                         }
+                        _strPathList.Add(new shapeStitch(_tmpBlock.GetStitchPath(1, PointF.Empty), _block.StitchColor, _block.BrandName, _block.ColorName, _block.ColorNo));
 
                     }
 
