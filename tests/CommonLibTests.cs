@@ -409,5 +409,96 @@ namespace Tests
                     Assert.Equal(Color.FromArgb(40, 80, 120).ToArgb(), back.GetPixel(0, 0).ToArgb());
             }
         }
+
+        /// <summary>
+        /// A new user palette may not take the file of a brand palette, and a user palette deleted
+        /// and made again under the same name in one session keeps its new colors on OK.
+        /// </summary>
+        [Fact]
+        public void UserThread_NewPaletteOnTakenFileName_KeepsBrandAndRemadeFiles()
+        {
+            using (StartupFolder cpf = new StartupFolder("CPF"))
+            using (Timer answer = new Timer())
+            {
+                answer.Interval = 100;
+                answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList()
+                    .ForEach(f => { Button yes = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Yes"); if (yes != null) yes.PerformClick(); else f.Close(); });
+                answer.Start();
+                string brand = "B" + ShortId(), user = "U" + ShortId();
+                clsColorTable brandTbl = new clsColorTable(cpf.File(brand + ".cpf"));
+                brandTbl.BrandName = brand;
+                brandTbl.ColorList.Add(Thread(brand, "Red", "100", Color.FromArgb(255, 0, 0)));
+                Assert.Equal(1, brandTbl.WriteColorFile());
+                clsColorTable userTbl = new clsColorTable(cpf.File(user + ".cpf"));
+                userTbl.FileType = 2;
+                userTbl.BrandName = user;
+                userTbl.ColorList.Add(Thread("Old", "Green", "300", Color.FromArgb(0, 160, 0)));
+                Assert.Equal(1, userTbl.WriteColorFile());
+
+                using (frmUserThread frm = new frmUserThread())
+                {
+                    frm.Show();
+                    Application.DoEvents();
+                    ComboBox users = Field<ComboBox>(frm, "cboUserList");
+                    int count = users.Items.Count;
+                    WhenShown<frmNewUserThread>(dlg =>
+                    {
+                        Field<TextBox>(dlg, "txtThreadName").Text = brand;
+                        OnClick(dlg, "btnOK_Click");
+                    });
+                    OnClick(frm, "btnNewUser_Click");
+                    Assert.Equal(count, users.Items.Count);
+
+                    users.SelectedIndex = users.Items.IndexOf(user);
+                    OnClick(frm, "btnDeleteUser_Click");
+                    Assert.Equal(-1, users.Items.IndexOf(user));
+                    WhenShown<frmNewUserThread>(dlg =>
+                    {
+                        Field<TextBox>(dlg, "txtThreadName").Text = user;
+                        OnClick(dlg, "btnOK_Click");
+                    });
+                    OnClick(frm, "btnNewUser_Click");
+                    WhenShown<frmNewColor>(dlg =>
+                    {
+                        Field<TextBox>(dlg, "txtBrandName").Text = "New";
+                        Field<TextBox>(dlg, "txtColorName").Text = "Sky";
+                        Field<TextBox>(dlg, "txtColorNo").Text = "42";
+                        Call(dlg, "SetColor", Color.FromArgb(10, 120, 230));
+                        OnClick(dlg, "btnOK_Click");
+                    });
+                    OnClick(frm, "btnNewColor_Click");
+                    OnClick(frm, "btnOK_Click");
+                    Assert.Equal(DialogResult.OK, frm.DialogResult);
+                }
+
+                clsColorTable readBrand = new clsColorTable(brandTbl.FileName);
+                Assert.Equal(1, readBrand.ReadColorFile());
+                Assert.Equal(new object[] { (byte)1, "Red" }, new object[] { readBrand.FileType, readBrand.ColorList[0].ColorName });
+                clsColorTable readUser = new clsColorTable(userTbl.FileName);
+                Assert.Equal(1, readUser.ReadColorFile());
+                Assert.Equal("Sky", readUser.ColorList[0].ColorName);
+            }
+        }
+
+        /// <summary>
+        /// A cell background gets the same colour value as a range background (red and blue
+        /// swapped for the spreadsheet), and Dispose lets go of the workbook's sheets.
+        /// </summary>
+        [Fact]
+        public void ExcelHandler_CellBackColorLikeRange_AndDisposeReleasesSheets()
+        {
+            ExcelHandler xls = new ExcelHandler();
+            Assert.Equal("", xls.SetCellBackColor(1, "A1", Color.Red));
+            Assert.Equal("", xls.SetRangeBackColor(1, "B1", "B1", Color.Red));
+            Assert.Equal("", xls.SetCellBackColor(1, "A2", Color.Blue));
+            Assert.Equal("", xls.SetRangeBackColor(1, "B2", "B2", Color.Blue));
+            Microsoft.Office.Interop.Excel._Worksheet sheet = (Microsoft.Office.Interop.Excel._Worksheet)Field<Microsoft.Office.Interop.Excel.Sheets>(xls, "excelSheets")[1];
+            Assert.Equal(sheet.get_Range("B1", "B1").Interior.Color, sheet.get_Range("A1", Type.Missing).Interior.Color);
+            Assert.Equal(sheet.get_Range("B2", "B2").Interior.Color, sheet.get_Range("A2", Type.Missing).Interior.Color);
+
+            Assert.Equal(1, xls.GetSheetCount());
+            xls.Dispose();
+            Assert.Equal(0, xls.GetSheetCount());
+        }
     }
 }

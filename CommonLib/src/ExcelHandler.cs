@@ -68,11 +68,11 @@ namespace CommonLib
                     }
                     excelApp.Quit();
                     excelApp = null;
+                    excelBook = null;
+                    excelSheets = null;
 
-                    // Collecting after the reference is set to null lets the runtime callable
-                    // wrappers release the COM objects so the spreadsheet process can exit. The
-                    // excelBook and excelSheets fields still hold references and are not cleared
-                    // here.
+                    // Collecting after the references are set to null lets the runtime callable
+                    // wrappers release the COM objects so the spreadsheet process can exit.
                     System.GC.Collect();
                 }
             }
@@ -759,7 +759,7 @@ namespace CommonLib
         {
             try
             {
-                ((_Worksheet)excelSheets[SheetId]).get_Range(Cell, Type.Missing).Interior.Color = color.ToArgb();
+                ((_Worksheet)excelSheets[SheetId]).get_Range(Cell, Type.Missing).Interior.Color = System.Drawing.Color.FromArgb(color.B, color.G, color.R).ToArgb();
 
                 return "";
             }

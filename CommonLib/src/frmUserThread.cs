@@ -287,6 +287,11 @@ namespace CommonLib
 				if(String.Compare(ThreadName, UserColorTableList[i].BrandName, true)==0)
 					return true;
 			}
+			for(int i=0; i<BrandColorTableList.Count; i++)
+			{
+				if(String.Compare(Application.StartupPath + @"\CPF\" + ThreadName + ".cpf", BrandColorTableList[i].FileName, true)==0)
+					return true;
+			}
 			return false;
 		}
 		#endregion
@@ -386,12 +391,18 @@ namespace CommonLib
 		/// <summary>
 		/// Writes every user palette that has colors. A palette left empty has its file deleted
 		/// instead of being written. Palettes removed in this session are deleted from disk only
-		/// here, so Cancel leaves the files untouched.
+		/// here (before the others are written), so Cancel leaves the files untouched.
 		/// </summary>
 		private bool SaveUserThread()
 		{//save userthread item list
 			try
 			{
+				for(int i=0; i<DeleteFileList.Count; i++)
+				{
+					string strFileName = DeleteFileList[i];
+					DeleteUserThreadFile(strFileName);
+				}
+
 				for(int i=0; i<UserColorTableList.Count; i++)
 				{
 					clsColorTable tbl = UserColorTableList[i];
@@ -399,12 +410,6 @@ namespace CommonLib
 						tbl.WriteColorFile();
 					else
 						DeleteUserThreadFile(tbl.FileName);
-				}
-
-				for(int i=0; i<DeleteFileList.Count; i++)
-				{
-					string strFileName = DeleteFileList[i];
-					DeleteUserThreadFile(strFileName);
 				}
 
 				return true;
